@@ -1,0 +1,10 @@
+public class GetTemplateCensusRequest : AbstractGetRequest
+{
+	public GetTemplateCensusRequest ()
+	{
+		mResourceURL = EResourceURL.Template;
+		mResponseType = typeof(GetTemplateCensusResponse);
+		
+		mIsAuthenticationRequired = false;
+	}
+}

@@ -1,0 +1,10 @@
+using FullSerializer;
+
+public class PurchaseMatchRetryRequest : AbstractPostRequest
+{	
+	public PurchaseMatchRetryRequest()
+	{
+		mResourceURL = EResourceURL.PurchaseRetry;
+		mResponseType = typeof(PurchaseMatchRetryResponse);
+	}
+}

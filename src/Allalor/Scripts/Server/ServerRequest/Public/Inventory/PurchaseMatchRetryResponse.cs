@@ -1,0 +1,5 @@
+using FullSerializer;
+
+public class PurchaseMatchRetryResponse : AbstractResponse
+{
+}

@@ -1,0 +1,10 @@
+using FullSerializer;
+
+public class PurchaseRespinRequest : AbstractPostRequest
+{
+    public PurchaseRespinRequest()
+    {
+        mResourceURL = EResourceURL.PurchaseRespin;
+        mResponseType = typeof(PurchaseRespinResponse);
+    }
+}

@@ -1,0 +1,30 @@
+namespace allalor.common.messaging.tuple 
+{
+	using System;
+	using AllalorAMFSerializer.attribute;
+
+	[RemoteClass(alias = "com.garrarel.common.messaging.tuple.Tuple5")]
+	[Obsolete("Tuples with more than 4 items should not be used, think about creating an object instead.")]
+	public class Tuple5 : Tuple4
+	{
+		public object Item5;
+
+		[Obsolete("The parameterless constructor should only be used for AMF deserialization")]
+		public Tuple5()
+			: base()
+		{
+			
+		}
+
+		public Tuple5 (object item1, object item2, object item3, object item4, object item5)
+			: base(item1, item2, item3, item4)
+		{
+			Item5 = item5;
+		}
+
+		public override string ToString ()
+		{
+			return string.Format("[Tuple5 Item1='{0}', Item2='{1}', Item3='{2}', Item4='{3}', Item5='{4}']", Item1, Item2, Item3, Item4, Item5);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public class GetServerTimeRequest : AbstractGetRequest {
+	public GetServerTimeRequest() {
+		mResourceURL = EResourceURL.Time;
+		mResponseType = typeof(GetServerTimeResponse);
+	}
+}

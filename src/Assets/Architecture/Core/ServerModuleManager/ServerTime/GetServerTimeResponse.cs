@@ -1,0 +1,4 @@
+public class GetServerTimeResponse : AbstractResponse {
+	[FullSerializer.fsProperty("time")]
+	public long MillisecondsSinceUnixEpoch;
+}

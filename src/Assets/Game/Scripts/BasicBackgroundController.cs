@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BasicBackgroundController : BaseController {
+
+	
+	protected override void Destroy() {		
+	}
+}

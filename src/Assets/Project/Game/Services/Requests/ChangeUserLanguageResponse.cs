@@ -1,0 +1,6 @@
+using FullSerializer;
+
+public class ChangeUserLanguageResponse : AbstractResponse
+{
+	public ChangeUserLanguageResponse() : base() {}
+}

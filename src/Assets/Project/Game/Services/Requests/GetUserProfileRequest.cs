@@ -1,0 +1,9 @@
+public class GetUserProfileRequest : AbstractGetRequest
+{
+    public GetUserProfileRequest()
+        : base()
+    {
+        mResourceURL = EResourceURL.Profile;
+        mResponseType = typeof(GetUserProfileResponse);
+    }
+}

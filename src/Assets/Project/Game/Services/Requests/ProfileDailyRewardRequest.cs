@@ -1,0 +1,9 @@
+public class ProfileDailyRewardRequest: AbstractPostRequest
+{
+    public ProfileDailyRewardRequest()
+        : base()
+    {
+        mResourceURL = EResourceURL.ProfileDailyReward;
+        mResponseType = typeof(ProfileDailyRewardResponse);
+    }
+}

@@ -1,0 +1,8 @@
+public class TutorialCompleteRequest: AbstractPostRequest
+{
+    public TutorialCompleteRequest() : base()
+    {
+		mResourceURL = string.Format(EResourceURL.ProfileTutorialComplete);
+        mResponseType = typeof(TutorialCompleteResponse);
+    }
+}

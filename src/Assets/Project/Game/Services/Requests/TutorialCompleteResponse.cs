@@ -1,0 +1,4 @@
+public class TutorialCompleteResponse : AbstractResponse
+{
+	public TutorialCompleteResponse() : base() {}
+}

@@ -1,0 +1,4 @@
+public class TutorialResetResponce : AbstractResponse
+{
+	public TutorialResetResponce() : base() {}
+}

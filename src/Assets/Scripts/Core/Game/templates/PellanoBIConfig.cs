@@ -1,0 +1,24 @@
+using UnityEngine;
+using com.garrarel.snowstorm.template;
+using FullSerializer;
+using System;
+
+namespace com.garrarel.slingo.templates
+{
+    [Serializable]
+    public class PellaNoBIConfig : Template
+    {
+        public bool isEnabled;
+
+        #region implemented abstract members of Template
+
+        public override string ToString()
+        {
+            return "[PellaNoBIConfig isEnabled=\"" + isEnabled + "\"]";
+        }
+
+        #endregion
+
+    }
+
+}

@@ -1,0 +1,10 @@
+public class ChallengePurchaseFriendRequest : AbstractPostRequest
+{
+    public ChallengePurchaseFriendRequest()
+    {
+        mResourceURL = EResourceURL.ChallengePurchaseFriend;
+
+        mResponseType = typeof(ChallengePurchaseFriendResponse);
+    }
+
+}

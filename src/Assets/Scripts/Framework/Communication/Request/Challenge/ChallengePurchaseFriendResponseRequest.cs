@@ -1,0 +1,10 @@
+public class ChallengePurchaseFriendResponseRequest : AbstractPostRequest
+{
+    public ChallengePurchaseFriendResponseRequest()
+    {
+        mResourceURL = EResourceURL.ChallengePurchaseFriendResponse;
+
+        mResponseType = typeof(ChallengePurchaseFriendResponseResponse);
+    }
+
+}

@@ -1,0 +1,9 @@
+public class ChallengePurchaseRandomRequest : AbstractPostRequest
+{
+    public ChallengePurchaseRandomRequest()
+    {
+        mResourceURL = EResourceURL.ChallengePurchaseRandom;
+        
+        mResponseType = typeof(ChallengePurchaseRandomResponse);
+    }
+}

@@ -1,0 +1,12 @@
+using FullSerializer;
+
+
+public class ChallengePurchaseRandomResponseRequest : AbstractPostRequest
+{
+    public ChallengePurchaseRandomResponseRequest()
+    {
+        mResourceURL = EResourceURL.ChallengePurchaseRandomResponse;
+
+        mResponseType = typeof(ChallengePurchaseRandomResponseResponse);
+    }
+}

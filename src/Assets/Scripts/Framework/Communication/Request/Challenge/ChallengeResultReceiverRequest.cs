@@ -1,0 +1,9 @@
+public class ChallengeResultReceiverRequest : ChallengeResultRequest
+{
+	public ChallengeResultReceiverRequest()
+	{
+        mResourceURL = EResourceURL.ChallengeResultReceiver;
+        
+		mResponseType = typeof(ChallengeResultResponse);
+	}
+}

@@ -1,0 +1,9 @@
+public class ChallengeResultSenderRequest : ChallengeResultRequest
+{
+	public ChallengeResultSenderRequest()
+	{
+        mResourceURL = EResourceURL.ChallengeResultSender;
+
+		mResponseType = typeof(ChallengeResultResponse);
+	}
+}

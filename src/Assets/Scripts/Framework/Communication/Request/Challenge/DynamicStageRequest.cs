@@ -1,0 +1,14 @@
+using FullSerializer;
+
+public class DynamicStageRequest : AbstractGetRequest
+{
+    [fsProperty("opponentId")]
+    public long opponentId;
+
+    public DynamicStageRequest()
+    {
+        mResourceURL = EResourceURL.DynamicMatchConfigCommonStage;
+
+        mResponseType = typeof(DynamicStageResponse);
+    }
+}

@@ -1,0 +1,14 @@
+using FullSerializer;
+
+public class GetRandomOpponentRequest : AbstractGetRequest
+{
+	[fsProperty("opponentId")]
+	public long OpponentId;
+	
+	public GetRandomOpponentRequest()
+	{
+        mResourceURL = EResourceURL.ChallengeOpponent;
+        
+		mResponseType = typeof(GetRandomOpponentResponse);
+	}
+}

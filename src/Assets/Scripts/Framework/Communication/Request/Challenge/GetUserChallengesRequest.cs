@@ -1,0 +1,9 @@
+public class GetUserChallengesRequest : AbstractGetRequest
+{
+	public GetUserChallengesRequest()
+    {
+        mResourceURL = EResourceURL.Challenge;
+        
+		mResponseType = typeof(GetUserChallengesResponse);
+	}
+}

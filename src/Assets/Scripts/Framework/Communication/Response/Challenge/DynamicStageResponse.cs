@@ -1,0 +1,7 @@
+using FullSerializer;
+
+public class DynamicStageResponse : AbstractResponse
+{
+    [fsProperty("stage")]
+    public readonly int stage;
+}

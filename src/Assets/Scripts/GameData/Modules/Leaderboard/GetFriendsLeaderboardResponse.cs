@@ -1,0 +1,8 @@
+using FullSerializer;
+using System.Collections.Generic;
+
+public class GetFriendsLeaderboardResponse : AbstractResponse
+{
+    [fsProperty( "scores" )]
+    public List<FriendLeaderboardEntry> Scores;
+}

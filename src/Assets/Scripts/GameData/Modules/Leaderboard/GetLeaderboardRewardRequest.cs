@@ -1,0 +1,8 @@
+public class GetLeaderboardRewardRequest : AbstractPostRequest
+{
+    public GetLeaderboardRewardRequest()
+    {
+        mResourceURL = EResourceURL.LeaderboardReward;
+        mResponseType = typeof( GetLeaderboardRewardResponse );
+    }
+}

@@ -1,0 +1,8 @@
+public class GetWeeklyLeaderboardRequest : AbstractGetRequest
+{
+    public GetWeeklyLeaderboardRequest()
+    {
+        mResourceURL = EResourceURL.LeaderboardWeekly;
+        mResponseType = typeof( GetWeeklyLeaderboardResponse );
+    }
+}

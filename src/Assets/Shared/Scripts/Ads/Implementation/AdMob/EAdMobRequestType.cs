@@ -1,0 +1,8 @@
+public enum EAdMobRequestType : byte
+{
+	None,
+	MainMenu,
+	ChallengeSent,
+	ChallengeReceive,
+	DailyRewardClaim,
+}

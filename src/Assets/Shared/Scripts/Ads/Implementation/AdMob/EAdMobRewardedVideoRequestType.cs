@@ -1,0 +1,4 @@
+public enum EAdMobRewardedVideoRequestType : byte
+{
+	RewardedGameStart,
+}

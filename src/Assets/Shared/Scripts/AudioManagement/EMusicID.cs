@@ -1,0 +1,4 @@
+public enum EMusicID
+{
+    None = 0,
+}

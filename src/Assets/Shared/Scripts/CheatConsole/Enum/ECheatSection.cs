@@ -1,0 +1,9 @@
+public enum ECheatSection
+{
+	Application,
+	Miscellaneous,
+	User,
+	Inventory,
+	Game,
+	Technical
+}

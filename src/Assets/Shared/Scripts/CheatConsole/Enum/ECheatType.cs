@@ -1,0 +1,8 @@
+public enum ECheatType
+{
+    None,
+    Callback,
+    Input,
+    Toggle,
+    ChoiceMenu
+}

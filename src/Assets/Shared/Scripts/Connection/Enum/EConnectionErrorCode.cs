@@ -1,0 +1,10 @@
+public enum EConnectionErrorCode
+{
+	Success,
+	ServerNotFound,
+	NotAuthenticated,
+	InvalidAuthentication,
+	EmailDoesNotExist,
+	EmailAndPasswordDoNotMatch,
+	DuplicateConnection
+}

@@ -1,0 +1,4 @@
+public enum ECurrencyType : byte
+{
+	Coins
+}

@@ -1,0 +1,6 @@
+public enum EDeviceType : byte
+{
+	Unknown,
+	iOS,
+	Android
+}

@@ -1,0 +1,8 @@
+public enum EFacebookErrorCode : byte
+{
+	Success,
+	UnknownError,
+	LoginCancelled,
+	UserNotFound,
+	LoginNotSupported
+}

@@ -1,0 +1,6 @@
+public enum EFriendErrorCode : byte
+{
+	Success,
+	FriendNotFetched,
+	FriendNotFollowed,
+}

@@ -1,0 +1,7 @@
+public enum EInventoryErrorCode : byte
+{
+	Success,
+	InventoryNotFetched,
+	PowerUpNotConsumed,
+	NoPowerUpLeft,
+}

@@ -1,0 +1,10 @@
+public enum EItemTemplateId : byte
+{
+	XP,
+    RINGO,
+	SLINGO_VISION,
+	CHERUBS_ARROWS,
+	DEVILS_LUCK,
+	INSTANT_SLINGO,
+	LEVEL,
+}

@@ -1,0 +1,5 @@
+public enum ELeaderboardErrorCode : byte
+{
+    Success,
+    LeaderboardRequestFailed
+}

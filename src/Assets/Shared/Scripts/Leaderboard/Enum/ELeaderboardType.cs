@@ -1,0 +1,7 @@
+public enum ELeaderboardType : byte
+{
+    Friends,
+    World,
+    Country,
+    Region
+}

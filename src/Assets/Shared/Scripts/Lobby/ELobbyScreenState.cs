@@ -1,0 +1,5 @@
+public enum ELobbyScreenState
+{
+    DEFAULT,
+    FIRST_PLAY
+}

@@ -1,0 +1,9 @@
+public enum ELoginErrorCode : byte
+{
+	Success,
+	UnspecifiedError,
+	LoginFailed,
+	LoginCancelled,
+	EmailPasswordDoNotMatch,
+	EncryptionError,
+}

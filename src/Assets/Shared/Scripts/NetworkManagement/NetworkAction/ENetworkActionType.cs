@@ -1,0 +1,6 @@
+public enum ENetworkActionType : byte
+{
+    ConnectionLost,
+    HotReloading,
+    MaintenanceIncoming,
+}

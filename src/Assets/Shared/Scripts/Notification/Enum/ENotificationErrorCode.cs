@@ -1,0 +1,4 @@
+public enum ENotificationErrorCode : byte
+{
+    Success
+}

@@ -1,0 +1,7 @@
+public enum EPopupResult : byte
+{
+	None,
+	Close,
+	Okay,
+	Cancel,
+}

@@ -1,0 +1,7 @@
+public enum EProfileErrorCode : byte
+{
+	Success,
+	UserProfileNotFetched,
+	DailyRewardAlreadyClaim,
+	DailyRewardRequestFailed,
+}

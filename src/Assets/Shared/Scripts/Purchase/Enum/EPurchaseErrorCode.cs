@@ -1,0 +1,8 @@
+public enum EPurchaseErrorCode : byte
+{
+	Success,
+	RequestFailed,
+	NotEnoughCurrency,
+	PurchaseCancelled,
+	PurchaseFailed
+}

@@ -1,0 +1,6 @@
+public class GameplayMatchModifier : AbstractMatchModifier
+{
+    public GameplayMatchModifier(EMatchModifierType aMatchModifierType) : base(aMatchModifierType)
+    {
+    }
+}

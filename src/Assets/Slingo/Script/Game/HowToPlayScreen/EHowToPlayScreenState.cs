@@ -1,0 +1,5 @@
+public enum EHowToPlayScreenState
+{
+    DEFAULT,
+    TUTORIAL,
+}

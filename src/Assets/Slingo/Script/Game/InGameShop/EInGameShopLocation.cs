@@ -1,0 +1,5 @@
+public enum EInGameShopLocation
+{
+    MatchScreen,
+    MatchSettingsScreen
+}

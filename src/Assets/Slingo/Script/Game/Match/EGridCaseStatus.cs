@@ -1,0 +1,6 @@
+public enum EGridCaseStatus : byte
+{
+    Clear = 0,
+    Daubed,
+    Blocked,
+}

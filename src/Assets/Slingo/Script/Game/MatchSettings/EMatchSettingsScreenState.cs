@@ -1,0 +1,5 @@
+public enum EMatchSettingsScreenState
+{
+    DEFAULT,
+    FIRST_PLAY,
+}

@@ -1,0 +1,82 @@
+using UnityEngine;
+
+public class MatchCompletedTutorial : AbstractTutorial 
+{
+	private Rect mHoleTarget;
+#region Connections
+#endregion
+	
+	public MatchCompletedTutorial(Rect aTarget)
+	{
+		mHoleTarget = aTarget;
+		mTutorialCanBeQueued = false;
+	}
+	
+	public override void Init ()
+	{
+		base.Init ();
+	}
+	
+	public override ETutorial TutorialType 
+	{
+		get {return ETutorial.MatchCompleted;}
+	}
+	
+	public override Rect BlockerHoleTarget
+    {
+        get { return mHoleTarget; }
+        set { mHoleTarget = value; }
+    }
+	public override System.Collections.Generic.Dictionary<Rect, UIEventListener.BoolDelegate> GetActionList
+    {
+        get 
+        {
+			System.Collections.Generic.Dictionary<Rect, UIEventListener.BoolDelegate> actionList = new System.Collections.Generic.Dictionary<Rect, UIEventListener.BoolDelegate>();
+			actionList.Add (mHoleTarget, OnClickMatchCompleted);
+			return actionList;
+        }
+    }
+	
+	public override ETutorialCharacter GetCharacterType
+	{
+		get
+		{
+			return ETutorialCharacter.Cherub;
+		}
+	}
+	
+	public override ETutorialPointer GetPointerType
+	{
+		get{return ETutorialPointer.Touch;}
+	}
+	
+	public override ETutorialBubble GetBubbleType
+	{
+		get{return ETutorialBubble.RightPoint;}
+	}
+	
+	public override void SetCharacter(GameObject aCharacter)
+	{
+		aCharacter.transform.localPosition = new Vector3(387.4f,-170f,0);
+	}
+	
+	public override void SetTutorialHand(GameObject aHand)
+	{
+		aHand.transform.localPosition = new Vector3(0f,mHoleTargetLocalPosition.position.y + 200,0);
+		aHand.transform.eulerAngles = new Vector3(0f,0f,-180f);
+	}
+	
+	public override void SetTextBubble(TutorialBubble aBubble)
+	{
+		aBubble.SetBubbleSize(697,335);
+		aBubble.m_BubbleLabel.text = EFtueStringId.GetString(EFtueStringId.FTUE_STEP_MATCHESFINISHED);
+		aBubble.transform.localPosition = new Vector3(-222.7f,-157.6f,0);
+	}
+	public void OnClickMatchCompleted(GameObject aTarget, bool aIsPressed)
+	{
+		if(!aIsPressed) {return;}
+		if(!mActionCanBeDone) {return;}
+		CompleteAction();
+		CompleteTutorial();
+	}
+}

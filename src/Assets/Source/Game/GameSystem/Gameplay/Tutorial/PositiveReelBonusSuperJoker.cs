@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class PositiveReelBonusSuperJoker : PositiveReelTutorial
+{
+	public PositiveReelBonusSuperJoker(Rect target) : base(target) 
+	{
+		mHoleTarget = target;
+		mPopupShown = false;
+		mTutorialCanBeQueued = false;
+		tutorialType = ETutorial.PositiveReel_BonusJoker;
+		bubbleTextID = EFtueStringId.FTUE_STEP_POSJOKER;
+	}
+}

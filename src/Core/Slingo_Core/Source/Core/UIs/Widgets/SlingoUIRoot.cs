@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SlingoUIRoot : UIRoot
+{
+    public SlingoUIRoot() : base()
+    {
+    }
+}

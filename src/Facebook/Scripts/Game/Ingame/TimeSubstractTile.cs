@@ -1,0 +1,108 @@
+using UnityEngine;
+using Holoville.HOTween;
+using BelmeZa;
+
+public class TimeSubstractTile : AbstractTile
+{
+	private const float ANIMTION_TIME = 0.5f;
+
+	private static RData mCachedRData = null;
+	
+	private ReelView mReelView;
+	private PoolGroup mGameGridPool;
+	private MultiSpriteBehavior mExplosion;
+	
+	private int mReelNumber;
+	
+	public TimeSubstractTile(ReelView aReelView)
+	{
+		mReelView = aReelView;
+		mGameGridPool = ElreviaPoolManager.Instance.GetPoolGroup("GameGrid");
+
+		if (mCachedRData == null)
+		{
+			mCachedRData = ElreviaPoolManager.Instance.GetRData("Prefabs/Game/Animation", "TimerAnimation", typeof(GameObject));
+		}
+	}
+	
+	public override void Destroy()
+	{
+		if (mExplosion != null)
+		{
+			mGameGridPool.ReleaseInstance(mExplosion.gameObject);
+			mExplosion = null;
+		}
+		
+		mReelView = null;
+		mGameGridPool = null;
+
+		base.Destroy();
+	}
+	
+	public override void ProcessEffect(int aReelIndex)
+	{
+		MatchLauncher.StatsTracker.TimeLosts++;
+
+		PlayAnimation(aReelIndex);
+
+		MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.TimerSubstract);
+		
+		mReelNumber = aReelIndex;
+		
+		OnEffectComplete();
+	}
+
+	public override void ProcessDaub(int aReelIndex, int aColumn, int aLine)
+	{
+		OnDaubComplete(aReelIndex);
+	}
+	
+	private void PlayAnimation(int aReelIndex)
+	{
+		Vector3 lReelPosition = mReelView.GetReelScreenPositionAt(aReelIndex);
+		
+		GameObject lCoin = GameFXManager.Instance.PlayGameFX(EUIFX.TimerTrail, lReelPosition, 1.5f);
+		lCoin.transform.localScale = Vector3.one;
+		
+		TweenParms lTweenParms = new TweenParms();
+		
+		lTweenParms.AutoKill(true);
+		
+		lTweenParms.Prop("position", mReelView.m_GameView.m_TimerLabel.transform.position);
+		lTweenParms.Ease(EaseType.Linear);
+		lTweenParms.OnComplete(OnTrailComplete);
+		
+		HOTween.To(lCoin.transform, ANIMTION_TIME, lTweenParms);
+	}
+	
+	private void OnTrailComplete()
+	{
+		if (mExplosion == null)
+		{
+			GameObject lGameObject = mGameGridPool.GetInstance(mCachedRData, mReelView.m_GameView.m_AnimationContainer);
+			mExplosion = lGameObject.GetComponent<MultiSpriteBehavior>();
+			mExplosion.transform.position = mReelView.m_GameView.m_TimerLabel.transform.position;
+			
+			mExplosion.AddLastFrameTriggeredEvent(OnExplosionComplete);
+			
+			mExplosion.SetFrame(0);
+			mExplosion.Play(AnimationController.PlayMode.PLAYMODE_ONCE);
+		}
+	}
+	
+	private void OnExplosionComplete()
+	{
+		if (mExplosion != null)
+		{
+			mExplosion.RemoveLastFrameTriggeredEvent(OnExplosionComplete);
+			
+			mGameGridPool.ReleaseInstance(mExplosion.gameObject);
+			mExplosion = null;
+		}
+
+		AbstractSingleton<GameTimerController>.Instance.GameTimer.RemoveTime(mConfig.timeSubstract * SECOND_TO_MILLISECOND);
+		
+		OnEffectComplete();
+		OnReelUse(mReelNumber);
+	}
+}

@@ -1,0 +1,7 @@
+using FullSerializer;
+
+public class IncentivizedFacebookLoginResponse : AuthenticateResponse
+{
+    [fsProperty("facebookId")] public string FacebookId;
+    [fsProperty("name")] public string Name;
+}

@@ -1,0 +1,8 @@
+public class IncentivizedFriendRewardRequest : AbstractGetRequest
+{
+    public IncentivizedFriendRewardRequest()
+    {
+        mResourceURL = EResourceURL.FBFriendsInvited;
+        mResponseType = typeof(IncentivizedFriendRewardResponse);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EmailPlayer : AbstractPlayer
+{
+    public override string ToString()
+    {
+        return string.Format("[EmailPlayer]");
+    }
+}

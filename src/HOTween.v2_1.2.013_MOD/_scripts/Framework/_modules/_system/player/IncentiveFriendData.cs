@@ -1,0 +1,8 @@
+using FullSerializer;
+
+
+public class IncentiveFriendData
+{
+    [fsProperty("facebookId")]
+    public readonly string facebookId;
+}

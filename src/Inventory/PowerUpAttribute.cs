@@ -1,0 +1,17 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Class, AllowMultiple=false)]
+public class PowerUpAttribute : Attribute
+{
+    public readonly string UniqueIdentifier;
+    public readonly Type ConfigurationType;
+    public readonly Type GameLogicType;
+  
+  
+    public PowerUpAttribute(string aUniqueIdentifier, Type aConfigurationType, Type aGameLogicType)
+    {
+        this.UniqueIdentifier = aUniqueIdentifier;
+        this.ConfigurationType   = aConfigurationType;
+        this.GameLogicType  = aGameLogicType;
+    }
+}

@@ -1,0 +1,6 @@
+public class ConsumePowerUpResponse : AbstractResponse
+{
+    public ConsumePowerUpResponse()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+public class GetUserInventoryRequest : AbstractGetRequest
+{
+    public GetUserInventoryRequest()
+    {
+        mResourceURL = EResourceURL.Inventory;
+        mResponseType = typeof(GetUserInventoryResponse);
+    }
+}

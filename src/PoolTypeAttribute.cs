@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BelmeZa
+{
+	public class PoolTypeAttribute : PropertyAttribute
+	{
+	}
+}

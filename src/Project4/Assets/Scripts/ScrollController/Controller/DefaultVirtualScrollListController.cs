@@ -1,0 +1,6 @@
+namespace BelmeZa
+{
+    public class DefaultVirtualScrollListController : AbstractVirtualScrollListController<VirtualScrollItemMetaData>
+    {
+    }
+}

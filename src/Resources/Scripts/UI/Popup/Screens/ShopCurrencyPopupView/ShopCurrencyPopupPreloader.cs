@@ -1,0 +1,5 @@
+using BelmeZa;
+
+public class ShopCurrencyPopupPreloader : Preloader
+{
+}

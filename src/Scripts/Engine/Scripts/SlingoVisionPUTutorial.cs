@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using BelmeZa;
+using UnityEngine;
+
+public class SlingoVisionPUTutorial : AbstractTutorial, IUpdatable
+{
+    private Rect 				mHoleTarget;
+    
+    private GameObject 			mGameObject;
+    
+    private ShopPowerUpPopupData mPopup;
+    
+    private Camera 				mCamera;
+    
+    private bool				mPopupShown;
+    
+    public SlingoVisionPUTutorial(Rect aTarget)
+    {
+        mHoleTarget = aTarget;
+        mTutorialCanBeQueued = false;
+        mPopupShown = false;
+    }
+
+    public override void Dispose()
+    {
+        MonoSingleton<UpdateManager>.Instance.Unregister(this);
+        mGameObject      = null;
+        mPopup           = null;
+        mCamera          = null;
+        
+        base.Dispose();
+    }
+
+    public override void Init()
+    {
+        MonoSingleton<UpdateManager>.Instance.Register(this);
+        
+        mActionCanBeDone = true;
+    }
+    
+    public void OnUpdate()
+    {
+        if (SlingoPoolManager.Instance.PopupPool.IsLoaded && mPopupShown == false)
+            ShowPopup();
+        
+        if (AbstractSingleton<GameTimerController>.Instance.GameTimer.IsRunning)
+            AbstractSingleton<GameTimerController>.Instance.Pause(true);
+    }
+    
+    private void ShowPopup()
+    {
+        mPopupShown = true;
+        
+        mPopup = new ShopPowerUpPopupData();	
+        mPopup.TutorialMode = true;
+        mPopup.PowerUpType  = EPowerUpType.SlingoVision;
+        mPopup.ShopLocation = EInGameShopLocation.MatchScreen;
+        mPopup.IconPosition = mCamera.WorldToScreenPoint(mGameObject.transform.position);
+        mPopup.PopupClosedCallback = OnPopupClosed;
+        
+        MonoSingleton<PopupManager>.Instance.ShowPopup(mPopup);
+    }
+
+    /*
+    when popup closed we want to manage tutorial result
+    if buy was presses, we have popup result okay
+    if close popup was pressed, we have popup result close
+    */
+    private void OnPopupClosed(EPopupResult aPopupResult)
+    {
+        AbstractSingleton<GameTimerController>.Instance.Resume(true);
+        
+        if (aPopupResult == EPopupResult.Okay)
+            CompleteAction();
+        else
+            CancelAction();
+            
+        CompleteTutorial();
+    }
+
+    public void SetCamera(Camera aCamera)
+    {
+        mCamera = aCamera;
+    }
+
+    public void SetPowerUpGameObject(GameObject aGameObject)
+    {
+        mGameObject = aGameObject;
+    }
+
+    public override ETutorial TutorialType
+    {
+        get
+        {
+            return ETutorial.SlingoVisionPowerUp;
+        }
+    }
+
+    public override Rect BlockerHoleTarget
+    {
+        get
+        {
+            return mHoleTarget;
+        }
+        set
+        {
+            mHoleTarget = value;
+        }
+    }
+
+    /*
+    when this tutorial is going to popup
+    we can choose which gameobjects we do want to disable on touch signal, and have a callback for it
+    here, we can capture touch events on the "mHoleTarget" and call the specific delegate
+    the delegate signature has to be: public void OnActionClick(GameObject target, bool aIsPressed)
+    */
+    public override Dictionary<Rect, UIEventListener.BoolDelegate> GetActionList
+    {
+        get
+        {
+            Dictionary<Rect, UIEventListener.BoolDelegate> list = new Dictionary<Rect, UIEventListener.BoolDelegate>();
+            
+            return list;
+        }
+    }
+
+    public override ETutorialCharacter GetCharacterType
+    {
+        get
+        {
+            return ETutorialCharacter.Cherub;
+        }
+    }
+    
+    public override ETutorialPointer GetPointerType
+    {
+        get
+        {
+            return ETutorialPointer.None;
+        }
+    }
+    
+    public override ETutorialBubble GetBubbleType
+    {
+        get
+        {
+            return ETutorialBubble.None;
+        }
+    }
+
+    public override void SetCharacter(GameObject aCharacter)
+    {
+        aCharacter.SetActive(false);
+    }
+
+    public override void SetTutorialHand(GameObject aHand)
+    {
+    }
+
+    public override void SetTextBubble(TutorialBubble aBubble)
+    {
+        aBubble.gameObject.SetActive(false);
+    }
+}

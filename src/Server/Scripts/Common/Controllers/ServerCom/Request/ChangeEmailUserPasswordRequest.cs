@@ -1,0 +1,14 @@
+using FullSerializer;
+
+public class ChangeEmailUserPasswordRequest : AbstractPostRequest
+{
+    [fsProperty("password")]
+    public string Password;
+
+    public ChangeEmailUserPasswordRequest() : base()
+    {
+        mResourceURL = EResourceURL.AuthSetPassword;
+        mResponseType = typeof(ChangeEmailUserPasswordResponse);
+        mIsAuthenticationRequired = false;
+    }
+}

@@ -1,0 +1,9 @@
+using FullSerializer;
+
+
+public class AuthenticateEmailResponse : AuthenticateResponse
+{
+	public AuthenticateEmailResponse()
+		: base()
+	{ }
+}

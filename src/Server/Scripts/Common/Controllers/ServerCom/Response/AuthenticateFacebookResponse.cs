@@ -1,0 +1,14 @@
+using FullSerializer;
+
+
+public class AuthenticateFacebookResponse : AuthenticateResponse
+{
+    [fsProperty("facebookId")]
+    public string FacebookId;
+
+    [fsProperty("name")]
+    public string Name;
+
+    public AuthenticateFacebookResponse() : base()
+	{ }
+}

@@ -1,0 +1,8 @@
+using FullSerializer;
+
+
+public class CampaignClaimResponse : AbstractResponse
+{
+	public CampaignClaimResponse() : base()
+	{ }
+}

@@ -1,0 +1,8 @@
+using FullSerializer;
+
+
+public class ChangeEmailUserPasswordResponse : AbstractResponse
+{
+	public ChangeEmailUserPasswordResponse() : base()
+	{ }
+}

@@ -1,0 +1,8 @@
+using FullSerializer;
+
+
+public class GetEmailAddressStatusResponse : AbstractResponse
+{
+	public GetEmailAddressStatusResponse() : base()
+	{ }
+}

@@ -1,0 +1,8 @@
+using FullSerializer;
+
+
+public class MergeFacebookAccountResponse : AbstractResponse
+{
+	public MergeFacebookAccountResponse() : base()
+	{ }
+}

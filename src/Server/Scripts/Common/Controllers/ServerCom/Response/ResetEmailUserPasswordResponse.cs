@@ -1,0 +1,8 @@
+using FullSerializer;
+
+
+public class ResetEmailUserPasswordResponse : AbstractResponse
+{
+	public ResetEmailUserPasswordResponse() : base()
+	{ }
+}

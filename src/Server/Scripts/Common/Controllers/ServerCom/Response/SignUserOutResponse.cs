@@ -1,0 +1,8 @@
+using FullSerializer;
+
+
+public class SignUserOutResponse : AbstractResponse
+{
+	public SignUserOutResponse() : base()
+	{ }
+}

@@ -1,0 +1,6 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Class, Inherited = false)]
+public sealed class AllalorManagerLauncher : Attribute
+{
+}

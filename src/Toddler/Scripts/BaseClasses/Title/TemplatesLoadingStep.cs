@@ -1,0 +1,52 @@
+using UnityEngine;
+using SlingoTemplates;
+using UIBehaviour = BelmeZa.UIBehaviour;
+using BelmeZa;
+using AllalorANS;
+using GH.Web;
+
+public class TemplatesLoadingStep : AbstractLoadingStep
+{
+	// Private member
+	private int mTotalCensusItems;
+	private int mLoadedCensusItems;
+
+	// Constructor
+	public TemplatesLoadingStep(ILoadingStepHandler aLoadingStepHandler, int aStepWeight) : base(aLoadingStepHandler, aStepWeight) { }
+	
+	// Public properties and methods
+	public override string TrackingName { get { return "Templates"; } }
+	
+	public override void Execute()
+	{
+		mTotalCensusItems = TemplateModule.Instance.CensusItemsCount;
+		mLoadedCensusItems = 0;
+		TemplateModule.Instance.OnTemplateSingleFileUpdated += OnTemplateSingleFileUpdated;
+		TemplateModule.Instance.OnTemplateFilesUpdated += OnTemplateFilesUpdated;
+
+		TemplateModule.Instance.FetchLatestTemplates();
+	}
+
+	private void OnTemplateSingleFileUpdated()
+	{
+		mLoadedCensusItems++;
+		mProgress = (float) (mLoadedCensusItems) / (float) (mTotalCensusItems);
+		NotifyLoadingStepUpdated();
+	}
+
+	private void OnTemplateFilesUpdated(ETemplateErrorCode aErrorCode)
+	{
+		TemplateModule.Instance.OnTemplateSingleFileUpdated -= OnTemplateSingleFileUpdated;
+		TemplateModule.Instance.OnTemplateFilesUpdated -= OnTemplateFilesUpdated;
+		
+		if (aErrorCode != ETemplateErrorCode.Success)
+		{
+			NotifyLoadingStepCompleted(TitleModel.ETitleErrorCode.TemplateFileFailed);
+		}
+		else
+		{
+			AdModule.Instance.Adjust.TrackEvent(EAdjustEvent.SessionStart);
+			NotifyLoadingStepCompleted(TitleModel.ETitleErrorCode.Success);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public enum ETimeErrorCode : byte
+{
+    Success = 0,
+
+    ServerTimeNotFetched,
+}

@@ -1,0 +1,4 @@
+public interface IFriendSelectionListItemHandler
+{
+    void SelectFriend(AbstractPlayer aPlayer);
+}

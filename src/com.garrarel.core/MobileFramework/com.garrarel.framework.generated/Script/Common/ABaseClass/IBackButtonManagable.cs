@@ -1,0 +1,4 @@
+public interface IBackButtonManagable
+{
+    void ExecuteBackButton();
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace BelmeZa
+{
+    public enum AtlasGenerationState
+    {
+        Normal,
+
+        Outdated,
+
+        Failed,
+
+        MissingContent,
+    }
+}

@@ -1,0 +1,5 @@
+public enum UIUserNotificationActionBehavior
+{
+    UIUserNotificationActionBehaviorDefault,
+    UIUserNotificationActionBehaviorTextInput
+}

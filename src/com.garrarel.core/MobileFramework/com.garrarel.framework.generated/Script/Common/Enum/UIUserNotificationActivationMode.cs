@@ -1,0 +1,5 @@
+public enum UIUserNotificationActivationMode
+{
+    UIUserNotificationActivationModeForeground,
+    UIUserNotificationActivationModeBackground
+}

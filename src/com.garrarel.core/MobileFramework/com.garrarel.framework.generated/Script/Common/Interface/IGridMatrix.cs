@@ -1,0 +1,5 @@
+public interface IGridMatrix : IDestroyable
+{
+    int GetRandomUniqueGridValue(int aColumnIndex);
+    void ReturnValueToMatrix(int aColumnIndex, int aValue);
+}

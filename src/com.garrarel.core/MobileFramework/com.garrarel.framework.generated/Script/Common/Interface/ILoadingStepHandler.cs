@@ -1,0 +1,5 @@
+public interface ILoadingStepHandler
+{
+    void OnLoadingStepProgress(AbstractLoadingStep aLoadingStep);
+    void OnLoadingStepCompleted(AbstractLoadingStep aLoadingStep, TitleModel.ETitleErrorCode aErrorCode);
+}

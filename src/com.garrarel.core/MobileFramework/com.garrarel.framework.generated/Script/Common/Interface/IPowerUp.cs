@@ -1,0 +1,5 @@
+public interface IPowerUp
+{
+    EPowerUpType PowerUpType { get; }
+    int Quantity { get; }
+}

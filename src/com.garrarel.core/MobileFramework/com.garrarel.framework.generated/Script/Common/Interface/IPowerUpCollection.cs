@@ -1,0 +1,5 @@
+public interface IPowerUpCollection
+{
+    bool IsPowerUpRegistered(EPowerUpType aPowerUpType);
+    int GetPowerUpQuantity(EPowerUpType aPowerUpType);
+}

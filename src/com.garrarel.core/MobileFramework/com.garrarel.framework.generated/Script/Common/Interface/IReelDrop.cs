@@ -1,0 +1,4 @@
+public interface IReelDrop : IDestroyable
+{
+    GameData.ReelResult GetRandomReel(int aColumnIndex);
+}

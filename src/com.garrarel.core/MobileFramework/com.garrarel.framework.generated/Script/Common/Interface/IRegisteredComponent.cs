@@ -1,0 +1,7 @@
+using BelmeZa;
+using System;
+
+public interface IRegisteredComponent
+{
+    Type GetRegisteredComponentBaseClassType();
+}

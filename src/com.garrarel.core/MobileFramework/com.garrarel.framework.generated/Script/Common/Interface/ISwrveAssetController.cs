@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+public interface ISwrveAssetController
+{
+    HashSet<string> GetAssetsOnDisk();
+    bool IsAssetInCache(string asset);
+}

@@ -1,0 +1,7 @@
+public interface IUserCurrency
+{
+    ECurrencyType CurrencyType { get; }
+    int Quantity { get; }
+
+    bool IsEnoughFund(int aQuantity);
+}

@@ -1,0 +1,5 @@
+public interface IUserExperience
+{
+    EExperienceType ExperienceType { get; }
+    int Quantity { get; }
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+public struct FlowServerResultData
+{
+    public EChallengeErrorCode Code;
+    public List<InventoryItem> Rewards;
+}

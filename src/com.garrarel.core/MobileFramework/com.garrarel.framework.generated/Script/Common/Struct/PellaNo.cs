@@ -1,0 +1,7 @@
+/// <summary>
+/// global app settings for a specific device.
+/// </summary>
+public struct PellaNoAnalyticsDebugSettings
+{
+    public bool debugMode;
+}

@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+internal struct RingoAnimationBox
+{
+    public GameObject Ringos;
+    public Animator RingoAnimator;
+    public string AnimationName;
+    public int MinimumCoinThreshold;
+}

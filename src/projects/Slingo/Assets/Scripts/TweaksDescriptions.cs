@@ -1,0 +1,11 @@
+namespace com.pellano.mcm
+{
+    public class TweaksDescriptions
+    {
+        private TweaksDescriptions()
+        {}
+
+        public static void Setup()
+        {}
+    }
+}

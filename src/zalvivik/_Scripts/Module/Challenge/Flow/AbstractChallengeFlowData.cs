@@ -1,0 +1,4 @@
+public abstract class AbstractChallengeFlowData
+{
+    protected AbstractChallengeFlowData(){}
+}

@@ -1,0 +1,4 @@
+public class FriendChallengeFlowData : AbstractChallengeFlowData
+{
+    public string SpecificFacebookFriendId = string.Empty;
+}

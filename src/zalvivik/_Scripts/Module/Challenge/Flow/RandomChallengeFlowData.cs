@@ -1,0 +1,4 @@
+public class RandomChallengeFlowData : AbstractChallengeFlowData
+{
+    public long SpecificUserId;
+}
