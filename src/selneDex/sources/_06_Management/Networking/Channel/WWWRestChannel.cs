@@ -194,6 +194,8 @@ public class WWWRestChannel : AbstractChannel
 			mIsAuthenticated = false;
 			NotifyFailedServerRequest(aAbstractRequest, requestFailureCause);
 
+			response = Activator.CreateInstance(aAbstractRequest.AbstractRequest.ResponseType) as T;
+			response.FlagRequestAsFailed(requestFailureCause);
 			aAbstractRequest.InvokeCallback(response);
 			yield break;
 		}
