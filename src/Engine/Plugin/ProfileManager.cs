@@ -7,9 +7,7 @@ using System;
 using System.Collections.Generic;
 using ObreVik;
 using System.IO;
-using Interfaces;
 using BelmeZa;
-using BelmeZa.Serialization;
 
 namespace BelmeZa
 {
