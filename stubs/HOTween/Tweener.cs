@@ -36,13 +36,17 @@ namespace Holoville.HOTween
 			foreach (KeyValuePair<string, object> prop in aParms.m_Props)
 			{
 				PropTween p = new PropTween { m_End = prop.Value };
-				p.m_Property = targetType.GetProperty(prop.Key, BindingFlags.Public | BindingFlags.Instance);
-				if (p.m_Property != null && p.m_Property.CanRead && p.m_Property.CanWrite) p.m_Type = p.m_Property.PropertyType;
-				else
+				// The most derived member of that name (a property may hide one of its base class).
+				for (Type type = targetType; type != null && p.m_Type == null; type = type.BaseType)
 				{
-					p.m_Property = null;
-					p.m_Field = targetType.GetField(prop.Key, BindingFlags.Public | BindingFlags.Instance);
-					if (p.m_Field != null) p.m_Type = p.m_Field.FieldType;
+					p.m_Property = type.GetProperty(prop.Key, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+					if (p.m_Property != null && p.m_Property.CanRead && p.m_Property.CanWrite) p.m_Type = p.m_Property.PropertyType;
+					else
+					{
+						p.m_Property = null;
+						p.m_Field = type.GetField(prop.Key, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+						if (p.m_Field != null) p.m_Type = p.m_Field.FieldType;
+					}
 				}
 				if (p.m_Type == null)
 				{
