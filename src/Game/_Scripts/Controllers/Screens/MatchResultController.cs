@@ -4,7 +4,6 @@ using com.garrarel.snowstorm.model;
 using com.garrarel.snowstorm.template;
 using allalor.common.patterns;
 using BelmeZa;
-using Swrve;
 using UnityEngine;
 using EScreens = com.garrarel.slingo.model.config.EScreens;
 
