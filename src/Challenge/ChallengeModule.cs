@@ -249,7 +249,7 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 			}
 		}
 		
-		BelmeZa.CompleteChallengeRequest request = new BelmeZa.CompleteChallengeRequest();
+		CompleteChallengeRequest request = new CompleteChallengeRequest();
 		request.ChallengeId = aChallengeId;
 		request.ReceiverScore = aUserScore;
 		
@@ -464,7 +464,6 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 			
 			BelmeZa.MonoSingleton<InventoryModule>.Instance.AddInventoryItems(ringosInventory, EGHBIString.SourceChallenge);
 			break;
-		case EResponseStatusCode.ServerError:
 		default:
 			RaiseChallengeResultsFetched(EChallengeErrorCode.ChallengeRequestFailed, aServerResponse.GainedXP, aServerResponse.RingosWon);
 			break;
@@ -798,7 +797,7 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 			RaiseChallengeCanceled(EChallengeErrorCode.Success);
 			break;
 		default:
-			RaiseChallengeCanceled(EChallengeErrorCode.ChallengeCanceledFailed);
+			RaiseChallengeCanceled(EChallengeErrorCode.ChallengeNotCanceled);
 			break;
 		}
 	}

@@ -1,6 +1,6 @@
 using System;
 
-[AttributeUsage(AttributeTargets.Class, AllowMultiple=false)]
+[AttributeUsage(AttributeTargets.Field, AllowMultiple=false)]
 public class PowerUpAttribute : Attribute
 {
     public readonly string UniqueIdentifier;

@@ -85,7 +85,7 @@ public class MatchSettingsController : BaseController
         base.OnAwake();
         EMatchSettingsScreenState lCurrentMatchSettingsScreenState =
            MonoSingleton<ProfileModule>.Instance.UserProfile.MatchesSent == 0 ?
-           EMatchSettingsScreenState.TutorialSettings : EMatchSettingsScreenState.NormalSettings;
+           EMatchSettingsScreenState.FIRST_PLAY : EMatchSettingsScreenState.DEFAULT;
 
         TypedView.SetScreenState(lCurrentMatchSettingsScreenState);
     }
@@ -111,7 +111,7 @@ public class MatchSettingsController : BaseController
         else
         {
             EScreens.Game lNextScreen = SlingoScreenManager.Instance.BackButtonNextContext;
-            SlingoScreenManager.Instance.ChangeScreen(lNextScreen, EScreens.Game.MenuScreen);
+            SlingoScreenManager.Instance.ChangeScreen(lNextScreen, EScreens.Game.MainMenuScreen);
         }
     }
 
@@ -203,7 +203,7 @@ public class MatchSettingsController : BaseController
             }
             else
             {
-                MonoSingleton<PopupManager>.Instance.DisplayGenericError(null);
+                MonoSingleton<PopupManager>.Instance.DisplayGenericError();
                 UpdateTemplates();
                 MonoSingleton<InventoryModule>.Instance.FetchUserInventory();
             }
@@ -233,7 +233,7 @@ public class MatchSettingsController : BaseController
         }
         else
         {
-            MonoSingleton<PopupManager>.Instance.DisplayGenericError(null);
+            MonoSingleton<PopupManager>.Instance.DisplayGenericError();
         }
     }
 

@@ -8,7 +8,7 @@ using AllalorSerialization;
 using ObreVik;
 using UnityEngine;
 
-using Debug = ObreVik.Debug;
+using Debug = BelmeZa.Debug;
 using Object = UnityEngine.Object;
 
 namespace BelmeZa

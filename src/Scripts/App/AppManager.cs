@@ -275,7 +275,7 @@ public class AppManager : MonoSingleton<AppManager>
 		AuthenticationModule.Instance.OnFacebookMergeComplete -= OnFacebookMergeComplete;
 		
 		// Success
-		if(aErrorCode == EAuthenticationErrorCode.None)
+		if(aErrorCode == EAuthenticationErrorCode.Success)
 		{
 			SwitchActiveAccount();
 			

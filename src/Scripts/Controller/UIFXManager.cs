@@ -44,7 +44,7 @@ public class UIFXManager : MonoSingleton<UIFXManager>
     {
         if (Input.GetMouseButtonDown(0) && mIsPoolLoadingComplete)
         {
-            PlayUIFX(EUIFX.Boost_Magic_Colour_2, Input.mousePosition);
+            PlayUIFX(EUIFX.DefaultTouch, Input.mousePosition);
         }
     }
 

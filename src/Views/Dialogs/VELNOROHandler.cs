@@ -67,10 +67,10 @@ public class VELNOROHandler : UnityBehaviour {
 	public VELNOROHandler(){
 		mIsEnabled = true;
 		mLocationMap = new Dictionary<EScreens.Game, string>{
-			{ EScreens.Game.MainMenu, 			EGHBIString.LocationMainMenu 		},
+			{ EScreens.Game.MainMenuScreen, 			EGHBIString.LocationMainMenu 		},
 			{ EScreens.Game.MatchScreen, 		EGHBIString.LocationMatchScreen 	},
-			{ EScreens.Game.MatchSettings, 		EGHBIString.LocationMatchSettingsScreen 		},
-			{ EScreens.Game.MatchResultsScreen, EGHBIString.LocationResultsScreen 	},
+			{ EScreens.Game.MatchSettingsScreen, 		EGHBIString.LocationMatchSettingsScreen 		},
+			{ EScreens.Game.MatchResultScreen, EGHBIString.LocationResultsScreen 	},
 		};
 	}
 
@@ -191,7 +191,7 @@ public class VELNOROHandler : UnityBehaviour {
 #region Account Events
 
 	private void OnConnectionComplete( EConnectionErrorCode aErrorCode ){
-		if(aErrorCode == EConnectionErrorCode.None){
+		if(aErrorCode == EConnectionErrorCode.Success){
 			mIsLoggedIn					= true;
 
 			// ADD ACCOUNT CONTENT

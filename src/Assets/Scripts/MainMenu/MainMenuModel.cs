@@ -127,7 +127,7 @@ public class MainMenuModel : BaseModel
     {
         ChallengeModule.Instance.OnUserChallengesFetched -= OnUserChallengesFetched;
 
-        if (aErrorCode == EChallengeErrorCode.None)
+        if (aErrorCode == EChallengeErrorCode.Success)
         {
             ParseChallengeEntryList();
             OnAllActionsCompleted(true);
@@ -201,13 +201,13 @@ public class MainMenuModel : BaseModel
     void OnDailyRewardClaimed (EProfileErrorCode aResponse, List<InventoryItem> serverRewards)
     {
         ProfileModule.Instance.OnDailyRewardClaimed -= OnDailyRewardClaimed;
-		if (aResponse == EProfileErrorCode.None)
+		if (aResponse == EProfileErrorCode.Success)
 		{
 			// No result popup is shown on success
 		}
 		else
 		{
-            PopupManager.Instance.DisplayGenericError(null);
+            PopupManager.Instance.DisplayGenericError();
 		}
         OnDailyRewardResult(aResponse);
     }
@@ -357,7 +357,7 @@ public class MainMenuModel : BaseModel
     {
         ChallengeModule.Instance.OnChallengeCanceled -= OnChallengeCanceled;
 
-        if( aErrorCode == EChallengeErrorCode.None)
+        if( aErrorCode == EChallengeErrorCode.Success)
         {
             LocalSaveManager.Instance.ChallengeData.ClearChallengeToCancel();
             LocalSaveManager.Instance.ChallengeData.Save();
@@ -384,7 +384,7 @@ public class MainMenuModel : BaseModel
     {
         ChallengeModule.Instance.OnChallengeForfeited -= OnChallengeForfeited;
 
-        if (aErrorCode == EChallengeErrorCode.None)
+        if (aErrorCode == EChallengeErrorCode.Success)
         {
             LocalSaveManager.Instance.ChallengeData.ClearChallengeToCancel();
             LocalSaveManager.Instance.ChallengeData.Save();
@@ -428,7 +428,7 @@ public class MainMenuModel : BaseModel
     {
         ChallengeModule.Instance.OnChallengeSent -= OnChallengeSent;
 
-        if (aErrorCode == EChallengeErrorCode.None)
+        if (aErrorCode == EChallengeErrorCode.Success)
         {
             LocalSaveManager.Instance.ChallengeData.ClearUnsentChallenge();
             LocalSaveManager.Instance.ChallengeData.Save();
@@ -452,7 +452,7 @@ public class MainMenuModel : BaseModel
     {
         ChallengeModule.Instance.OnChallengeComplete -= OnChallengeComplete;
 
-        if (aErrorCode == EChallengeErrorCode.None)
+        if (aErrorCode == EChallengeErrorCode.Success)
         {
             LocalChallengeData localChallengeData = LocalSaveManager.Instance.ChallengeData;
  
@@ -509,7 +509,7 @@ public class MainMenuModel : BaseModel
     {
 		ProfileModule.Instance.OnUserProfileFetched -= OnUserProfileFetched;
 
-        if (aErrorCode == EProfileErrorCode.None)
+        if (aErrorCode == EProfileErrorCode.Success)
         {
             CompletePendingAction();
         }
@@ -530,7 +530,7 @@ public class MainMenuModel : BaseModel
     {
         LeaderboardModule.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsRefreshed;
 
-        if (aErrorCode == ELeaderboardErrorCode.None)
+        if (aErrorCode == ELeaderboardErrorCode.Success)
         {
             LeaderboardModule leaderboardModule = LeaderboardModule.Instance;
             mFriendLeaderboard = leaderboardModule.FriendsLeaderboard;

@@ -100,7 +100,7 @@ public class LeaderboardModule : AbstractModule<LeaderboardModule>
 
         switch( aServerResponse.StatusCode )
         {
-            case EResponseStatusCode.OK:
+            case EResponseStatusCode.Success:
                 mTimeGate.Unlock();
 
                 mWeeklyLeaderboard = new WeeklyLeaderboard( aServerResponse );
@@ -123,7 +123,7 @@ public class LeaderboardModule : AbstractModule<LeaderboardModule>
 
         switch( aServerResponse.StatusCode )
         {
-            case EResponseStatusCode.OK:
+            case EResponseStatusCode.Success:
                 mFriendsLeaderboard = new FriendsLeaderboard( aServerResponse );
                 IncreaseReceivedLeaderboards( ELeaderboardErrorCode.Success );
 

@@ -104,7 +104,7 @@ public class PopupManager : MonoSingleton<PopupManager>
 			var controller = screen.GetComponent<BasePopupController>();
 			if (controller != null)
 			{
-				controller.ClosePopup(EPopupResult.Canceled);
+				controller.ClosePopup(EPopupResult.Cancel);
 			}
 
 			return true;

@@ -46,7 +46,7 @@ public class BasePopupController : BaseController, IBackButtonManagable
 
 	public void ClosePopup()
 	{
-		ClosePopup(EPopupResult.Confirmed);
+		ClosePopup(EPopupResult.Okay);
 	}
 
 	public virtual void ClosePopup(EPopupResult aPopupResult)

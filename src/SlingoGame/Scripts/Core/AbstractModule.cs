@@ -37,7 +37,7 @@ public abstract class AbstractModule<T> : MonoSingleton<T> where T : AbstractMod
 
 	private void OnTemplateFilesUpdated(ETemplateErrorCode aErrorCode)
 	{
-		if (aErrorCode == ETemplateErrorCode.Ok)
+		if (aErrorCode == ETemplateErrorCode.Success)
 		{
 			this.HandleTemplateFilesUpdated();
 		}

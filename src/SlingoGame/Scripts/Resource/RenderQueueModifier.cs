@@ -28,7 +28,7 @@ public class RenderQueueModifier : MonoBehaviour
 			return;
 		}
 		int renderQueue = this.m_relativeWidget.drawCall.renderQueue;
-		renderQueue += ((this.m_renderModifierType == RenderQueueModifierID.MODIFIER_POSITIVE) ? 1 : -1);
+		renderQueue += ((this.m_renderModifierType == RenderQueueModifierID.FRONT) ? 1 : -1);
 		if (this._lastQueue != renderQueue)
 		{
 			this._lastQueue = renderQueue;

@@ -159,7 +159,7 @@ public class OpponentProfileIcon : ProfileIcon
 
 	private void OnPlayerFollowed(EFriendErrorCode aFriendResponse)
 	{
-		if (aFriendResponse == EFriendErrorCode.Ok)
+		if (aFriendResponse == EFriendErrorCode.Success)
 		{
 			if (this.mPlayer != null && this.mPlayer is FacebookPlayer)
 			{
@@ -176,7 +176,7 @@ public class OpponentProfileIcon : ProfileIcon
 
 	private void OnPlayerUnfollowed(EFriendErrorCode aFriendResponse)
 	{
-		if (aFriendResponse == EFriendErrorCode.Ok)
+		if (aFriendResponse == EFriendErrorCode.Success)
 		{
 			if (this.mPlayer != null && this.mPlayer is FacebookPlayer)
 			{

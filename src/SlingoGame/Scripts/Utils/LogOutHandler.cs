@@ -59,7 +59,7 @@ public class LogOutHandler : IDestroyable
 	{
 		MonoSingleton<AuthenticationModule>.Instance.OnUserSignedOut -= new Action<EAuthenticationErrorCode>(this.OnUserSignedOut);
 		MonoSingleton<WaiterManager>.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
-		if (aErrorCode == EAuthenticationErrorCode.Ok)
+		if (aErrorCode == EAuthenticationErrorCode.Success)
 		{
 			this.CompleteUserLogout();
 		}
@@ -67,7 +67,7 @@ public class LogOutHandler : IDestroyable
 		{
 			MonoSingleton<LocalSaveManager>.Instance.LoginData.Clear();
 			MonoSingleton<LocalSaveManager>.Instance.LoginData.Save();
-			MonoSingleton<PopupManager>.Instance.ShowPopup(EScreens.Popup.ChangePasswordPopup, new Action<EPopupResult>(this.OnChangePasswordPopupClosed));
+			MonoSingleton<PopupManager>.Instance.ShowPopup(EScreens.Popup.ChangePasswordPopupScreen, new Action<EPopupResult>(this.OnChangePasswordPopupClosed));
 		}
 		else
 		{

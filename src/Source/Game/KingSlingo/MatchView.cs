@@ -151,7 +151,7 @@ public class MatchView : BaseGameView, IUpdatable
     {
         get
         {
-            return controller as MatchController;
+            return mController as MatchController;
         }
     }
     

@@ -72,7 +72,7 @@ public static class MatchLauncher
         {
             MatchLauncher.NewMatch();
         }
-        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.GAME, EScreens.Game.GAME_INGAME);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchScreen, EScreens.Game.MatchScreen);
     }
 
     public static void EndMatch()

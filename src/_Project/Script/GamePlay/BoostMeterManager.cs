@@ -203,7 +203,7 @@ public class BoostMeter : UnityBehaviour
         if(animRDAttribute != null)
         {
 
-            RData multiSpriteRessource = ElreviaPoolManager.Instance.GetRData(animRDAttribute.AnimationPath, animRDAttribute.AnimationName, typeof(TextAsset));
+            RData multiSpriteRessource = SlingoPoolManager.Instance.GetRData(animRDAttribute.AnimationPath, animRDAttribute.AnimationName, typeof(TextAsset));
             return multiSpriteRessource;
         }
 

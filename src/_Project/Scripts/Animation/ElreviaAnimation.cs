@@ -30,19 +30,19 @@ public class ElreviaAnimation : AbstractAnimation {
 	private void PlayOverlayElrevia (){
 		switch(mElreviaCount){
 		case 1:
-			MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.ElreviaSingle);
+			MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.SlingoSingle);
 			break;
 			
 		case 2:
-			MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.ElreviaDouble);
+			MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.SlingoDouble);
 			break;
 			
 		case 3:
-			MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.ElreviaTriple);
+			MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.SlingoTriple);
 			break;
 			
 		case 4:
-			MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.ElreviaQuad);
+			MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.SlingoQuad);
 			break;
 		}
 	}
@@ -57,7 +57,7 @@ public class ElreviaAnimation : AbstractAnimation {
 			if(animationStep == null || animationStep.Count == 0) break;
 			
 			for(int j =0, endJ = animationStep.Count; j < endJ; j++){
-				mVisualGrid[animationStep[j].column, animationStep[j].line].GotoElrevia();
+				mVisualGrid[animationStep[j].column, animationStep[j].line].GotoSlingo();
 			}
 			yield return new WaitForSeconds(stepTime);
 		}
@@ -77,7 +77,7 @@ public class ElreviaAnimation : AbstractAnimation {
 	}
 
 	private void OnGridAnimationComplete (bool aSuccess){
-		AbstractSingleton<GameScoreController>.Instance.ProcessScoreAction(EScoreAction.Elrevia, mElreviaCount);
+		AbstractSingleton<GameScoreController>.Instance.ProcessScoreAction(EScoreAction.Slingo, mElreviaCount);
 		ProcessNextStep(aSuccess);
 	}
 

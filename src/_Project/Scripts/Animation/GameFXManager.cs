@@ -94,8 +94,8 @@ public class GameFXManager: UnityBehaviour
         string path = uiAttribute.Path + "/" + MonoSingleton<NGUIRetinaManager>.Instance.CurrentDefUsed;
         string name = uiAttribute.Name;
 
-        RData fxRData = ElreviaPoolManager.Instance.GetRData(path, name, typeof(GameObject));
-        GameObject fxInstance = ElreviaPoolManager.Instance.FXPool.GetInstance(fxRData);
+        RData fxRData = SlingoPoolManager.Instance.GetRData(path, name, typeof(GameObject));
+        GameObject fxInstance = SlingoPoolManager.Instance.FXPool.GetInstance(fxRData);
 
         Vector3 origScale = fxInstance.transform.localScale;
 
@@ -142,7 +142,7 @@ public class GameFXManager: UnityBehaviour
         }
 
         aFX.RootObject.transform.localScale = aFX.OriginalScale;
-        ElreviaPoolManager.Instance.FXPool.ReleaseInstance(aFX.RootObject);
+        SlingoPoolManager.Instance.FXPool.ReleaseInstance(aFX.RootObject);
     }
 
     class GameFxSystem : IDestroyable{

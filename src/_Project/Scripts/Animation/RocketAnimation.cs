@@ -23,7 +23,7 @@ public class RocketAnimation: AbstractAnimation {
 		mPendingRocketAnimation = aPendingRocketAnimation;
 		mRocketList = new List<RocketObject>();
 		mExplosionList = new List<GameObject>();
-		mGameGridPool = ElreviaPoolManager.Instance.GetPoolGroup("GameGrid");
+		mGameGridPool = SlingoPoolManager.Instance.GetPoolGroup("GameGrid");
 	}
 
 	public GridController GridController{
@@ -76,7 +76,7 @@ public class RocketAnimation: AbstractAnimation {
 
 		if(mCachedRData == null)
 		{
-			mCachedRData = ElreviaPoolManager.Instance.GetRData("Prefabs/Game/Animation", "RocketAnimation", typeof(GameObject));
+			mCachedRData = SlingoPoolManager.Instance.GetRData("Prefabs/Game/Animation", "RocketAnimation", typeof(GameObject));
 		}
 		
 		Camera mainCam = mGridController.TypedView.m_FXCamera;
@@ -137,7 +137,7 @@ public class RocketAnimation: AbstractAnimation {
 		
 		if(mCachedExplosionRData == null)
 		{
-			mCachedExplosionRData = ElreviaPoolManager.Instance.GetRData("Prefabs/Game/Animation", "RocketExplosion", typeof(GameObject));
+			mCachedExplosionRData = SlingoPoolManager.Instance.GetRData("Prefabs/Game/Animation", "RocketExplosion", typeof(GameObject));
 		}
 		
 		RData rData = mCachedExplosionRData;

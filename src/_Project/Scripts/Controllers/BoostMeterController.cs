@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using com.garrarel.elrevia.templates;
+using com.garrarel.slingo.templates;
 using com.garrarel.snowstorm.template;
 using BelmeZa;
 using ObreVik;

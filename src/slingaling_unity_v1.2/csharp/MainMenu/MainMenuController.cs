@@ -346,7 +346,7 @@ public class MainMenuController : BaseController {
         if (aTemplateUpdater.IsUpdateSuccessful) {
             switch (mPostTemplateUpdateAction) {
                 case EPostTemplateUpdateAction.NewGame: {
-                        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.NewGameScreen, EScreens.Game.MainMenuScreen);
+                        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen, EScreens.Game.MainMenuScreen);
                         break;
                     }
                 case EPostTemplateUpdateAction.LaunchChallenge: {
@@ -462,7 +462,7 @@ public class MainMenuController : BaseController {
         ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady -= OnChallengeReadyToClaim;
 
         if (aErrorCode == EChallengeErrorCode.Success) {
-            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ScoreScreen);
+            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchResultScreen);
         } else {
             MonoSingleton<PopupManager>.Instance.DisplayGenericError();
         }

@@ -190,7 +190,7 @@ using allalor.common.patterns;
 				{
 					MonoSingleton<AdModule>.Instance.PellaNoBI.LogSpentRingos(EGHBIString.CurrencySpentRespin, EGHBIString.CurrencyRingos, RespinCost, EGHBIString.LocationMatchSettingsScreen, EGHBIString.CurrencySpentRespin);					
 
-					MonoSingleton<InventoryModule>.Instance.ReduceCurrency(ECurrencyType.Coin, RespinCost);
+					MonoSingleton<InventoryModule>.Instance.ReduceCurrency(ECurrencyType.Coins, RespinCost);
 				}
 
                 _isSpinButtonEnabled = false;
@@ -309,7 +309,7 @@ using allalor.common.patterns;
             {
 				MonoSingleton<AdModule>.Instance.PellaNoBI.LogSpentRingos(EGHBIString.SourceChallenge, EGHBIString.CurrencyRingos, ChallengeCost, EGHBIString.LocationMainMenu, EGHBIString.SourceChallenge);
 
-				MonoSingleton<InventoryModule>.Instance.ReduceCurrency(ECurrencyType.Coin, ChallengeCost);
+				MonoSingleton<InventoryModule>.Instance.ReduceCurrency(ECurrencyType.Coins, ChallengeCost);
 
 				RaiseChallengePurchased(aErrorCode);
 			}
@@ -504,7 +504,7 @@ using allalor.common.patterns;
             {
                 switch (serverResponse.StatusCode)
                 {
-                    case EResponseStatusCode.Ok:
+                    case EResponseStatusCode.Success:
                         _gridResultSectionList.Clear();
                         _gridResultItemList.Clear();
 

@@ -90,17 +90,17 @@ public class LeaderboardRewardPopupView : PopupSlideView
 
         m_WinnerScore.text = LocalizationUtil.Format(data.winnerScore);
 
-        int xp = BelmeZa.InventoryModule.Instance.UserExperience.Quantity;
-        int level = BelmeZa.InventoryModule.Instance.GetLevelFromExperience(xp);
+        int xp = InventoryModule.Instance.UserExperience.Quantity;
+        int level = InventoryModule.Instance.GetLevelFromExperience(xp);
 
-        if (BelmeZa.FacebookModule.Instance.IsLoggedAsFacebookUser)
+        if (FacebookModule.Instance.IsLoggedAsFacebookUser)
         {
-            FacebookPlayer player = BelmeZa.FacebookModule.Instance.User;
+            FacebookPlayer player = FacebookModule.Instance.User;
             m_PlayerProfile.SetData(player, level, false);
         }
         else
         {
-            m_PlayerProfile.SetData(BelmeZa.AuthenticationModule.Instance.UserDatabaseId, level, BelmeZa.ProfileModule.Instance.UserName, xp, false);
+            m_PlayerProfile.SetData(AuthenticationModule.Instance.UserDatabaseId, level, ProfileModule.Instance.UserName, xp, false);
         }
             
         m_UserName.text = data.userName;

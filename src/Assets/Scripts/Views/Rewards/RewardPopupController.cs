@@ -9,9 +9,9 @@ public class RewardPopupController : PopupSlideController
         RewardPopupView view = mPopupView as RewardPopupView;
         view.DisplayCongratulationAnim();
         
-        if( BelmeZa.FtueModule.Instance.IsTutorialEnabled && !BelmeZa.FtueModule.Instance.IsTutorialCompleted(ETutorial.LevelUp) )
+        if( FtueModule.Instance.IsTutorialEnabled && !FtueModule.Instance.IsTutorialCompleted(ETutorial.LevelUp) )
         {
-            BelmeZa.FtueModule.Instance.InitTutorialFromScreen(ETutorial.LevelUp, new Vector3(0, 0, 0), 0, 0, m_ScreenCameras[0]);
+            FtueModule.Instance.InitTutorialFromScreen(ETutorial.LevelUp, new Vector3(0, 0, 0), 0, 0, m_ScreenCameras[0]);
         }
     }
 
@@ -28,7 +28,7 @@ public class RewardPopupController : PopupSlideController
 
     public void OnMainMenuLoadingCompleted()
     {
-        BelmeZa.LoadingManager.Instance.OnPreloadComplete -= OnMainMenuLoadingCompleted;
+        LoadingManager.Instance.OnPreloadComplete -= OnMainMenuLoadingCompleted;
         ClosePopup();
     }
 }

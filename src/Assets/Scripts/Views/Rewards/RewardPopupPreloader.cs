@@ -7,11 +7,11 @@ public class RewardPopupPreloader : Preloader
 {
     protected override IEnumerator PreloadCoroutine()
     {
-		RData rdata = ElreviaPoolManager.Instance.GetRData ("Prefabs/Common/Rewards", "CoinsReward", typeof(GameObject));
-		ElreviaPoolManager.Instance.PopupPool.AddPool (rdata, 1, EPoolType.DefaultPool.PoolOption);
+		RData rdata = SlingoPoolManager.Instance.GetRData ("Prefabs/Common/Rewards", "CoinsReward", typeof(GameObject));
+		SlingoPoolManager.Instance.PopupPool.AddPool (rdata, 1, EPoolType.DefaultPool.PoolOption);
 
-		rdata = ElreviaPoolManager.Instance.GetRData ("Prefabs/Common/Rewards", "ExperienceReward", typeof(GameObject));
-		ElreviaPoolManager.Instance.PopupPool.AddPool (rdata, 1, EPoolType.DefaultPool.PoolOption);
+		rdata = SlingoPoolManager.Instance.GetRData ("Prefabs/Common/Rewards", "ExperienceReward", typeof(GameObject));
+		SlingoPoolManager.Instance.PopupPool.AddPool (rdata, 1, EPoolType.DefaultPool.PoolOption);
 
         // Add powerups prefabs into pool
         List<RData> listRData = ScriptableConfiguration<PowerUpGameConfiguration>.Instance.GetRDataPreloadingList();
@@ -19,13 +19,13 @@ public class RewardPopupPreloader : Preloader
         for(int i = 0; i < count; i++)
         {
 			rdata = listRData[i];
-            ElreviaPoolManager.Instance.PopupPool.AddPool(rdata, 1, EPoolType.DefaultPool.PoolOption);
+            SlingoPoolManager.Instance.PopupPool.AddPool(rdata, 1, EPoolType.DefaultPool.PoolOption);
 
             mLoadedRDataList.Add(rdata);
         }
 
         // Load all pools
-        ElreviaPoolManager.Instance.PopupPool.Load(OnPoolLoaded);
+        SlingoPoolManager.Instance.PopupPool.Load(OnPoolLoaded);
 
         yield break;
     }
@@ -40,11 +40,11 @@ public class RewardPopupPreloader : Preloader
 
     protected override IEnumerator UnloadCoroutine()
     {
-		RData rdata = ElreviaPoolManager.Instance.GetRData ("Prefabs/Common/Rewards", "CoinsReward", typeof(GameObject));
-		ElreviaPoolManager.Instance.PopupPool.RemovePool (rdata);
+		RData rdata = SlingoPoolManager.Instance.GetRData ("Prefabs/Common/Rewards", "CoinsReward", typeof(GameObject));
+		SlingoPoolManager.Instance.PopupPool.RemovePool (rdata);
 
-		rdata = ElreviaPoolManager.Instance.GetRData ("Prefabs/Common/Rewards", "ExperienceReward", typeof(GameObject));
-		ElreviaPoolManager.Instance.PopupPool.RemovePool (rdata);
+		rdata = SlingoPoolManager.Instance.GetRData ("Prefabs/Common/Rewards", "ExperienceReward", typeof(GameObject));
+		SlingoPoolManager.Instance.PopupPool.RemovePool (rdata);
         
         yield break;
     }
@@ -54,7 +54,7 @@ public class RewardPopupPreloader : Preloader
         int count = mLoadedRDataList.Count;
         for(int i = 0; i < count; i++)
         {
-            ElreviaPoolManager.Instance.PopupPool.RemovePool(mLoadedRDataList[i]);
+            SlingoPoolManager.Instance.PopupPool.RemovePool(mLoadedRDataList[i]);
         }
         mLoadedRDataList.Clear();
     }

@@ -34,7 +34,7 @@ public class PowerUpGameConfiguration : ScriptableConfiguration<PowerUpGameConfi
 
             AbstractPowerUpData data = Activator.CreateInstance(powerUpAttribute.ConfigurationType) as AbstractPowerUpData;
             // Fetch data from configuration template IF POSSIBLE
-            if (aErrorCode == ETemplateErrorCode.eSuccess)
+            if (aErrorCode == ETemplateErrorCode.Success)
             {
                 data.FromConfiguration();
             }

@@ -58,7 +58,7 @@ public class MatchSendController : BaseController
 
     public void OnBackButtonClicked()
     {
-        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ResultScreen);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchResultScreen);
     }
 
     public void OnNextButtonClicked(GameObject aGameObject)

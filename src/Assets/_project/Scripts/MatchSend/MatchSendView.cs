@@ -50,7 +50,7 @@ public class MatchSendView : BaseGameView
     {
         get
         {
-            return ((MatchSendController)ri);
+            return ((MatchSendController)mController);
         }
     }
 

@@ -32,29 +32,29 @@ public class MatchSettingsReelsSharedData : IDestroyable
     private void FillModifiersLists ()
     {
         mGameplayModifierList = new List<EMatchModifierType>();
-        mGameplayModifierList.Add(EMatchModifierType.perk_1x_multiplier);
-        mGameplayModifierList.Add(EMatchModifierType.perk_3x_cells);
-        mGameplayModifierList.Add(EMatchModifierType.perk_5x_cells);
-        mGameplayModifierList.Add(EMatchModifierType.perk_blast_cells);
-        mGameplayModifierList.Add(EMatchModifierType.perk_instant_bingo);
+        mGameplayModifierList.Add(EMatchModifierType.GameplayNone);
+        mGameplayModifierList.Add(EMatchModifierType.GameplayReelRespin);
+        mGameplayModifierList.Add(EMatchModifierType.GameplayBlockerPenalty);
+        mGameplayModifierList.Add(EMatchModifierType.GameplayPatternBlocker);
+        mGameplayModifierList.Add(EMatchModifierType.GameplayVoidCell);
         
         mBonusModifierList = new List<EMatchModifierType>();
-        mBonusModifierList.Add(EMatchModifierType.joker_diversify);
-        mBonusModifierList.Add(EMatchModifierType.joker_superdiversify);
-        mBonusModifierList.Add(EMatchModifierType.bonus_raining_cents);
-        mBonusModifierList.Add(EMatchModifierType.bonus_double_cells);
-        mBonusModifierList.Add(EMatchModifierType.bonus_boost_meter);
-        mBonusModifierList.Add(EMatchModifierType.bonus_difficult_challenge);
-        mBonusModifierList.Add(EMatchModifierType.bonus_easy_challenge);
+        mBonusModifierList.Add(EMatchModifierType.BonusJoker);
+        mBonusModifierList.Add(EMatchModifierType.BonusSuperJoker);
+        mBonusModifierList.Add(EMatchModifierType.BonusPoint);
+        mBonusModifierList.Add(EMatchModifierType.BonusBomb);
+        mBonusModifierList.Add(EMatchModifierType.BonusTime);
+        mBonusModifierList.Add(EMatchModifierType.BonusTimeAdd);
+        mBonusModifierList.Add(EMatchModifierType.BonusTimePause);
         
         mNegativeModifierList = new List<EMatchModifierType>();
-        mNegativeModifierList.Add(EMatchModifierType.devilkin);
-        mNegativeModifierList.Add(EMatchModifierType.bomb);
-        mNegativeModifierList.Add(EMatchModifierType.cleaning_arrow);
-        mNegativeModifierList.Add(EMatchModifierType.time_reduction);
-        mNegativeModifierList.Add(EMatchModifierType.timebomb_1);
-        mNegativeModifierList.Add(EMatchModifierType.timebomb_2);
-        mNegativeModifierList.Add(EMatchModifierType.timebomb_3);
+        mNegativeModifierList.Add(EMatchModifierType.PenaltyReelBlocker);
+        mNegativeModifierList.Add(EMatchModifierType.PenaltyBomb);
+        mNegativeModifierList.Add(EMatchModifierType.PenaltyJoker);
+        mNegativeModifierList.Add(EMatchModifierType.PenaltyTimeSubtract);
+        mNegativeModifierList.Add(EMatchModifierType.PenaltyTime);
+        mNegativeModifierList.Add(EMatchModifierType.PenaltyPoint);
+        mNegativeModifierList.Add(EMatchModifierType.PenaltySuperJoker);
     }
     
     public List<EMatchModifierType> GameplayModifierList {

@@ -47,7 +47,8 @@ public class EScreens
 		AboutPopupScreen,
 		WeeklyBlastRewardPopupScreenNew,
 		WeeklyStatsPopup,
-		BlockerPopupScreen
+		BlockerPopupScreen,
+		POPUP_CHANGE_PROFILE_PICTURE
 	}
 
 	public enum Scene : byte

@@ -36,7 +36,7 @@ public class LobbyController : BaseController
 	{
 		base.OnAwake();
 
-		ELobbyScreenState aState = MonoSingleton<ProfileModule>.Instance.UserProfile.MatchesSent == 0 ? ELobbyScreenState.Tutorial : ELobbyScreenState.Default;
+		ELobbyScreenState aState = MonoSingleton<ProfileModule>.Instance.UserProfile.MatchesSent == 0 ? ELobbyScreenState.FIRST_PLAY : ELobbyScreenState.DEFAULT;
 		(mView as LobbyView).SetScreenState(aState);
         
         //all logins and inviter buttons must be aware of the availability of the potential fb rewards
@@ -183,7 +183,7 @@ public class LobbyController : BaseController
 				//don't do anything is this case
 				break;
 			default:
-				MonoSingleton<PopupManager>.Instance.DisplayGenericError(null);
+				MonoSingleton<PopupManager>.Instance.DisplayGenericError();
 				break;
 		}
 	}

@@ -13,8 +13,8 @@ public class GameStatsController : AbstractSingleton<GameStatsController>
         [GameStat("doubleSlingos")] ELREVIA_DOUBLE,
         [GameStat("tripleSlingos")] ELREVIA_TRIPLE,
         [GameStat("quadSlingos")] ELREVIA_QUAD,
-        [GameStat("pupElreviaVisionUsed")] POWERUP_SLINGOVISION,
-        [GameStat("pupInstaElreviaUsed")] POWERUP_INSTASLINGO,
+        [GameStat("pupSlingoVisionUsed")] POWERUP_SLINGOVISION,
+        [GameStat("pupInstaSlingoUsed")] POWERUP_INSTASLINGO,
         [GameStat("pupPointMultiplierUsed")] POWERUP_POINTMULTIPLIER,
         [GameStat("pupBlastTilesUsed")] POWERUP_BLASTTILE
     } ;

@@ -18,11 +18,11 @@ public class TimeAddTile : AbstractTile
 	public TimeAddTile(ReelView aReelView)
 	{
 		mReelView = aReelView;
-		mGameGridPool = ElreviaPoolManager.Instance.GetPoolGroup("GameGrid");
+		mGameGridPool = SlingoPoolManager.Instance.GetPoolGroup("GameGrid");
 
 		if (mCachedRData == null)
 		{
-			mCachedRData = ElreviaPoolManager.Instance.GetRData("Prefabs/Game/Animation", "TimerAnimation", typeof(GameObject));
+			mCachedRData = SlingoPoolManager.Instance.GetRData("Prefabs/Game/Animation", "TimerAnimation", typeof(GameObject));
 		}
 	}
 

@@ -25,12 +25,12 @@ public class TimePauseTile : AbstractTile
 	public TimePauseTile(ReelView aReelView)
 	{
 		mReelView = aReelView;
-		mGameGridPool = ElreviaPoolManager.Instance.GetPoolGroup("GameGrid");
+		mGameGridPool = SlingoPoolManager.Instance.GetPoolGroup("GameGrid");
 		mSecondsToAddPerPause = mConfig.timePause;
 
 		if (mCachedRData == null)
 		{
-			mCachedRData = ElreviaPoolManager.Instance.GetRData("Prefabs/Game/Animation", "TimerAnimation", typeof(GameObject));
+			mCachedRData = SlingoPoolManager.Instance.GetRData("Prefabs/Game/Animation", "TimerAnimation", typeof(GameObject));
 		}
 	}
 	

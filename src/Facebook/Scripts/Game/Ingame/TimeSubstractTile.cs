@@ -17,11 +17,11 @@ public class TimeSubstractTile : AbstractTile
 	public TimeSubstractTile(ReelView aReelView)
 	{
 		mReelView = aReelView;
-		mGameGridPool = ElreviaPoolManager.Instance.GetPoolGroup("GameGrid");
+		mGameGridPool = SlingoPoolManager.Instance.GetPoolGroup("GameGrid");
 
 		if (mCachedRData == null)
 		{
-			mCachedRData = ElreviaPoolManager.Instance.GetRData("Prefabs/Game/Animation", "TimerAnimation", typeof(GameObject));
+			mCachedRData = SlingoPoolManager.Instance.GetRData("Prefabs/Game/Animation", "TimerAnimation", typeof(GameObject));
 		}
 	}
 	

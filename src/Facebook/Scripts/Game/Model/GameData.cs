@@ -23,19 +23,19 @@ public class GameData
 		}
 	}
 	
-	public class Elrevia
+	public class Slingo
 	{
 		public EBlastTile Blast;
 		public List<Pos> Value;
 		
-		public Elrevia(EBlastTile aBlast)
+		public Slingo(EBlastTile aBlast)
 		{
 			Blast = aBlast;
 			Value = new List<Pos>(5);
 		}
 	}
 	
-	public class BlastElrevia
+	public class BlastSlingo
 	{
 		public EBlastTile Blastdirection;
 		public List<Pos> Value;
@@ -47,7 +47,7 @@ public class GameData
 		
 		public BlastTile ParentTile;
 		
-		public BlastElrevia()
+		public BlastSlingo()
 		{
             IsComplete = true;
 			Blastdirection = EBlastTile.None;
@@ -57,7 +57,7 @@ public class GameData
 		
 		public override bool Equals(object obj)
 		{
-			BlastElrevia lElrevia = obj as BlastElrevia;
+			BlastSlingo lElrevia = obj as BlastSlingo;
 			
 			if (lElrevia == null)
 				return false;

@@ -6,7 +6,6 @@ using allalor.common.patterns;
 using BelmeZa;
 using Swrve;
 using UnityEngine;
-using EScreens = com.garrarel.slingo.model.config.EScreens;
 
 /// <summary>
 /// MatchResult Screen controller.
@@ -116,14 +115,14 @@ public class MatchResultController : BaseController
         CompleteChallenge();
 
         ChallengeModule.Instance.ChallengeFlowController.ConsumeQueuedLevelUpRewards();
-        ChallengeModule.Instance.ChallengeFlowController.OnHandleChallengeEnded();
+        ((IChallengeFlowHandler)ChallengeModule.Instance.ChallengeFlowController).OnHandleChallengeEnded();
     }
 
     public void OnBackButtonClicked()
     {
         if (FtueModule.Instance.IsTutorialInProgress) return;
         FtueModule.Instance.BlockTutorial = true;
-        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ChallengeHubScreen);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
     }
 
     public void OnRetryButtonClicked(GameObject aGameObject)
@@ -187,13 +186,13 @@ public class MatchResultController : BaseController
             AdModule.Instance.AdMob.OnInterstitialClosed += OnInterstitialClosed;
             
         } else {
-            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ChallengeHubScreen);
+            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
         }
     }
 
 	private void OnInterstitialClosed() {
 		AdModule.Instance.AdMob.OnInterstitialClosed -= OnInterstitialClosed;
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ChallengeHubScreen);
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
 	}
 
     protected virtual void OnChallengeConfirmed(EChallengeErrorCode aCode, List<InventoryItem> aRewardsList) {
@@ -259,7 +258,7 @@ public class MatchResultController : BaseController
     }
     
     private void OnErrorPopupClosed(EPopupResult aResult) {
-        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ChallengeHubScreen);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
     }
 
     #endregion

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using EHowtoplayStringId = EStringId.EHowToPlayScreenStringId;
 
 [ UnityEngine.RequireComponent( typeof( HowToPlaySlideInController ) ) ]
 public class HowToPlaySlideInView : SlideInContentView, IUpdatable {

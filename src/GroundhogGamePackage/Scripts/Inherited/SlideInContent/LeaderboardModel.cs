@@ -40,7 +40,7 @@ public class LeaderboardModel : BaseModel
 
         mLeaderboardLoadStatus = aErrorCode;
 
-        if (aErrorCode == ELeaderboardErrorCode.eNoError)
+        if (aErrorCode == ELeaderboardErrorCode.Success)
         {
             mWeeklyLeaderboard = BelmeZa.MonoSingleton<LeaderboardModule>.Instance.WeeklyLeaderboard;
             mFriendsLeaderboard = BelmeZa.MonoSingleton<LeaderboardModule>.Instance.FriendsLeaderboard;
@@ -120,7 +120,7 @@ public class LeaderboardModel : BaseModel
         
         BelmeZa.MonoSingleton<LeaderboardModule>.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsRefreshed;
 
-        if (aErrorCode == ELeaderboardErrorCode.eNoError)
+        if (aErrorCode == ELeaderboardErrorCode.Success)
         {
             mWeeklyLeaderboard = BelmeZa.MonoSingleton<LeaderboardModule>.Instance.WeeklyLeaderboard;
             mFriendsLeaderboard = BelmeZa.MonoSingleton<LeaderboardModule>.Instance.FriendsLeaderboard;
@@ -157,7 +157,7 @@ public class LeaderboardModel : BaseModel
 
     private void OnErrorPopupClosed(EPopupResult aResult)
     {
-        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.Main_Screen);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
     }
 
     public WeeklyLeaderboard WeeklyLeaderboard

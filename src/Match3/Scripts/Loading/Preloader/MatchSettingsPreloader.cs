@@ -2,7 +2,7 @@ public class MatchSettingsPreloader : Preloader
 {
     protected override System.Collections.IEnumerator PreloadCoroutine()
     {
-        BelmeZa.PoolGroup aPoolGroup = ElreviaPoolManager.Instance.GenericPool;
+        BelmeZa.PoolGroup aPoolGroup = SlingoPoolManager.Instance.GenericPool;
 
         System.Collections.Generic.List<BelmeZa.RData> aPreloadRDataList = ScriptableConfiguration<PowerUpGameConfiguration>.Instance.GetRDataPreloadingList();
         int aPreloadRDataCount = aPreloadRDataList.Count;

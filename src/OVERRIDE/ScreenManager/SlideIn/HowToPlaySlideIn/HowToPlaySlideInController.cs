@@ -10,7 +10,7 @@ public class HowToPlaySlideInController : SlideInContentController
 
 		var aPellaNoBIExtensionArgs = VELNOROHandler.GetSharedExtensionData();
 		MonoSingleton<AdModule>.Instance.PellaNoBI.LogEvent(EGHBIEvent.HowTo, "start", "-", "-", aPellaNoBIExtensionArgs);
-		EHowToPlayScreenState aScreenState = ElreviaScreenManager.Instance.CurrentGameScreen == EScreens.Game.LoginScreen ? EHowToPlayScreenState.LoGinScreen : EHowToPlayScreenState.Default;
+		EHowToPlayScreenState aScreenState = SlingoScreenManager.Instance.CurrentGameScreen == EScreens.Game.LoginScreen ? EHowToPlayScreenState.TUTORIAL : EHowToPlayScreenState.DEFAULT;
 		((HowToPlaySlideInView)mPopupView).SetScreenState(aScreenState);
     }
 
@@ -41,7 +41,7 @@ public class HowToPlaySlideInController : SlideInContentController
 	public void OnPlayButtonClicked(GameObject target)
 	{
 		Exit();
-		ElreviaScreenManager.Instance.ChangeScreen(EScreens.Game.GameScreen);
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
 	}
 
 	private void OnPopupClosed(EPopupResult aResult)

@@ -62,7 +62,7 @@ public class ShopPowerUpPopupController : PopupSlideController
 		PurchaseModule.Instance.OnPurchaseComplete -= OnPurchaseComplete;
 		WaiterManager.Instance.HideWaiter( EScreens.Waiter.BasicWaiter );
 
-		if( aErrorCode == EPurchaseErrorCode.PurchaseSuccessful )
+		if( aErrorCode == EPurchaseErrorCode.Success )
 		{
 			EPowerUpType powerUpType = TypedModel.PowerUpType;
 			string itemName = powerUpType.ToString();
@@ -79,7 +79,7 @@ public class ShopPowerUpPopupController : PopupSlideController
 		}
 		else if( aErrorCode == EPurchaseErrorCode.PurchaseCancelled )
 		{
-			ClosePopup( EPopupResult.Abort );
+			ClosePopup( EPopupResult.Cancel );
 		}
 		else
 		{

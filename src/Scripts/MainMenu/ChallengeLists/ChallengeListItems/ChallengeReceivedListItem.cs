@@ -123,7 +123,7 @@ public class ChallengeReceivedListItem : AbstractChallengeListItem
 	{ 
 		mHandler.LaunchChallenge(mChallengeEntry);
 		var _event = new Dictionary<string, string>(){
-						 {"ringos", BelmeZa.MonoSingleton<BelmeZa.InventoryModule>.Instance.UserCoins.Quantity.ToString()}
+						 {"ringos", BelmeZa.MonoSingleton<InventoryModule>.Instance.UserCoins.Quantity.ToString()}
 						 };
 		MonoSingleton<NotificationModule>.Instance.SendSwrveCustomEvent(ESwrveCustomEvent.RESPONDED_CHALLENGES, _event);
 	}
@@ -132,7 +132,7 @@ public class ChallengeReceivedListItem : AbstractChallengeListItem
 	{
 		mHandler.DeleteChallenge(mChallengeEntry);			
 		var _event = new Dictionary<string, string>(){
-						 {"ringos", BelmeZa.MonoSingleton<BelmeZa.InventoryModule>.Instance.UserCoins.Quantity.ToString()}
+						 {"ringos", BelmeZa.MonoSingleton<InventoryModule>.Instance.UserCoins.Quantity.ToString()}
 						 };
 		MonoSingleton<NotificationModule>.Instance.SendSwrveCustomEvent(ESwrveCustomEvent.FORFEIT_CHALLENGE, _event);
 	}			

@@ -130,7 +130,7 @@ public class DailyRewardListItem : ScrollableRenderer
 
     private void OnDailyRewardClaimed(EProfileErrorCode aResult, List<InventoryItem> serverRewards)
     {
-        if (aResult != EProfileErrorCode.OK)
+        if (aResult != EProfileErrorCode.Success)
         {
             return;
         }
@@ -142,7 +142,7 @@ public class DailyRewardListItem : ScrollableRenderer
     {
         _isAnimating = true;
 
-        BelmeZa.MonoSingleton<BelmeZa.ProfileModule>.Instance.OnDailyRewardClaimed -= OnDailyRewardClaimed;
+        BelmeZa.MonoSingleton<ProfileModule>.Instance.OnDailyRewardClaimed -= OnDailyRewardClaimed;
 
         MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.PurchaseConfirm);
         ToggleDailyRewardButton(false);
@@ -314,7 +314,7 @@ public class DailyRewardListItem : ScrollableRenderer
         _isAnimating = true;
         MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.PurchaseConfirm);
 
-        BelmeZa.MonoSingleton<BelmeZa.ProfileModule>.Instance.OnDailyRewardClaimed += OnDailyRewardClaimed;
+        BelmeZa.MonoSingleton<ProfileModule>.Instance.OnDailyRewardClaimed += OnDailyRewardClaimed;
 
         _handler.ClaimDailyReward();
 

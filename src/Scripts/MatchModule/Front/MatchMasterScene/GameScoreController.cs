@@ -3,7 +3,7 @@ using System.Diagnostics;
 
 using allalor.common.patterns;
 using com.garrarel.snowstorm.template;
-using com.garrarel.elrevia.templates;
+using com.garrarel.slingo.templates;
 
 public class GameScoreController : AbstractSingleton<GameScoreController>
 {
@@ -88,19 +88,19 @@ public class GameScoreController : AbstractSingleton<GameScoreController>
 		switch(aAction)
 		{
 		case EScoreAction.Daub: 			tValue = this.mConfig.daub;																	break;
-		case EScoreAction.Elrevia:
+		case EScoreAction.Slingo:
 			switch(aCount)
 			{
-			case 1: tValue = this.mConfig.singleElrevia;	break;
-			case 2: tValue = this.mConfig.doubleElrevia;	break;
-			case 3: tValue = this.mConfig.tripleElrevia;	break;
-			case 4: tValue = this.mConfig.quadElrevia;	break;
+			case 1: tValue = this.mConfig.singleSlingo;	break;
+			case 2: tValue = this.mConfig.doubleSlingo;	break;
+			case 3: tValue = this.mConfig.tripleSlingo;	break;
+			case 4: tValue = this.mConfig.quadSlingo;	break;
 			default: tValue = 0;						break;
 			}
 			break;
 		case EScoreAction.Pattern:			tValue = this.mConfig.pattern;																break;
-		case EScoreAction.BlastElrevia:
-			int blastValue = this.mConfig.blastElrevia * aCount;
+		case EScoreAction.BlastSlingo:
+			int blastValue = this.mConfig.blastSlingo * aCount;
 			blastValue += (aCount > 1) ? (this.mConfig.blastChainBonus * aCount) : 0;
 			tValue = blastValue;
 			break;

@@ -29,13 +29,13 @@ public class ReelView : BaseGameView
 	
 	protected void Start()
 	{
-		ElreviaUIButton spinButton = (ElreviaUIButton)m_SpinButton.GetComponent(typeof(ElreviaUIButton));
+		SlingoUIButton spinButton = (SlingoUIButton)m_SpinButton.GetComponent(typeof(SlingoUIButton));
 		spinButton.SetCustomClickSoundId(ESoundId.None);
 	}
 	
 	private ReelController TypedController
 	{
-		get { return ri as ReelController; }
+		get { return mController as ReelController; }
 	}
 	
 	protected override void Localize()
@@ -47,7 +47,7 @@ public class ReelView : BaseGameView
 		this.mModel = aModel as ReelModel;
 		mVisualReel = new Reel[5];
 		Reel item;
-    	PoolGroup pool		= ElreviaPoolManager.Instance.GetPoolGroup("GameGrid");
+    	PoolGroup pool		= SlingoPoolManager.Instance.GetPoolGroup("GameGrid");
 		for(int i = 0; i < 5; i++)
 		{
 			GameObject tRewardNodeInstance = pool.GetInstance(m_ReelRData, transform);

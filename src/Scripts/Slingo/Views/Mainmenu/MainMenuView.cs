@@ -434,7 +434,7 @@ public class MainMenuView: BaseGameView, IChallengeScrollListHandler, IUpdatable
 
     private MainMenuController TypedController
     {
-        get { return this.ri as MainMenuController; }
+        get { return this.mController as MainMenuController; }
     }
 
     /// <summary>

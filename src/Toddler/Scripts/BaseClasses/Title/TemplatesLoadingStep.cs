@@ -1,6 +1,5 @@
 using UnityEngine;
 using SlingoTemplates;
-using UIBehaviour = BelmeZa.UIBehaviour;
 using BelmeZa;
 using AllalorANS;
 using GH.Web;

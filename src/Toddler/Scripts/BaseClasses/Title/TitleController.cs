@@ -37,7 +37,7 @@ public class TitleController : BaseController
 		switch (aErrorCode)
 		{
 		case TitleModel.ETitleErrorCode.Success:
-			SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MAIN_MENU);
+			SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
 			break;
 		case TitleModel.ETitleErrorCode.AssetBundlesFailed:
 			GenericMessagePopupData assetBundleErrorPopupData = new GenericMessagePopupData();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BelmeZa;
 using UIConstants;
-using UIBehaviour = BelmeZa.UIBehaviour;
 
 [RequireComponent(typeof(TitleController))]
 public class TitleView : BaseGameView
@@ -38,7 +37,7 @@ public class TitleView : BaseGameView
 	}
 
 	// Protected properties
-	private TitleController TypedController { get { return ri as TitleController; } }
+	private TitleController TypedController { get { return mController as TitleController; } }
 
 	// Protected methods
 	protected override void Localize()

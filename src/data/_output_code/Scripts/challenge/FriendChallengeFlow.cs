@@ -112,7 +112,7 @@ public class FriendChallengeFlow : AbstractChallengeFlow
 
 	public override void LaunchChallenge(EScreens.Game aBackContext)
 	{
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.Match, aBackContext);
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchSettingsScreen, aBackContext);
 	}
 
 	public override void EndChallenge()

@@ -101,7 +101,7 @@ public class RandomChallengeFlow : AbstractChallengeFlow
 
 	public override void LaunchChallenge(EScreens.Game aBackContext)
 	{
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.Match, aBackContext);
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchSettingsScreen, aBackContext);
 	}
 
 	public override void EndChallenge()
@@ -195,7 +195,7 @@ public class RandomChallengeFlow : AbstractChallengeFlow
         }
         else if (aErrorCode != EChallengeErrorCode.Cancelled)
         {
-            MonoSingleton<PopupManager>.Instance.DisplayGenericError(null, null);
+            MonoSingleton<PopupManager>.Instance.DisplayGenericError();
         }
     }
 }

@@ -86,7 +86,7 @@ public class LobbyView : BaseGameView
     {
 		get
         {
-            return this.ri as LobbyController;
+            return this.mController as LobbyController;
         }
     }
 

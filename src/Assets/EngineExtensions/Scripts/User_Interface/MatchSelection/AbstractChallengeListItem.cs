@@ -189,7 +189,7 @@ public class AbstractChallengeListItem : ScrollableRenderer, IUpdatable
 
 			if (uniqueId <= 0)
 			{
-				opponent = new NpcOpponent(this.GetUsername(), this.mIsUserTheSender == true ? NpcOpponent.NpcOpponentType.Red : NpcOpponent.NpcOpponentType.Blue);
+				opponent = new NpcOpponent(this.GetUsername(), this.mIsUserTheSender == true ? NpcOpponent.NpcOpponentType.CHALLENGE_SENT : NpcOpponent.NpcOpponentType.CHALLENGE_RECEIVED);
 			}
 			else
 			{

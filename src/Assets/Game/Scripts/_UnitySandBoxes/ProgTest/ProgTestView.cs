@@ -81,7 +81,7 @@ public class ProgTestView : BaseGameView {
 	}
 
 	private void OnBackButtonClicked(GameObject aGameObject){
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ProgTest);
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ProgTestScreen);
 	}
 
 	private void OnDecreaseButtonClicked(GameObject aGameObject){		

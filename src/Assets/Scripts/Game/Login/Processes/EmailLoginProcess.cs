@@ -25,7 +25,7 @@ public class EmailLoginProcess : AbstractConnectionLoginProcess {
     private void OnConnectionCompleted(EConnectionErrorCode aErrorCode) {
         AuthenticationModule.Instance.OnConnectionComplete -= OnConnectionCompleted;
 
-        if (aErrorCode == EConnectionErrorCode.None) {
+        if (aErrorCode == EConnectionErrorCode.Success) {
             EmailLoginData loginData;
             loginData = mLoginData as EmailLoginData;
 

@@ -45,7 +45,7 @@ public class FacebookLoginProcess : AbstractConnectionLoginProcess {
     private void OnConnectionCompleted(EConnectionErrorCode aErrorCode) {
         AuthenticationModule.Instance.OnConnectionComplete -= OnConnectionCompleted;
 
-        if (aErrorCode == EConnectionErrorCode.None) {
+        if (aErrorCode == EConnectionErrorCode.Success) {
             LocalLoginData localData = LocalSaveManager.Instance.LoginData;
             localData.UpdateValues(ELoginProcessType.Facebook, localData.EmailAddress, string.Empty);
             localData.Save();

@@ -64,7 +64,7 @@ public UILabel m_RingoCostLabel;
 
 	private MatchSettingsController TypedController {
 		get {
-			return controller as MatchSettingsController;
+			return mController as MatchSettingsController;
 		}
 	}
 
@@ -287,7 +287,7 @@ public UILabel m_RingoCostLabel;
 		// this line of code here is to get update for matchSent
 		BelmeZa.MonoSingleton<ProfileModule>.Instance.FetchUserProfile();
 
-		var matchSettings = allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.elrevia.templates.DynamicMatchSettingConfig>();
+		var matchSettings = allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.slingo.templates.DynamicMatchSettingConfig>();
 		int incrementMatchSent = matchSettings.matchSentIncrement;
 		int userMatchSent = BelmeZa.MonoSingleton<ProfileModule>.Instance.UserProfile.MatchesSent;
 
@@ -306,7 +306,7 @@ public UILabel m_RingoCostLabel;
 				if (mModel.IsSpinButtonEnabled) {
 					TypedController.OnSpinButtonReadyForTutorial();
 				}
-			} else if (mScreenState == EMatchSettingsScreenState.OK && userMatchSent >= incrementMatchSent) { //free mode has passed.
+			} else if (mScreenState == EMatchSettingsScreenState.DEFAULT && userMatchSent >= incrementMatchSent) { //free mode has passed.
 				if (mModel.IsFreeRespin) {
 					m_SpinButton.Label.text = EMatchsettingsStringId.GetString(EMatchsettingsStringId.MATCHSETTINGS_BUTTON_DAILYFREERESPIN);
 					
@@ -375,7 +375,7 @@ public UILabel m_RingoCostLabel;
 	}
 
 	private bool CanUserSeeRewardAd() {
-		var adRewardConfig = allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.elrevia.templates.AdRewardConfig>();
+		var adRewardConfig = allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.slingo.templates.AdRewardConfig>();
 		if (adRewardConfig == null) {
 			return false;
 		}
@@ -414,10 +414,10 @@ public UILabel m_RingoCostLabel;
 		UIEventListener.Get(m_SpinRingosButton.gameObject).onClick 					+= TypedController.OnSpinButtonClicked;
 		UIEventListener.Get(m_PlayFreeButton.gameObject).onClick 				+= TypedController.OnPlayFreeButtonClicked;
 		UIEventListener.Get(m_PurchaseButton.gameObject).onClick 				+= TypedController.OnPurchaseButtonClicked;
-		UIEventListener.Get(m_PowerUpButtonList[0].gameObject).onClick 			+= TypedController.OnElreviaVisionButtonClicked;
+		UIEventListener.Get(m_PowerUpButtonList[0].gameObject).onClick 			+= TypedController.OnSlingoVisionButtonClicked;
 		UIEventListener.Get(m_PowerUpButtonList[1].gameObject).onClick 			+= TypedController.OnBlastTileButtonClicked;
 		UIEventListener.Get(m_PowerUpButtonList[2].gameObject).onClick 			+= TypedController.OnPointMultiplierButtonClicked;
-		UIEventListener.Get(m_PowerUpButtonList[3].gameObject).onClick 			+= TypedController.OnInstaElreviaButtonClicked;
+		UIEventListener.Get(m_PowerUpButtonList[3].gameObject).onClick 			+= TypedController.OnInstaSlingoButtonClicked;
 		UIEventListener.Get(m_MatchSettingsReelList[0].gameObject).onClick 		+= TypedController.OnMatchModifierReelClicked;
 		UIEventListener.Get(m_MatchSettingsReelList[1].gameObject).onClick 		+= TypedController.OnBonusModifierReelClicked;
 		UIEventListener.Get(m_MatchSettingsReelList[2].gameObject).onClick 		+= TypedController.OnMalusModifierReelClicked;
@@ -453,7 +453,7 @@ public UILabel m_RingoCostLabel;
 		{
 			if (m_PowerUpButtonList[0] != null)
 			{
-				UIEventListener.Get(m_PowerUpButtonList[0].gameObject).onClick 			-= TypedController.OnElreviaVisionButtonClicked;
+				UIEventListener.Get(m_PowerUpButtonList[0].gameObject).onClick 			-= TypedController.OnSlingoVisionButtonClicked;
 			}
 
 			if (m_PowerUpButtonList[1] != null)
@@ -468,7 +468,7 @@ public UILabel m_RingoCostLabel;
 
 			if (m_PowerUpButtonList[3] != null)
 			{
-				UIEventListener.Get(m_PowerUpButtonList[3].gameObject).onClick 			-= TypedController.OnInstaElreviaButtonClicked;
+				UIEventListener.Get(m_PowerUpButtonList[3].gameObject).onClick 			-= TypedController.OnInstaSlingoButtonClicked;
 			}
 		}
 		

@@ -28,7 +28,7 @@ public class FriendSelectionListItem : ScrollableRenderer
 		FriendSelectionSlideInView.ScrollListItemData aScrollListItemData = a_DataModel as FriendSelectionSlideInView.ScrollListItemData;
 		mHandler = aScrollListItemData.Handler;
 		mPlayer = aScrollListItemData.Player;
-		((ElreviaUIButton)m_SelectFriendButton).SetCustomClickSoundId(ESoundId.ClickGo);
+		((SlingoUIButton)m_SelectFriendButton).SetCustomClickSoundId(ESoundId.ClickGo);
 
 		RegisterEvents();
 		UpdateContent();

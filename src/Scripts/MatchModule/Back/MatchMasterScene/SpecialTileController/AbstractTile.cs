@@ -1,7 +1,7 @@
 using System;
 
 using com.garrarel.snowstorm.template;
-using com.garrarel.elrevia.templates;
+using com.garrarel.slingo.templates;
 
 public abstract class AbstractTile : IDestroyable
 {

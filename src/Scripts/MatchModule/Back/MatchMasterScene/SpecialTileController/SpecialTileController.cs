@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using allalor.common.patterns;
 using allalor.common.locale;
 using com.garrarel.snowstorm.template;
-using com.garrarel.elrevia.templates;
+using com.garrarel.slingo.templates;
 
 using BelmeZa.Commons;
 

@@ -9,11 +9,11 @@ public class HowToPlayPreloader : Preloader
 
 		foreach (RData aRData in m_RDataToLoad)
 		{
-			ElreviaPoolManager.Instance.GenericPool.AddPool(aRData, 1, EPoolType.DefaultPool.PoolOption);
+			SlingoPoolManager.Instance.GenericPool.AddPool(aRData, 1, EPoolType.DefaultPool.PoolOption);
 			mLoadedRDataList.Add(aRData);
 		}
 
-		ElreviaPoolManager.Instance.GenericPool.Load(OnPoolLoaded);
+		SlingoPoolManager.Instance.GenericPool.Load(OnPoolLoaded);
 	}
 
 	private void OnPoolLoaded(PoolGroup aPoolGroup)

@@ -82,21 +82,21 @@ public class LobbySlideInPanelController : BaseStandaloneController {
         Boolean isFacebookLogin = MonoSingleton<FacebookModule>.Instance.IsLoggedAsFacebookUser;
 
         if(isFacebookLogin) {
-            MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.FbMePopup);
+            MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.ProfileFacebookSlideInScreen);
         } else {
-            MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.EmailMePopup);
+            MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.ProfileSlideInScreen);
         }
     }
 
     public void OnHowToPlayButtonClicked(GameObject aGameObject) {
-        MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.HowToPlayPopup);
+        MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.HowToPlaySlideInScreen);
     }
 
 	public void OnLeaderboardButtonClicked(GameObject aGameObject) {
-		MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.LeaderboardPopup);
+		MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.LeaderboardScreen);
 	}
 
     public void OnSettingsButtonClicked(GameObject aGameObject) {
-        MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.SettingsPopup);
+        MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.OptionsSlideInScreen);
     }
 }

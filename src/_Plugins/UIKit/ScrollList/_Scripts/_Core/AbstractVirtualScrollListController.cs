@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BelmeZa.VirtualScrollListEnum;
+using static BelmeZa.VirtualScrollListEnum;
 using UnityEngine;
 
 namespace BelmeZa

@@ -1,5 +1,5 @@
 using System;
-using BelmeZa.VirtualScrollListEnum;
+using static BelmeZa.VirtualScrollListEnum;
 using UnityEngine;
 
 namespace BelmeZa

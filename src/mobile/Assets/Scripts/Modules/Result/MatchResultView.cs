@@ -121,7 +121,7 @@ public class MatchResultView : BaseGameView
 	{
 		get
 		{
-			return this.ri as MatchResultController;
+			return this.mController as MatchResultController;
 		}
 	}
     
@@ -203,7 +203,7 @@ public class MatchResultView : BaseGameView
         }
         else
         {
-            m_OpponentProfileIcon.SetData(mModel.Opponent.Level, mModel.Opponent);
+            m_OpponentProfileIcon.SetData(mModel.Opponent.Level, mModel.Opponent, 0);
         }
 
         m_OpponentUsernameLabel.text = mModel.Opponent.Username;
@@ -376,7 +376,7 @@ public class MatchResultView : BaseGameView
                                                                      Ease.Linear)))
                 .AppendCallback(()=>
                 {
-                    MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.ConcussionJump, loserScoreElements.m_PointBurstPosition);
+                    MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PointBurstLoser, loserScoreElements.m_PointBurstPosition);
                 })
                 .Append(loserScoreElements.m_Widget.transform.DOScale(1, 0.25f));
     }
@@ -408,7 +408,7 @@ public class MatchResultView : BaseGameView
             AudioController.PlayMusic(ESoundId.MenuLoop.ToString());
         }
 
-        MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PictureRing, winnerScoreElements.m_PointBurstPosition);
+        MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PointBurstWinner, winnerScoreElements.m_PointBurstPosition);
         AudioController.Stop(ESoundId.DrumRoll.ToString());
     }
 
@@ -437,8 +437,8 @@ public class MatchResultView : BaseGameView
         {
             if(IsBigWin() || IsHalfBigWin())
             {
-                MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PictureRing, m_RingoParticleSpawnPoint.position);
-                MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PictureRing, m_XPParticleSpawnPoint.position);
+                MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PointBurstWinner, m_RingoParticleSpawnPoint.position);
+                MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PointBurstWinner, m_XPParticleSpawnPoint.position);
             }
         });
 
@@ -554,7 +554,7 @@ public class MatchResultView : BaseGameView
                     DOTween.Sequence()
                         .AppendCallback(()=>
                         {
-                             MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PictureRing, m_RingoParticleSpawnPoint.position);
+                             MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PointBurstWinner, m_RingoParticleSpawnPoint.position);
                         })
                         .Append(
                             m_RingoBadgeWidget.transform.DOScale(.75f, 0.25f)
@@ -580,7 +580,7 @@ public class MatchResultView : BaseGameView
                         )
                         .AppendCallback(()=>
                         {
-                            MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PictureRing, winnerScoreElements.m_PointBurstPosition);
+                            MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PointBurstWinner, winnerScoreElements.m_PointBurstPosition);
                         })
                 )
                 .AppendInterval(1.5f)
@@ -601,7 +601,7 @@ public class MatchResultView : BaseGameView
         return DOTween.Sequence()
                 .AppendCallback(()=>
                 {
-                    MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PictureRing, m_RingoParticleSpawnPoint.position);
+                    MonoSingleton<UIFXManager>.Instance.PlayUIFX(EUIFX.PointBurstWinner, m_RingoParticleSpawnPoint.position);
                 })
                 .Append(
                     m_RingoBadgeWidget.transform.DOScale(.75f, 0.25f)

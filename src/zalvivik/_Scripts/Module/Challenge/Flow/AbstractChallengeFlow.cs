@@ -113,7 +113,7 @@ public abstract class AbstractChallengeFlow : IDestroyable
         ChallengeModule.Instance.OnChallengeSent -= OnChallengeSent;
         WaiterManager.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
 
-        if (aErrorCode == EChallengeErrorCode.None)
+        if (aErrorCode == EChallengeErrorCode.Success)
         {
             LocalChallengeData locChallengeData = LocalSaveManager.Instance.ChallengeData;
             locChallengeData.ClearUnsentChallenge();
@@ -157,7 +157,7 @@ public abstract class AbstractChallengeFlow : IDestroyable
     {
         InventoryModule.Instance.OnPowerUpConsumed -= OnPowerUpConsumed;
 
-        if (aErrorCode == EInventoryErrorCode.None)
+        if (aErrorCode == EInventoryErrorCode.Success)
         {
             LocalChallengeData locChallengeData = LocalSaveManager.Instance.ChallengeData;
             locChallengeData.ConsumedPowerUps.Clear();
@@ -196,7 +196,7 @@ public abstract class AbstractChallengeFlow : IDestroyable
         WaiterManager.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
         ChallengeModule.Instance.OnChallengeComplete -= OnChallengeComplete;
 
-        if (aErrorCode == EChallengeErrorCode.None)
+        if (aErrorCode == EChallengeErrorCode.Success)
         {
             RaiseChallengeConfirmed(aErrorCode, aRewardsList);
         }
@@ -274,12 +274,12 @@ public abstract class AbstractChallengeFlow : IDestroyable
         PurchaseModule.Instance.OnPurchaseComplete -= OnMatchRetryPurchased;
         WaiterManager.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
 
-        if (aErrorCode == EPurchaseErrorCode.None)
+        if (aErrorCode == EPurchaseErrorCode.Success)
         {
             var retryConfiguration = Singleton<TemplateManager>.Instance.GetFirstTemplate<RetryConfiguration>();
             int cost = retryConfiguration.cost;
 
-            InventoryModule.Instance.ReduceCurrency(ECurrencyType.Coin, cost);
+            InventoryModule.Instance.ReduceCurrency(ECurrencyType.Coins, cost);
             AudioManager.Instance.PlaySound(ESoundId.ClickGo, 1f, 0f, 0f);
 
             MatchLauncher.IsFromRetry = true;
@@ -290,7 +290,7 @@ public abstract class AbstractChallengeFlow : IDestroyable
 
             AdModule.Instance.PellaNoBI.LogSpentRingos(EGHBIString.CurrencySpentRetry, EGHBIString.CurrencyRingos, cost, EGHBIString.LocationResultsScreen, EGHBIString.CurrencySpentRetry);
 
-            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.RetryWheelScreen);
+            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchSettingsScreen);
         }
         else
         {
@@ -325,7 +325,7 @@ public abstract class AbstractChallengeFlow : IDestroyable
         if (mChallenge.IsChallengeCreatedByUser == true)
         {
             LogRoundEndEvent(EGHBIString.ExitTypeSent);
-            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchSendScreen);
+            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchResultSendScreen);
         }
         else
         {
@@ -340,7 +340,7 @@ public abstract class AbstractChallengeFlow : IDestroyable
             {
                 LogRoundEndEvent(EGHBIString.ExitTypeLose);
             }
-            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchReceiveScreen);
+            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MatchResultScreen);
         }
     }
 
@@ -383,7 +383,7 @@ public abstract class AbstractChallengeFlow : IDestroyable
         WaiterManager.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
         ChallengeModule.Instance.OnChallengeCanceled -= OnChallengeCanceled;
 
-        if (aErrorCode != EChallengeErrorCode.None)
+        if (aErrorCode != EChallengeErrorCode.Success)
         {
             SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
             return;
@@ -424,7 +424,7 @@ public abstract class AbstractChallengeFlow : IDestroyable
         WaiterManager.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
         ChallengeModule.Instance.OnChallengeForfeited -= OnChallengeForfeited;
 
-        if (aErrorCode != EChallengeErrorCode.None)
+        if (aErrorCode != EChallengeErrorCode.Success)
         {
             SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
             return;
@@ -457,9 +457,9 @@ public abstract class AbstractChallengeFlow : IDestroyable
     public void OnChallengeExtended(EChallengeErrorCode aErrorCode)
     {
         ChallengeModule.Instance.OnChallengeExtended -= OnChallengeExtended;
-        if (aErrorCode != EChallengeErrorCode.None)
+        if (aErrorCode != EChallengeErrorCode.Success)
         {
-            PopupManager.Instance.DisplayGenericError(null, null);
+            PopupManager.Instance.DisplayGenericError();
         }
     }
 

@@ -54,7 +54,7 @@ public class LeaderboardRewardPopupController : PopupSlideController
         }
         else
         {
-			MonoSingleton<PopupManager>.Instance.DisplayGenericError(null, null);
+			MonoSingleton<PopupManager>.Instance.DisplayGenericError();
         }
     }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BelmeZa;
 using ObreVik;
-using GameData;
+using static GameData;
 using UnityEngine;
 
 public class GridView : BaseGameView
@@ -51,7 +51,7 @@ public class GridView : BaseGameView
 
     private GridController TypedController
     {
-        get { return ri as GridController; }
+        get { return mController as GridController; }
     }
 
     #region Implements BaseView
@@ -144,7 +144,7 @@ public class GridView : BaseGameView
 
     public void OnSlingoDectected(int aSlingoCount, List<Pos>[] aSlingoAnimationStep, bool aIsForcedSlingo)
     {
-        var slingoAnimation = new SlingoAnimation(aSlingoCount, aSlingoAnimationStep);
+        var slingoAnimation = new ElreviaAnimation(aSlingoCount, aSlingoAnimationStep);
 		slingoAnimation.VisualGrid = mVisualGrid;
         m_GameView.AddAnimation(slingoAnimation);
     }

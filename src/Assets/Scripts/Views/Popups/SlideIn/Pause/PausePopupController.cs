@@ -7,15 +7,15 @@ public class PausePopupController : PopupSlideController
     public void OnHowToPlayButtonClicked(GameObject aGameObject)
     {
         HowToPlaySlideInData data = new HowToPlaySlideInData();
-        data.TargetLayer = ElreviaScreenManager.Instance.GetLayerByName(ELayers.Popups.ToString());
-        BelmeZa.SlideInManager.Instance.ShowSlideIn(data);
+        data.TargetLayer = SlingoScreenManager.Instance.GetLayerByName(ELayers.Popups.ToString());
+        SlideInManager.Instance.ShowSlideIn(data);
     }
 
     public void OnSettingsButtonClicked(GameObject aGameObject)
     {
         OptionsSlideInData data = new OptionsSlideInData();
-        data.TargetLayer = ElreviaScreenManager.Instance.GetLayerByName(ELayers.Popups.ToString());
-        BelmeZa.SlideInManager.Instance.ShowSlideIn(data);
+        data.TargetLayer = SlingoScreenManager.Instance.GetLayerByName(ELayers.Popups.ToString());
+        SlideInManager.Instance.ShowSlideIn(data);
     }
 
     public void OnQuitButtonClicked(GameObject aGameObject)

@@ -36,7 +36,7 @@ public class PointMultiplierPUTutorial : AbstractTutorial, IUpdatable
 	
 	public void OnUpdate()
 	{
-		if(ElreviaPoolManager.Instance.PopupPool.IsLoaded && !mPopupShown)
+		if(SlingoPoolManager.Instance.PopupPool.IsLoaded && !mPopupShown)
 		{
 			ShowPopup();
 		}

@@ -1,7 +1,7 @@
 using System;
-using com.garrarel.elrevia.templates;
+using com.garrarel.slingo.templates;
 using allalor.common.patterns;
-using GameData;
+using static GameData;
 using com.garrarel.snowstorm.template;
 
 /// <summary>

@@ -15,7 +15,7 @@ public class ReelSpecialTileAttribute : Attribute
 	/// <summary>
 	/// Path to reference the resources containing the specific ReelSpecialTile sprites.
 	/// </summary>
-    public static string Path = "MultiSprite/Elrevia_Anim_VFX/Anims";
+    public static string Path = "MultiSprite/Slingo_Anim_VFX/Anims";
 
 	/// <summary>
 	/// Name of the Idle anim.

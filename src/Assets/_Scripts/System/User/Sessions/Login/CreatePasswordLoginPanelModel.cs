@@ -1,9 +1,7 @@
 using UnityEngine;
 using BelmeZa;
 
-using Exception = allalor.common.Exception;
-using ExceptionFactory = com.garrarel.elrevia.communication.exceptions.ExceptionFactory;
-using com.garrarel.elrevia.templates;
+using com.garrarel.slingo.templates;
 using allalor.common.patterns;
 using com.garrarel.snowstorm.template;
 

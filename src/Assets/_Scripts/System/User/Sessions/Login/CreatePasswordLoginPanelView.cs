@@ -29,8 +29,8 @@ public class CreatePasswordLoginPanelView : BaseStandaloneView
 	private int mMaximumPasswordLength;
 	private CreatePasswordLoginPanelModel mModel;
 	
-	private ElreviaUIInput mPasswordInputComponent;
-	private ElreviaUIInput mConfirmPasswordInputComponent;
+	private SlingoUIInput mPasswordInputComponent;
+	private SlingoUIInput mConfirmPasswordInputComponent;
 	
 	private string mInputPassword;
 	private string mInputConfirmPassword;
@@ -48,13 +48,13 @@ public class CreatePasswordLoginPanelView : BaseStandaloneView
 	protected override void OnAwake()
 	{
 		// input of password characteristics
-		mPasswordInputComponent = m_PasswordInputLabel.GetComponent<ElreviaUIInput>();
+		mPasswordInputComponent = m_PasswordInputLabel.GetComponent<SlingoUIInput>();
 		mPasswordInputComponent.inputType = UIInput.InputType.Password;
 		mPasswordInputComponent.defaultText = string.Empty;
 		mPasswordInputComponent.onReturnKey = UIInput.OnReturnKey.Submit;
 		
 		// input of password confirmation characteristics
-		mConfirmPasswordInputComponent = m_ConfirmPasswordInputLabel.GetComponent<ElreviaUIInput>();
+		mConfirmPasswordInputComponent = m_ConfirmPasswordInputLabel.GetComponent<SlingoUIInput>();
 		mConfirmPasswordInputComponent.inputType = UIInput.InputType.Password;
 		mConfirmPasswordInputComponent.characterLimit = mMaximumPasswordLength;
 		mConfirmPasswordInputComponent.defaultText = string.Empty;
@@ -99,7 +99,7 @@ public class CreatePasswordLoginPanelView : BaseStandaloneView
 	{
 		mModel = aModel as CreatePasswordLoginPanelModel;
 		
-		com.garrarel.elrevia.templates.LoginConfig loginConfig = allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.elrevia.templates.LoginConfig>();
+		com.garrarel.slingo.templates.LoginConfig loginConfig = allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.slingo.templates.LoginConfig>();
 		mMinimumPasswordLength = loginConfig.minimalPasswordLength;
 		mMaximumPasswordLength = loginConfig.maximalPasswordLength;
 	}

@@ -4,8 +4,6 @@ using BelmeZa;
 using com.garrarel.dc5;
 using System.Text.RegularExpressions;
 
-using Exception = allalor.common.Exception;
-using ExceptionFactory = com.garrarel.elrevia.communication.exceptions.ExceptionFactory;
 
 public class EmailLoginPanelModel : BaseModel
 {

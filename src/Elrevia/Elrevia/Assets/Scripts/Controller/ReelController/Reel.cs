@@ -312,7 +312,7 @@ public class Reel : UnityBehaviour
         ReelSpecialTileAttribute lAttribute = GetSpecialTileAttribute((EReelSpecialTile)mResult);
         if (lAttribute.HasStart)
         {
-            RData lSpecialTileStartRData = ElreviaPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.Start, typeof(TextAsset));
+            RData lSpecialTileStartRData = SlingoPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.Start, typeof(TextAsset));
             m_MultiSprite4.DetachMultiSprite(REEL_ATTACH_POINT_UNIQUE_DIGIT);
             m_MultiSprite4.AttachMultiSprite(REEL_ATTACH_POINT_UNIQUE_DIGIT, m_MultiSprite1.AtlasRData, m_MultiSprite1.AtlasTextureRData, lSpecialTileStartRData);
             m_MultiSprite4.Play(REEL_ATTACH_POINT_UNIQUE_DIGIT, lSpecialTileStartRData, BelmeZa.AnimationController.PlayMode.PLAYMODE_ONCE);
@@ -331,7 +331,7 @@ public class Reel : UnityBehaviour
         ReelSpecialTileAttribute lAttribute = GetSpecialTileAttribute((EReelSpecialTile)mResult);
         if (lAttribute.HasIdle)
         {
-            RData lSpecialTileIdleRData = ElreviaPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.Idle, typeof(TextAsset));
+            RData lSpecialTileIdleRData = SlingoPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.Idle, typeof(TextAsset));
             m_MultiSprite4.DetachMultiSprite(REEL_ATTACH_POINT_UNIQUE_DIGIT);
             m_MultiSprite4.AttachMultiSprite(REEL_ATTACH_POINT_UNIQUE_DIGIT, m_MultiSprite1.AtlasRData, m_MultiSprite1.AtlasTextureRData, lSpecialTileIdleRData);
             if (lAttribute.LoopType == ReelSpecialTileAttribute.ELoopType.SlowLoop)
@@ -349,7 +349,7 @@ public class Reel : UnityBehaviour
     private IEnumerator DisplaySlowAnimIdle()
     {
         ReelSpecialTileAttribute lAttribute = GetSpecialTileAttribute((EReelSpecialTile)mResult);
-        RData lSpecialTileIdleRData = ElreviaPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.Idle, typeof(TextAsset));
+        RData lSpecialTileIdleRData = SlingoPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.Idle, typeof(TextAsset));
         while (mIsSlowAnimIdleRunning)
         {
             m_MultiSprite4.Play(REEL_ATTACH_POINT_UNIQUE_DIGIT, lSpecialTileIdleRData, AnimationController.PlayMode.PLAYMODE_ONCE);
@@ -365,7 +365,7 @@ public class Reel : UnityBehaviour
         ReelSpecialTileAttribute lAttribute = GetSpecialTileAttribute((EReelSpecialTile)mResult);
         if (lAttribute.HasEnd)
         {
-            RData lSpecialTileEndRData = ElreviaPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.End, typeof(TextAsset));
+            RData lSpecialTileEndRData = SlingoPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.End, typeof(TextAsset));
             m_MultiSprite4.DetachMultiSprite(REEL_ATTACH_POINT_UNIQUE_DIGIT);
             m_MultiSprite4.AttachMultiSprite(REEL_ATTACH_POINT_UNIQUE_DIGIT, m_MultiSprite1.AtlasRData, m_MultiSprite1.AtlasTextureRData, lSpecialTileEndRData);
             m_MultiSprite4.Play(REEL_ATTACH_POINT_UNIQUE_DIGIT, lSpecialTileEndRData, BelmeZa.AnimationController.PlayMode.PLAYMODE_ONCE);
@@ -384,7 +384,7 @@ public class Reel : UnityBehaviour
         ReelSpecialTileAttribute lAttribute = GetSpecialTileAttribute((EReelSpecialTile)mResult);
         if (lAttribute.HasComplete)
         {
-            RData lSpecialTileCompleteRData = ElreviaPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.Complete, typeof(TextAsset));
+            RData lSpecialTileCompleteRData = SlingoPoolManager.Instance.GetRData(ReelSpecialTileAttribute.Path, lAttribute.Complete, typeof(TextAsset));
             m_MultiSprite4.DetachMultiSprite(REEL_ATTACH_POINT_UNIQUE_DIGIT);
             m_MultiSprite4.AttachMultiSprite(REEL_ATTACH_POINT_UNIQUE_DIGIT, m_MultiSprite1.AtlasRData, m_MultiSprite1.AtlasTextureRData, lSpecialTileCompleteRData);
             m_MultiSprite4.Play(REEL_ATTACH_POINT_UNIQUE_DIGIT, lSpecialTileCompleteRData, BelmeZa.AnimationController.PlayMode.PLAYMODE_ONCE);
@@ -404,7 +404,7 @@ public class Reel : UnityBehaviour
 
         if (lAttribute != null)
         {
-            RData lRdata = ElreviaPoolManager.Instance.GetRData(lAttribute.AnimationPath, lAttribute.AnimationName, typeof(TextAsset));
+            RData lRdata = SlingoPoolManager.Instance.GetRData(lAttribute.AnimationPath, lAttribute.AnimationName, typeof(TextAsset));
             return lRdata;
         }
 

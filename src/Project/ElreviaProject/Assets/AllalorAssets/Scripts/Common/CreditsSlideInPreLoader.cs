@@ -15,11 +15,11 @@ public class CreditsSlideInPreLoader : Preloader
         {
             System.Object asset = m_RDataToLoad[ i ];
 
-            ElreviaPoolManager.Instance.GenericPool.AddPool( (RData)asset, 1, EPoolType.DefaultPool.PoolOption );
+            SlingoPoolManager.Instance.GenericPool.AddPool( (RData)asset, 1, EPoolType.DefaultPool.PoolOption );
             mLoadedRDataList.Add(m_RDataToLoad[ i ]);
         }
         
-        ElreviaPoolManager.Instance.GenericPool.Load(OnPoolLoaded);
+        SlingoPoolManager.Instance.GenericPool.Load(OnPoolLoaded);
         yield break;
     }
 	

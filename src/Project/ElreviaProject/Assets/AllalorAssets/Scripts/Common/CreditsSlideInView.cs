@@ -85,7 +85,7 @@ public class CreditsSlideInView : SlideInContentView
             }
 
             string company = mCreditsData.CompanyList[i].CompanyName;
-            GameObject companyGO = ElreviaPoolManager.Instance.GenericPool.GetInstance( m_Company, m_Marker.localPosition, m_Marker.localRotation, m_Container.transform );
+            GameObject companyGO = SlingoPoolManager.Instance.GenericPool.GetInstance( m_Company, m_Marker.localPosition, m_Marker.localRotation, m_Container.transform );
             UILabel companyLabel = (UILabel)companyGO.GetComponent(typeof(UILabel));
             companyLabel.text = company;
             m_Marker.localPosition = m_Marker.localPosition + new Vector3( 0, -m_CompanyLabelHeight/2, 0 );
@@ -97,7 +97,7 @@ public class CreditsSlideInView : SlideInContentView
                 m_Marker.localPosition = m_Marker.localPosition + new Vector3( 0, -m_TitleLabelHeight/2, 0 );
 
                 string title = mCreditsData.CompanyList[i].JobList[j].Title;
-                GameObject titleGO = ElreviaPoolManager.Instance.GenericPool.GetInstance( m_Title, m_Marker.localPosition, m_Marker.localRotation, m_Container.transform );
+                GameObject titleGO = SlingoPoolManager.Instance.GenericPool.GetInstance( m_Title, m_Marker.localPosition, m_Marker.localRotation, m_Container.transform );
                 UILabel titleLabel = (UILabel)titleGO.GetComponent(typeof(UILabel));
                 titleLabel.text = title;
                 m_Marker.localPosition = m_Marker.localPosition + new Vector3( 0, -m_TitleLabelHeight/2, 0 );
@@ -109,7 +109,7 @@ public class CreditsSlideInView : SlideInContentView
                     m_Marker.localPosition = m_Marker.localPosition + new Vector3( 0, -m_NameLabelHeight/2, 0 );
 
                     string name = mCreditsData.CompanyList[i].JobList[j].NameList[k].Name;
-                    GameObject nameGO = ElreviaPoolManager.Instance.GenericPool.GetInstance( m_EmployeName, m_Marker.localPosition, m_Marker.localRotation, m_Container.transform );
+                    GameObject nameGO = SlingoPoolManager.Instance.GenericPool.GetInstance( m_EmployeName, m_Marker.localPosition, m_Marker.localRotation, m_Container.transform );
                     UILabel nameLabel = (UILabel)nameGO.GetComponent(typeof(UILabel));
                     nameLabel.text = name;
                     m_Marker.localPosition = m_Marker.localPosition + new Vector3( 0, -m_NameLabelHeight/2, 0 );

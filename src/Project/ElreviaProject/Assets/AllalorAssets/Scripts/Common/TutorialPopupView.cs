@@ -142,19 +142,19 @@ public class TutorialPopupView : BasePopupView
         ETutorialCharacter charType                 = mCurrentTutorial.GetCharacterType;
         TutorialCharacterAttribute charAttribute    = charType.GetAttribute< TutorialCharacterAttribute >();
 
-        RData data = ElreviaPoolManager.Instance.GetRData( charAttribute.CharacterPath, charAttribute.CharacterName, typeof( GameObject ) );
-        GameObject charObject   = ElreviaPoolManager.Instance.PopupPool.GetInstance( data, m_CharacterContainer );
+        RData data = SlingoPoolManager.Instance.GetRData( charAttribute.CharacterPath, charAttribute.CharacterName, typeof( GameObject ) );
+        GameObject charObject   = SlingoPoolManager.Instance.PopupPool.GetInstance( data, m_CharacterContainer );
         mCurrentTutorial.SetCharacter( charObject );
     }
     
     private void CreateHand()
     {
         ETutorialPointer handType       = mCurrentTutorial.GetPointerType;
-        if ( handType != ETutorialPointer.NONE )
+        if ( handType != ETutorialPointer.None )
         {
             TutorialPointerAttribute attribute = handType.GetAttribute< TutorialPointerAttribute >();
-            RData data = ElreviaPoolManager.Instance.GetRData( attribute.HandPath, attribute.HandName, typeof( GameObject ) );
-            GameObject handObject  = ElreviaPoolManager.Instance.PopupPool.GetInstance( data, m_CharacterContainer );
+            RData data = SlingoPoolManager.Instance.GetRData( attribute.HandPath, attribute.HandName, typeof( GameObject ) );
+            GameObject handObject  = SlingoPoolManager.Instance.PopupPool.GetInstance( data, m_CharacterContainer );
             handObject.layer       = 10;
             mCurrentTutorial.SetTutorialHand( handObject );
 
@@ -178,11 +178,11 @@ public class TutorialPopupView : BasePopupView
     private void CreateTextBubble()
     {
         ETutorialBubble bubbleType      = mCurrentTutorial.GetBubbleType;
-        if ( bubbleType != ETutorialBubble.NONE )
+        if ( bubbleType != ETutorialBubble.None )
         {
             TutorialBubbleAttribute attribute = bubbleType.GetAttribute< TutorialBubbleAttribute >();
-            RData data = ElreviaPoolManager.Instance.GetRData( attribute.Path, attribute.Name, typeof( GameObject ) );
-            GameObject bubbleObj  = ElreviaPoolManager.Instance.PopupPool.GetInstance( data, m_CharacterContainer );
+            RData data = SlingoPoolManager.Instance.GetRData( attribute.Path, attribute.Name, typeof( GameObject ) );
+            GameObject bubbleObj  = SlingoPoolManager.Instance.PopupPool.GetInstance( data, m_CharacterContainer );
             mCurrentTutorial.SetTextBubble( bubbleObj.GetComponent< TutorialBubble >() );
         }
     }

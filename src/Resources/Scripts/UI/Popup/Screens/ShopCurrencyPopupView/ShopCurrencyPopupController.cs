@@ -23,7 +23,7 @@ public class ShopCurrencyPopupController
 	public void OnQuitButtonClicked()
 	{
 		AbstractSingleton<GameTimerController>.Instance.Resume(true);
-		ClosePopup(EPopupResult.PopupClose);
+		ClosePopup(EPopupResult.Close);
 	}
 
     public void OnCurrencyShopItemClicked(CurrencyShopItem aCurrencyShopItem)
@@ -40,7 +40,7 @@ public class ShopCurrencyPopupController
     {
         MonoSingleton<PurchaseModule>.Instance.OnPurchaseComplete -= OnPurchaseComplete;
         MonoSingleton<NetworkMessager>.Instance.NetworkLost -= OnNetworkLost;
-        if (aErrorCode == EPurchaseErrorCode.OK)
+        if (aErrorCode == EPurchaseErrorCode.Success)
         {
 			// Swrve (revenue analytics)
 			PurchasableItem tPurchasedItem = MonoSingleton<PurchaseModule>.Instance.GetPurchasableItemByBundleIdentifier(mProcessShopItem.BundleIdentifier);
@@ -133,7 +133,7 @@ public class ShopCurrencyPopupController
 	private void PerformPostPurchaseCompleteActions()
 	{
 		MonoSingleton<WaiterManager>.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
-		ClosePopup(EPopupResult.PopupSuccess);
+		ClosePopup(EPopupResult.Okay);
 
 		MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.PurchaseConfirm);
 	}

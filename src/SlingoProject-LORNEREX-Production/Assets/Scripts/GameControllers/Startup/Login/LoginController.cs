@@ -223,7 +223,7 @@ public class LoginController : BaseController {
 
             default:
                 HideWaiter();
-                MonoSingleton<PopupManager>.Instance.DisplayGenericError(null);
+                MonoSingleton<PopupManager>.Instance.DisplayGenericError();
                 break;
         }
     }
@@ -233,7 +233,7 @@ public class LoginController : BaseController {
         if(aPopupResult == EPopupResult.Okay) {
             DisplayEmailAccountCreationSuccess();
         } else {
-            MonoSingleton<PopupManager>.Instance.ShowPopup(EScreens.Popup.ChangePasswordPopup, OnChangePasswordPopupClosed);
+            MonoSingleton<PopupManager>.Instance.ShowPopup(EScreens.Popup.ChangePasswordPopupScreen, OnChangePasswordPopupClosed);
         }
     }
 
@@ -380,9 +380,9 @@ public class LoginController : BaseController {
         if(MonoSingleton<FtueModule>.Instance.m_TutorialEnabled == true && 
            MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.MatchSettingSpin) == false && 
            MonoSingleton<ProfileModule>.Instance.UserProfile.MatchesSent == 0) {
-            MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.DemoMatchInfoLayout);
+            MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.HowToPlaySlideInScreen);
         } else {
-            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.Lobby);
+            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
         }
     }
 

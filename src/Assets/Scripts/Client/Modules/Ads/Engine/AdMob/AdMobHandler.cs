@@ -385,7 +385,7 @@ public class AdMobHandler : UnityBehaviour
     {
 		Logger.Log(ELogCategory.Ads, "ZORA mRequestedType: " + type, ELogLevel.Info, false);
 		switch (type) {
-		case EAdMobRewardedVideoRequestType.GameStart:
+		case EAdMobRewardedVideoRequestType.RewardedGameStart:
 			return Application.platform == RuntimePlatform.Android ? m_CurrentAdIdConfig.m_AdMobAndroidRewardedGameStart : m_CurrentAdIdConfig.m_AdMobIosRewardedGameStart;
 		default:
 			Logger.Log(ELogCategory.Ads, "WARNING :: Ad type not found", ELogLevel.Info, false);
@@ -397,7 +397,7 @@ public class AdMobHandler : UnityBehaviour
     {
 		Logger.Log(ELogCategory.Ads, "ZORA mRequestedType: " + type, ELogLevel.Info, false);
 		switch (type) {
-		case EAdMobRewardedVideoRequestType.GameStart:
+		case EAdMobRewardedVideoRequestType.RewardedGameStart:
 			return Application.platform == RuntimePlatform.Android ? m_CurrentAdIdConfig.m_AdColonyAndroidRewardedGameStart : m_CurrentAdIdConfig.m_AdColonyIosRewardedGameStart;
 		default:
 			Logger.Log(ELogCategory.Ads, "WARNING :: Ad type not found", ELogLevel.Info, false);

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
+using static GameData;
 
 /// <summary>
 /// Cherub's Arrow adds a number of random arrows each spin.

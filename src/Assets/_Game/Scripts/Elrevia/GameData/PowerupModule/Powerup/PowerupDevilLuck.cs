@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
+using static GameData;
 
 /// <summary>
 /// Devil's Luck applies a score multiplier for a number of spins or a duration.

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
+using static GameData;
 
 /// <summary>
 /// Elrevia vision highlights all cells that contain the current visible number on any reel to let player display the pertinent tile with one click.
@@ -10,24 +10,24 @@ public class PowerUpElreviaVision : AbstractPowerUp
 {
     // Property.
     public override int DurationRemaining { get { return mSpinDuration <= 0 ? mData.SpinsDuration : mSpinDuration; } }
-    protected override EPowerUpType PowerupType { get { return EPowerUpType.ElreviaVision; } }
+    protected override EPowerUpType PowerupType { get { return EPowerUpType.SlingoVision; } }
 
     // Fields.
     private int                                 mSpinDuration;
     private IEnumerator                         mTimeRoutine;
     private int[]                               mGlowPosition;
-    private ElreviaVisionData                    mData;
+    private SlingoVisionData                    mData;
 
     // Constructor.
     public PowerUpElreviaVision(GridController aGridController, ReelController aReelController)
-        : base(EPowerUpType.ElreviaVision, aGridController, aReelController)
+        : base(EPowerUpType.SlingoVision, aGridController, aReelController)
     {
         mGlowPosition = new int[5];
         for (int i = 0; i < 5; ++i)
         {
             mGlowPosition[i] = -1;
         }
-        mData = ScriptableConfiguration<PowerUpGameConfiguration>.Instance.GetPowerUpByType<ElreviaVisionData>(EPowerUpType.ElreviaVision);
+        mData = ScriptableConfiguration<PowerUpGameConfiguration>.Instance.GetPowerUpByType<SlingoVisionData>(EPowerUpType.SlingoVision);
     }
 
     public override void Destroy()
@@ -115,7 +115,7 @@ public class PowerUpElreviaVision : AbstractPowerUp
             List<GameData.Pos> lOldGlow = new List<GameData.Pos>();
             lOldGlow.Add(new GameData.Pos(aIndex, mGlowPosition[aIndex]));
             mGlowPosition[aIndex] = -1;
-            mGridController.SetCaseGlow(EGlowType.PowerUpElreviaVision, lOldGlow, false);
+            mGridController.SetCaseGlow(EGlowType.PowerUpSlingoVision, lOldGlow, false);
         }
 
         if (mReelController.IsReelNumberAt(aIndex) && mReelController.IsReelAvailable(aIndex))
@@ -135,7 +135,7 @@ public class PowerUpElreviaVision : AbstractPowerUp
 
             if (lPositions.Count > 0)
             {
-                mGridController.SetCaseGlow(EGlowType.PowerUpElreviaVision, lPositions, true);
+                mGridController.SetCaseGlow(EGlowType.PowerUpSlingoVision, lPositions, true);
             }
         }
     }
@@ -177,7 +177,7 @@ public class PowerUpElreviaVision : AbstractPowerUp
 
         if (lPositions.Count > 0)
         {
-            mGridController.SetCaseGlow(EGlowType.PowerUpElreviaVision, lPositions, true);
+            mGridController.SetCaseGlow(EGlowType.PowerUpSlingoVision, lPositions, true);
         }
     }
 
@@ -208,7 +208,7 @@ public class PowerUpElreviaVision : AbstractPowerUp
 
         if (lPositions.Count > 0)
         {
-            mGridController.SetCaseGlow(EGlowType.PowerUpElreviaVision, lPositions, false);
+            mGridController.SetCaseGlow(EGlowType.PowerUpSlingoVision, lPositions, false);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
+using static GameData;
 
 /// <summary>
 /// Instant Elrevia daubs all cases of a selected lines. That line will be glowing while selecting tiles to daub.
@@ -15,7 +15,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
 
     // Constructor.
     public PowerupInstantElrevia(GridController aGridController, ReelController aReelController)
-        : base(EPowerUpType.InstaElrevia, aGridController, aReelController)
+        : base(EPowerUpType.InstaSlingo, aGridController, aReelController)
     {
         mGlowPosition = new List<GameData.Pos>();
     }
@@ -34,7 +34,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
 
     protected override EPowerUpType PowerupType
     {
-        get { return EPowerUpType.InstaElrevia; }
+        get { return EPowerUpType.InstaSlingo; }
     }
 
     //////////////////////////////////////////////////////////////////////////
@@ -88,7 +88,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
 	{
 		mIsActive = false;
 		// Trigger an animation to display.
-		InstantElreviaAnimation lInstantElreviaAnimation = new InstantElreviaAnimation(mPendingColumn, mPendingLine);
+		InstantSlingoAnimation lInstantElreviaAnimation = new InstantSlingoAnimation(mPendingColumn, mPendingLine);
 		lInstantElreviaAnimation.GridController = mGridController;
 		DispatchNewAnimation(lInstantElreviaAnimation);
 	}
@@ -122,7 +122,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
 			// Consume it locally and in the inventory.
 			mRemainingQuantity--;
 			LocalChallengeData lChallenge = LocalSaveManager.Instance.ChallengeData;
-			lChallenge.ConsumedPowerUps.InstantElrevia++;
+			lChallenge.ConsumedPowerUps.InstantSlingo++;
 			lChallenge.Save();
 			InventoryModule.Instance.ConsumePowerUpInInventory(PowerupType, 1);
         }
@@ -158,7 +158,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
                     lCases.Clear();
                     break;
                 }
-                else if (lCase.Status == EGridCaseStatus.Empty && (!lCaseProp.IsPattern))
+                else if (lCase.Status == EGridCaseStatus.Clear && (!lCaseProp.IsPattern))
                 {
                     lCases.Add(new GameData.Pos(column, line));
                 }
@@ -168,7 +168,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
 
         if (mGlowPosition.Count > 0)
         {
-            mGridController.SetCaseGlow(EGlowType.PowerUpInstantElrevia, mGlowPosition, true);
+            mGridController.SetCaseGlow(EGlowType.PowerUpInstantSlingo, mGlowPosition, true);
         }
     }
 
@@ -186,7 +186,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
         }
 
         List<GameData.Pos> lCases = new List<GameData.Pos>();
-        if (lCase.Status == EGridCaseStatus.Empty && (!lCaseProp.IsVoidCell) && (!lCaseProp.IsPattern))
+        if (lCase.Status == EGridCaseStatus.Clear && (!lCaseProp.IsVoidCell) && (!lCaseProp.IsPattern))
         {
             lCases.Add(new GameData.Pos(aColumn, aLine));
             mGlowPosition.Add(lCases[0]);
@@ -194,7 +194,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
 
         if (lCases.Count > 0)
         {
-            mGridController.SetCaseGlow(EGlowType.PowerUpInstantElrevia, lCases, true);
+            mGridController.SetCaseGlow(EGlowType.PowerUpInstantSlingo, lCases, true);
         }
     }
 
@@ -202,7 +202,7 @@ public class PowerupInstantElrevia : AbstractPowerUp, IUpdatable
     {
         if (mGlowPosition.Count > 0)
         {
-            mGridController.SetCaseGlow(EGlowType.PowerUpInstantElrevia, mGlowPosition, false);
+            mGridController.SetCaseGlow(EGlowType.PowerUpInstantSlingo, mGlowPosition, false);
             mGlowPosition.Clear();
         }
     }

@@ -16,11 +16,11 @@ public class WelcomePreloader : Preloader
 
         foreach (RData sRData in m_RDataToLoad)
         {
-            ElreviaPoolManager.Instance.GenericPool.AddPool(sRData, 1, EPoolType.DefaultPool.PoolOption);
+            SlingoPoolManager.Instance.GenericPool.AddPool(sRData, 1, EPoolType.DefaultPool.PoolOption);
             mLoadedRDataList.Add(sRData);
         }
 
-        ElreviaPoolManager.Instance.GenericPool.Load(OnPoolLoaded);
+        SlingoPoolManager.Instance.GenericPool.Load(OnPoolLoaded);
     }
 
     void OnPoolLoaded(PoolGroup aPoolGroup)

@@ -25,12 +25,12 @@ public class WelcomeSlideInController : SlideInContentController
 
     public void OnShowTutorialButtonClicked(GameObject target)
     {
-        MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.LearnToPlaySlideIn);
+        MonoSingleton<SlideInManager>.Instance.ShowSlideIn(EScreens.SlideInContent.HowToPlaySlideInScreen);
     }
 
     public void OnExitButtonClicked( GameObject target )
     {
-        ElreviaScreenManager.Instance.ChangeScreen( EScreens.Game.REGISTRATION );
+        SlingoScreenManager.Instance.ChangeScreen( EScreens.Game.LoginScreen );
     }
     #endregion
 }

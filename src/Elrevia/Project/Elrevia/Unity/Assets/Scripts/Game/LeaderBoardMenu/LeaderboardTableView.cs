@@ -100,7 +100,7 @@ public class LeaderboardTableView : SlideInContentView
 			}
 			InstantiateDefaultHUD(TypedController.OnBackButtonClicked, mHudTitle);
 		
-		if (mModel.LeaderboardLoadStatus != ELeaderboardLoadStatus.COMPLETE)
+		if (mModel.LeaderboardLoadStatus != ELeaderboardErrorCode.Success)
 		{
 			GenericMessagePopupData popupData = new GenericMessagePopupData();
 			popupData.ButtonLocalizationId = EPopupStringId.GetLocalizationId(EPopupStringId.POPUP_BTN_OK);
@@ -151,7 +151,7 @@ public class LeaderboardTableView : SlideInContentView
 	
 	private void OnErrorPopupClosed(EPopupResult result)
 	{
-        ElreviaScreenManager.Instance.ChangeScreen(EScreens.Game.MENU);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
 	}
 
 	private bool UpdateLeaderboardFriendList()

@@ -91,7 +91,7 @@ public class LeaderboardView : SlideInContentView, IUpdatable
         m_RingoWaiter.gameObject.SetActive(false);
 
         // Displaying the popup if there is a problem retrieving the leaderboards.
-        if(mModel.LeaderboardLoadStatus != ELeaderboardLoadStatus.COMPLETE)
+        if(mModel.LeaderboardLoadStatus != ELeaderboardErrorCode.Success)
         {
             GenericMessagePopupData popupData = new GenericMessagePopupData();
             popupData.ButtonLocalizationId = EPopupStringId.GetLocalizationId(EPopupStringId.POPUP_BTN_OK);
@@ -126,7 +126,7 @@ public class LeaderboardView : SlideInContentView, IUpdatable
 
     private void OnErrorPopupClosed(EPopupResult result)
     {
-        ElreviaScreenManager.Instance.ChangeScreen(EScreens.Game.MENU);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
     }
 
     private void UpdateLeaderboardMenu()
@@ -142,7 +142,7 @@ public class LeaderboardView : SlideInContentView, IUpdatable
             else
             {
                 // Disabling the button if there is no value for the leaderboard.
-                m_WorldRankingButton.GetComponent<ElreviaUIButton>().isEnabled = false;
+                m_WorldRankingButton.GetComponent<SlingoUIButton>().isEnabled = false;
             }
 
             // Updating country leaderboard
@@ -153,7 +153,7 @@ public class LeaderboardView : SlideInContentView, IUpdatable
             else
             {
                 // Disabling the button if there is no value for the leaderboard.
-                m_CountryRankingButton.GetComponent<ElreviaUIButton>().isEnabled = false;
+                m_CountryRankingButton.GetComponent<SlingoUIButton>().isEnabled = false;
             }
             UpdateCountryLabel(m_CountryRankingButton.Label, mModel.WeeklyLeaderboard.Country);
             
@@ -165,16 +165,16 @@ public class LeaderboardView : SlideInContentView, IUpdatable
             else
             {
                 // Disabling the button if there is no value for the leaderboard.
-                m_RegionRankingButton.GetComponent<ElreviaUIButton>().isEnabled = false;
+                m_RegionRankingButton.GetComponent<SlingoUIButton>().isEnabled = false;
             }
             UpdateRegionLabel(m_RegionRankingButton.Label, mModel.WeeklyLeaderboard.Region);
         }
         else
         {
             // Disabling the buttons if there is no value for the leaderboard.
-            m_WorldRankingButton.GetComponent<ElreviaUIButton>().isEnabled = false;
-            m_CountryRankingButton.GetComponent<ElreviaUIButton>().isEnabled = false;
-            m_RegionRankingButton.GetComponent<ElreviaUIButton>().isEnabled = false;
+            m_WorldRankingButton.GetComponent<SlingoUIButton>().isEnabled = false;
+            m_CountryRankingButton.GetComponent<SlingoUIButton>().isEnabled = false;
+            m_RegionRankingButton.GetComponent<SlingoUIButton>().isEnabled = false;
         }
 
         // Friends leaderboard is default so we always chack if the user has a friend.
@@ -185,7 +185,7 @@ public class LeaderboardView : SlideInContentView, IUpdatable
         else
         {
             // Disabling the button if there is no friend in the leaderboard.
-            m_FriendRankingButton.GetComponent<ElreviaUIButton>().isEnabled = false;
+            m_FriendRankingButton.GetComponent<SlingoUIButton>().isEnabled = false;
         }
         
     }

@@ -355,19 +355,19 @@ public class MatchController : BaseController, IUpdatable
 		switch (aSlingoCount)
 		{
 			case 2:
-				AbstractSingleton<GameStatsController>.Instance.AddStat(GameStatsController.EGameStat.SLINGO_DOUBLE, 1);
+				AbstractSingleton<GameStatsController>.Instance.AddStat(GameStatsController.EGameStat.ELREVIA_DOUBLE, 1);
 				break;
 			case 3:
-				AbstractSingleton<GameStatsController>.Instance.AddStat(GameStatsController.EGameStat.SLINGO_TRIPLE, 1);
+				AbstractSingleton<GameStatsController>.Instance.AddStat(GameStatsController.EGameStat.ELREVIA_TRIPLE, 1);
 				break;
 			case 4:
-				AbstractSingleton<GameStatsController>.Instance.AddStat(GameStatsController.EGameStat.SLINGO_QUAD, 1);
+				AbstractSingleton<GameStatsController>.Instance.AddStat(GameStatsController.EGameStat.ELREVIA_QUAD, 1);
 				break;
 			default:
 				break;
 		}
 
-		AbstractSingleton<GameStatsController>.Instance.AddStat(GameStatsController.EGameStat.SLINGO, aSlingoCount);
+		AbstractSingleton<GameStatsController>.Instance.AddStat(GameStatsController.EGameStat.ELREVIA, aSlingoCount);
 		TypedView.ShowSlingoTextAnimation(aSlingoCount);
 	}
 
@@ -431,7 +431,7 @@ public class MatchController : BaseController, IUpdatable
 		{
 			if (MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.SlingoVisionPowerUp) == false)
 			{
-				SlingoVisionPUTutorial slingoVisionTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.SlingoVisionPowerUp) as SlingoVisionPUTutorial;
+				SlingoVisionPUTutorial slingoVisionTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.SlingoVisionPowerUp, Vector3.zero, 0, 0, null) as SlingoVisionPUTutorial;
 				slingoVisionTuto.SetCamera(m_ScreenCameras[(int)ECameraDepth.GUI]);
 				slingoVisionTuto.SetPowerUpGameObject(TypedView.m_PowerUp1Button.gameObject);
 				slingoVisionTuto.OnActionTriggered += OnPowerUpTutorialClosed;
@@ -443,7 +443,7 @@ public class MatchController : BaseController, IUpdatable
 
 			if (MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.BlastTilePowerUp) == false)
 			{
-				BlastTilePUTutorial blastTileTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.BlastTilePowerUp) as BlastTilePUTutorial;
+				BlastTilePUTutorial blastTileTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.BlastTilePowerUp, Vector3.zero, 0, 0, null) as BlastTilePUTutorial;
 				blastTileTuto.SetCamera(m_ScreenCameras[(int)ECameraDepth.GUI]);
 				blastTileTuto.SetPowerUpGameObject(TypedView.m_PowerUp2Button.gameObject);
 				blastTileTuto.OnActionTriggered += OnPowerUpTutorialClosed;
@@ -455,7 +455,7 @@ public class MatchController : BaseController, IUpdatable
 
 			if (MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.PointMultiplierPowerUp) == false)
 			{
-				PointMultiplierPUTutorial pointMultiplierTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.PointMultiplierPowerUp) as PointMultiplierPUTutorial;
+				PointMultiplierPUTutorial pointMultiplierTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.PointMultiplierPowerUp, Vector3.zero, 0, 0, null) as PointMultiplierPUTutorial;
 				pointMultiplierTuto.SetCamera(m_ScreenCameras[(int)ECameraDepth.GUI]);
 				pointMultiplierTuto.SetPowerUpGameObject(TypedView.m_PowerUp3Button.gameObject);
 				pointMultiplierTuto.OnActionTriggered += OnPowerUpTutorialClosed;
@@ -467,7 +467,7 @@ public class MatchController : BaseController, IUpdatable
 			
 			if (MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.InstantSlingoPowerUp) == false)
 			{
-				InstantSlingoPUTutorial instantSlingoTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.InstantSlingoPowerUp) as InstantSlingoPUTutorial;
+				InstantSlingoPUTutorial instantSlingoTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.InstantSlingoPowerUp, Vector3.zero, 0, 0, null) as InstantSlingoPUTutorial;
 				instantSlingoTuto.SetCamera(m_ScreenCameras[(int)ECameraDepth.GUI]);
 				instantSlingoTuto.SetPowerUpGameObject(TypedView.m_PowerUp4Button.gameObject);
 				instantSlingoTuto.OnActionTriggered += OnPowerUpTutorialClosed;
@@ -494,7 +494,7 @@ public class MatchController : BaseController, IUpdatable
 			
 		if (MonoSingleton<FtueModule>.Instance.IsTutorialEnabled && MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.SlingoVisionPowerUp) == false)
 		{
-			SlingoVisionPUTutorial slingoVisionTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.SlingoVisionPowerUp) as SlingoVisionPUTutorial;
+			SlingoVisionPUTutorial slingoVisionTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.SlingoVisionPowerUp, Vector3.zero, 0, 0, null) as SlingoVisionPUTutorial;
 			slingoVisionTuto.SetCamera(m_ScreenCameras[(int)ECameraDepth.GUI]);
 			slingoVisionTuto.SetPowerUpGameObject(TypedView.m_PowerUp1Button.gameObject);
 			slingoVisionTuto.OnActionTriggered += OnSlingoVisionTutorialClosed;
@@ -548,7 +548,7 @@ public class MatchController : BaseController, IUpdatable
 			
 		if (MonoSingleton<FtueModule>.Instance.IsTutorialEnabled && MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.BlastTilePowerUp) == false)
 		{
-			BlastTilePUTutorial blastTileTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.BlastTilePowerUp) as BlastTilePUTutorial;
+			BlastTilePUTutorial blastTileTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.BlastTilePowerUp, Vector3.zero, 0, 0, null) as BlastTilePUTutorial;
 			blastTileTuto.SetCamera(m_ScreenCameras[(int)ECameraDepth.GUI]);
 			blastTileTuto.SetPowerUpGameObject(TypedView.m_PowerUp2Button.gameObject);
 			blastTileTuto.OnActionTriggered += OnCherubsArrowTutorialClosed;
@@ -601,7 +601,7 @@ public class MatchController : BaseController, IUpdatable
 			
 		if (MonoSingleton<FtueModule>.Instance.IsTutorialEnabled && MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.PointMultiplierPowerUp) == false)
 		{
-			PointMultiplierPUTutorial pointMultiplierTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.PointMultiplierPowerUp) as PointMultiplierPUTutorial;
+			PointMultiplierPUTutorial pointMultiplierTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.PointMultiplierPowerUp, Vector3.zero, 0, 0, null) as PointMultiplierPUTutorial;
 			pointMultiplierTuto.SetCamera(m_ScreenCameras[(int)ECameraDepth.GUI]);
 			pointMultiplierTuto.SetPowerUpGameObject(TypedView.m_PowerUp3Button.gameObject);
 			pointMultiplierTuto.OnActionTriggered += OnDevilLuckTutorialClosed;
@@ -656,7 +656,7 @@ public class MatchController : BaseController, IUpdatable
 			
 		if (MonoSingleton<FtueModule>.Instance.IsTutorialEnabled && MonoSingleton<FtueModule>.Instance.IsTutorialCompleted(ETutorial.InstantSlingoPowerUp) == false)
 		{
-			InstantSlingoPUTutorial instantSlingoTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.InstantSlingoPowerUp) as InstantSlingoPUTutorial;
+			InstantSlingoPUTutorial instantSlingoTuto = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.InstantSlingoPowerUp, Vector3.zero, 0, 0, null) as InstantSlingoPUTutorial;
 			instantSlingoTuto.SetCamera(m_ScreenCameras[(int)ECameraDepth.GUI]);
 			instantSlingoTuto.SetPowerUpGameObject(TypedView.m_PowerUp4Button.gameObject);
 			instantSlingoTuto.OnActionTriggered += OnInstantSlingoTutorialClosed;

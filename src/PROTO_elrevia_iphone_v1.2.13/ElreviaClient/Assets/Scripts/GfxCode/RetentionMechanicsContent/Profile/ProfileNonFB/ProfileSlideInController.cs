@@ -93,7 +93,7 @@ public class ProfileSlideInController : SlideInContentController
         if (sIsLogOutComplete)
         {
             MonoSingleton<FtueModule>.Instance.ResetTutorialsLocalOnly();
-            ElreviaScreenManager.Instance.ChangeScreen(EScreens.Game.WELCOME);
+            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.TitleScreen);
         }
     }
 

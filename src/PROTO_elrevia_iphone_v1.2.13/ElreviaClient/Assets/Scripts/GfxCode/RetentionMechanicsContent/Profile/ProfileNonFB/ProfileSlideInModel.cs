@@ -165,7 +165,7 @@ public class ProfileSlideInModel : BaseModel
         MonoSingleton<AppManager>.Instance.StopCoroutine(mTimeOutRoutine);
         MonoSingleton<LeaderboardModule>.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsRefreshed;
 
-        if (ELeaderboardErrorCode.OK == aErrorCode)
+        if (ELeaderboardErrorCode.Success == aErrorCode)
         {
             mWeeklyLeaderboard = MonoSingleton<LeaderboardModule>.Instance.WeeklyLeaderboard;
         }
@@ -199,7 +199,7 @@ public class ProfileSlideInModel : BaseModel
 
     private void OnErrorPopupClosed(EPopupResult aResult)
     {
-        ElreviaScreenManager.Instance.ChangeScreen(EScreens.Game.MAIN_MENU);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
     }
     #endregion
 }

@@ -59,7 +59,7 @@ public class OptionsSlideInController : SlideInContentController
 	
 	public void OnAboutButtonClicked(GameObject aGameObject)
 	{
-		MonoSingleton<PopupManager>.Instance.ShowPopup(EScreens.Popup.AboutPopup, null);
+		MonoSingleton<PopupManager>.Instance.ShowPopup(EScreens.Popup.AboutPopupScreen, null);
 	}
 
 	public void OnTermsOfUseButtonClicked(GameObject aGameObject)

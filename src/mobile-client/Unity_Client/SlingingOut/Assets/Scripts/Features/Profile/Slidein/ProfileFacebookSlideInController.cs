@@ -47,7 +47,7 @@ public class ProfileFacebookSlideInController : SlideInContentController
 		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady -= OnChallengeReady;
 		MonoSingleton<WaiterManager>.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
 		
-		if(aErrorCode == EChallengeErrorCode.NoError)
+		if(aErrorCode == EChallengeErrorCode.Success)
 		{
 			ChallengeModule.Instance.ChallengeFlowController.LaunchChallenge(EScreens.Game.ProfileScreen);
 		}

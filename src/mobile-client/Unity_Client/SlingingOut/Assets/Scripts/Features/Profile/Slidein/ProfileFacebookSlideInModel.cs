@@ -72,7 +72,7 @@ public class ProfileFacebookSlideInModel : BaseModel
 
 		LeaderboardModule.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsRefreshed;
 
-		if(aErrorCode == ELeaderboardErrorCode.NoError)
+		if(aErrorCode == ELeaderboardErrorCode.Success)
 		{
 			mWeeklyLeaderboard = LeaderboardModule.Instance.WeeklyLeaderboard;
 			mFriendLeaderboard = LeaderboardModule.Instance.FriendsLeaderboard;
