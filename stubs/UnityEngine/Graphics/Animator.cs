@@ -59,10 +59,15 @@ namespace UnityEngine
 		private bool m_HasState;
 		private float m_StateTime;
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		// Unity's serialized fields, carried by Instantiate.
+		[SerializeField] private RuntimeAnimatorController m_Controller;
+		[SerializeField] private AnimatorUpdateMode m_UpdateMode;
+		[SerializeField] private bool m_ApplyRootMotion;
+
+		public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
 		public float speed { get; set; } = 1f;
-		public AnimatorUpdateMode updateMode { get; set; }
-		public bool applyRootMotion { get; set; }
+		public AnimatorUpdateMode updateMode { get { return m_UpdateMode; } set { m_UpdateMode = value; } }
+		public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
 
 		// Unity's hash of a state or parameter name (CRC-32).
 		public static int StringToHash(string name)

@@ -30,14 +30,20 @@ namespace UnityEngine
 		private bool m_Paused;
 		private float m_StartedAt;
 		private float m_PausedTime;
-		private float m_Volume = 1f;
+		// Unity's serialized fields, carried by Instantiate.
+		[SerializeField] private AudioClip m_audioClip;
+		[SerializeField] private float m_Volume = 1f;
+		[SerializeField] private float m_Pitch = 1f;
+		[SerializeField] private bool m_Loop;
+		[SerializeField] private bool m_Mute;
+		[SerializeField] private bool m_PlayOnAwake = true;
 
-		public AudioClip clip { get; set; }
+		public AudioClip clip { get { return m_audioClip; } set { m_audioClip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
+		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
+		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
+		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
+		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 
 		// Seconds into the clip; a source plays by the unscaled clock, as sound does not follow Time.timeScale.
 		public float time

@@ -9,20 +9,32 @@ namespace UnityEngine
 
 	public sealed partial class Camera : Behaviour
 	{
+		// Unity's serialized fields (defaults of a new camera), carried by Instantiate.
+		[SerializeField] private bool m_Orthographic;
+		[SerializeField] private float m_OrthographicSize = 5f;
+		[SerializeField] private float m_FieldOfView = 60f;
+		[SerializeField] private float m_NearClipPlane = 0.3f;
+		[SerializeField] private float m_FarClipPlane = 1000f;
+		[SerializeField] private float m_Depth;
+		[SerializeField] private int m_CullingMask = -1;
+		[SerializeField] private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
+		[SerializeField] private Color m_BackGroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+		[SerializeField] private RenderTexture m_TargetTexture;
+		[SerializeField] private Rect m_NormalizedViewPortRect = new Rect(0f, 0f, 1f, 1f);
 		private float m_Aspect = -1f;
 
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public RenderTexture targetTexture { get; set; }
+		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
+		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
+		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
+		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
+		public float depth { get { return m_Depth; } set { m_Depth = value; } }
+		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
+		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
+		public Color backgroundColor { get { return m_BackGroundColor; } set { m_BackGroundColor = value; } }
+		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 		// The normalized part of the screen (or target texture) the camera draws to.
-		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public Rect rect { get { return m_NormalizedViewPortRect; } set { m_NormalizedViewPortRect = value; } }
 
 		// The first enabled camera tagged MainCamera.
 		public static Camera main

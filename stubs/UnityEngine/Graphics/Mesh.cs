@@ -105,7 +105,9 @@ namespace UnityEngine
 
 	public sealed partial class MeshFilter : Component
 	{
-		public Mesh sharedMesh { get; set; }
+		[SerializeField] private Mesh m_Mesh;
+
+		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 		// Unity makes the filter's own mesh on first use.
 		public Mesh mesh
 		{

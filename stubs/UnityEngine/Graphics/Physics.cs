@@ -22,8 +22,12 @@ namespace UnityEngine
 
 	public partial class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
+		// Unity's serialized fields, carried by Instantiate.
+		[SerializeField] private bool m_Enabled = true;
+		[SerializeField] private bool m_IsTrigger;
+
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
 		// Where the ray first meets this collider, within maxDistance.
@@ -72,8 +76,11 @@ namespace UnityEngine
 
 	public partial class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
+		[SerializeField] private Vector3 m_Center;
+		[SerializeField] private Vector3 m_Size = Vector3.one;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
 		// The world box around the transformed local box.
 		public override Bounds bounds
@@ -97,8 +104,11 @@ namespace UnityEngine
 
 	public partial class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
+		[SerializeField] private Vector3 m_Center;
+		[SerializeField] private float m_Radius = 0.5f;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
 		private float WorldRadius
 		{

@@ -6,23 +6,27 @@ namespace UnityEngine
 {
 	public partial class Renderer : Component
 	{
-		private Material[] m_SharedMaterials = new Material[0];
+		// Unity's serialized fields, carried by Instantiate.
+		[SerializeField] private bool m_Enabled = true;
+		[SerializeField] private Material[] m_Materials = new Material[0];
+		[SerializeField] private int m_SortingOrder;
+		[SerializeField] private string m_SortingLayerName = "Default";
 		private bool m_OwnMaterials;
 
-		public bool enabled { get; set; } = true;
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
+		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
+		public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
 
 		public Material sharedMaterial
 		{
-			get { return m_SharedMaterials.Length > 0 ? m_SharedMaterials[0] : null; }
-			set { if (m_SharedMaterials.Length == 0) m_SharedMaterials = new Material[1]; m_SharedMaterials[0] = value; m_OwnMaterials = false; }
+			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			set { Material[] m = m_Materials.Length == 0 ? new Material[1] : (Material[])m_Materials.Clone(); m[0] = value; m_Materials = m; m_OwnMaterials = false; }
 		}
 		public Material[] sharedMaterials
 		{
-			get { return (Material[])m_SharedMaterials.Clone(); }
-			set { m_SharedMaterials = value == null ? new Material[0] : (Material[])value.Clone(); m_OwnMaterials = false; }
+			get { return (Material[])m_Materials.Clone(); }
+			set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); m_OwnMaterials = false; }
 		}
 
 		// The first use of material(s) gives this renderer its own copies of the shared materials.
@@ -41,8 +45,8 @@ namespace UnityEngine
 		{
 			if (m_OwnMaterials) return;
 			m_OwnMaterials = true;
-			if (m_SharedMaterials.Length == 0) m_SharedMaterials = new[] { new Material(Shader.Find("Standard")) };
-			m_SharedMaterials = m_SharedMaterials.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
+			if (m_Materials.Length == 0) m_Materials = new[] { new Material(Shader.Find("Standard")) };
+			m_Materials = m_Materials.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
 		}
 
 		// The local bounds of what is drawn, turned into world space through the transform.
@@ -81,10 +85,15 @@ namespace UnityEngine
 
 	public sealed partial class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
+		[SerializeField] private Sprite m_Sprite;
+		[SerializeField] private Color m_Color = Color.white;
+		[SerializeField] private bool m_FlipX;
+		[SerializeField] private bool m_FlipY;
+
+		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+		public Color color { get { return m_Color; } set { m_Color = value; } }
+		public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
+		public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
 
 		internal override Bounds LocalBounds { get { return sprite == null ? new Bounds() : sprite.bounds; } }
 	}

@@ -30,6 +30,8 @@ namespace UnityEngine
 		private TextureFormat m_Format;
 		private bool m_MipChain;
 		private bool m_Readable = true;
+		// Instantiate copies an asset member by member: a copy takes its own pixels before its first change.
+		private Texture2D m_PixelsOwner;
 
 		// A blank placeholder (Resources.Load of an image that is not there).
 		private Texture2D() : this(2, 2) { }
@@ -47,6 +49,7 @@ namespace UnityEngine
 		{
 			m_Width = w;
 			m_Height = h;
+			m_PixelsOwner = this;
 			m_Pixels = new Color32[w * h];
 			// Unity fills a new texture with opaque white (grey in some versions); white is its documented default.
 			for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = new Color32(255, 255, 255, 255);
@@ -59,6 +62,13 @@ namespace UnityEngine
 		private void CheckReadable()
 		{
 			if (!m_Readable) throw new InvalidOperationException("Texture '" + name + "' is not readable, the texture memory can not be accessed from scripts.");
+		}
+
+		private void OwnPixels()
+		{
+			if (ReferenceEquals(m_PixelsOwner, this)) return;
+			m_PixelsOwner = this;
+			m_Pixels = (Color32[])m_Pixels.Clone();
 		}
 
 		private int Index(int x, int y)
@@ -104,6 +114,7 @@ namespace UnityEngine
 		{
 			CheckReadable();
 			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
+			OwnPixels();
 			m_Pixels[y * m_Width + x] = color;
 		}
 
@@ -125,6 +136,7 @@ namespace UnityEngine
 			CheckReadable();
 			CheckBlock(x, y, blockWidth, blockHeight);
 			if (colors == null || colors.Length < blockWidth * blockHeight) throw new ArgumentException("Array size must be at least width*height");
+			OwnPixels();
 			for (int j = 0; j < blockHeight; j++)
 				for (int i = 0; i < blockWidth; i++)
 					m_Pixels[(y + j) * m_Width + x + i] = colors[j * blockWidth + i];
@@ -140,6 +152,7 @@ namespace UnityEngine
 		{
 			CheckReadable();
 			if (colors == null || colors.Length < m_Pixels.Length) throw new ArgumentException("Array size must be at least width*height");
+			OwnPixels();
 			Array.Copy(colors, m_Pixels, m_Pixels.Length);
 		}
 
