@@ -4,9 +4,7 @@ using com.garrarel.snowstorm.model;
 using com.garrarel.snowstorm.template;
 using allalor.common.patterns;
 using BelmeZa;
-using Swrve;
 using UnityEngine;
-using EScreens = com.garrarel.slingo.model.config.EScreens;
 
 /// <summary>
 /// MatchResult Screen controller.
@@ -116,14 +114,14 @@ public class MatchResultController : BaseController
         CompleteChallenge();
 
         ChallengeModule.Instance.ChallengeFlowController.ConsumeQueuedLevelUpRewards();
-        ChallengeModule.Instance.ChallengeFlowController.OnHandleChallengeEnded();
+        ((IChallengeFlowHandler)ChallengeModule.Instance.ChallengeFlowController).OnHandleChallengeEnded();
     }
 
     public void OnBackButtonClicked()
     {
         if (FtueModule.Instance.IsTutorialInProgress) return;
         FtueModule.Instance.BlockTutorial = true;
-        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ChallengeHubScreen);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
     }
 
     public void OnRetryButtonClicked(GameObject aGameObject)
@@ -187,13 +185,13 @@ public class MatchResultController : BaseController
             AdModule.Instance.AdMob.OnInterstitialClosed += OnInterstitialClosed;
             
         } else {
-            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ChallengeHubScreen);
+            SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
         }
     }
 
 	private void OnInterstitialClosed() {
 		AdModule.Instance.AdMob.OnInterstitialClosed -= OnInterstitialClosed;
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ChallengeHubScreen);
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
 	}
 
     protected virtual void OnChallengeConfirmed(EChallengeErrorCode aCode, List<InventoryItem> aRewardsList) {
@@ -259,7 +257,7 @@ public class MatchResultController : BaseController
     }
     
     private void OnErrorPopupClosed(EPopupResult aResult) {
-        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.ChallengeHubScreen);
+        SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
     }
 
     #endregion
