@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Camera: projection math (orthographic and perspective) between world, viewport and
 // screen points over the screen size; nothing is drawn.
 using System.Linq;
-using UnityStubs;
 
 namespace UnityEngine
 {
@@ -43,8 +42,8 @@ namespace UnityEngine
 		}
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
 
-		private float TargetWidth { get { return targetTexture != null ? targetTexture.width : ScreenSize.Width; } }
-		private float TargetHeight { get { return targetTexture != null ? targetTexture.height : ScreenSize.Height; } }
+		private float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+		private float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
 		public Rect pixelRect
 		{
@@ -112,15 +111,5 @@ namespace UnityEngine
 			return new Ray(near, far - near);
 		}
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-	}
-}
-
-namespace UnityStubs
-{
-	// The screen size the cameras project onto (a phone held upright).
-	internal static class ScreenSize
-	{
-		internal static int Width { get { return 1080; } }
-		internal static int Height { get { return 1920; } }
 	}
 }
