@@ -174,6 +174,8 @@ namespace UnityStubs
 				Messages.Invoke(b, "Start", null, false);
 			}
 			foreach (Behaviour b in snapshot)
+				if (b.m_Started && b.IsAlive && b.isActiveAndEnabled) Messages.Invoke(b, "FixedUpdate", null, false);
+			foreach (Behaviour b in snapshot)
 				if (b.m_Started && b.IsAlive && b.isActiveAndEnabled) Messages.Invoke(b, "Update", null, false);
 			foreach (PendingInvoke i in s_Invokes.ToArray())
 			{
