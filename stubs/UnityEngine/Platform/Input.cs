@@ -8,19 +8,14 @@ namespace UnityEngine
 {
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
 	public static class Input
 	{
-		public static bool GetKey(KeyCode key) { return KeyboardState.Held(key); }
+		public static bool GetKey(KeyCode key) { return KeyboardState.Down(key); }
 		public static bool GetKeyDown(KeyCode key) { return KeyboardState.Down(key); }
-		public static bool GetKeyUp(KeyCode key) { return KeyboardState.Up(key); }
 
 		// Button 0 is the finger (Unity turns the first touch into the left mouse button).
 		public static bool GetMouseButton(int button) { return button == 0 && PointerInput.s_Phase.HasValue && PointerInput.s_Phase != TouchPhase.Ended; }
@@ -28,25 +23,17 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && PointerInput.s_Phase == TouchPhase.Ended; }
 		public static Vector3 mousePosition { get { return new Vector3(PointerInput.s_Position.x, PointerInput.s_Position.y, 0f); } }
 
-		public static int touchCount { get { return PointerInput.s_Phase.HasValue ? 1 : 0; } }
 		public static Touch[] touches { get { return PointerInput.s_Phase.HasValue ? new[] { PointerInput.CurrentTouch() } : new Touch[0]; } }
-		public static Touch GetTouch(int index)
-		{
-			if (index < 0 || index >= touchCount) throw new System.ArgumentException("Index out of bounds.");
-			return PointerInput.CurrentTouch();
-		}
-		public static bool multiTouchEnabled { get; set; } = true;
 	}
 }
 
 namespace UnityStubs
 {
-	// Keys pressed by the player's `key NAME`: down (and held) during the next frame, up the frame after.
+	// Keys pressed by the player's `key NAME`: down (and held) during the next frame only.
 	internal static class KeyboardState
 	{
 		private static readonly HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-		private static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 		private static bool s_Hooked;
 
 		internal static void Press(KeyCode key)
@@ -55,9 +42,7 @@ namespace UnityStubs
 			s_Pending.Add(key);
 		}
 
-		internal static bool Held(KeyCode key) { return s_Down.Contains(key); }
 		internal static bool Down(KeyCode key) { return s_Down.Contains(key); }
-		internal static bool Up(KeyCode key) { return s_Up.Contains(key); }
 
 		private static void Hook()
 		{
@@ -68,7 +53,6 @@ namespace UnityStubs
 
 		private static void OnFrameStarted()
 		{
-			s_Up = s_Down;
 			s_Down = new HashSet<KeyCode>(s_Pending);
 			s_Pending.Clear();
 		}
@@ -82,8 +66,6 @@ namespace UnityStubs
 		private static readonly Queue<Step> s_Steps = new Queue<Step>();
 		internal static TouchPhase? s_Phase;
 		internal static Vector2 s_Position = new Vector2(Screen.width / 2f, Screen.height / 2f);
-		private static Vector2 s_Delta;
-		private static int s_TapCount;
 		private static bool s_Hooked;
 
 		// Frames a drag takes to move from its start to its end.
@@ -125,7 +107,7 @@ namespace UnityStubs
 
 		internal static Touch CurrentTouch()
 		{
-			return new Touch { fingerId = 0, position = s_Position, deltaPosition = s_Delta, deltaTime = Time.deltaTime, tapCount = s_TapCount, phase = s_Phase ?? TouchPhase.Canceled };
+			return new Touch { position = s_Position, phase = s_Phase ?? TouchPhase.Canceled };
 		}
 
 		private static void Hook()
@@ -141,12 +123,10 @@ namespace UnityStubs
 			{
 				// A finger that was lifted is gone; one that stays down is stationary.
 				if (s_Phase == TouchPhase.Ended) s_Phase = null;
-				else if (s_Phase.HasValue) { s_Phase = TouchPhase.Stationary; s_Delta = Vector2.zero; }
+				else if (s_Phase.HasValue) s_Phase = TouchPhase.Stationary;
 				return;
 			}
 			Step step = s_Steps.Dequeue();
-			if (step.Phase == TouchPhase.Began) s_TapCount = 1;
-			s_Delta = step.Phase == TouchPhase.Began ? Vector2.zero : step.Position - s_Position;
 			s_Position = step.Position;
 			s_Phase = step.Phase;
 		}

@@ -8,9 +8,7 @@ namespace UnityEngine
 
 		public static string[] names { get { return (string[])s_Names.Clone(); } }
 
-		public static int GetQualityLevel() { return s_Level; }
-		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+		public static void SetQualityLevel(int index)
 		{
 			if (index < 0 || index >= s_Names.Length) { Debug.LogWarning("SetQualityLevel: index " + index + " is out of range"); return; }
 			s_Level = index;

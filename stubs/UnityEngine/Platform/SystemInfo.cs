@@ -20,9 +20,6 @@ namespace UnityEngine
 			}
 		}
 		public static string deviceModel { get { return "Stand-in Phone"; } }
-		public static string operatingSystem { get { return "Android OS (stand-in on " + Environment.OSVersion.VersionString + ")"; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
-		// Megabytes of memory the machine has.
-		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
 	}
 }
