@@ -46,10 +46,12 @@ namespace UnityEngine
 		public AndroidJavaException(string message) : base(message) { }
 	}
 
+#pragma warning disable CS8981 // Unity's name
 	public struct jvalue
 	{
 		public object l;
 	}
+#pragma warning restore CS8981
 
 	public static class AndroidJNI
 	{
