@@ -71,8 +71,8 @@ namespace UnityStubs
 		// Frames a drag takes to move from its start to its end.
 		public const int DragFrames = 5;
 
-		// Where an object is on the screen: the UI and camera stand-ins may add a way to find it; the first answer
-		// wins, else the middle of the screen.
+		// Where an object is on the screen: the UI stand-ins may add a way to find it (the first answer wins); else
+		// where the deepest camera that sees its layer shows it; else the middle of the screen.
 		public static readonly List<System.Func<GameObject, Vector2?>> Locators = new List<System.Func<GameObject, Vector2?>>();
 
 		public static Vector2 ScreenPositionOf(GameObject target)
@@ -81,6 +81,14 @@ namespace UnityStubs
 			{
 				Vector2? p = locate(target);
 				if (p.HasValue) return p.Value;
+			}
+			Camera seen = null;
+			foreach (Camera c in Camera.allCameras)
+				if (c.targetTexture == null && (c.cullingMask & (1 << target.layer)) != 0 && (seen == null || c.depth > seen.depth)) seen = c;
+			if (seen != null)
+			{
+				Vector3 p = seen.WorldToScreenPoint(target.transform.position);
+				return new Vector2(p.x, p.y);
 			}
 			return new Vector2(Screen.width / 2f, Screen.height / 2f);
 		}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW: real HTTP through HttpClient (and file:// reads) on a background task; a coroutine
-// waits on it until isDone. LoadFromCacheOrDownload keeps downloaded bundles in Application.temporaryCachePath.
+// waits on it until isDone; images decode through Texture2D.LoadImage. LoadFromCacheOrDownload keeps downloaded bundles in Application.temporaryCachePath.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -99,6 +99,18 @@ namespace UnityEngine
 		}
 		// Header names in capitals, as Unity gives them, and STATUS with the status line.
 		public Dictionary<string, string> responseHeaders { get { return m_IsDone ? m_ResponseHeaders : new Dictionary<string, string>(); } }
+
+		// A new texture of the downloaded image (Unity's 8x8 broken-image texture when it is not one).
+		public Texture2D texture
+		{
+			get
+			{
+				Texture2D t = new Texture2D(2, 2);
+				t.LoadImage(bytes);
+				return t;
+			}
+		}
+		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 
 		public AssetBundle assetBundle
 		{
