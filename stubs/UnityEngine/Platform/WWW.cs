@@ -234,7 +234,7 @@ namespace UnityEngine
 				if (s.SocketErrorCode == SocketError.HostNotFound || s.SocketErrorCode == SocketError.NoData || s.SocketErrorCode == SocketError.TryAgain) return "Cannot resolve destination host";
 				return "Cannot connect to destination host";
 			}
-			if (e is TaskCanceledException) return "Request timeout";
+			if (e is TaskCanceledException) return "Request timed out";
 			if (e is UriFormatException || e is InvalidOperationException || e is NotSupportedException) return "<url> malformed";
 			return e.GetBaseException().Message;
 		}
