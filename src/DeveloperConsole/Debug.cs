@@ -17,7 +17,7 @@ namespace BelmeZa {
 	/// <summary>Provides helper functions for the UnityEngine.Debug class and log4net.</summary>
 	public sealed class Debug
 	{
-		private static ILogger s_Logger;
+		private static log4net.Core.ILogger s_Logger;
 		private static readonly Type DECLARING_TYPE;
 
 		static Debug()

@@ -17,13 +17,13 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using ILogger = log4net.Core.ILogger;
-using Logger = log4net.Repository.Hierarchy.Logger;
 using SystemInfo = log4net.Util.SystemInfo;
 
 #endregion
 
 namespace BelmeZa
 {
+	using Logger = log4net.Repository.Hierarchy.Logger;
 	[Serializable]
 	public class UnityEditorConfigurator : ScriptableObject, ISerializationCallbackReceiver
 	{
@@ -794,7 +794,7 @@ namespace BelmeZa
 		#region Static Fields
 
 		#region Fields
-		private static ILogger m_UnityLogger = null;
+		private static log4net.Core.ILogger m_UnityLogger = null;
 		readonly Dictionary<string, IAppender> m_AppenderBag = new Dictionary<string, IAppender>();
 		static string m_Log4NetAppenderTypeStr = null;
 		#endregion
@@ -827,7 +827,7 @@ namespace BelmeZa
 		{
 			ILoggerRepository repository = LogManager.GetRepository(typeof(UnityEditorConfigurator).GetAssembly());
 			Configure(repository);
-			ILogger configuratorLoggerTmp = LogManager.GetLogger(typeof(UnityEditorConfigurator)).Logger;
+			log4net.Core.ILogger configuratorLoggerTmp = LogManager.GetLogger(typeof(UnityEditorConfigurator)).Logger;
 			configuratorLoggerTmp.Log(m_DeclaringType, Level.Info, "Using custom log4net configuration.", null);
 		}
 

@@ -1,0 +1,35 @@
+using System.Collections;
+using UnityEngine;
+
+namespace BelmeZa {
+    /// <summary>
+    /// Coroutine helpers on MonoBehaviour.
+    /// </summary>
+    public static class MonoBehaviourExt {
+
+        /// <summary>
+        /// Starts a coroutine whose nested routines (IEnumerator, Coroutine, Coroutine&lt;T&gt;) are waited for.
+        /// </summary>
+        public static Coroutine StartCoroutineAdvanced(this MonoBehaviour aBehaviour, IEnumerator aRoutine) {
+            return aBehaviour.StartCoroutine(Advanced(aRoutine));
+        }
+
+        /// <summary>
+        /// Starts a coroutine that keeps the last T it yields.
+        /// </summary>
+        public static Coroutine<T> StartCoroutine<T>(this MonoBehaviour aBehaviour, IEnumerator aRoutine) {
+            return new Coroutine<T>(aBehaviour, aRoutine);
+        }
+
+        private static IEnumerator Advanced(IEnumerator aRoutine) {
+            while (aRoutine.MoveNext()) {
+                object lYielded = aRoutine.Current;
+                //-- A value-returning coroutine is waited for through its coroutine --//
+                if (lYielded != null && lYielded.GetType().IsGenericType && lYielded.GetType().GetGenericTypeDefinition() == typeof(Coroutine<>)) {
+                    lYielded = lYielded.GetType().GetField("coroutine").GetValue(lYielded);
+                }
+                yield return lYielded;
+            }
+        }
+    }
+}
