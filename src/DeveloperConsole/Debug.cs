@@ -129,7 +129,7 @@ namespace BelmeZa {
 				};
 				lAppenderCPlus.ActivateOptions();
 
-				BasicConfigurator.Configure(typeof(Debug).GetAssembly(),
+				BasicConfigurator.Configure(lRep,
 				                            lAppenderUnity, lAppenderCPlus);
 
 				s_Logger.Log(DECLARING_TYPE, Level.Info, "Using default log4net configuration.", null);
