@@ -1,0 +1,60 @@
+// Stand-in for NGUI's UICamera: the touch being processed and the selection; the player's taps reach it through NGUIInputDriver.
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	public enum ClickNotification
+	{
+		None,
+		Always,
+		BasedOnDelta,
+	}
+
+	// One touch (or the mouse) as NGUI tracks it while it is pressed.
+	public class MouseOrTouch
+	{
+		public Vector2 pos;
+		public Vector2 lastPos;
+		public Vector2 delta;
+		public Vector2 totalDelta;
+
+		public GameObject last;
+		public GameObject current;
+		public GameObject pressed;
+		public GameObject dragged;
+
+		public float pressTime = 0f;
+		public ClickNotification clickNotification = ClickNotification.Always;
+		public bool touchBegan = true;
+		public bool pressStarted = false;
+		public bool dragStarted = false;
+	}
+
+	static public UICamera current = null;
+	static public int currentTouchID = -100;
+	static public MouseOrTouch currentTouch = null;
+	static public GameObject hoveredObject;
+
+	static GameObject mCurrentSelection = null;
+
+	// Off while the game blocks the input of the screen this camera draws (the game's own addition to NGUI).
+	public bool AllowInputs = true;
+
+	// The object that has the focus (an input being edited): changing it sends OnSelect(false) then OnSelect(true).
+	static public GameObject selectedObject
+	{
+		get
+		{
+			if (mCurrentSelection != null && !mCurrentSelection.activeInHierarchy) mCurrentSelection = null;
+			return mCurrentSelection;
+		}
+		set
+		{
+			if (mCurrentSelection == value) return;
+			GameObject before = mCurrentSelection;
+			mCurrentSelection = value;
+			if (before != null) before.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+			if (value != null) value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}
