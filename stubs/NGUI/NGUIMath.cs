@@ -3,7 +3,7 @@ using UnityEngine;
 
 static public class NGUIMath
 {
-	static public float SpringLerp(float strength, float deltaTime)
+	static internal float SpringLerp(float strength, float deltaTime)
 	{
 		if (deltaTime > 1f) deltaTime = 1f;
 		int ms = Mathf.RoundToInt(deltaTime * 1000f);
@@ -50,7 +50,7 @@ static public class NGUIMath
 		return CalculateRelativeWidgetBounds(trans, trans, considerInactive);
 	}
 
-	static public Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content, bool considerInactive)
+	static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content, bool considerInactive)
 	{
 		if (content == null || relativeTo == null) return new Bounds(Vector3.zero, Vector3.zero);
 		UIWidget[] widgets = content.GetComponentsInChildren<UIWidget>(considerInactive);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class SpringPosition : MonoBehaviour
 {
-	static public SpringPosition current;
+	static SpringPosition current;
 
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;

@@ -21,12 +21,6 @@ public class UIButtonColor : UIWidgetContainer
 	[System.NonSerialized] protected UIWidget mWidget;
 	[System.NonSerialized] protected State mState = State.Normal;
 
-	public State state
-	{
-		get { return mState; }
-		set { SetState(value, false); }
-	}
-
 	// The colour of the target in the normal state.
 	public Color defaultColor
 	{
@@ -75,11 +69,6 @@ public class UIButtonColor : UIWidgetContainer
 		SetState(isPressed ? State.Pressed : State.Normal, false);
 	}
 
-	protected virtual void OnDragOut()
-	{
-		if (isEnabled) SetState(State.Normal, false);
-	}
-
 	public virtual void SetState(State state, bool instant)
 	{
 		if (!mInitDone)
@@ -93,7 +82,7 @@ public class UIButtonColor : UIWidgetContainer
 	}
 
 	// The colour is set at once: the stand-in draws nothing to fade.
-	public void UpdateColor(bool instant)
+	void UpdateColor(bool instant)
 	{
 		if (mWidget == null) return;
 		switch (mState)

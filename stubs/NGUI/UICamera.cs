@@ -13,9 +13,9 @@ public class UICamera : MonoBehaviour
 	// One touch (or the mouse) as NGUI tracks it while it is pressed.
 	public class MouseOrTouch
 	{
-		public Vector2 pos;
-		public Vector2 lastPos;
-		public Vector2 delta;
+		internal Vector2 pos;
+		internal Vector2 lastPos;
+		internal Vector2 delta;
 		public Vector2 totalDelta;
 
 		public GameObject last;
@@ -23,17 +23,16 @@ public class UICamera : MonoBehaviour
 		public GameObject pressed;
 		public GameObject dragged;
 
-		public float pressTime = 0f;
+		internal float pressTime = 0f;
 		public ClickNotification clickNotification = ClickNotification.Always;
-		public bool touchBegan = true;
-		public bool pressStarted = false;
-		public bool dragStarted = false;
+		internal bool pressStarted = false;
+		internal bool dragStarted = false;
 	}
 
 	static public UICamera current = null;
 	static public int currentTouchID = -100;
 	static public MouseOrTouch currentTouch = null;
-	static public GameObject hoveredObject;
+	static internal GameObject hoveredObject;
 
 	static GameObject mCurrentSelection = null;
 
@@ -41,7 +40,7 @@ public class UICamera : MonoBehaviour
 	public bool AllowInputs = true;
 
 	// The object that has the focus (an input being edited): changing it sends OnSelect(false) then OnSelect(true).
-	static public GameObject selectedObject
+	static internal GameObject selectedObject
 	{
 		get
 		{

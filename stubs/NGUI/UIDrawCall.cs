@@ -3,18 +3,8 @@ using UnityEngine;
 
 public class UIDrawCall
 {
-	public enum Clipping
-	{
-		None = 0,
-		SoftClip = 3,
-		ConstrainButDontClip = 4,
-	}
-
 	internal UIPanel m_Panel;
 	internal int m_Depth;
-
-	public UIPanel panel { get { return m_Panel; } }
-	public int depthStart { get { return m_Depth; } }
 
 	// The queue this batch draws in: the panel's first queue plus its rank among the panel's depths.
 	public int renderQueue { get { return m_Panel.RenderQueueFor(m_Depth); } }

@@ -132,7 +132,7 @@ public class UIInput : MonoBehaviour
 	}
 
 	// The label shows the default text when the field is empty and not being edited, stars for a password.
-	public void UpdateLabel()
+	protected void UpdateLabel()
 	{
 		if (label == null) return;
 		if (mDoInit) Init();

@@ -12,14 +12,14 @@ public class UIPanel : UIRect
 		Explicit,
 	}
 
-	static public List<UIPanel> list = new List<UIPanel>();
+	static internal List<UIPanel> list = new List<UIPanel>();
 
 	public RenderQueue renderQueue = RenderQueue.Automatic;
 	public int startingRenderQueue = 3000;
 	public int sortingOrder = 0;
 
 	[SerializeField] float mAlpha = 1f;
-	[SerializeField] UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
+	// The rectangle of the panel: x, y = centre, z, w = size.
 	[SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
 	[SerializeField] int mDepth = 0;
 
@@ -31,26 +31,7 @@ public class UIPanel : UIRect
 		set { mAlpha = Mathf.Clamp01(value); }
 	}
 
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
-	}
-
-	public UIDrawCall.Clipping clipping
-	{
-		get { return mClipping; }
-		set { mClipping = value; }
-	}
-
-	// x, y = centre, z, w = size.
-	public Vector4 baseClipRegion
-	{
-		get { return mClipRange; }
-		set { mClipRange = value; }
-	}
-
-	public override Vector3[] localCorners
+	internal override Vector3[] localCorners
 	{
 		get
 		{
@@ -68,7 +49,7 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public override Vector3[] worldCorners
+	internal override Vector3[] worldCorners
 	{
 		get
 		{
@@ -138,12 +119,6 @@ public class UIPanel : UIRect
 		foreach (UIWidget w in Widgets()) if (!depths.Contains(w.depth)) depths.Add(w.depth);
 		depths.Sort();
 		return depths;
-	}
-
-	// Widgets changed: drop the cached batches so the queues are counted again.
-	public void Refresh()
-	{
-		mDrawCalls.Clear();
 	}
 
 	void OnEnable() { list.Add(this); }

@@ -12,7 +12,7 @@ public class UIProgressBar : UIWidgetContainer
 		TopToBottom,
 	}
 
-	static public UIProgressBar current;
+	static protected UIProgressBar current;
 
 	public delegate void OnDragFinished();
 	public OnDragFinished onDragFinished;

@@ -14,19 +14,6 @@ public abstract class UIRect : MonoBehaviour
 
 		public AnchorPoint() { }
 		public AnchorPoint(float relative) { this.relative = relative; }
-
-		public void Set(float relative, float absolute)
-		{
-			this.relative = relative;
-			this.absolute = Mathf.FloorToInt(absolute + 0.5f);
-		}
-
-		public void Set(Transform target, float relative, float absolute)
-		{
-			this.target = target;
-			this.relative = relative;
-			this.absolute = Mathf.FloorToInt(absolute + 0.5f);
-		}
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
@@ -36,10 +23,9 @@ public abstract class UIRect : MonoBehaviour
 
 	[NonSerialized] protected Transform mTrans;
 
-	public GameObject cachedGameObject { get { return gameObject; } }
-	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
+	internal Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
 
-	public bool isAnchored
+	internal bool isAnchored
 	{
 		get
 		{
@@ -48,11 +34,11 @@ public abstract class UIRect : MonoBehaviour
 	}
 
 	public abstract float alpha { get; set; }
-	public abstract Vector3[] localCorners { get; }
-	public abstract Vector3[] worldCorners { get; }
+	internal abstract Vector3[] localCorners { get; }
+	internal abstract Vector3[] worldCorners { get; }
 
 	// Corners of this rectangle in the space of another transform: bottom-left, top-left, top-right, bottom-right.
-	public virtual Vector3[] GetSides(Transform relativeTo)
+	internal Vector3[] GetSides(Transform relativeTo)
 	{
 		Vector3[] corners = worldCorners;
 		Vector3[] sides = new Vector3[4];
@@ -81,7 +67,7 @@ public abstract class UIRect : MonoBehaviour
 		SetAnchor(go != null ? go.transform : null);
 	}
 
-	public void ResetAnchors()
+	protected void ResetAnchors()
 	{
 		// The sides follow their targets from where they are now: the offsets keep the current place.
 		if (!isAnchored) return;

@@ -6,7 +6,7 @@ public class UIScrollBar : UIProgressBar
 	[Range(0f, 1f)]
 	[SerializeField] protected float mSize = 1f;
 
-	public float barSize
+	protected float barSize
 	{
 		get { return Mathf.Clamp01(mSize); }
 		set

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UIToggle : UIWidgetContainer
 {
-	static public List<UIToggle> list = new List<UIToggle>();
+	static List<UIToggle> list = new List<UIToggle>();
 	static public UIToggle current;
 
 	public int group = 0;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	static public UITweener current;
+	static UITweener current;
 
 	public enum Method
 	{
@@ -107,7 +107,7 @@ public abstract class UITweener : MonoBehaviour
 		if (onFinished != null) onFinished.Remove(del);
 	}
 
-	public void Sample(float factor, bool isFinished)
+	void Sample(float factor, bool isFinished)
 	{
 		float val = Mathf.Clamp01(factor);
 

@@ -40,22 +40,7 @@ public class UIWidget : UIRect
 		set { if (mColor.a != value) { mColor.a = value; MarkAsChanged(); } }
 	}
 
-	public Pivot pivot
-	{
-		get { return mPivot; }
-		set
-		{
-			if (mPivot == value) return;
-			// NGUI keeps the rectangle where it is and moves the transform to the new pivot.
-			Vector3 before = worldCorners[0];
-			mPivot = value;
-			Vector3 after = worldCorners[0];
-			cachedTransform.position = cachedTransform.position + (before - after);
-			MarkAsChanged();
-		}
-	}
-
-	public Vector2 pivotOffset { get { return GetPivotOffset(mPivot); } }
+	internal Vector2 pivotOffset { get { return GetPivotOffset(mPivot); } }
 
 	public int width
 	{
@@ -75,8 +60,8 @@ public class UIWidget : UIRect
 		set { if (mDepth != value) { mDepth = value; MarkAsChanged(); } }
 	}
 
-	public int minWidth { get { return 2; } }
-	public int minHeight { get { return 2; } }
+	const int minWidth = 2;
+	const int minHeight = 2;
 
 	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
@@ -90,7 +75,7 @@ public class UIWidget : UIRect
 		MarkAsChanged();
 	}
 
-	public virtual void MarkAsChanged() { mChanged = true; }
+	protected virtual void MarkAsChanged() { mChanged = true; }
 
 	// The panel that draws this widget: the nearest one above it.
 	public UIPanel panel
@@ -100,7 +85,6 @@ public class UIWidget : UIRect
 			if (mPanel == null) mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
 			return mPanel;
 		}
-		set { mPanel = value; }
 	}
 
 	// The panel's draw call for this widget (its queue follows the widget's depth), null without a panel.
@@ -113,7 +97,7 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public override Vector3[] localCorners
+	internal override Vector3[] localCorners
 	{
 		get
 		{
@@ -132,7 +116,7 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public override Vector3[] worldCorners
+	internal override Vector3[] worldCorners
 	{
 		get
 		{
@@ -171,7 +155,7 @@ public class UIWidget : UIRect
 		if (isAnchored) UpdateAnchors();
 	}
 
-	static public Vector2 GetPivotOffset(Pivot pv)
+	static Vector2 GetPivotOffset(Pivot pv)
 	{
 		Vector2 v = Vector2.zero;
 		if (pv == Pivot.Top || pv == Pivot.Center || pv == Pivot.Bottom) v.x = 0.5f;
