@@ -51,6 +51,7 @@ internal class NGUIInputDriver : IInputDriver
 		UICamera.currentTouchID = 0;
 		UICamera.currentTouch = new UICamera.MouseOrTouch();
 		UICamera.currentTouch.pressTime = RealTime.time;
+		if (cam != null) UICamera.currentTouch.pressedCam = cam.GetComponent<Camera>();
 		UICamera.currentTouch.current = target;
 		UICamera.currentTouch.last = target;
 		UICamera.currentTouch.pressed = target;

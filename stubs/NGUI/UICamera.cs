@@ -18,6 +18,8 @@ public class UICamera : MonoBehaviour
 		internal Vector2 delta;
 		public Vector2 totalDelta;
 
+		public Camera pressedCam;
+
 		public GameObject last;
 		public GameObject current;
 		public GameObject pressed;

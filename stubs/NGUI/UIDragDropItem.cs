@@ -18,6 +18,7 @@ public class UIDragDropItem : MonoBehaviour
 	[System.NonSerialized] protected Transform mTrans;
 	[System.NonSerialized] protected Transform mParent;
 	[System.NonSerialized] protected UIButton mButton;
+	[System.NonSerialized] protected UIRoot mRoot;
 	[System.NonSerialized] protected int mTouchID = int.MinValue;
 	[System.NonSerialized] protected float mPressTime = 0f;
 
@@ -71,7 +72,7 @@ public class UIDragDropItem : MonoBehaviour
 	protected void OnDrag(Vector2 delta)
 	{
 		if (!enabled || mTouchID != UICamera.currentTouchID) return;
-		OnDragDropMove((Vector3)delta);
+		OnDragDropMove((Vector3)delta * (mRoot != null ? mRoot.pixelSizeAdjustment : 1f));
 	}
 
 	protected void OnDragEnd()
@@ -86,6 +87,7 @@ public class UIDragDropItem : MonoBehaviour
 		if (mButton != null) mButton.isEnabled = false;
 		mTouchID = UICamera.currentTouchID;
 		mParent = mTrans.parent;
+		mRoot = NGUITools.FindInParents<UIRoot>(mParent);
 	}
 
 	protected virtual void OnDragDropMove(Vector3 delta)
