@@ -128,6 +128,13 @@ namespace UnityStubs
 
 		private static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)
 		{
+			if (src is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)src).OnBeforeSerialize();
+			CopySerialized(src, dst, map, depth);
+			if (dst is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)dst).OnAfterDeserialize();
+		}
+
+		private static void CopySerialized(object src, object dst, Dictionary<object, object> map, int depth)
+		{
 			foreach (FieldInfo f in SerializedFields(src.GetType()))
 			{
 				if (!IsSerializable(f.FieldType)) continue;

@@ -28,6 +28,8 @@ namespace UnityStubs
 			List<KeyValuePair<Component, JObject>> fields = new List<KeyValuePair<Component, JObject>>();
 			ctx.Root = Build(json, null, fields, ctx);
 			foreach (KeyValuePair<Component, JObject> f in fields) Apply(f.Key, f.Value, ctx);
+			foreach (KeyValuePair<Component, JObject> f in fields)
+				if (f.Key is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)f.Key).OnAfterDeserialize();
 			return ctx.Root;
 		}
 
@@ -40,6 +42,7 @@ namespace UnityStubs
 			UnityEngine.Object so = (UnityEngine.Object)Cloner.CreateInstance(type);
 			so.name = System.IO.Path.GetFileName(resourcePath);
 			Apply(so, json, new Context { Path = resourcePath });
+			if (so is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)so).OnAfterDeserialize();
 			Messages.Invoke(so, "Awake", null, false);
 			Messages.Invoke(so, "OnEnable", null, false);
 			return so;
