@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using BelmeZa;
+using UnityEngine;
+
+/// <summary>
+/// The game's screen manager: changes the game screens by their EScreens.Game name (UIManager gives their RData),
+/// remembers where the back button leads, and sends the back key to the last registered popup or slide-in.
+/// </summary>
+public class SlingoScreenManager : ScreenManager
+{
+	#region Attributes
+	private EScreens.Game mCurrentGameScreen = EScreens.Game.None;
+	private EScreens.Game mBackButtonNextContext = EScreens.Game.None;
+	private readonly List<IBackButtonManagable> mBackButtonStack = new List<IBackButtonManagable>();
+	#endregion
+
+	public static new SlingoScreenManager Instance
+	{
+		get { return ScreenManager.Instance as SlingoScreenManager; }
+	}
+
+	/// <summary>
+	/// The game screen shown last.
+	/// </summary>
+	public EScreens.Game CurrentGameScreen
+	{
+		get { return mCurrentGameScreen; }
+	}
+
+	/// <summary>
+	/// The game screen the back button of the current screen leads to.
+	/// </summary>
+	public EScreens.Game BackButtonNextContext
+	{
+		get { return mBackButtonNextContext; }
+	}
+
+	#region Game screens
+	/// <summary>
+	/// Changes to that game screen; its back button leads to the screen shown now.
+	/// </summary>
+	public Coroutine ChangeScreen(EScreens.Game aScreen)
+	{
+		return ChangeScreen(aScreen, mCurrentGameScreen);
+	}
+
+	/// <summary>
+	/// Changes to that game screen; its back button leads to aBackContext.
+	/// </summary>
+	public Coroutine ChangeScreen(EScreens.Game aScreen, EScreens.Game aBackContext)
+	{
+		RDataWithLayer lData = UIManager.Instance.GetData(aScreen);
+		if (lData == null)
+		{
+			Logger.Log(ELogCategory.UI, "Screen '" + aScreen + "' not found.", ELogLevel.Warning);
+			return null;
+		}
+
+		mCurrentGameScreen = aScreen;
+		mBackButtonNextContext = aBackContext;
+
+		return ChangeScreen(lData.RData);
+	}
+	#endregion
+
+	#region Screen Showing
+	public Coroutine ShowScreen(RData aScreen, object aInitInfos, Action<UIScreen> aCallback, Layer aLayer)
+	{
+		return ShowScreen(aScreen, aInitInfos, aCallback, aLayer, 0, false);
+	}
+
+	public Coroutine ShowScreen(RData aScreen, object aInitInfos, Action<UIScreen> aCallback, Layer aLayer, int aPriority)
+	{
+		return ShowScreen(aScreen, aInitInfos, aCallback, aLayer, aPriority, false);
+	}
+	#endregion
+
+	#region Back Button
+	/// <summary>
+	/// The last one registered gets the back button.
+	/// </summary>
+	public void Register(IBackButtonManagable aManagable)
+	{
+		mBackButtonStack.Remove(aManagable);
+		mBackButtonStack.Add(aManagable);
+	}
+
+	public void Unregister(IBackButtonManagable aManagable)
+	{
+		mBackButtonStack.Remove(aManagable);
+	}
+
+	private void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape) && mBackButtonStack.Count > 0)
+		{
+			mBackButtonStack[mBackButtonStack.Count - 1].ExecuteBackButton();
+		}
+	}
+	#endregion
+}
