@@ -1,6 +1,8 @@
-// The first scene: starts the game-server stand-in, points the game's environment setting at it, and instantiates
-// the boot prefab.
+// The first scenes: starts the game-server stand-in, points the game's environment setting at it, instantiates the
+// Thanos boot scene (scene 0: ThanosManager and BootScene, which initializes Thanos with Resources/ThanosConfig and
+// loads scene 1), then, when scene 1 is loaded, the boot prefab (the game's first scene: AppManager).
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class Boot
 {
@@ -10,6 +12,17 @@ public static class Boot
 	{
 		s_Server = new GameServer.GameServerHost();
 		PointEnvironmentsAt(s_Server.Port);
+		SceneManager.sceneLoaded += OnSceneLoaded;
+		GameObject thanos = Resources.Load<GameObject>("ThanosBoot");
+		if (thanos == null) { Debug.LogError("Resources/ThanosBoot.prefab is missing"); return; }
+		Object.Instantiate(thanos).name = thanos.name;
+	}
+
+	// Scene 1 is the game's first scene.
+	private static void OnSceneLoaded(Scene aScene, LoadSceneMode aMode)
+	{
+		if (aScene.buildIndex != 1) return;
+		SceneManager.sceneLoaded -= OnSceneLoaded;
 		GameObject boot = Resources.Load<GameObject>("Boot");
 		if (boot == null) { Debug.LogError("Resources/Boot.prefab is missing"); return; }
 		GameObject scene = Object.Instantiate(boot);
@@ -25,6 +38,7 @@ public static class Boot
 
 	public static void Stop()
 	{
+		SceneManager.sceneLoaded -= OnSceneLoaded;
 		if (s_Server != null) s_Server.Dispose();
 	}
 }
