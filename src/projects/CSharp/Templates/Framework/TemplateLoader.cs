@@ -1,6 +1,5 @@
 using System;
 
-using allalor.common.log;
 
 using com.garrarel.snowstorm.versioning.census;
 using com.garrarel.snowstorm.versioning.loaders;

@@ -1,5 +1,4 @@
 using AllalorAMFSerializer;
-using allalor.common.log;
 using com.garrarel.snowstorm.versioning.census;
 using com.garrarel.snowstorm.versioning.loaders;
 
