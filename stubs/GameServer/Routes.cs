@@ -12,6 +12,7 @@ namespace GameServer
 		private void RegisterRoutes()
 		{
 			Route("GET", "/time", c => new JObject { ["time"] = (long)(DateTime.UtcNow - UnixEpoch).TotalMilliseconds });
+			RegisterTemplateRoutes();
 			Route("GET", "/client/version", c => new JObject { ["minimumVersion"] = MinimumVersion, ["currentVersion"] = CurrentVersion, ["maximumVersion"] = CurrentVersion, ["androidAppUrl"] = "market://details?id=com.garrarel.slingo", ["iOSAppUrl"] = "itms-apps://itunes.apple.com/app/slingo" });
 
 			// Accounts
