@@ -9,7 +9,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		string dataDir = Environment.GetEnvironmentVariable("SLINGO_DATA") ?? Path.Combine(Directory.GetParent(Assets.Root).FullName, ".player-data");
+		string dataDir = Environment.GetEnvironmentVariable("SLINGO_DATA") ?? Path.Combine(Directory.GetParent(UnityStubs.Assets.Root).FullName, ".player-data");
 		Application.SetPersistentDataPath(dataDir);
 		Boot.Start();
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
