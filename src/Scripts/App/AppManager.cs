@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
+using Debug = BelmeZa.Debug;
 using BelmeZa;
 
 using Facebook.Unity;

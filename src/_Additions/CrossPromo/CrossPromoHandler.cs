@@ -1,4 +1,5 @@
 using UnityEngine;
+using Debug = BelmeZa.Debug;
 using System.Collections.Generic;
 using BelmeZa;
 public class CrossPromoHandler : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using allalor.common.patterns;
-using allalor.common.logger;
 using com.garrarel.snowstorm.template;
 using com.garrarel.slingo.templates;
 using BelmeZa;

@@ -20,33 +20,33 @@ namespace BelmeZa
             {
                 if (!(loggingEvent.MessageObject is LogMessageWithContext))
                 {
-                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), Debug.Log, null);
+                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), UnityEngine.Debug.Log, null);
                 }
                 else
                 {
-                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), Debug.Log, ((LogMessageWithContext)loggingEvent.MessageObject).Context);
+                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), UnityEngine.Debug.Log, ((LogMessageWithContext)loggingEvent.MessageObject).Context);
                 }
             }
             else if (loggingEvent.Level <= Level.Warn)
             {
                 if (!(loggingEvent.MessageObject is LogMessageWithContext))
                 {
-                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), Debug.LogWarning, null);
+                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), UnityEngine.Debug.LogWarning, null);
                 }
                 else
                 {
-                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), Debug.LogWarning, ((LogMessageWithContext)loggingEvent.MessageObject).Context);
+                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), UnityEngine.Debug.LogWarning, ((LogMessageWithContext)loggingEvent.MessageObject).Context);
                 }
             }
             else if (loggingEvent.Level <= Level.Log4Net_Debug)
             {
                 if (!(loggingEvent.MessageObject is LogMessageWithContext))
                 {
-                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), Debug.LogError, null);
+                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), UnityEngine.Debug.LogError, null);
                 }
                 else
                 {
-                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), Debug.LogError, ((LogMessageWithContext)loggingEvent.MessageObject).Context);
+                    LogMessageUtils.CropAndLog (this.RenderLoggingEvent(loggingEvent), UnityEngine.Debug.LogError, ((LogMessageWithContext)loggingEvent.MessageObject).Context);
                 }
             }
         }

@@ -142,7 +142,7 @@ public class UIScrollListWheel : UIScrollList
         l_NextPosition = SetPosition(l_bound);
 
         //on utilise le padding pour ajouter nos model
-        if (m_DirectionScroll == eDirectionScroll.HORIZONTAL)
+        if (m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
         {
             l_NextPosition.x = a_PositionOnStart ? l_PositionRef.x - m_Children[l_IndexModel].m_Bounds.extents.x - PaddingX - m_Children[a_Index].m_Bounds.extents.x : l_PositionRef.x + m_Children[l_IndexModel].m_Bounds.extents.x + PaddingX + m_Children[a_Index].m_Bounds.extents.x;
         }
@@ -244,7 +244,7 @@ public class UIScrollListWheel : UIScrollList
 		Vector2 l_BorderIndex = GetBorderPos(ModCount(l_IndexCenter));
 
         //Récupérration la position de la camera
-        l_CamPosition = m_DirectionScroll == eDirectionScroll.HORIZONTAL ? m_CamTrans.localPosition.x : m_CamTrans.localPosition.y * -1;
+        l_CamPosition = m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? m_CamTrans.localPosition.x : m_CamTrans.localPosition.y * -1;
 
         if (l_CamPosition < l_BorderIndex.x)
         {
@@ -560,8 +560,8 @@ public class UIScrollListWheel : UIScrollList
             RemoveItemInternal(a_Index);
 
         //On récupère les position
-        float l_positionRef = m_DirectionScroll == eDirectionScroll.HORIZONTAL ? Children[a_Index].m_Position.x : Children[a_Index].m_Position.y * -1;
-        float l_PositionNext = m_DirectionScroll == eDirectionScroll.HORIZONTAL ? Children[IndexCenter].m_Position.x : Children[IndexCenter].m_Position.y * -1;
+        float l_positionRef = m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? Children[a_Index].m_Position.x : Children[a_Index].m_Position.y * -1;
+        float l_PositionNext = m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? Children[IndexCenter].m_Position.x : Children[IndexCenter].m_Position.y * -1;
 
         //On supprime le child dans la liste
         m_Children.RemoveAt(a_Index);
@@ -647,8 +647,8 @@ public class UIScrollListWheel : UIScrollList
         bool l_IsActive = Children[a_Index].m_Model != null && !(a_Index == IndexStart);
 
         //On récupère les position
-        float l_positionRef = m_DirectionScroll == eDirectionScroll.HORIZONTAL ? Children[a_Index].m_Position.x : Children[a_Index].m_Position.y * -1;
-        float l_PositionNext = m_DirectionScroll == eDirectionScroll.HORIZONTAL ? Children[IndexCenter].m_Position.x : Children[IndexCenter].m_Position.y * -1;
+        float l_positionRef = m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? Children[a_Index].m_Position.x : Children[a_Index].m_Position.y * -1;
+        float l_PositionNext = m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? Children[IndexCenter].m_Position.x : Children[IndexCenter].m_Position.y * -1;
 
         //On stock les infos dans un child data
         ChildData l_NewDataChild = new ChildData(m_PoolModel[a_ModelObject.m_PanelScrollRef].m_BoundsRef, null, a_ModelObject);

@@ -91,7 +91,7 @@ namespace BelmeZa
             public OptiList<Color32> m_ColorModulate = new OptiList<Color32>();
             public OptiList<Vector4> m_ColorAdd = new OptiList<Vector4>();
             public OptiList<OptiList<int>> m_Triangles = new OptiList<OptiList<int>>();
-            public OptiList<Material> m_Materials = new OptiList<Material>(fAutoResizeToLength: false);
+            public OptiList<Material> m_Materials = new OptiList<Material>(aAutoCreate: false);
             public List<Material> _materials = new List<Material>();
 
 

@@ -1,4 +1,3 @@
-using Allalor.Sociables;
 using ObreVik;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -1,5 +1,4 @@
 using BelmeZa;
-using ngui.addon;
 
 public class ServerSelectorView : UIScreen
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BelmeZa;
 using UnityEngine;
-using allalor.aop;
 using Facebook.Unity;
 using com.garrarel.slingo.templates;
 using allalor.common.patterns;

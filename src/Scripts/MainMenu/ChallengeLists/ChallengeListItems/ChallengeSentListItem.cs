@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System;
 using BelmeZa;
-using BelmeZa.Analytics;
 
 public class ChallengeSentListItem : AbstractChallengeListItem 
 {

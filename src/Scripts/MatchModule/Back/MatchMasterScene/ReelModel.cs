@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using BelmeZa;
-using BelmeZa.Managers;
 
 public class ReelModel : BaseModel
 {

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using BridgeLib;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using allalor.localization.driver;
 using allalor.common.patterns;
 using com.garrarel.slingo.templates;
-using allalor.common.interfaces;
 using com.garrarel.snowstorm.template;
-using allalor.common.config;
 
 using BelmeZa;
 using ObreVik;

@@ -1,8 +1,5 @@
 using UnityEngine;
-using SlingoTemplates;
 using BelmeZa;
-using AllalorANS;
-using GH.Web;
 
 public class TemplatesLoadingStep : AbstractLoadingStep
 {

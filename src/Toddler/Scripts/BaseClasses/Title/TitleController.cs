@@ -1,5 +1,4 @@
 using UnityEngine;
-using ScreenExtension;
 using BelmeZa;
 
 [RequireComponent(typeof(TitleView))]

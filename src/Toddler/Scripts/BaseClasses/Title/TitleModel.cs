@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BelmeZa;
-using GH.Web;
 
 public class TitleModel : BaseModel, ILoadingStepHandler
 {

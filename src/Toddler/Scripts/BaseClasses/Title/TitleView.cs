@@ -1,6 +1,5 @@
 using UnityEngine;
 using BelmeZa;
-using UIConstants;
 
 [RequireComponent(typeof(TitleController))]
 public class TitleView : BaseGameView

@@ -1,6 +1,5 @@
 using BelmeZa;
 using UnityEngine;
-using SimpleJSON;
 using com.garrarel.slingo.templates;
 using allalor.common.patterns;
 using GoogleMobileAds.Api;

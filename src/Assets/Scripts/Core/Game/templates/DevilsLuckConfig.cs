@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using com.garrarel.snowstorm.template;
 using FullSerializer;
-using com.garrarel.slingo.powerups;
 
 namespace com.garrarel.slingo.templates
 {

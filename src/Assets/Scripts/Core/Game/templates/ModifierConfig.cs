@@ -1,5 +1,3 @@
-using GarraRel.Slingo;
-using com.garrarel.slingo.powerups;
 using com.garrarel.snowstorm.template;
 using System;
 using UnityEngine;

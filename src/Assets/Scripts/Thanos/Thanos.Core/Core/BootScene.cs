@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Thanos.Net;
-using Thanos.Json;
-using Thanos.Core.AppState;
 
 namespace Thanos.Core
 {

@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using Thanos.Platform;
 
 namespace Thanos.Core
 {

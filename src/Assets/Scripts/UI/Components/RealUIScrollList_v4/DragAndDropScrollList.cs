@@ -116,7 +116,7 @@ public class DragAndDropScrollList : UIScrollList
 			Vector3 translation = m_CamTrans.localPosition + mCameraTranslation;
 			Vector3 newPos = Vector3.zero;
 
-			if(m_DirectionScroll == E_DirectionScroll.LEFT_RIGHT)
+			if(m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
 				newPos = new Vector3(Mathf.Clamp(translation.x, camConstraint.x, camConstraint.y), m_CamTrans.localPosition.y, m_CamTrans.localPosition.z);
 			else
 				newPos = new Vector3(m_CamTrans.localPosition.x, Mathf.Clamp(translation.y, camConstraint.y, camConstraint.x), m_CamTrans.localPosition.z);
@@ -141,7 +141,7 @@ public class DragAndDropScrollList : UIScrollList
 		if (AllRenderCanBeDisplay () && m_AutoFreezeDrag)
 						return;
 
-		if(m_DirectionScroll == E_DirectionScroll.LEFT_RIGHT)
+		if(m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
 		{
 			viewportSize = m_Viewport.bottomRight.position.x - m_Viewport.topLeft.position.x;
 			viewportCenterPos = m_Viewport.topLeft.position.x + viewportSize / 2;
@@ -311,7 +311,7 @@ public class DragAndDropScrollList : UIScrollList
 
 		bool isOnSizeViewport = false;
 
-		if(m_DirectionScroll == E_DirectionScroll.LEFT_RIGHT)
+		if(m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
 		{
 			distanceToRange = Mathf.Abs(dragPos.y - center.y);
 			threshold = Mathf.Abs(viewportSize.y * m_DisplayPreviewThreshold);
@@ -336,7 +336,7 @@ public class DragAndDropScrollList : UIScrollList
 		Vector3 viewportSize = m_Viewport.bottomRight.position - m_Viewport.topLeft.position;
 		Vector3 center = m_Viewport.topLeft.position + viewportSize / 2;
 		
-		if(m_DirectionScroll == E_DirectionScroll.LEFT_RIGHT)
+		if(m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
 		{
 			distanceToRange = Mathf.Abs(dragPos.y - center.y);
 			threshold = Mathf.Abs(viewportSize.y * m_DropDistanceThreshold);
@@ -425,7 +425,7 @@ public class DragAndDropScrollList : UIScrollList
 		int closestIndex = -1;
 		ChildData currentIndex = null;
 		
-		float dragPosVal = m_DirectionScroll == E_DirectionScroll.LEFT_RIGHT ? aPosition.x : aPosition.y;
+		float dragPosVal = m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? aPosition.x : aPosition.y;
 		
 		for(int i = IndexStart; i <= IndexEnd; i++)
 		{
@@ -433,7 +433,7 @@ public class DragAndDropScrollList : UIScrollList
 				break;
 
 			currentIndex = m_Children[i];
-			float posVal = m_DirectionScroll == E_DirectionScroll.LEFT_RIGHT ? currentIndex.m_Model.transform.position.x : (currentIndex.m_Model.transform.position.y + currentIndex.m_Bounds.extents.y);
+			float posVal = m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? currentIndex.m_Model.transform.position.x : (currentIndex.m_Model.transform.position.y + currentIndex.m_Bounds.extents.y);
 
 			if (CanUpdateClosetItem(posVal, dragPosVal))
 			{
@@ -449,7 +449,7 @@ public class DragAndDropScrollList : UIScrollList
 
 	protected bool CanUpdateClosetItem(float aModelPos, float aPosition)
 	{
-		return m_DirectionScroll == E_DirectionScroll.LEFT_RIGHT ? (aModelPos < aPosition) : (aModelPos > aPosition);
+		return m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? (aModelPos < aPosition) : (aModelPos > aPosition);
 	}
 
 	/// <summary>
@@ -816,7 +816,7 @@ public class DragAndDropScrollList : UIScrollList
 	{
 		int result = 0;
 
-		float camSize = m_DirectionScroll == E_DirectionScroll.LEFT_RIGHT ? m_CamTrans.localPosition.x : m_CamTrans.localPosition.y * -1f;
+		float camSize = m_DirectionScroll == UIScrollList.Arrangement.Horizontal ? m_CamTrans.localPosition.x : m_CamTrans.localPosition.y * -1f;
 
 		for(int i =0; i < Children.Count; i++)
 		{

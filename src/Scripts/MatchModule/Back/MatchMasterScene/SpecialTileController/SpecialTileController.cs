@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 
 using allalor.common.patterns;
-using allalor.common.locale;
 using com.garrarel.snowstorm.template;
 using com.garrarel.slingo.templates;
 
-using BelmeZa.Commons;
 
 public class SpecialTileController : AbstractSingleton<SpecialTileController>
 {

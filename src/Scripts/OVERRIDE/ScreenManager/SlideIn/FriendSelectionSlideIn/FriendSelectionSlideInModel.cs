@@ -1,5 +1,4 @@
 using BelmeZa;
-using I2.Loc;
 using System.Collections.Generic;
 
 public class FriendSelectionSlideInModel : BaseModel

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameExtension;
 using BelmeZa;
 
 public class TopNavigationController : BaseStandaloneController

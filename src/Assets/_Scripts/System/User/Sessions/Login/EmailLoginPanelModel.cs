@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using BelmeZa;
-using com.garrarel.dc5;
 using System.Text.RegularExpressions;
 
 

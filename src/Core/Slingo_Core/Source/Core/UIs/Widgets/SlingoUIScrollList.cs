@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 using BelmeZa;
 using UnityEngine;
+using Debug = BelmeZa.Debug;
 
 public class SlingoUIScrollList : UIScrollList
 {
@@ -36,7 +37,7 @@ public class SlingoUIScrollList : UIScrollList
     protected void Update()
     {
         //retrieve from ngui, the current momentum saved on x or y
-        float lMomentum = (m_DirectionScroll == ScrollDirection.Horizontal == true) ? m_DraggableCam.currentMomentum.x : m_DraggableCam.currentMomentum.y;
+        float lMomentum = (m_DirectionScroll == UIScrollList.Arrangement.Horizontal == true) ? m_DraggableCam.currentMomentum.x : m_DraggableCam.currentMomentum.y;
         lMomentum = Mathf.Abs(lMomentum);
         //if we used to be moving OR we are now moving
         if (mIsMomentum == true)

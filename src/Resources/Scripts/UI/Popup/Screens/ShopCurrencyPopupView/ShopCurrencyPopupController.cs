@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.garrarel.slingo.templates;
 using BelmeZa;
-using BelmeZa.Analytics;
 
 [UnityEngine.RequireComponent(typeof(ShopCurrencyPopupView))]
 public class ShopCurrencyPopupController

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BelmeZa;
 using com.garrarel.slingo.templates;
-using com.garrarel.snowstorm.configuration;
 
 public class ShopCurrencyPopupModel
     : PopupSlideModel

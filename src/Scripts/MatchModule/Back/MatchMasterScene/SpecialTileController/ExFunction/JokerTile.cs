@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using BelmeZa;
-using BelmeZa.Commons;
 
 public class JokerTile : AbstractTile
 {

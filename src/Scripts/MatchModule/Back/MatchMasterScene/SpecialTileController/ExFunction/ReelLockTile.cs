@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using BelmeZa;
-using BelmeZa.Commons;
 
 public class ReelLockTile : AbstractTile
 {

@@ -4,6 +4,7 @@ using com.garrarel.slingo.templates;
 using BelmeZa;
 using GoogleMobileAds.Api;
 using UnityEngine;
+using Debug = BelmeZa.Debug;
 using Thanos.Ads;
 using Thanos.Core;
 

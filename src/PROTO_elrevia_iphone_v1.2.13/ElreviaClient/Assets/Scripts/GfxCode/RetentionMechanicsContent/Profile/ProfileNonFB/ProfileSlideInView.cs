@@ -1,6 +1,5 @@
 using UnityEngine;
 using BelmeZa;
-using allalor.localization.impl;
 using allalor.localization.driver;
 
 [RequireComponent(typeof(ProfileSlideInController))]
