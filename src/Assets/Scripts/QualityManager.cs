@@ -80,8 +80,8 @@ namespace BelmeZa {
         private List<UnityEngine.GameObject> 	m_InstantiatedObjects;
 
 		void Start () {
-			ProfileManager.InstanceQuick.Register(s_SaveFileName, LoadQuality, SaveQuality, ResetQuality, s_SerializationVersion);
-			ProfileManager.InstanceQuick.LoadDataFromFile(s_SaveFileName);
+			ProfileManager.InstanceQuick.Register(s_SaveFileName, LoadQuality, SaveQuality, ResetQuality, s_SerializationVersion, false, false);
+			ProfileManager.InstanceQuick.LoadDataFromFile(s_SaveFileName, false);
 		}
 
 		[UnityEngine.ContextMenu("ResetDefaultQuality")]
@@ -98,7 +98,7 @@ namespace BelmeZa {
         public void StartQualityCalibration(bool a_forcedCalibration) {
 
             if (!a_forcedCalibration) {
-                ProfileManager.InstanceQuick.LoadDataFromFile(s_SaveFileName);
+                ProfileManager.InstanceQuick.LoadDataFromFile(s_SaveFileName, false);
 
                 if (m_QualityTested) {
                     if (m_OnQualityTestBegin != null) { m_OnQualityTestBegin(); }
@@ -317,7 +317,7 @@ namespace BelmeZa {
 
 		private void SaveQualitySettings() {
 			m_QualityTested = true;
-			ProfileManager.InstanceQuick.SaveDataToFile(s_SaveFileName);
+			ProfileManager.InstanceQuick.SaveDataToFile(s_SaveFileName, false);
 		}
         #endregion
 
@@ -373,7 +373,7 @@ namespace BelmeZa {
 			// No Calibrated Quality , reset data
 			ForceQuality_Internal(m_QualitySettings.Count - 1);
 			m_QualityTested = false;
-			ProfileManager.InstanceQuick.SaveDataToFile(s_SaveFileName);
+			ProfileManager.InstanceQuick.SaveDataToFile(s_SaveFileName, false);
 		}
 		
 		private void SaveQuality(BinaryWriter a_Writer) {

@@ -1,4 +1,5 @@
 using BelmeZa;
+using ObreVik;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -549,16 +549,16 @@ using allalor.common.patterns;
             GridResultSection currentSection = new GridResultSection();
 
             AbstractMatchModifier matchModifier = new GameplayMatchModifier(EMatchModifierType.GameplayNone);
-            currentSection.AddPossibility(new GridResultItem(modifierTemplate.challenge_Normal, matchModifier));
+            currentSection.AddPossibility(new GridResultItem((float)modifierTemplate.challenge_Normal, matchModifier));
 
             matchModifier = new GameplayMatchModifier(EMatchModifierType.GameplayReelRespin);
-            currentSection.AddPossibility(new GridResultItem(modifierTemplate.challenge_ReelRespin, matchModifier));
+            currentSection.AddPossibility(new GridResultItem((float)modifierTemplate.challenge_ReelRespin, matchModifier));
             matchModifier = new GameplayMatchModifier(EMatchModifierType.GameplayBlockerPenalty);
-            currentSection.AddPossibility(new GridResultItem(modifierTemplate.challenge_BlockerPenalty, matchModifier));
+            currentSection.AddPossibility(new GridResultItem((float)modifierTemplate.challenge_BlockerPenalty, matchModifier));
             matchModifier = new GameplayMatchModifier(EMatchModifierType.GameplayPatternBlocker);
-            currentSection.AddPossibility(new GridResultItem(modifierTemplate.challenge_PatternBlocker, matchModifier));
+            currentSection.AddPossibility(new GridResultItem((float)modifierTemplate.challenge_PatternBlocker, matchModifier));
             matchModifier = new GameplayMatchModifier(EMatchModifierType.GameplayVoidCell);
-            currentSection.AddPossibility(new GridResultItem(modifierTemplate.challenge_VoidCells, matchModifier));
+            currentSection.AddPossibility(new GridResultItem((float)modifierTemplate.challenge_VoidCells, matchModifier));
 
             _gridResultSectionList.Add(currentSection);
         }
@@ -569,13 +569,13 @@ using allalor.common.patterns;
             GridResultSection currentSection = new GridResultSection();
 
             gridResultList = GetGridResultByModifier(EMatchModifierType.BonusPoint, modifierTemplate.boost);
-            currentSection.AddPossibility(new GridResultGroup(modifierTemplate.modifier_Points, gridResultList));
+            currentSection.AddPossibility(new GridResultGroup((float)modifierTemplate.modifier_Points, gridResultList));
 
             gridResultList = GetGridResultByModifier(EMatchModifierType.BonusTime, modifierTemplate.boost);
-            currentSection.AddPossibility(new GridResultGroup(modifierTemplate.modifier_Time, gridResultList));
+            currentSection.AddPossibility(new GridResultGroup((float)modifierTemplate.modifier_Time, gridResultList));
 
             gridResultList = GetGridResultBySpecialModifier(modifierTemplate.specialModifier, modifierTemplate.boost);
-            currentSection.AddPossibility(new GridResultGroup(modifierTemplate.modifier_Special, gridResultList));        
+            currentSection.AddPossibility(new GridResultGroup((float)modifierTemplate.modifier_Special, gridResultList));        
 
             _gridResultSectionList.Add(currentSection);
         }
@@ -586,13 +586,13 @@ using allalor.common.patterns;
             GridResultSection currentSection = new GridResultSection();
 
             gridResultList = GetGridResultByModifier(EMatchModifierType.PenaltyPoint, modifierTemplate.boost);
-            currentSection.AddPossibility(new GridResultGroup(modifierTemplate.modifier_Points, gridResultList));
+            currentSection.AddPossibility(new GridResultGroup((float)modifierTemplate.modifier_Points, gridResultList));
 
             gridResultList = GetGridResultByModifier(EMatchModifierType.PenaltyTime, modifierTemplate.boost);
-            currentSection.AddPossibility(new GridResultGroup(modifierTemplate.modifier_Time, gridResultList));
+            currentSection.AddPossibility(new GridResultGroup((float)modifierTemplate.modifier_Time, gridResultList));
 
             gridResultList = GetGridResultBySpecialModifier(modifierTemplate.specialModifier, modifierTemplate.boost);
-            currentSection.AddPossibility(new GridResultGroup(modifierTemplate.modifier_Special, gridResultList));
+            currentSection.AddPossibility(new GridResultGroup((float)modifierTemplate.modifier_Special, gridResultList));
 
             _gridResultSectionList.Add(currentSection);
         }
@@ -605,7 +605,7 @@ using allalor.common.patterns;
             {
                 ModifierBoostTemplate boost = boosts[i];
                 NumericMatchModifier boostModifier = new NumericMatchModifier(modType, boost.level);
-                gridResultList.Add(new GridResultItem(boost.weight, boostModifier));
+                gridResultList.Add(new GridResultItem((float)boost.weight, boostModifier));
             }
 
             return gridResultList;
@@ -625,10 +625,10 @@ using allalor.common.patterns;
                 {
                     ModifierBoostTemplate boost = boosts[i];
                     NumericMatchModifier boostModifier = new NumericMatchModifier(specialMod, boost.level);
-                    gridResultList.Add(new GridResultItem(boost.weight, boostModifier));
+                    gridResultList.Add(new GridResultItem((float)boost.weight, boostModifier));
                 }
 
-                specialGridResultList.Add(new GridResultGroup(specialModifier.weight, gridResultList));              
+                specialGridResultList.Add(new GridResultGroup((float)specialModifier.weight, gridResultList));              
             }
 
             return specialGridResultList;
