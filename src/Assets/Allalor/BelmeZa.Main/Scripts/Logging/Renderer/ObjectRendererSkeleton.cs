@@ -48,7 +48,7 @@ namespace BelmeZa {
             if (!ValidateRenderedType(aObj)) {
                 aWriter.WriteLine("{0} can't render an object of type {1}. Using default renderer instead:",
                                 this.GetType(), aObj.GetType());
-                aRendererMap.DefaultRenderer.RenderObject(aRendererMap, aObj, aWriter);
+                RendererMap.DefaultRenderer.RenderObject(aRendererMap, aObj, aWriter);
                 return;
             }
 
