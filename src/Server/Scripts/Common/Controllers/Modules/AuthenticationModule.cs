@@ -178,7 +178,7 @@ public class AuthenticationModule : AbstractModule<AuthenticationModule>
         GetEmailAddressStatusRequest aServerRequest = new GetEmailAddressStatusRequest();
         aServerRequest.Email = Uri.EscapeDataString(aEmailAddress);
 
-        ServerComManager.Instance.Request(aServerRequest, OnGetEmailAddressStatusResponse);
+        ServerComManager.Instance.Request<GetEmailAddressStatusResponse>(aServerRequest, OnGetEmailAddressStatusResponse);
     }
 
     private void OnGetEmailAddressStatusResponse(GetEmailAddressStatusResponse aServerResponse)
@@ -232,7 +232,7 @@ public class AuthenticationModule : AbstractModule<AuthenticationModule>
         aServerRequest.SwrveToken = SwrveComponent.Instance.SDK.UserId;
         aServerRequest.DeviceType = (byte)DeviceUtil.GetCurrentDeviceType();
 
-        ServerComManager.Instance.Request(aServerRequest, OnCreateEmailUserAccountResponse);
+        ServerComManager.Instance.Request<CreateEmailUserAccountResponse>(aServerRequest, OnCreateEmailUserAccountResponse);
     }
 
     private void OnCreateEmailUserAccountResponse(CreateEmailUserAccountResponse aServerResponse)
@@ -276,7 +276,7 @@ public class AuthenticationModule : AbstractModule<AuthenticationModule>
     {
         ChangeEmailUserPasswordRequest aServerRequest = new ChangeEmailUserPasswordRequest();
         aServerRequest.Password = aNewPassword;
-        ServerComManager.Instance.Request(aServerRequest, OnChangeEmailUserPasswordResponse);
+        ServerComManager.Instance.Request<ChangeEmailUserPasswordResponse>(aServerRequest, OnChangeEmailUserPasswordResponse);
     }
 
     private void OnChangeEmailUserPasswordResponse(ChangeEmailUserPasswordResponse aServerResponse)
@@ -317,7 +317,7 @@ public class AuthenticationModule : AbstractModule<AuthenticationModule>
     {
         ResetEmailUserPasswordRequest aServerRequest = new ResetEmailUserPasswordRequest();
         aServerRequest.Email = aEmailAddress;
-        ServerComManager.Instance.Request(aServerRequest, OnResetEmailUserPasswordResponse);
+        ServerComManager.Instance.Request<ResetEmailUserPasswordResponse>(aServerRequest, OnResetEmailUserPasswordResponse);
     }
 
     private void OnResetEmailUserPasswordResponse(ResetEmailUserPasswordResponse aServerResponse)
@@ -358,7 +358,7 @@ public class AuthenticationModule : AbstractModule<AuthenticationModule>
         mIsLogOutForAccountSwitch = aIsLogOutForAccountSwitch;
         SignUserOutRequest aServerRequest = new SignUserOutRequest();
 
-        ServerComManager.Instance.Request(aServerRequest, OnSignUserOutResponse);
+        ServerComManager.Instance.Request<SignUserOutResponse>(aServerRequest, OnSignUserOutResponse);
     }
 
     private void OnSignUserOutResponse(SignUserOutResponse aServerResponse)
@@ -417,7 +417,7 @@ public class AuthenticationModule : AbstractModule<AuthenticationModule>
             ValidateFacebookMergeRequest aServerRequest = new ValidateFacebookMergeRequest();
             aServerRequest.FacebookAccessToken = AccessToken.CurrentAccessToken.TokenString;
 
-            ServerComManager.Instance.Request(aServerRequest, OnValidateFacebookMergeResponse);
+            ServerComManager.Instance.Request<ValidateFacebookMergeResponse>(aServerRequest, OnValidateFacebookMergeResponse);
         }
         else if (aErrorCode == EFacebookErrorCode.LoginCancelled)
         {
@@ -462,7 +462,7 @@ public class AuthenticationModule : AbstractModule<AuthenticationModule>
         MergeFacebookAccountRequest aServerRequest = new MergeFacebookAccountRequest();
         aServerRequest.FacebookAccessToken = AccessToken.CurrentAccessToken.TokenString;
 
-        ServerComManager.Instance.Request(aServerRequest, OnMergeFacebookAccountResponse);
+        ServerComManager.Instance.Request<MergeFacebookAccountResponse>(aServerRequest, OnMergeFacebookAccountResponse);
     }
 
     private void OnMergeFacebookAccountResponse(MergeFacebookAccountResponse aServerResponse)

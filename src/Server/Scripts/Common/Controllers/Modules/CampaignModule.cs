@@ -41,7 +41,7 @@ public class CampaignModule : AbstractModule<CampaignModule>
         WaiterManager.Instance.DisplayWaiter(EScreens.Waiter.BasicWaiter);
         CampaignClaimRequest aRequest = new CampaignClaimRequest(aId);
         _campaignSource = rewardSource;
-        ServerComManager.Instance.Request(aRequest, OnCampaignClaimResponse);
+        ServerComManager.Instance.Request<CampaignClaimResponse>(aRequest, OnCampaignClaimResponse);
     }
 
     private void DisplayError(string aError)
