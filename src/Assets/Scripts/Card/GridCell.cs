@@ -88,7 +88,7 @@ public class GridCell : UnityBehaviour
 		mCaseGlow.SetActive(true);
 
 		mCurrentState = EGridCaseState.Idle;
-		mMultiSprite.Play(GetAnimRData(EGridCaseState.Idle));
+		mMultiSprite.Play(GetAnimRData(EGridCaseState.Idle), AnimationController.PlayMode.PLAYMODE_LOOP);
 
 		mCurrentTier = EGridCaseTier.Tier0;
 		mMultiSprite.DetachMultiSprite(ATTACH_TILE_CONTAINER_NAME);

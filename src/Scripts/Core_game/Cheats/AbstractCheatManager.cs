@@ -8,6 +8,7 @@ using ObreVik;
 using ObreVik.Reflection;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
+using MethodInfoExtensions = ObreVik.Reflection.MethodInfoExtensions;
 
 namespace BelmeZa
 {
