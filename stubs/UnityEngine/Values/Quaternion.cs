@@ -85,6 +85,14 @@ namespace UnityEngine
 			return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
 		}
 
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			float m = (float)System.Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
+			if (m == 0f) return identity;
+			float half = angle * Mathf.Deg2Rad * 0.5f, s = (float)System.Math.Sin(half) / m;
+			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)System.Math.Cos(half));
+		}
+
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)

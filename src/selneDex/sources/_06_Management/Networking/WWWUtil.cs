@@ -1,3 +1,4 @@
+using System.Net;
 using UnityEngine;
 
 public static class WWWUtil
@@ -16,6 +17,21 @@ public static class WWWUtil
 		if (error.Contains("500") || error.Contains("502") || error.Contains("503")) return ERequestFailureCause.ServerError;
 		if (error.Contains("resolve") || error.Contains("connect")) return ERequestFailureCause.ServerNotFound;
 		if (error.Contains("timed out")) return ERequestFailureCause.RequestTimedOut;
+		return ERequestFailureCause.Unknown;
+	}
+
+	/// <summary>
+	/// The cause of a failed HTTP request, read from its status code.
+	/// </summary>
+	public static ERequestFailureCause GetRequestFailureCause(HttpStatusCode aStatusCode)
+	{
+		int code = (int)aStatusCode;
+		if (code >= 200 && code < 300) return ERequestFailureCause.None;
+		if (code == 401) return ERequestFailureCause.Unauthorized;
+		if (code == 403) return ERequestFailureCause.DuplicateConnection;
+		if (code == 404) return ERequestFailureCause.ResourceNotFound;
+		if (code == 400 || code == 412) return ERequestFailureCause.PreconditionFailed;
+		if (code >= 500) return ERequestFailureCause.ServerError;
 		return ERequestFailureCause.Unknown;
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using allalor.common.time;
 
 namespace allalor.common.time
 {
@@ -33,45 +34,45 @@ namespace allalor.common.time
 			mIsTicking = true;
 		}
 	}
+}
 
-	/// <summary>
-	/// Lets an action through once per interval of a clock's time (the interval in milliseconds, as its callers give it).
-	/// </summary>
-	public class TimeGate
+/// <summary>
+/// Lets an action through once per interval of a clock's time (the interval in milliseconds, as its callers give it).
+/// </summary>
+public class TimeGate
+{
+	private readonly Clock mClock;
+	private readonly int mIntervalMilliseconds;
+	private DateTime? mUnlockedAt;
+
+	public TimeGate(Clock aClock, int aIntervalMilliseconds)
 	{
-		private readonly Clock mClock;
-		private readonly int mIntervalMilliseconds;
-		private DateTime? mUnlockedAt;
+		mClock = aClock;
+		mIntervalMilliseconds = aIntervalMilliseconds;
+	}
 
-		public TimeGate(Clock aClock, int aIntervalMilliseconds)
-		{
-			mClock = aClock;
-			mIntervalMilliseconds = aIntervalMilliseconds;
-		}
+	public bool IsAvailable
+	{
+		get { return RemainingSeconds <= 0; }
+	}
 
-		public bool IsAvailable
+	public int RemainingSeconds
+	{
+		get
 		{
-			get { return RemainingSeconds <= 0; }
+			if (!mUnlockedAt.HasValue) return 0;
+			double remaining = (mUnlockedAt.Value.AddMilliseconds(mIntervalMilliseconds) - mClock.CurrentTime).TotalSeconds;
+			return remaining > 0 ? (int)Math.Ceiling(remaining) : 0;
 		}
+	}
 
-		public int RemainingSeconds
-		{
-			get
-			{
-				if (!mUnlockedAt.HasValue) return 0;
-				double remaining = (mUnlockedAt.Value.AddMilliseconds(mIntervalMilliseconds) - mClock.CurrentTime).TotalSeconds;
-				return remaining > 0 ? (int)Math.Ceiling(remaining) : 0;
-			}
-		}
+	public void Unlock()
+	{
+		mUnlockedAt = mClock.CurrentTime;
+	}
 
-		public void Unlock()
-		{
-			mUnlockedAt = mClock.CurrentTime;
-		}
-
-		public void Reset()
-		{
-			mUnlockedAt = null;
-		}
+	public void Reset()
+	{
+		mUnlockedAt = null;
 	}
 }
