@@ -7,6 +7,7 @@ namespace BelmeZa
     {
         protected DampFloat m_DampingX;
         protected DampFloat m_DampingY;
+        protected Vector2 m_EndPosition;
 
         public const float VELOCITY_EPSILON = 0.001f;
 
@@ -14,6 +15,23 @@ namespace BelmeZa
         {
             m_DampingX = DampFloat.StartWithEndPosition(aSpeed.x, aStartTime, aStartPosition.x, aEndPosition.x);
             m_DampingY = DampFloat.StartWithEndPosition(aSpeed.y, aStartTime, aStartPosition.y, aEndPosition.y);
+            m_EndPosition = aEndPosition;
+        }
+
+        /// <summary>
+        /// Gives the damped position at aCurrentTime. An axis without speed stays on its end position.
+        /// </summary>
+        /// <returns>True when both axes have reached their end position.</returns>
+        /// <param name="aCurrentTime">A current time.</param>
+        /// <param name="aValue">The position at that time.</param>
+        public bool Update(float aCurrentTime, out Vector2 aValue)
+        {
+            float aX = m_EndPosition.x;
+            float aY = m_EndPosition.y;
+            bool aDoneX = m_DampingX == null || m_DampingX.Update(aCurrentTime, out aX);
+            bool aDoneY = m_DampingY == null || m_DampingY.Update(aCurrentTime, out aY);
+            aValue = new Vector2(aX, aY);
+            return aDoneX && aDoneY;
         }
 
         /// <summary>
