@@ -20,7 +20,7 @@ internal class NGUIInputDriver : IInputDriver
 	{
 		foreach (Component c in go.m_Components)
 		{
-			if (!(c is MonoBehaviour) || !c.IsAlive) continue;
+			if (!(c is MonoBehaviour) || !c.IsAlive || c is UnityEngine.EventSystems.IEventSystemHandler) continue;
 			if (c is UIWidgetContainer || c is UIEventListener || c is UIInput || c is UIDragDropItem) return true;
 			foreach (string e in s_Events)
 				if (Messages.Has(c, e)) return true;
