@@ -13,15 +13,20 @@ namespace GameServer
 		{
 			Route("GET", "/time", c => new JObject { ["time"] = (long)(DateTime.UtcNow - UnixEpoch).TotalMilliseconds });
 			RegisterTemplateRoutes();
+			RegisterProfileRoutes();
+			RegisterChallengeRoutes();
+			RegisterSocialRoutes();
 			Route("GET", "/client/version", c => new JObject { ["minimumVersion"] = MinimumVersion, ["currentVersion"] = CurrentVersion, ["maximumVersion"] = CurrentVersion, ["androidAppUrl"] = "market://details?id=com.garrarel.slingo", ["iOSAppUrl"] = "itms-apps://itunes.apple.com/app/slingo" });
 
 			// Accounts
 			Route("GET", "/v1/auth/status", c =>
 			{
-				string email = c.Query.ContainsKey("email") ? c.Query["email"] : null;
+				// The client escapes the address once more than the query string does.
+				string email = c.Query.ContainsKey("email") ? Uri.UnescapeDataString(c.Query["email"]) : null;
 				Account a = m_Accounts.FirstOrDefault(x => x.Email == email);
 				if (a == null) return Status("AuthEmailDoesntExist");
-				return a.Password == null ? Status("AuthPleaseSetPassword") : new JObject();
+				if (PlayerOf(a).NeedsPasswordReset) return Status("AuthNeedPasswordReset");
+				return a.Password == null ? Status(a.FacebookId != null ? "AuthFacebookAccountAlreadyExists" : "AuthPleaseSetPassword") : new JObject();
 			});
 			Route("POST", "/auth/create", c =>
 			{
