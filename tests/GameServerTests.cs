@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using allalor.common.json;
 using Newtonsoft.Json.Linq;
@@ -70,7 +71,8 @@ public class GameServerTests : IDisposable
 		AuthenticateEmailResponse sender = SignUp("sender@example.com"), receiver = SignUp("receiver@example.com");
 		ChallengeFriendRequest send = new ChallengeFriendRequest { ReceiverUserId = receiver.UserDatabaseId.ToString(), SenderScore = 30000, Seed = 42, GameStats = new Dictionary<string, int> { { "pupSlingoVisionUsed", 1 } } };
 		Assert.True(Request<ChallengeFriendResponse>(send, sender.Token).IsSuccess);
-		int challengeId = (int)JObject.Parse(Send(EResourceURL.Challenge, null, receiver.Token).text)["challengeList"][0]["challengeId"];
+		JToken received = JObject.Parse(Send(EResourceURL.Challenge, null, receiver.Token).text)["challengeList"].First(x => (long)x["senderId"] == sender.UserDatabaseId);
+		int challengeId = (int)received["challengeId"];
 
 		CompleteChallengeResponse complete = Request<CompleteChallengeResponse>(new CompleteChallengeRequest { ChallengeId = challengeId, ReceiverScore = 45000 }, receiver.Token);
 		ChallengeResultResponse result = Request<ChallengeResultResponse>(new ChallengeResultReceiverRequest { SenderScore = 30000, ReceiverScore = 45000 }, receiver.Token);
@@ -100,5 +102,21 @@ public class GameServerTests : IDisposable
 		Assert.Contains(inventory.ItemsList, x => x.ItemTemplateId == EItemTemplateId.INSTANT_SLINGO && x.Quantity == 2);
 		Assert.NotEqual(EResponseStatusCode.Success, store.StatusCode);
 		Assert.Null(store.PurchasedItemsList);
+	}
+
+	[Fact]
+	public void DailyRewardOncePerPeriodAndProfileReadBack()
+	{
+		string token = SignUp("daily@example.com").Token;
+
+		ProfileDailyRewardResponse first = Request<ProfileDailyRewardResponse>(new ProfileDailyRewardRequest(), token);
+		ProfileDailyRewardResponse second = Request<ProfileDailyRewardResponse>(new ProfileDailyRewardRequest(), token);
+		GetUserProfileResponse profile = Request<GetUserProfileResponse>(new GetUserProfileRequest(), token);
+
+		Assert.Single(first.ItemList);
+		Assert.Equal(EResponseStatusCode.RewardsDailyAlreadyRedeemedToday, second.StatusCode);
+		Assert.True(profile.IsSuccess);
+		Assert.Equal(DateTime.UtcNow.Date, DateTime.Parse(profile.LastDailyRewardClaim).ToUniversalTime().Date);
+		Assert.Equal(1, profile.TotalMatchReceived);
 	}
 }

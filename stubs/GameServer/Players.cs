@@ -66,6 +66,18 @@ namespace GameServer
 			foreach (JToken item in Template("StartingInventoryConfig")["items"]) Credit(p, ItemName(item["id"]), (int)item["amount"]);
 			if (!p.Items.ContainsKey("XP")) p.Items["XP"] = 0;
 			m_Players[aAccount.Id] = p;
+			p.IsBot = aAccount == m_House;
+			// A newcomer finds a first challenge from the house player (id 0) waiting.
+			if (!p.IsBot)
+			{
+				int seed = m_Random.Next(1, int.MaxValue);
+				m_Challenges.Add(new Challenge
+				{
+					Id = m_Challenges.Count + 1, Type = "Random", SenderId = m_House.Id, ReceiverId = aAccount.Id, Seed = seed,
+					SenderScore = new Random(seed).Next(15000, 30000), TimeoutDate = DateTime.UtcNow + ChallengeLifetime, CompletionDate = DateTime.MinValue,
+				});
+				p.TotalMatchReceived++;
+			}
 			return p;
 		}
 
@@ -76,9 +88,12 @@ namespace GameServer
 			return me;
 		}
 
+		// The house player (id 0): the game's computer opponent, who answers at once.
+		protected readonly Account m_House = new Account { Id = 0, Name = "House" };
+
 		protected Player FindPlayer(long aId)
 		{
-			Account a = m_Accounts.FirstOrDefault(x => x.Id == aId);
+			Account a = aId == m_House.Id ? m_House : m_Accounts.FirstOrDefault(x => x.Id == aId);
 			return a == null ? null : RollWeek(PlayerOf(a));
 		}
 
@@ -89,7 +104,7 @@ namespace GameServer
 			{
 				Account a = new Account { Id = m_Accounts.Count + 1, Name = name };
 				m_Accounts.Add(a);
-				PlayerOf(a).IsBot = true;
+				m_Players[a.Id] = new Player { Account = a, IsBot = true, Week = WeekNumber(DateTime.UtcNow) };
 			}
 		}
 
