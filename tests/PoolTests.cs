@@ -43,4 +43,31 @@ public class PoolTests
 		Object.Destroy(manager.gameObject);
 		Engine.Frames(1);
 	}
+
+	// A cycling pool that has handed out all its instances takes back the oldest one and hands it out again;
+	// a capped pool then has none to give.
+	[Fact]
+	public void CyclingPoolReusesOldestAndCappedPoolRunsOut()
+	{
+		var manager = new GameObject("PoolManager").AddComponent<PoolManager>();
+		PoolGroup group = PoolManager.Instance.GetPoolGroup("Tiles");
+		var original = new GameObject("Tile");
+		group.AddPool(original, "cycling", 2, EPoolType.CyclingPool.PoolOption);
+		group.AddPool(original, "capped", 1, EPoolType.CappedPool.PoolOption);
+		group.Load();
+		Engine.Frames(3);
+		Assert.True(group.IsLoaded);
+
+		GameObject first = group.GetInstance("cycling");
+		GameObject second = group.GetInstance("cycling");
+		Assert.NotSame(first, second);
+		Assert.Same(first, group.GetInstance("cycling"));
+
+		Assert.NotNull(group.GetInstance("capped"));
+		Assert.Null(group.GetInstance("capped"));
+
+		Object.Destroy(original);
+		Object.Destroy(manager.gameObject);
+		Engine.Frames(1);
+	}
 }
