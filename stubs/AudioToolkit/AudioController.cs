@@ -55,8 +55,13 @@ namespace BelmeZa
 
 		public static AudioObject PlayMusic(string audioID)
 		{
+			return PlayMusic(audioID, 1f);
+		}
+
+		public static AudioObject PlayMusic(string audioID, float volume, float delay = 0f, float startTime = 0f)
+		{
 			StopMusic();
-			s_CurrentMusic = Start(audioID, 1f, 0f, 0f, true);
+			s_CurrentMusic = Start(audioID, volume, delay, startTime, true);
 			return s_CurrentMusic;
 		}
 
@@ -93,7 +98,7 @@ namespace BelmeZa
 		public static List<AudioObject> GetPlayingAudioObjects(string audioID, bool includePausedAudio = false)
 		{
 			Prune();
-			return s_Playing.FindAll(o => o.audioID == audioID);
+			return s_Playing.FindAll(o => o.audioID == audioID && (includePausedAudio || !o.IsPaused()));
 		}
 
 		public static void SetCategoryVolume(string name, float volume)
@@ -123,7 +128,16 @@ namespace BelmeZa
 			playing.m_StartedAt = Time.time + delay;
 			playing.m_StartOffset = startTime;
 			s_Playing.Add(playing);
+			Debug.Log("AudioController: plays '" + audioID + "'" + (category != null ? " (" + category + ")" : string.Empty) + (isMusic ? " as music" : string.Empty));
 			return playing;
+		}
+
+		// The player's screen shows what the bank's sounds are playing.
+		internal override string DescribeForScreen()
+		{
+			Prune();
+			List<string> ids = s_Playing.FindAll(o => !o.IsPaused() && AudioCategories != null && System.Array.Exists(AudioCategories, c => c != null && c.Name == o.category)).ConvertAll(o => o.audioID);
+			return ids.Count > 0 ? "[playing " + string.Join(", ", ids) + "]" : null;
 		}
 
 		// Sounds that are not looped end after their length.
@@ -165,13 +179,19 @@ namespace BelmeZa
 		internal bool m_Loop;
 		internal float m_StartedAt;
 		internal float m_StartOffset;
+		internal float m_PausedAt = -1f;
+
+		// A paused sound keeps its place in the clip until unpaused (no fades without a sound device).
+		public void Pause(float fadeOutTime = 0f) { if (m_PausedAt < 0f) m_PausedAt = Time.time; }
+		public void Unpause(float fadeInTime = 0f) { if (m_PausedAt >= 0f) { m_StartedAt += Time.time - m_PausedAt; m_PausedAt = -1f; } }
+		public bool IsPaused(bool returnTrueIfStillFadingOut = true) { return m_PausedAt >= 0f; }
 
 		// Seconds into the clip (wraps when looped).
 		public float audioTime
 		{
 			get
 			{
-				float t = Mathf.Max(0f, Time.time - m_StartedAt) + m_StartOffset;
+				float t = Mathf.Max(0f, (m_PausedAt >= 0f ? m_PausedAt : Time.time) - m_StartedAt) + m_StartOffset;
 				if (m_Loop && clipLength > 0f) t %= clipLength;
 				return t;
 			}

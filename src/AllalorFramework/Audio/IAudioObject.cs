@@ -1,0 +1,9 @@
+namespace BelmeZa
+{
+	/// <summary>
+	/// A sound or music played by an AudioManager.
+	/// </summary>
+	public interface IAudioObject
+	{
+	}
+}
