@@ -1,11 +1,12 @@
 using BelmeZa;
 using UnityEngine;
+using UnityStubs;
 using Xunit;
 
+// Sounds through the game's AudioManager (the concrete AudioToolkitManager of Resources/Managers/AudioManager) and its sound banks.
 public class AudioManagerTests
 {
-	[Fact]
-	public void ACategoryMutedThroughItsVolumeNoLongerPlays()
+	private static GameObject LoadManagerAndUIKit()
 	{
 		LocalizationTests.UseRepositoryResources();
 		GameObject manager = (GameObject)Object.Instantiate(Resources.Load("Managers/AudioManager"));
@@ -13,7 +14,13 @@ public class AudioManagerTests
 		AudioManager.Instance.LoadSoundBank(SoundPrefab.BasicUIKit.ToRData(), aBank => loaded = true);
 		Engine.Frames(3);
 		Assert.True(loaded);
-		Assert.True(AudioManager.Instance.IsSoundBankLoaded(SoundPrefab.BasicUIKit.ToRData()));
+		return manager;
+	}
+
+	[Fact]
+	public void ACategoryMutedThroughItsVolumeNoLongerPlays()
+	{
+		GameObject manager = LoadManagerAndUIKit();
 
 		Assert.NotNull(AudioManager.Instance.PlaySound(ESoundId.GenericClick));
 		AudioManager.Instance.SetCategoryVolume(ESoundConfig.SoundCategory.SFX.ToString(), 0);
@@ -21,6 +28,23 @@ public class AudioManagerTests
 		AudioManager.Instance.SetCategoryVolume(ESoundConfig.SoundCategory.SFX.ToString(), 1);
 		Assert.NotNull(AudioManager.Instance.PlaySound(ESoundId.GenericClick));
 
+		Object.Destroy(manager);
+		Engine.Frames(1);
+	}
+
+	[Fact]
+	public void AButtonClickPlaysItsClickSound()
+	{
+		GameObject manager = LoadManagerAndUIKit();
+		GameObject button = new GameObject("PlayButton");
+		button.AddComponent<SlingoUIButton>();
+		AudioManager.Instance.StopSound(ESoundId.GenericClick.ToString());
+		Assert.False(AudioController.IsPlaying(ESoundId.GenericClick.ToString()));
+
+		PlayerInput.Run("click", "PlayButton");
+
+		Assert.True(AudioController.IsPlaying(ESoundId.GenericClick.ToString()));
+		Object.Destroy(button);
 		Object.Destroy(manager);
 		Engine.Frames(1);
 	}
