@@ -1,6 +1,5 @@
 using ObreVik;
 using UnityEngine;
-using UnityEngine.Assertions;
 using DG.Tweening;
 
 [RequireComponent(typeof(LeaderboardRewardPopupController))]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.garrarel.slingo.templates;
-using com.garrarel.snowstorm.model;
 using com.garrarel.snowstorm.template;
 using allalor.common.patterns;
 using BelmeZa;

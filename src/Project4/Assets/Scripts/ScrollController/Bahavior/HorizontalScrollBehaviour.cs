@@ -1,4 +1,3 @@
-using AllalorUtility;
 using UnityEngine;
 
 namespace BelmeZa
