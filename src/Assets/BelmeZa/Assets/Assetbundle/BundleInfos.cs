@@ -38,6 +38,10 @@ namespace BelmeZa
 
 		}
 
+		public BundleInfos(string a_Path, int a_Version, int a_Size, string a_MD5, bool a_LinkedToStreamedScene) : this(a_Path, a_Version, a_Size, a_MD5, a_LinkedToStreamedScene, 0, null)
+		{
+		}
+
 		public BundleInfos(string a_Path, int a_Version, int a_Size, string a_MD5, bool a_LinkedToStreamedScene, int a_StreamedSceneSize, string a_SceneMD5)
 		{
 			m_Path = a_Path;
