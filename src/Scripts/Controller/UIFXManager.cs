@@ -255,7 +255,7 @@ public class UIFXManager : MonoSingleton<UIFXManager>
         yield return aRData.Load();
         SlingoPoolManager.Instance.FXPool.AddPool(aRData
             , aPoolOption: EPoolType.DefaultPool.PoolOption
-            , aQuantityToPool: properties.QuantityToPool);
+            , aStartQuantity: properties.QuantityToPool);
     }
 
     private void OnPoolLoadingComplete(BelmeZa.PoolGroup aPoolGroup)
