@@ -318,7 +318,7 @@ namespace BelmeZa
 				if (!ParamMethodCheatValidity (cheat))
 				{
 					invalidMethods.RemoveAt (index);
-					break;
+					continue;
 				}
 
 				CheatKeyCodeAttribute logAttribut = aMethods [index].m_Cheat as CheatKeyCodeAttribute;
