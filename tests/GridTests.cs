@@ -37,6 +37,10 @@ public class GridTests
 	private static void Done(GameObject aReels)
 	{
 		AbstractSingleton<GameScoreController>.DestroyInstance();
+		if (BelmeZa.MonoSingleton<BelmeZa.AudioManager>.IsInstantiated)
+		{
+			Object.Destroy(BelmeZa.AudioManager.Instance.gameObject);
+		}
 		Object.Destroy(aReels);
 		Engine.Frames(1);
 	}
