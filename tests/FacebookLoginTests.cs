@@ -25,5 +25,10 @@ public class FacebookLoginTests
 		module.LogOut();
 		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", null);
 		Assert.False(Facebook.Unity.FB.IsLoggedIn);
+
+		// The graph data tracking made a bare AdModule (no ad handlers): not left to the next tests.
+		if (AdModule.IsInstantiated) UnityEngine.Object.Destroy(AdModule.Instance.gameObject);
+		UnityEngine.Object.Destroy(module.gameObject);
+		Engine.Frames(1);
 	}
 }
