@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -26,8 +28,59 @@ public class TweenTests
 		Assert.Equal(0f, toaster.m_Container.transform.localPosition.y, 3);
 		Assert.Equal("New password sent", toaster.m_Label.text);
 
-		Object.Destroy(toasterObject);
-		Object.Destroy(localization);
+		UnityEngine.Object.Destroy(toasterObject);
+		UnityEngine.Object.Destroy(localization);
 		Engine.Frames(1);
+	}
+
+	private static void RunUntil(Func<bool> aDone)
+	{
+		for (int i = 0; i < 2000 && !aDone(); i++)
+		{
+			Engine.Frames(1);
+			Thread.Sleep(2);
+		}
+		Assert.True(aDone());
+	}
+
+	[Fact]
+	public void TopNavigationCountsTheRingosWithDOTween()
+	{
+		LocalizationTests.UseRepositoryResources();
+		using (GameServer.GameServerHost server = new GameServer.GameServerHost())
+		{
+			server.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
+			foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = server.Port;
+			GameObject serverCom = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ServerComManager"));
+			InventoryModule inventory = InventoryModule.Instance;
+			Engine.Frames(1);
+
+			// A new account, signed in, and its inventory (the starting 1000 ringos).
+			AuthenticateEmailResponse session = null;
+			ServerComManager.Instance.Request<CreateEmailUserAccountResponse>(new CreateEmailUserAccountRequest { Email = "counter@example.com", Password = "secret" }, aCreated =>
+				ServerComManager.Instance.Authenticate<AuthenticateEmailResponse>(new AuthenticateEmailRequest { Email = "counter@example.com", Password = "secret" }, aResponse => session = aResponse));
+			RunUntil(() => session != null);
+			EInventoryErrorCode? fetched = null;
+			inventory.OnUserInventoryFetched += aCode => fetched = aCode;
+			inventory.FetchUserInventory();
+			RunUntil(() => fetched != null);
+			Assert.Equal(1000, inventory.UserCoins.Quantity);
+
+			GameObject header = new GameObject("TopNavigation");
+			TopNavigationView view = header.AddComponent<TopNavigationView>();
+			view.m_CurrencyLabel = new GameObject("Currency").AddComponent<UICounterLabel>();
+			view.m_CurrencyLabel.transform.parent = header.transform;
+			view.m_CurrencyLabel.SetFormattedValue(0);
+
+			view.UnsuppressRingoUpdates();
+			Engine.Frames(6); // 0.2 s of the 0.5 s count
+			Assert.Equal(400.Format(), view.m_CurrencyLabel.text);
+			Engine.Frames(10);
+			Assert.Equal(1000.Format(), view.m_CurrencyLabel.text);
+
+			UnityEngine.Object.Destroy(header);
+			UnityEngine.Object.Destroy(serverCom);
+			Engine.Frames(1);
+		}
 	}
 }
