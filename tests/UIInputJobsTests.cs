@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using BelmeZa;
+using UnityEngine;
+using UnityStubs;
+using Xunit;
+
+// The player's input reaching the game's own handlers: NGUI, uGUI and IMGUI buttons, the back key, drags.
+public class UIInputJobsTests
+{
+	private static GameObject Load(string aPath)
+	{
+		GameObject go = Object.Instantiate(Resources.Load<GameObject>(aPath));
+		Engine.Frames(1);
+		return go;
+	}
+
+	private static void DestroyAll(params GameObject[] aObjects)
+	{
+		foreach (GameObject go in aObjects) Object.Destroy(go);
+		Engine.Frames(1);
+	}
+
+	// As PopupManager.ShowPopupOnScreen shows it (without its analytics event, whose module is not booted here).
+	private static void Show(System.Action<EPopupResult> aClosed)
+	{
+		ConfirmationPopupData data = new ConfirmationPopupData();
+		data.SpecificMessage = "Sure?";
+		data.PopupClosedCallback = aClosed;
+		RData popup = PopupManager.Instance.GetData(EScreens.Popup.ConfirmationPopupScreen).RData;
+		SlingoScreenManager.Instance.ShowScreen(popup, data, null, SlingoScreenManager.Instance.GetLayerByName(ELayers.Popups.ToString()));
+	}
+
+	// `click` on the confirmation popup's Cancel button runs ConfirmationPopupView's UIEventListener handler; `key Escape`
+	// reaches SlingoScreenManager's back-button stack and closes it (BasePopupController.ExecuteBackButton: Okay).
+	[Fact]
+	public void PopupButtonClickAndBackKey()
+	{
+		LocalizationTests.UseRepositoryResources();
+		GameObject localization = new GameObject("Localization");
+		localization.AddComponent<LocalizationConfiguration>();
+		localization.AddComponent<LocalizationLoader>();
+		Resources.Load<PopupGameConfiguration>("Config/PopupGameConfiguration");
+		GameObject screens = Load("Managers/SlingoScreenManager");
+		GameObject popups = Load("Managers/PopupManager");
+		List<EPopupResult> results = new List<EPopupResult>();
+		try
+		{
+			Show(r => results.Add(r));
+			Engine.Frames(60);
+			Assert.True(PlayerInput.Run("click", "ConfirmationPopupScreen/Container/CancelButton"));
+			Engine.Frames(60);
+			Show(r => results.Add(r));
+			Engine.Frames(60);
+			PlayerInput.Run("key", "Escape");
+			Engine.Frames(60);
+			Assert.Equal(new[] { EPopupResult.Cancel, EPopupResult.Okay }, results);
+		}
+		finally
+		{
+			DestroyAll(popups, screens, localization);
+		}
+	}
+}
