@@ -60,4 +60,40 @@ public class UIInputJobsTests
 			DestroyAll(popups, screens, localization);
 		}
 	}
+
+	// `click Show` on the debug console's IMGUI toolbar opens the console; `click X` closes the console object.
+	[Fact]
+	public void DebugConsoleButtons()
+	{
+		ConsolePlusScreen.ActivateDebuggerDevice(true, true);
+		ConsolePlusScreen.ShowConsole = false;
+		Engine.Frames(2);
+		PlayerInput.Run("click", "Show");
+		Engine.Frames(2);
+		Assert.True(ConsolePlusScreen.ShowConsole);
+		PlayerInput.Run("click", "X");
+		Engine.Frames(2);
+		Assert.False(ConsolePlusScreen.IsInstantiated);
+		ConsolePlusScreen.ShowConsole = false;
+	}
+
+	// `drag` on an NGUI drag-scroll area moves its UIDraggableScrollCamera against the finger (the first move only starts the drag).
+	[Fact]
+	public void DragScrollsTheCamera()
+	{
+		GameObject cam = new GameObject("ScrollCamera");
+		cam.AddComponent<Camera>();
+		UIDraggableScrollCamera draggable = cam.AddComponent<UIDraggableScrollCamera>();
+		draggable.scale = new Vector2(0f, 1f);
+		GameObject area = new GameObject("DragArea");
+		area.AddComponent<BoxCollider>();
+		area.AddComponent<UIDragScrollCamera>().draggableCamera = draggable;
+		Engine.Frames(1);
+
+		PlayerInput.Run("drag", "DragArea 0 -100");
+		Engine.Frames(1);
+
+		Assert.True(cam.transform.localPosition.y >= 80f);
+		DestroyAll(area, cam);
+	}
 }
