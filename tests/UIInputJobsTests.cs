@@ -96,4 +96,32 @@ public class UIInputJobsTests
 		Assert.True(cam.transform.localPosition.y >= 80f);
 		DestroyAll(area, cam);
 	}
+
+	// The game's Igloo button is abstract: the smallest concrete one, with no atlas.
+	public class IglooAtlas : AbstractAtlasIgloo<int> { }
+	public class IglooButton : AbstractButtonIgloo<IglooAtlas>
+	{
+		public override IglooAtlas Atlas { get; set; }
+		public override List<IImageOverride> ChildrenImages { get { return new List<IImageOverride>(); } }
+	}
+
+	// `click` on a uGUI Igloo button: its onClick runs, and AbstractButtonIgloo reports the pressed state to its StateUpdated listeners.
+	[Fact]
+	public void IglooButtonClick()
+	{
+		GameObject go = new GameObject("IglooButton");
+		IglooButton button = go.AddComponent<IglooButton>();
+		int clicks = 0;
+		List<int> states = new List<int>();
+		button.onClick.AddListener(() => clicks++);
+		button.StateUpdated += (aState, aInstant) => states.Add(aState);
+		Engine.Frames(1);
+
+		PlayerInput.Run("click", "IglooButton");
+
+		Assert.Equal(1, clicks);
+		Assert.Contains(2, states);
+		Assert.Equal(0, button.CurrentSelectionState);
+		DestroyAll(go);
+	}
 }
