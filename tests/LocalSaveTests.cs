@@ -74,4 +74,35 @@ public class LocalSaveTests
 		Assert.Equal(2, saves.ChallengeData.ConsumedPowerUps.BlastTiles);
 		Stop(managers);
 	}
+
+	[Fact]
+	public void AnUnregisteredManagerIsNoLongerLoadedFromItsFile()
+	{
+		LocalizationTests.UseRepositoryResources();
+		Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "localsave-" + Path.GetRandomFileName()));
+		GameObject[] managers = StartManagers(false);
+		int loads = 0;
+		SaveMethodGlobal.RegistrationInfo info = new SaveMethodGlobal.RegistrationInfo("/", "Scores", "ScoreManager", (aReader, aVersion) => loads++, aWriter => { }, () => { }, 1, false, false);
+		ProfileManager.InstanceAdvanced.Register(info);
+		Assert.Equal(ESaveResult.Success, ProfileManager.InstanceAdvanced.SaveDataToFile("/", "Scores", false));
+
+		ProfileManager.InstanceAdvanced.Unregister(info);
+		ProfileManager.InstanceAdvanced.LoadDataFromFile("/", "Scores", false);
+
+		Assert.Equal(0, loads);
+		Stop(managers);
+	}
+
+	[Fact]
+	public void TheProfilesOnDiskAreListed()
+	{
+		LocalizationTests.UseRepositoryResources();
+		string folder = Path.Combine(Path.GetTempPath(), "localsave-" + Path.GetRandomFileName());
+		Application.SetPersistentDataPath(folder);
+		Directory.CreateDirectory(Path.Combine(folder, "User", "Ann"));
+		GameObject[] managers = StartManagers(false);
+
+		Assert.Contains("Ann", ProfileManager.Instance.GetProfiles);
+		Stop(managers);
+	}
 }

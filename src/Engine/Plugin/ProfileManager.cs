@@ -203,9 +203,9 @@ namespace BelmeZa
 		{
 			if (Application.isWebPlayer)
 				return;
-			if (ObreVik.IO.Directory.Exists(Application.persistentDataPath + ProfileManager.REPERTORY_USER))
+			if (ObreVik.IO.Directory.Exists(m_PersistentUser))
 			{
-				string[] paths = ObreVik.IO.Directory.GetDirectories(Application.persistentDataPath + ProfileManager.REPERTORY_USER);
+				string[] paths = ObreVik.IO.Directory.GetDirectories(m_PersistentUser);
 				foreach (string path in paths)
 				{
 					string profileName = System.IO.Path.GetFileName(path);
@@ -242,7 +242,7 @@ namespace BelmeZa
 		}
 		public void Unregister(RegistrationInfo aInfoRegistration)
 		{
-			Unregister(aInfoRegistration.m_Path, aInfoRegistration.m_File + SUFFIX_ADVANCED, aInfoRegistration.m_ManagerId, aInfoRegistration.m_UserFolder);
+			UnregisterDic((!aInfoRegistration.m_UserFolder) ? m_DicDatasGlobal : m_DicDatasUser, aInfoRegistration.m_Path + aInfoRegistration.m_File, aInfoRegistration.m_ManagerId);
 		}
 
 		#region LoadMethods
