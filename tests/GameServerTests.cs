@@ -1,82 +1,123 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
-using allalor.common.json;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// The game's requests sent to the game-server stand-in as its WWW channel sends them, and read back into its responses.
+// The game's requests sent through its ServerComManager (and its WWWRestChannel) to the game-server stand-in.
 public class GameServerTests : IDisposable
 {
 	private readonly GameServer.GameServerHost mServer = new GameServer.GameServerHost();
+	private readonly List<GameObject> mObjects = new List<GameObject>();
 
 	public GameServerTests()
 	{
 		LocalizationTests.UseRepositoryResources();
 		mServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
+		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = mServer.Port;
+
+		// The boot scene's objects the channel needs: ThanosManager (AppManager reads its config), AppManager (runs the requests' coroutines).
+		mObjects.Add(new GameObject("Thanos"));
+		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
+		GameObject app = new GameObject("AppManager");
+		app.SetActive(false);
+		AppManager appManager = app.AddComponent<AppManager>();
+		appManager.m_ManagerList = new List<BelmeZa.RData>();
+		appManager.m_StartupGameObject = new GameObject("Startup");
+		app.SetActive(true);
+		mObjects.Add(app);
+		mObjects.Add(appManager.m_StartupGameObject);
+		mObjects.Add((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Managers/ServerComManager")));
+		Engine.Frames(2);
 	}
 
 	public void Dispose()
 	{
+		foreach (GameObject go in mObjects) UnityEngine.Object.Destroy(go);
+		if (BelmeZa.MonoSingleton<NetworkMessager>.IsInstantiated) UnityEngine.Object.Destroy(NetworkMessager.Instance.gameObject);
+		if (BelmeZa.MonoSingleton<TimeModule>.IsInstantiated) UnityEngine.Object.Destroy(TimeModule.Instance.gameObject);
+		Engine.Frames(1);
 		mServer.Dispose();
 	}
 
-	private WWW Send(string aResourceURL, string aJson, string aToken)
+	private static T RunUntilAnswered<T>(Action<Action<T>> aSend) where T : AbstractResponse
 	{
-		Dictionary<string, string> headers = new Dictionary<string, string> { { "Content-Type", "text/json" } };
-		if (aToken != null) headers["Authorization"] = aToken;
-		WWW www = new WWW(mServer.Url + aResourceURL, string.IsNullOrEmpty(aJson) ? null : System.Text.Encoding.UTF8.GetBytes(aJson), headers);
-		for (int i = 0; i < 2000 && !www.isDone; i++)
+		T response = null;
+		aSend(aResponse => response = aResponse);
+		for (int i = 0; i < 2000 && response == null; i++)
 		{
 			Engine.Frames(1);
 			Thread.Sleep(2);
 		}
-		return www;
+		Assert.NotNull(response);
+		return response;
 	}
 
-	// As WWWRestChannel reads a response: the response type from its JSON, or flagged with the failure's cause.
-	private T Request<T>(AbstractRequest aRequest, string aToken) where T : AbstractResponse
+	private static T Request<T>(AbstractRequest aRequest) where T : AbstractResponse
 	{
-		WWW www = Send(aRequest.GetResourceURL(), aRequest.Serialize(), aToken);
-		if (!string.IsNullOrEmpty(www.error))
-		{
-			T failed = Activator.CreateInstance(aRequest.ResponseType) as T;
-			failed.FlagRequestAsFailed(WWWUtil.GetRequestFailureCause(www));
-			return failed;
-		}
-		return JSON.FromJson<T>(www.text);
+		return RunUntilAnswered<T>(aCallback => ServerComManager.Instance.Request<T>(aRequest, aCallback));
 	}
 
-	private AuthenticateEmailResponse SignUp(string aEmail)
+	// Signs up (once) and authenticates: the channel then sends this user's token.
+	private static AuthenticateEmailResponse LogIn(string aEmail)
 	{
-		CreateEmailUserAccountRequest create = new CreateEmailUserAccountRequest { Email = aEmail, Password = "secret" };
-		Assert.True(Request<CreateEmailUserAccountResponse>(create, null).IsSuccess);
-		return Request<AuthenticateEmailResponse>(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" }, null);
+		Request<CreateEmailUserAccountResponse>(new CreateEmailUserAccountRequest { Email = aEmail, Password = "secret" });
+		AuthenticateEmailRequest authenticate = new AuthenticateEmailRequest { Email = aEmail, Password = "secret" };
+		AuthenticateEmailResponse response = RunUntilAnswered<AuthenticateEmailResponse>(aCallback => ServerComManager.Instance.Authenticate<AuthenticateEmailResponse>(authenticate, aCallback));
+		Assert.True(response.IsSuccess);
+		return response;
 	}
 
 	[Fact]
-	public void ProfileWithoutSessionIsUnauthorized()
+	public void RequestRefusedByTheServerReachesItsCallerFlaggedAsFailed()
 	{
-		GetUserProfileResponse response = Request<GetUserProfileResponse>(new GetUserProfileRequest(), null);
+		LogIn("leaver@example.com");
+		Assert.True(Request<SignUserOutResponse>(new SignUserOutRequest()).IsSuccess);
 
-		Assert.False(response.IsSuccess);
-		Assert.Equal(ERequestFailureCause.Unauthorized, response.FailureCause);
+		// The channel still sends the closed session's token: the server answers 401.
+		GetUserProfileResponse profile = Request<GetUserProfileResponse>(new GetUserProfileRequest());
+
+		Assert.False(profile.IsSuccess);
+		Assert.Equal(ERequestFailureCause.Unauthorized, profile.FailureCause);
+		Assert.True(NetworkMessager.Instance.IsConnected);
+	}
+
+	[Fact]
+	public void ServerTimeAndGameStatusFetchedThroughTheGameModules()
+	{
+		LogIn("clock@example.com");
+		TimeModule timeModule = TimeModule.Instance;
+		Engine.Frames(1);
+		ETimeErrorCode? fetched = null;
+		timeModule.OnServerTimeFetched += aCode => fetched = aCode;
+		timeModule.FetchServerTime();
+		for (int i = 0; i < 2000 && fetched == null; i++) { Engine.Frames(1); Thread.Sleep(2); }
+		GameStatusHandler status = new GameStatusHandler();
+		bool found = false;
+		status.OnGameStatusFound += aHandler => found = true;
+		status.FindGameStatus();
+		for (int i = 0; i < 2000 && !found; i++) { Engine.Frames(1); Thread.Sleep(2); }
+
+		Assert.Equal(ETimeErrorCode.Success, fetched);
+		Assert.InRange((timeModule.ServerTime - DateTime.UtcNow).TotalSeconds, -60, 60);
+		Assert.Equal(mServer.CurrentVersion, AppManager.Instance.m_GameVersion);
+		Assert.True(status.IsGamePlayable);
 	}
 
 	[Fact]
 	public void ChallengeSentThenCompletedByTheOpponent()
 	{
-		AuthenticateEmailResponse sender = SignUp("sender@example.com"), receiver = SignUp("receiver@example.com");
+		AuthenticateEmailResponse receiver = LogIn("receiver@example.com"), sender = LogIn("sender@example.com");
 		ChallengeFriendRequest send = new ChallengeFriendRequest { ReceiverUserId = receiver.UserDatabaseId.ToString(), SenderScore = 30000, Seed = 42, GameStats = new Dictionary<string, int> { { "pupSlingoVisionUsed", 1 } } };
-		Assert.True(Request<ChallengeFriendResponse>(send, sender.Token).IsSuccess);
-		JToken received = JObject.Parse(Send(EResourceURL.Challenge, null, receiver.Token).text)["challengeList"].First(x => (long)x["senderId"] == sender.UserDatabaseId);
-		int challengeId = (int)received["challengeId"];
+		Assert.True(Request<ChallengeFriendResponse>(send).IsSuccess);
+		LogIn("receiver@example.com");
+		int challengeId = Request<GetUserChallengesResponse>(new GetUserChallengesRequest()).ChallengeList.Find(x => x.SenderId == sender.UserDatabaseId).ChallengeId;
 
-		CompleteChallengeResponse complete = Request<CompleteChallengeResponse>(new CompleteChallengeRequest { ChallengeId = challengeId, ReceiverScore = 45000 }, receiver.Token);
-		ChallengeResultResponse result = Request<ChallengeResultResponse>(new ChallengeResultReceiverRequest { SenderScore = 30000, ReceiverScore = 45000 }, receiver.Token);
-		ClaimChallengeRewardsResponse claim = Request<ClaimChallengeRewardsResponse>(new ClaimChallengeRewardsRequest { ChallengeId = challengeId }, sender.Token);
+		CompleteChallengeResponse complete = Request<CompleteChallengeResponse>(new CompleteChallengeRequest { ChallengeId = challengeId, ReceiverScore = 45000 });
+		ChallengeResultResponse result = Request<ChallengeResultResponse>(new ChallengeResultReceiverRequest { SenderScore = 30000, ReceiverScore = 45000 });
+		Assert.Equal(EResponseStatusCode.ChallengeAlreadyCompleted, Request<CompleteChallengeResponse>(new CompleteChallengeRequest { ChallengeId = challengeId, ReceiverScore = 1 }).StatusCode);
+		LogIn("sender@example.com");
+		ClaimChallengeRewardsResponse claim = Request<ClaimChallengeRewardsResponse>(new ClaimChallengeRewardsRequest { ChallengeId = challengeId });
 
 		Assert.True(complete.IsSuccess);
 		Assert.Contains(complete.ItemList, x => x.ItemTemplateId == EItemTemplateId.XP && x.Quantity == 300);
@@ -84,18 +125,17 @@ public class GameServerTests : IDisposable
 		Assert.Equal(300, result.GainedXP);
 		Assert.Equal(new[] { EItemTemplateId.XP }, claim.ItemList.ConvertAll(x => x.ItemTemplateId));
 		Assert.Equal(150, claim.ItemList[0].Quantity);
-		Assert.Equal(EResponseStatusCode.ChallengeAlreadyCompleted, Request<CompleteChallengeResponse>(new CompleteChallengeRequest { ChallengeId = challengeId, ReceiverScore = 1 }, receiver.Token).StatusCode);
-		Assert.Equal(EResponseStatusCode.ChallengeRewardAlreadyClaimed, Request<ClaimChallengeRewardsResponse>(new ClaimChallengeRewardsRequest { ChallengeId = challengeId }, sender.Token).StatusCode);
+		Assert.Equal(EResponseStatusCode.ChallengeRewardAlreadyClaimed, Request<ClaimChallengeRewardsResponse>(new ClaimChallengeRewardsRequest { ChallengeId = challengeId }).StatusCode);
 	}
 
 	[Fact]
 	public void BundlesArePaidInRingosAndStoreReceiptsRefused()
 	{
-		string token = SignUp("buyer@example.com").Token;
+		LogIn("buyer@example.com");
 
-		PurchaseInGameResponse bundle = Request<PurchaseInGameResponse>(new PurchaseInGameRequest { BundleId = 4 }, token);
-		GetUserInventoryResponse inventory = Request<GetUserInventoryResponse>(new GetUserInventoryRequest(), token);
-		PurchaseAndroidInAppResponse store = Request<PurchaseAndroidInAppResponse>(new PurchaseAndroidInAppRequest { Receipt = "{}", StoreName = "GooglePlay" }, token);
+		PurchaseInGameResponse bundle = Request<PurchaseInGameResponse>(new PurchaseInGameRequest { BundleId = 4 });
+		GetUserInventoryResponse inventory = Request<GetUserInventoryResponse>(new GetUserInventoryRequest());
+		PurchaseAndroidInAppResponse store = Request<PurchaseAndroidInAppResponse>(new PurchaseAndroidInAppRequest { Receipt = "{}", StoreName = "GooglePlay" });
 
 		Assert.Equal(500, bundle.PurchaseCost.Quantity);
 		Assert.Contains(inventory.ItemsList, x => x.ItemTemplateId == EItemTemplateId.RINGO && x.Quantity == 500);
@@ -107,11 +147,11 @@ public class GameServerTests : IDisposable
 	[Fact]
 	public void DailyRewardOncePerPeriodAndProfileReadBack()
 	{
-		string token = SignUp("daily@example.com").Token;
+		LogIn("daily@example.com");
 
-		ProfileDailyRewardResponse first = Request<ProfileDailyRewardResponse>(new ProfileDailyRewardRequest(), token);
-		ProfileDailyRewardResponse second = Request<ProfileDailyRewardResponse>(new ProfileDailyRewardRequest(), token);
-		GetUserProfileResponse profile = Request<GetUserProfileResponse>(new GetUserProfileRequest(), token);
+		ProfileDailyRewardResponse first = Request<ProfileDailyRewardResponse>(new ProfileDailyRewardRequest());
+		ProfileDailyRewardResponse second = Request<ProfileDailyRewardResponse>(new ProfileDailyRewardRequest());
+		GetUserProfileResponse profile = Request<GetUserProfileResponse>(new GetUserProfileRequest());
 
 		Assert.Single(first.ItemList);
 		Assert.Equal(EResponseStatusCode.RewardsDailyAlreadyRedeemedToday, second.StatusCode);
