@@ -15,6 +15,20 @@ public class TemplatesLoadingStep : AbstractLoadingStep
 	
 	public override void Execute()
 	{
+		// The census first: it names the template files to load.
+		TemplateModule.Instance.OnTemplateCensusUpdated += OnTemplateCensusUpdated;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+	}
+
+	private void OnTemplateCensusUpdated(ETemplateErrorCode aErrorCode)
+	{
+		TemplateModule.Instance.OnTemplateCensusUpdated -= OnTemplateCensusUpdated;
+		if (aErrorCode != ETemplateErrorCode.Success)
+		{
+			NotifyLoadingStepCompleted(TitleModel.ETitleErrorCode.TemplateFileFailed);
+			return;
+		}
+
 		mTotalCensusItems = TemplateModule.Instance.CensusItemsCount;
 		mLoadedCensusItems = 0;
 		TemplateModule.Instance.OnTemplateSingleFileUpdated += OnTemplateSingleFileUpdated;

@@ -39,6 +39,8 @@ public class TitleModel : BaseModel, ILoadingStepHandler
 	private bool mIsLoadingTextUpdated;
 	private string mCurrentLoadingText;
 
+	private GameStatusHandler mGameStatusHandler;
+
 	// Constructor
 	public TitleModel() { }
 
@@ -53,6 +55,10 @@ public class TitleModel : BaseModel, ILoadingStepHandler
 		}
 		mSmoothProgressCoroutine = null;
 		mLoadingTextsCoroutine = null;
+		if (mGameStatusHandler != null)
+		{
+			mGameStatusHandler.Destroy();
+		}
 	}
 
 	public override void Initialize()
@@ -67,7 +73,19 @@ public class TitleModel : BaseModel, ILoadingStepHandler
 		CreateLoadingTexts();
 		LaunchLoadingTexts();
 
-		OnRequiredDataFetched();
+		// The loading starts once the server says this version is playable.
+		mGameStatusHandler = new GameStatusHandler();
+		mGameStatusHandler.OnGameStatusFound += OnGameStatusFound;
+		mGameStatusHandler.OnGameStatusUpdated += OnGameStatusFound;
+		mGameStatusHandler.FindGameStatus();
+	}
+
+	private void OnGameStatusFound(GameStatusHandler aGameStatusHandler)
+	{
+		if (aGameStatusHandler.IsGamePlayable)
+		{
+			OnRequiredDataFetched();
+		}
 	}
 
 	private void CreateLoadingSteps()
