@@ -16,6 +16,8 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true, UseCookies = false });
+		private static int s_InFlight;
+		private static readonly System.Diagnostics.Stopwatch s_FrameClock = System.Diagnostics.Stopwatch.StartNew();
 		private const string UrlForbidden = "@&;:<>=?\"'/\\!#%+$,{}|^[]`";
 
 		private readonly string m_Url;
@@ -41,7 +43,22 @@ namespace UnityEngine
 			Dictionary<string, string> headersCopy = headers == null ? null : new Dictionary<string, string>(headers);
 			if (cacheFile != null && File.Exists(cacheFile)) Task.Run(() => ReadFile(cacheFile));
 			else if (IsFileUrl(url)) Task.Run(() => ReadFile(FilePath(url)));
-			else Task.Run(() => Send(postData, headersCopy));
+			else
+			{
+				Interlocked.Increment(ref s_InFlight);
+				Task.Run(() => Send(postData, headersCopy)).ContinueWith(t => Interlocked.Decrement(ref s_InFlight));
+			}
+		}
+
+		static WWW() { UnityStubs.EngineLoop.FrameEnded += PaceFrame; }
+
+		// While a request is on the network a frame lasts the real time it stands for, as in Unity: the simulated
+		// clock (and the game's request timeouts measured on it) does not outrun the answer.
+		private static void PaceFrame()
+		{
+			int left = (int)(UnityStubs.EngineLoop.FrameStep * 1000) - (int)s_FrameClock.ElapsedMilliseconds;
+			if (Volatile.Read(ref s_InFlight) > 0 && left > 0) Thread.Sleep(left);
+			s_FrameClock.Restart();
 		}
 
 		// A bundle kept after its first download (per URL and version); a file:// bundle is read where it is.
