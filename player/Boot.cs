@@ -1,17 +1,21 @@
 // The first scenes: starts the game-server stand-in, points the game's environment setting at it, instantiates the
 // Thanos boot scene (scene 0: ThanosManager and BootScene, which initializes Thanos with Resources/ThanosConfig and
 // loads scene 1), then, when scene 1 is loaded, the boot prefab (the game's first scene: AppManager).
+// The configuration assets the game reads through ScriptableConfiguration<T>.Instance are loaded first, as Unity's
+// preloaded assets are.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class Boot
 {
 	private static GameServer.GameServerHost s_Server;
+	private static readonly string[] s_PreloadedAssets = { "Config/PopupGameConfiguration" };
 
 	public static void Start()
 	{
 		s_Server = new GameServer.GameServerHost();
 		PointEnvironmentsAt(s_Server.Port);
+		foreach (string asset in s_PreloadedAssets) Resources.Load<ScriptableObject>(asset);
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		GameObject thanos = Resources.Load<GameObject>("ThanosBoot");
 		if (thanos == null) { Debug.LogError("Resources/ThanosBoot.prefab is missing"); return; }
