@@ -14,15 +14,6 @@ using Xunit;
 // The template census and files, fetched from the game-server stand-in and loaded by the game's TemplateLoader.
 public class TemplateTests
 {
-	private static void RunUntil(Func<bool> aDone)
-	{
-		for (int i = 0; i < 2000 && !aDone(); i++)
-		{
-			Engine.Frames(1);
-			Thread.Sleep(2);
-		}
-		Assert.True(aDone());
-	}
 
 	[Fact]
 	public void LoadsEveryTemplateOfTheCensus()
@@ -32,7 +23,7 @@ public class TemplateTests
 		{
 			server.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
 			WWW www = new WWW(server.Url + EResourceURL.Template);
-			RunUntil(() => www.isDone);
+			Engine.RunUntil(() => www.isDone);
 			GetTemplateCensusResponse census = null;
 			new fsSerializer().TryDeserialize(fsJsonParser.Parse(www.text), ref census).AssertSuccess();
 
@@ -40,14 +31,14 @@ public class TemplateTests
 			UnityJSONLoader<JSONLoadingScript> jsonLoader = new UnityJSONLoader<JSONLoadingScript>(census.TemplatesFilesPath, holder);
 			bool? isCensusLoaded = null;
 			CensusLoadingUtils.Load("versioning/V" + census.CensusVersion + "/census.json", census.CensusVersion, jsonLoader, aLoaded => isCensusLoaded = aLoaded);
-			RunUntil(() => isCensusLoaded != null);
+			Engine.RunUntil(() => isCensusLoaded != null);
 			Assert.True(isCensusLoaded.Value);
 			Assert.Equal(30, CensusCache.Instance.Cache.Count);
 
 			int loaded = 0;
 			bool isComplete = false;
 			new TemplateLoader(5).Load(CensusCache.Instance.Cache.Values, jsonLoader, aState => isComplete = true, (aItem, aTemplate) => { if (aTemplate != null) loaded++; });
-			RunUntil(() => isComplete);
+			Engine.RunUntil(() => isComplete);
 
 			Assert.Equal(30, loaded);
 			Assert.Equal(30, TemplateManager.Instance.TemplateCache.Count);

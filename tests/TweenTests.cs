@@ -33,24 +33,12 @@ public class TweenTests
 		Engine.Frames(1);
 	}
 
-	private static void RunUntil(Func<bool> aDone)
-	{
-		for (int i = 0; i < 2000 && !aDone(); i++)
-		{
-			Engine.Frames(1);
-			Thread.Sleep(2);
-		}
-		Assert.True(aDone());
-	}
 
 	[Fact]
 	public void TopNavigationCountsTheRingosWithDOTween()
 	{
-		LocalizationTests.UseRepositoryResources();
-		using (GameServer.GameServerHost server = new GameServer.GameServerHost())
+		using (GameServer.GameServerHost server = Engine.StartServer())
 		{
-			server.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
-			foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = server.Port;
 			GameObject serverCom = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ServerComManager"));
 			InventoryModule inventory = InventoryModule.Instance;
 			Engine.Frames(1);
@@ -59,11 +47,11 @@ public class TweenTests
 			AuthenticateEmailResponse session = null;
 			ServerComManager.Instance.Request<CreateEmailUserAccountResponse>(new CreateEmailUserAccountRequest { Email = "counter@example.com", Password = "secret" }, aCreated =>
 				ServerComManager.Instance.Authenticate<AuthenticateEmailResponse>(new AuthenticateEmailRequest { Email = "counter@example.com", Password = "secret" }, aResponse => session = aResponse));
-			RunUntil(() => session != null);
+			Engine.RunUntil(() => session != null);
 			EInventoryErrorCode? fetched = null;
 			inventory.OnUserInventoryFetched += aCode => fetched = aCode;
 			inventory.FetchUserInventory();
-			RunUntil(() => fetched != null);
+			Engine.RunUntil(() => fetched != null);
 			Assert.Equal(1000, inventory.UserCoins.Quantity);
 
 			GameObject header = new GameObject("TopNavigation");
