@@ -7,15 +7,11 @@ using Xunit;
 // The game's requests sent through its ServerComManager (and its WWWRestChannel) to the game-server stand-in.
 public class GameServerTests : IDisposable
 {
-	private readonly GameServer.GameServerHost mServer = new GameServer.GameServerHost();
+	private readonly GameServer.GameServerHost mServer = Engine.StartServer();
 	private readonly List<GameObject> mObjects = new List<GameObject>();
 
 	public GameServerTests()
 	{
-		LocalizationTests.UseRepositoryResources();
-		mServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
-		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = mServer.Port;
-
 		// The boot scene's objects the channel needs: ThanosManager (AppManager reads its config), AppManager (runs the requests' coroutines).
 		mObjects.Add(new GameObject("Thanos"));
 		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
