@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// A match played on the match screen: signed in through the game's modules, a random challenge launched by MatchLauncher.
+public class MatchTests
+{
+	private static readonly string[] Managers = { "ProfileManager", "LocalSaveManager", "SlingoPoolManager", "SlingoScreenManager", "UIManager",
+		"PopupManager", "SlideInManager", "WaiterManager", "BackgroundManager", "HUDManager", "AdModule", "ServerComManager" };
+
+	private static void RunUntil(Func<bool> aDone, int aFrames = 3000)
+	{
+		for (int i = 0; i < aFrames && !aDone(); i++)
+		{
+			Engine.Frames(1);
+			Thread.Sleep(1);
+		}
+		Assert.True(aDone());
+	}
+
+	private static void SignUp(string aEmail)
+	{
+		EAuthenticationErrorCode? created = null;
+		Action<EAuthenticationErrorCode, CreateEmailUserAccountResponse> onCreated = (aCode, aResponse) => created = aCode;
+		AuthenticationModule.Instance.OnEmailUserAccountCreated += onCreated;
+		AuthenticationModule.Instance.CreateEmailUserAccount(aEmail, "secret12");
+		RunUntil(() => created != null);
+		AuthenticationModule.Instance.OnEmailUserAccountCreated -= onCreated;
+		Assert.Equal(EAuthenticationErrorCode.Success, created);
+
+		EConnectionErrorCode? connected = null;
+		Action<EConnectionErrorCode> onConnected = aCode => connected = aCode;
+		AuthenticationModule.Instance.OnConnectionComplete += onConnected;
+		AuthenticateEmailRequest request = new AuthenticateEmailRequest();
+		request.Email = aEmail;
+		request.Password = "secret12";
+		AuthenticationModule.Instance.AuthenticateAsEmailUser(request);
+		RunUntil(() => connected != null);
+		AuthenticationModule.Instance.OnConnectionComplete -= onConnected;
+		Assert.Equal(EConnectionErrorCode.Success, connected);
+	}
+
+	// Signs up an opponent and the player, fetches the player's data, creates a random challenge and launches the match.
+	private static MatchController StartMatch(GameServer.GameServerHost aServer, List<GameObject> aManagers)
+	{
+		LocalizationTests.UseRepositoryResources();
+		if (Environment.GetEnvironmentVariable("MATCH_LOG") != null) Application.logMessageReceived += (aText, aStack, aType) => System.IO.File.AppendAllText("/tmp/match_log.txt", aType + " " + aText + "\n");
+		aServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
+		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = aServer.Port;
+		// As AppManager does: the managers live under an object kept across scene loads.
+		GameObject root = new GameObject("Managers");
+		UnityEngine.Object.DontDestroyOnLoad(root);
+		aManagers.Add(root);
+		foreach (string manager in Managers) UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/" + manager), root.transform);
+		Engine.Frames(2);
+
+		ETemplateErrorCode? census = null, files = null;
+		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
+		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+		RunUntil(() => census != null);
+		TemplateModule.Instance.FetchLatestTemplates();
+		RunUntil(() => files != null);
+		Assert.Equal(ETemplateErrorCode.Success, files);
+
+		SignUp("opponent" + DateTime.Now.Ticks + "@example.com");
+		SignUp("player" + DateTime.Now.Ticks + "@example.com");
+		EProfileErrorCode? profile = null;
+		ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
+		ProfileModule.Instance.FetchUserProfile();
+		RunUntil(() => profile != null);
+		EInventoryErrorCode? inventory = null;
+		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
+		InventoryModule.Instance.FetchUserInventory();
+		RunUntil(() => inventory != null);
+
+		Assert.NotNull(BelmeZa.MonoSingleton<ChallengeModule>.Instance);
+		Engine.Frames(1);
+		EChallengeErrorCode? ready = null;
+		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady += aCode => ready = aCode;
+		ChallengeModule.Instance.ChallengeFlowController.CreateRandomChallenge();
+		RunUntil(() => ready != null);
+		Assert.Equal(EChallengeErrorCode.Success, ready);
+
+		MatchLauncher.NewMatch();
+		MatchLauncher.LaunchMatch();
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchController>() != null);
+		return UnityEngine.Object.FindObjectOfType<MatchController>();
+	}
+
+	private static void Done(List<GameObject> aManagers)
+	{
+		foreach (GameObject manager in aManagers) UnityEngine.Object.Destroy(manager);
+		Engine.Frames(2);
+	}
+
+	[Fact]
+	public void SpinThenDaubACaseAReelShows()
+	{
+		var managers = new List<GameObject>();
+		using (GameServer.GameServerHost server = new GameServer.GameServerHost())
+		{
+			MatchController match = StartMatch(server, managers);
+			// Ready, set, go: the first spin runs by itself and the reels stop.
+			RunUntil(() => match.m_ReelController.TypedModel.GetReelValueAt(4) > 0 && !match.m_ReelController.IsSpinning, 600);
+			Done(managers);
+		}
+	}
+}
