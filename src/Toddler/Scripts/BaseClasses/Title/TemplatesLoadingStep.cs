@@ -20,7 +20,7 @@ public class TemplatesLoadingStep : AbstractLoadingStep
 		TemplateModule.Instance.OnTemplateSingleFileUpdated += OnTemplateSingleFileUpdated;
 		TemplateModule.Instance.OnTemplateFilesUpdated += OnTemplateFilesUpdated;
 
-		TemplateModule.Instance.FetchLatestTemplates();
+		TemplateModule.Instance.CheckForUpdates();
 	}
 
 	private void OnTemplateSingleFileUpdated()
