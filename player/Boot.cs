@@ -2,15 +2,13 @@
 // Thanos boot scene (scene 0: ThanosManager and BootScene, which initializes Thanos with Resources/ThanosConfig and
 // loads scene 1), then, when scene 1 is loaded, the boot prefab (the game's first scene: AppManager).
 // The configuration assets the game reads through ScriptableConfiguration<T>.Instance are loaded first, as Unity's
-// preloaded assets are. The game times its server calls in game time (10 s) while the server answers in real time:
-// each frame lasts at least REAL_MS_PER_FRAME of real time, so a local server call answers within the game's timeout.
+// preloaded assets are.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class Boot
 {
 	private static GameServer.GameServerHost s_Server;
-	private const int REAL_MS_PER_FRAME = 2;
 	private static readonly string[] s_PreloadedAssets = { "Config/PopupGameConfiguration" };
 
 	public static void Start()
@@ -19,16 +17,10 @@ public static class Boot
 		s_Server.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
 		PointEnvironmentsAt(s_Server.Port);
 		foreach (string asset in s_PreloadedAssets) Resources.Load<ScriptableObject>(asset);
-		UnityStubs.EngineLoop.FrameEnded += PaceFrame;
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		GameObject thanos = Resources.Load<GameObject>("ThanosBoot");
 		if (thanos == null) { Debug.LogError("Resources/ThanosBoot.prefab is missing"); return; }
 		Object.Instantiate(thanos).name = thanos.name;
-	}
-
-	private static void PaceFrame()
-	{
-		System.Threading.Thread.Sleep(REAL_MS_PER_FRAME);
 	}
 
 	// Scene 1 is the game's first scene.
@@ -52,7 +44,6 @@ public static class Boot
 	public static void Stop()
 	{
 		SceneManager.sceneLoaded -= OnSceneLoaded;
-		UnityStubs.EngineLoop.FrameEnded -= PaceFrame;
 		if (s_Server != null) s_Server.Dispose();
 	}
 }
