@@ -34,7 +34,7 @@ public class TemplatesLoadingStep : AbstractLoadingStep
 		TemplateModule.Instance.OnTemplateSingleFileUpdated += OnTemplateSingleFileUpdated;
 		TemplateModule.Instance.OnTemplateFilesUpdated += OnTemplateFilesUpdated;
 
-		TemplateModule.Instance.CheckForUpdates();
+		TemplateModule.Instance.FetchLatestTemplates();
 	}
 
 	private void OnTemplateSingleFileUpdated()
