@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The game's AdModule (Resources/Managers/AdModule.prefab): a rewarded video loaded and shown through its AdMobHandler
+// The game's AdModule (Resources/Managers/AdModule.prefab, Resources/Ads): a rewarded video loaded and shown through its AdMobHandler
 // over Thanos.Ads, then, as MatchSettingsController does, the reward claimed through RewardAdModule at the game-server stand-in.
 public class AdTests
 {
@@ -30,16 +30,25 @@ public class AdTests
 		{
 			server.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
 			foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = server.Port;
-			if (Thanos.Core.ThanosManager.Instance == null) new GameObject("ThanosManager").AddComponent<Thanos.Core.ThanosManager>();
-			GameObject[] managers = { Manager("ServerComManager"), Manager("SlingoScreenManager"), Manager("WaiterManager"), Manager("AudioManager"), Manager("AdModule") };
+			// A TemplateModule left by an earlier test loads from that test's server: a new one here.
+			if (TemplateModule.IsInstantiated) UnityEngine.Object.Destroy(TemplateModule.Instance.gameObject);
+			Engine.Frames(1);
+			GameObject thanos = new GameObject("ThanosManager");
+			thanos.AddComponent<Thanos.Core.ThanosManager>();
+			// The scene object the PellaNo BI handler finds by name, as Boot.prefab has it.
+			GameObject plugin = new GameObject("PellaNoAnalyticsPlugin");
+			plugin.AddComponent<PellaNoAnalyticsPlugin>();
+			GameObject[] managers = { thanos, plugin, Manager("ServerComManager"), Manager("SlingoScreenManager"), Manager("WaiterManager"), Manager("AudioManager"), Manager("AdModule") };
 			TemplateModule templates = TemplateModule.Instance;
 			Engine.Frames(1);
 
 			// The templates (AdModule hands AdMobConfig to its AdMobHandler), then a new account signed in, its profile and inventory.
-			ETemplateErrorCode? files = null;
-			templates.OnTemplateCensusUpdated += aCode => templates.FetchLatestTemplates();
+			ETemplateErrorCode? census = null, files = null;
+			templates.OnTemplateCensusUpdated += aCode => census = aCode;
 			templates.OnTemplateFilesUpdated += aCode => files = aCode;
 			templates.FetchLatestTemplateCensus();
+			RunUntil(() => census != null);
+			templates.FetchLatestTemplates();
 			RunUntil(() => files != null);
 			Assert.Equal(ETemplateErrorCode.Success, files);
 			AuthenticateEmailResponse session = null;
@@ -75,6 +84,8 @@ public class AdTests
 			Assert.Equal(before + 1, InventoryModule.Instance.PowerUps.GetPowerUpQuantity(EPowerUpType.SlingoVision));
 			Assert.Equal(1, ProfileModule.Instance.UserProfile.RewardAdsConsumed);
 
+			// Not left to the next tests: the ad handlers AdModule made, the FtueModule the profile made (its template handler), the TemplateModule.
+			foreach (Component handler in new Component[] { adMob, AdModule.Instance.Adjust, AdModule.Instance.PellaNoBI, FtueModule.Instance, templates }) UnityEngine.Object.Destroy(handler.gameObject);
 			foreach (GameObject manager in managers) UnityEngine.Object.Destroy(manager);
 			Engine.Frames(1);
 		}
