@@ -94,6 +94,7 @@ namespace GameServer
 		private void Answer(HttpListenerContext ctx)
 		{
 			HttpListenerRequest req = ctx.Request;
+			if (AnswerBundleFile(ctx, req.Url.AbsolutePath)) return;
 			string body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
 			string path = req.Url.AbsolutePath;
 			Call call = new Call

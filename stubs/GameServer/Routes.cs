@@ -13,6 +13,7 @@ namespace GameServer
 		{
 			Route("GET", "/time", c => new JObject { ["time"] = (long)(DateTime.UtcNow - UnixEpoch).TotalMilliseconds });
 			RegisterTemplateRoutes();
+			RegisterBundleRoutes();
 			RegisterProfileRoutes();
 			RegisterChallengeRoutes();
 			RegisterSocialRoutes();
