@@ -41,8 +41,9 @@ namespace UnityEngine
 			m_Url = url;
 			m_CacheFile = cacheFile;
 			Dictionary<string, string> headersCopy = headers == null ? null : new Dictionary<string, string>(headers);
-			if (cacheFile != null && File.Exists(cacheFile)) Task.Run(() => ReadFile(cacheFile));
-			else if (IsFileUrl(url)) Task.Run(() => ReadFile(FilePath(url)));
+			// A local file is read at once (as fast as a frame): the simulated clock does not run ahead of a disk read.
+			if (cacheFile != null && File.Exists(cacheFile)) ReadFile(cacheFile);
+			else if (IsFileUrl(url)) ReadFile(FilePath(url));
 			else
 			{
 				Interlocked.Increment(ref s_InFlight);
