@@ -3,8 +3,17 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in keeps one scene: tests run one at a time.
+// The engine stand-in keeps one scene: tests run one at a time, each leaving an empty scene.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: EmptyScene]
+
+public sealed class EmptySceneAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+{
+	public override void After(System.Reflection.MethodInfo aTest)
+	{
+		UnityStubs.EngineLoop.ResetScene();
+	}
+}
 
 public static class Engine
 {

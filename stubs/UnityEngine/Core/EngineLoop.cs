@@ -214,6 +214,15 @@ namespace UnityStubs
 
 		public static void Quit() { Broadcast("OnApplicationQuit", null); }
 
+		// Destroys every object of the scene, DontDestroyOnLoad ones too, with what they had pending (for tests).
+		public static void ResetScene()
+		{
+			foreach (GameObject root in Roots()) DestroyNow(root);
+			s_DestroyQueue.Clear();
+			s_Invokes.Clear();
+			Coroutines.Clear();
+		}
+
 		// Clears the scene but for the objects kept with DontDestroyOnLoad.
 		internal static void ClearScene()
 		{
