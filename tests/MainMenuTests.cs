@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityStubs;
+using Xunit;
+
+// The lobby: the game's managers (Boot.prefab's list), an email account signed in through AuthenticationModule,
+// the templates loaded, then the main menu opened through the game's own screen change.
+public class MainMenuTests : IDisposable
+{
+	private readonly GameServer.GameServerHost mServer = new GameServer.GameServerHost();
+	private readonly List<GameObject> mObjects = new List<GameObject>();
+
+	public MainMenuTests()
+	{
+		Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log && t != LogType.Warning) Console.WriteLine("LOG " + t + ": " + m + "\n" + st); };
+		LocalizationTests.UseRepositoryResources();
+		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "lobby-" + System.IO.Path.GetRandomFileName()));
+		mServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
+		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = mServer.Port;
+		Resources.Load<ScriptableObject>("Config/PopupGameConfiguration");
+
+		mObjects.Add(new GameObject("Thanos"));
+		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
+		// The boot scene's objects but its startup (the title screen): localization, analytics, the managers.
+		GameObject bootScene = Resources.Load<GameObject>("Boot");
+		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
+		{
+			GameObject go = UnityEngine.Object.Instantiate(bootScene.transform.Find(name).gameObject);
+			go.name = name;
+			mObjects.Add(go);
+		}
+		AppManager boot = bootScene.GetComponentInChildren<AppManager>(true);
+		GameObject app = new GameObject("AppManager");
+		app.SetActive(false);
+		AppManager appManager = app.AddComponent<AppManager>();
+		appManager.m_ManagerList = new List<BelmeZa.RData>(boot.m_ManagerList);
+		appManager.m_StartupGameObject = new GameObject("Startup");
+		appManager.m_StartupGameObject.SetActive(false);
+		app.SetActive(true);
+		mObjects.Add(app);
+		mObjects.Add(appManager.m_StartupGameObject);
+		RunUntil(() => appManager.m_StartupGameObject.activeSelf);
+	}
+
+	public void Dispose()
+	{
+		foreach (GameObject go in mObjects) UnityEngine.Object.Destroy(go);
+		Engine.Frames(2);
+		mServer.Dispose();
+	}
+
+	private static void RunUntil(Func<bool> aDone)
+	{
+		for (int i = 0; i < 3000 && !aDone(); i++)
+		{
+			Engine.Frames(1);
+			Thread.Sleep(1);
+		}
+		Assert.True(aDone());
+	}
+
+	// Signs up and in as the login screen does, loads the templates, the inventory and the server time, then opens the lobby.
+	private static MainMenuView OpenMainMenu(string aEmail)
+	{
+		EAuthenticationErrorCode? created = null;
+		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
+		AuthenticationModule.Instance.CreateEmailUserAccount(aEmail, "secret");
+		RunUntil(() => created != null);
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" });
+		RunUntil(() => connected != null);
+		Assert.Equal(EConnectionErrorCode.Success, connected);
+
+		ETemplateErrorCode? census = null, files = null;
+		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
+		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+		RunUntil(() => census != null);
+		TemplateModule.Instance.FetchLatestTemplates();
+		RunUntil(() => files != null);
+		Assert.Equal(ETemplateErrorCode.Success, files);
+		EInventoryErrorCode? inventory = null;
+		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
+		InventoryModule.Instance.FetchUserInventory();
+		RunUntil(() => inventory != null);
+		Assert.Equal(EInventoryErrorCode.Success, inventory);
+		ETimeErrorCode? time = null;
+		TimeModule.Instance.OnServerTimeFetched += aCode => time = aCode;
+		TimeModule.Instance.FetchServerTime();
+		RunUntil(() => time != null);
+
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
+		MainMenuView view = null;
+		RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
+		Engine.Frames(30);
+		return view;
+	}
+
+	[Fact]
+	public void ListsShowTheChallengesTheServerHolds()
+	{
+		MainMenuView view = OpenMainMenu("lobby@example.com");
+
+		Console.WriteLine(ScreenDump.Print());
+		Assert.Single(view.m_ReceivedChallengesScrollList.Children);
+	}
+}
