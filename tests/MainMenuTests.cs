@@ -24,6 +24,9 @@ public class MainMenuTests : IDisposable
 
 		mObjects.Add(new GameObject("Thanos"));
 		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
+		// Scene 1, the game's first scene (the screens live in it), as the Thanos boot scene loads it.
+		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+		Engine.Frames(1);
 		// The boot scene's objects but its startup (the title screen): localization, analytics, the managers.
 		GameObject bootScene = Resources.Load<GameObject>("Boot");
 		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
@@ -43,6 +46,13 @@ public class MainMenuTests : IDisposable
 		mObjects.Add(app);
 		mObjects.Add(appManager.m_StartupGameObject);
 		RunUntil(() => appManager.m_StartupGameObject.activeSelf);
+		// The game modules the lobby calls, up (HandleModuleReady) before the first call as in the game's scene.
+		BelmeZa.MonoSingleton<TimeModule>.Instance.ToString();
+		Engine.Frames(1);
+		BelmeZa.MonoSingleton<LeaderboardModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<ChallengeModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<ProfileModule>.Instance.ToString();
+		Engine.Frames(1);
 	}
 
 	public void Dispose()
@@ -93,6 +103,8 @@ public class MainMenuTests : IDisposable
 		TimeModule.Instance.FetchServerTime();
 		RunUntil(() => time != null);
 
+		Console.WriteLine("PROBE0 " + InventoryModule.Instance.GetInstanceID() + " " + (InventoryModule.Instance.UserCoins == null));
+		AuthenticationModule.Instance.OnSignOutProcessComplete += () => Console.WriteLine("PROBE signout " + Environment.StackTrace);
 		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
 		MainMenuView view = null;
 		RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
@@ -105,7 +117,18 @@ public class MainMenuTests : IDisposable
 	{
 		MainMenuView view = OpenMainMenu("lobby@example.com");
 
-		Console.WriteLine(ScreenDump.Print());
+		TopNavigationView nav = UnityEngine.Object.FindObjectOfType<TopNavigationView>();
+		Console.WriteLine("PROBE " + InventoryModule.Instance.GetInstanceID() + " " + (nav == null) + " " + (nav != null && nav.m_CurrencyLabel == null) + " " + (InventoryModule.Instance.UserCoins == null) + " " + (BelmeZa.MonoSingleton<InventoryModule>.Instance.UserCoins == null));
 		Assert.Single(view.m_ReceivedChallengesScrollList.Children);
+	}
+}
+public class HudProbe
+{
+	[Fact]
+	public void Probe()
+	{
+		LocalizationTests.UseRepositoryResources();
+		GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("HUD/TopNavigation"));
+		Console.WriteLine("PROBE " + InventoryModule.Instance.GetInstanceID() + " " + (go.GetComponent<TopNavigationView>().m_CurrencyLabel == null) + " " + string.Join(",", go.transform.Find("Background/CurrencyDisplay/Currency").gameObject.GetComponents<Component>().Select(x => x.GetType().Name)));
 	}
 }
