@@ -14,6 +14,7 @@ public static class Boot
 	public static void Start()
 	{
 		s_Server = new GameServer.GameServerHost();
+		s_Server.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
 		PointEnvironmentsAt(s_Server.Port);
 		foreach (string asset in s_PreloadedAssets) Resources.Load<ScriptableObject>(asset);
 		SceneManager.sceneLoaded += OnSceneLoaded;
