@@ -15,7 +15,6 @@ public class MainMenuTests : IDisposable
 
 	public MainMenuTests()
 	{
-		Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log && t != LogType.Warning) Console.WriteLine("LOG " + t + ": " + m + "\n" + st); };
 		LocalizationTests.UseRepositoryResources();
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "lobby-" + System.IO.Path.GetRandomFileName()));
 		mServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
@@ -52,6 +51,7 @@ public class MainMenuTests : IDisposable
 		BelmeZa.MonoSingleton<LeaderboardModule>.Instance.ToString();
 		BelmeZa.MonoSingleton<ChallengeModule>.Instance.ToString();
 		BelmeZa.MonoSingleton<ProfileModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<InventoryModule>.Instance.ToString();
 		Engine.Frames(1);
 	}
 
@@ -103,8 +103,6 @@ public class MainMenuTests : IDisposable
 		TimeModule.Instance.FetchServerTime();
 		RunUntil(() => time != null);
 
-		Console.WriteLine("PROBE0 " + InventoryModule.Instance.GetInstanceID() + " " + (InventoryModule.Instance.UserCoins == null));
-		AuthenticationModule.Instance.OnSignOutProcessComplete += () => Console.WriteLine("PROBE signout " + Environment.StackTrace);
 		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
 		MainMenuView view = null;
 		RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
@@ -112,23 +110,45 @@ public class MainMenuTests : IDisposable
 		return view;
 	}
 
+	private static string PathOf(Component aComponent)
+	{
+		return ScreenDump.PathOf(aComponent.gameObject);
+	}
+
 	[Fact]
 	public void ListsShowTheChallengesTheServerHolds()
 	{
 		MainMenuView view = OpenMainMenu("lobby@example.com");
 
-		TopNavigationView nav = UnityEngine.Object.FindObjectOfType<TopNavigationView>();
-		Console.WriteLine("PROBE " + InventoryModule.Instance.GetInstanceID() + " " + (nav == null) + " " + (nav != null && nav.m_CurrencyLabel == null) + " " + (InventoryModule.Instance.UserCoins == null) + " " + (BelmeZa.MonoSingleton<InventoryModule>.Instance.UserCoins == null));
-		Assert.Single(view.m_ReceivedChallengesScrollList.Children);
+		// The stand-in gives each new player one challenge from the house player (id 0): your turn.
+		ChallengeReceivedListItem item = (ChallengeReceivedListItem)Assert.Single(view.m_ReceivedChallengesScrollList.Children).m_Model;
+		Assert.Equal(0, item.GetChallengeEntry().SenderId);
+		Assert.Empty(view.m_SentChallengesScrollList.Children);
+		Assert.Empty(view.m_CompletedChallengesScrollList.Children);
+		Assert.Equal("1", view.m_MatchReceivedQuantityLabel.text);
+		Assert.Equal("", view.m_NoMatchReceivedLabel.text);
+		Assert.NotEqual("", item.m_UsernameLabel.text);
 	}
-}
-public class HudProbe
-{
+
 	[Fact]
-	public void Probe()
+	public void DailyRewardIsClaimedFromItsListItem()
 	{
-		LocalizationTests.UseRepositoryResources();
-		GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("HUD/TopNavigation"));
-		Console.WriteLine("PROBE " + InventoryModule.Instance.GetInstanceID() + " " + (go.GetComponent<TopNavigationView>().m_CurrencyLabel == null) + " " + string.Join(",", go.transform.Find("Background/CurrencyDisplay/Currency").gameObject.GetComponents<Component>().Select(x => x.GetType().Name)));
+		MainMenuView view = OpenMainMenu("daily@example.com");
+		Assert.True(ProfileModule.Instance.IsDailyRewardReady());
+		DailyRewardListItem item = (DailyRewardListItem)view.m_DailyRewardScrollList.FirstRenderer.m_Model;
+		Assert.True(view.m_HitZoneTabD.gameObject.activeSelf);
+		int ringos = InventoryModule.Instance.UserCoins.Quantity;
+
+		List<InventoryItem> rewards = null;
+		ProfileModule.Instance.OnDailyRewardClaimed += (aCode, aItems) => rewards = aItems;
+		PlayerInput.Run("click", PathOf(item) + "/ClaimButton");
+		RunUntil(() => rewards != null);
+		Engine.Frames(90);
+
+		Assert.Single(rewards);
+		Assert.False(ProfileModule.Instance.IsDailyRewardReady());
+		Assert.False(view.m_HitZoneTabD.gameObject.activeSelf);
+		Assert.False(item.gameObject.activeSelf);
+		if (rewards[0].ItemTemplateId == EItemTemplateId.RINGO) Assert.Equal(ringos + rewards[0].Quantity, InventoryModule.Instance.UserCoins.Quantity);
 	}
 }
