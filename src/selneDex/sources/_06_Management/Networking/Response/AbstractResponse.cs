@@ -28,7 +28,7 @@ public class AbstractResponse
 
 	public bool IsSuccess
 	{
-		get { return IsSuccessCode; }
+		get { return mFailureCause == ERequestFailureCause.None; }
 	}
 
 	public void FlagRequestAsFailed(ERequestFailureCause aFailureCause)
