@@ -9,13 +9,14 @@ using UnityEngine.SceneManagement;
 public static class Boot
 {
 	private static GameServer.GameServerHost s_Server;
-	private static readonly string[] s_PreloadedAssets = { "Config/PopupGameConfiguration" };
+	private static readonly string[] s_PreloadedAssets = { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" };
 
 	public static void Start()
 	{
 		s_Server = new GameServer.GameServerHost();
 		PointEnvironmentsAt(s_Server.Port);
-		foreach (string asset in s_PreloadedAssets) Resources.Load<ScriptableObject>(asset);
+		// The game's configurations are initialized once loaded (ScriptableConfiguration.Initialize has no caller in the game's code).
+		foreach (string asset in s_PreloadedAssets) (Resources.Load<ScriptableObject>(asset) as ScriptableConfiguration)?.Initialize();
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		GameObject thanos = Resources.Load<GameObject>("ThanosBoot");
 		if (thanos == null) { Debug.LogError("Resources/ThanosBoot.prefab is missing"); return; }

@@ -15,7 +15,7 @@ public class LoginScreenTests : IDisposable
 	{
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "login-tests-" + Guid.NewGuid().ToString("N")));
 		mServer = Engine.StartServer();
-		Resources.Load<ScriptableObject>("Config/PopupGameConfiguration");
+		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" }) Resources.Load<ScriptableConfiguration>(asset).Initialize();
 		Application.logMessageReceived += (c, st, t) => System.Console.WriteLine("[" + t + "] " + c + (t == LogType.Exception ? st : ""));
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ThanosBoot")).name = "ThanosBoot";
