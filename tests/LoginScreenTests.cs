@@ -1,28 +1,24 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStubs;
 using Xunit;
 
-// The login screen as the game shows it after the title: boot as the player does (Thanos scene, then the game's boot
-// prefab with AppManager and its managers), wait for the templates, change to the login screen, then use its controls.
-public class LoginScreenTests : IDisposable
+// The game booted once as the player does (Thanos scene, then the game's boot prefab: AppManager and its managers)
+// against the game-server stand-in, left when the title has loaded the templates.
+public class BootedGame : IDisposable
 {
 	private readonly GameServer.GameServerHost mServer;
 
-	public LoginScreenTests()
+	public BootedGame()
 	{
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "login-tests-" + Guid.NewGuid().ToString("N")));
 		mServer = Engine.StartServer();
 		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" }) Resources.Load<ScriptableConfiguration>(asset).Initialize();
-		Application.logMessageReceived += (c, st, t) => System.Console.WriteLine("[" + t + "] " + c + (t == LogType.Exception ? st : ""));
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ThanosBoot")).name = "ThanosBoot";
-		Engine.RunUntil(() => SlingoScreenManager.Instance != null && allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.slingo.templates.LoginConfig>() != null);
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LoginScreen);
-		Engine.RunUntil(() => Shown("LoginScreen/EmailButton"));
-		Engine.Frames(5);
+		// The title screen's first loading step: the templates, handed to the modules.
+		Engine.RunUntil(() => BelmeZa.MonoSingleton<PurchaseModule>.IsInstantiated && PurchaseModule.Instance.CoinsShopConfiguration != null);
 	}
 
 	private static void OnSceneLoaded(Scene aScene, LoadSceneMode aMode)
@@ -34,10 +30,26 @@ public class LoginScreenTests : IDisposable
 
 	public void Dispose()
 	{
-		SceneManager.sceneLoaded -= OnSceneLoaded;
 		foreach (GameObject go in EngineLoop.Roots()) UnityEngine.Object.Destroy(go);
 		Engine.Frames(2);
 		mServer.Dispose();
+	}
+}
+
+// The login screen, shown as the title hands over, used through its own controls: each test starts with no saved login.
+public class LoginScreenTests : IClassFixture<BootedGame>, IDisposable
+{
+	public LoginScreenTests(BootedGame aGame)
+	{
+		LocalSaveManager.Instance.LoginData.UpdateValues(ELoginProcessType.None, string.Empty, string.Empty);
+		FtueModule.Instance.m_TutorialEnabled = true;
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LoginScreen);
+		Engine.RunUntil(() => Shown("LoginScreen/EmailButton") && !Shown("PasswordLoginPanel"));
+		Engine.Frames(5);
+	}
+
+	public void Dispose()
+	{
 		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", null);
 	}
 
@@ -58,21 +70,80 @@ public class LoginScreenTests : IDisposable
 		return ScreenDump.Find(aPath).GetComponent<UILabel>().text;
 	}
 
+	// The how-to-play FTUE is off: a new account goes straight on to the lobby.
+	private static void SkipTutorial()
+	{
+		FtueModule.Instance.m_TutorialEnabled = false;
+	}
+
+	private static void EnterEmail(string aEmail)
+	{
+		Input("click", "LoginScreen/EmailButton");
+		Input("type", "EmailLoginPanel/EmailInput " + aEmail);
+		Input("click", "EmailLoginPanel/AcceptButton");
+	}
+
+	private static void AssertLoggedInToLobby(ELoginProcessType aLoginType)
+	{
+		Engine.RunUntil(() => SlingoScreenManager.Instance.CurrentGameScreen == EScreens.Game.LobbyScreen);
+		Assert.Equal(aLoginType, AuthenticationModule.Instance.LoginType);
+		Assert.True(AuthenticationModule.Instance.UserDatabaseId > 0);
+		Assert.Equal(aLoginType, LocalSaveManager.Instance.LoginData.LoginProcessType);
+	}
+
 	[Fact]
 	public void CreatesAnEmailAccountAndLogsIn()
 	{
-		Input("click", "LoginScreen/EmailButton");
-		Input("type", "EmailLoginPanel/EmailInput ada@example.com");
-		Input("click", "EmailLoginPanel/AcceptButton");
+		SkipTutorial();
+		EnterEmail("ada@example.com");
 		Engine.RunUntil(() => Shown("CreatePasswordLoginPanel/ConfirmPasswordInput"));
 		Input("type", "CreatePasswordLoginPanel/PasswordInput secret1");
 		Input("type", "CreatePasswordLoginPanel/ConfirmPasswordInput secret1");
 		Input("click", "CreatePasswordLoginPanel/AcceptButton");
+
+		// "Your account was created", then the login with the new account.
 		Engine.RunUntil(() => Shown("GenericMessagePopupScreen/Container/OkayButton"));
 		Engine.Frames(30);
-		System.Console.WriteLine(ScreenDump.Print());
+		Assert.Equal(EEmailsigninStringId.GetString(EEmailsigninStringId.EMAILSIGNIN_TOASTER_CONFIRMACCOUNTCREATION), Text("GenericMessagePopupScreen/Container/Message"));
 		Input("click", "GenericMessagePopupScreen/Container/OkayButton");
-		Engine.Frames(100);
-		System.Console.WriteLine(ScreenDump.Print());
+
+		AssertLoggedInToLobby(ELoginProcessType.Email);
+		Assert.Equal("ada@example.com", LocalSaveManager.Instance.LoginData.EmailAddress);
+		Assert.Equal("ada", ProfileModule.Instance.UserName);
+	}
+
+	[Fact]
+	public void RefusesAWrongPassword()
+	{
+		bool created = false;
+		Action<EAuthenticationErrorCode, CreateEmailUserAccountResponse> onCreated = (aCode, aResponse) => created = aCode == EAuthenticationErrorCode.Success;
+		AuthenticationModule.Instance.OnEmailUserAccountCreated += onCreated;
+		AuthenticationModule.Instance.CreateEmailUserAccount("bob@example.com", "right-one");
+		Engine.RunUntil(() => created);
+		AuthenticationModule.Instance.OnEmailUserAccountCreated -= onCreated;
+
+		EnterEmail("bob@example.com");
+		Engine.RunUntil(() => Shown("PasswordLoginPanel/PasswordInput"));
+		Input("type", "PasswordLoginPanel/PasswordInput wrong-one");
+		Input("click", "PasswordLoginPanel/AcceptButton");
+
+		string mismatch = EEmailsigninStringId.GetString(EEmailsigninStringId.EMAILSIGNIN_POPUP_DESC_WRONGPASSWORD);
+		Engine.RunUntil(() => Shown("PasswordLoginPanel/PasswordError") && Text("PasswordLoginPanel/PasswordError") == mismatch);
+		Assert.True(Shown("PasswordLoginPanel/PasswordErrorIcon"));
+		Assert.NotEqual(EScreens.Game.LobbyScreen, SlingoScreenManager.Instance.CurrentGameScreen);
+		Assert.Equal(ELoginProcessType.None, LocalSaveManager.Instance.LoginData.LoginProcessType);
+	}
+
+	[Fact]
+	public void LogsInWithFacebook()
+	{
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"email\": \"ada@example.com\"}");
+		SkipTutorial();
+		Input("click", "LoginScreen/FacebookButton");
+
+		AssertLoggedInToLobby(ELoginProcessType.Facebook);
+		Assert.True(Facebook.Unity.FB.IsLoggedIn);
+		Assert.Equal("Ada Lovelace", ProfileModule.Instance.UserName);
+		FacebookModule.Instance.LogOut();
 	}
 }
