@@ -91,7 +91,7 @@ public class LoginScreenTests : IClassFixture<BootedGame>, IDisposable
 		Assert.Equal(aLoginType, LocalSaveManager.Instance.LoginData.LoginProcessType);
 	}
 
-	[Fact(Skip = "passes with this class run alone; in the whole suite the booted game and the other tests' leftovers meet")]
+	[Fact]
 	public void CreatesAnEmailAccountAndLogsIn()
 	{
 		SkipTutorial();
