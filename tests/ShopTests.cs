@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using UnityStubs;
+using Xunit;
+
+// The shops: the game's managers (Boot.prefab's list), an email account signed in, the templates, inventory and store
+// (Unibill) set up as RequiredAccountDataFetcher does; then the currency shop popup opened through ShopCurrencyUtil
+// and the power-up shop popup opened as MatchSettingsController does.
+public class ShopTests : IDisposable
+{
+	private readonly GameServer.GameServerHost mServer;
+	private readonly List<GameObject> mObjects = new List<GameObject>();
+
+	public ShopTests()
+	{
+		mServer = Engine.StartServer();
+		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "shop-" + System.IO.Path.GetRandomFileName()));
+		Resources.Load<ScriptableObject>("Config/PopupGameConfiguration");
+		mObjects.Add(new GameObject("Thanos"));
+		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+		Engine.Frames(1);
+		GameObject bootScene = Resources.Load<GameObject>("Boot");
+		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
+		{
+			GameObject go = UnityEngine.Object.Instantiate(bootScene.transform.Find(name).gameObject);
+			go.name = name;
+			mObjects.Add(go);
+		}
+		GameObject app = new GameObject("AppManager");
+		app.SetActive(false);
+		AppManager appManager = app.AddComponent<AppManager>();
+		appManager.m_ManagerList = new List<BelmeZa.RData>(bootScene.GetComponentInChildren<AppManager>(true).m_ManagerList);
+		appManager.m_StartupGameObject = new GameObject("Startup");
+		appManager.m_StartupGameObject.SetActive(false);
+		app.SetActive(true);
+		mObjects.Add(app);
+		mObjects.Add(appManager.m_StartupGameObject);
+		Engine.RunUntil(() => appManager.m_StartupGameObject.activeSelf);
+
+		EAuthenticationErrorCode? created = null;
+		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
+		AuthenticationModule.Instance.CreateEmailUserAccount("shopper@example.com", "secret");
+		Engine.RunUntil(() => created != null);
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = "shopper@example.com", Password = "secret" });
+		Engine.RunUntil(() => connected != null);
+		ETemplateErrorCode? census = null, files = null;
+		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
+		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+		Engine.RunUntil(() => census != null);
+		TemplateModule.Instance.FetchLatestTemplates();
+		Engine.RunUntil(() => files == ETemplateErrorCode.Success);
+		EProfileErrorCode? profile = null;
+		ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
+		ProfileModule.Instance.FetchUserProfile();
+		Engine.RunUntil(() => profile != null);
+		EInventoryErrorCode? inventory = null;
+		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
+		InventoryModule.Instance.FetchUserInventory();
+		Engine.RunUntil(() => inventory == EInventoryErrorCode.Success);
+		bool store = false;
+		PurchaseModule.Instance.OnInAppPurchasesInitialized += () => store = true;
+		PurchaseModule.Instance.InitializeInAppPurchases();
+		Engine.RunUntil(() => store);
+	}
+
+	public void Dispose()
+	{
+		foreach (GameObject go in mObjects) UnityEngine.Object.Destroy(go);
+		Engine.Frames(2);
+		mServer.Dispose();
+	}
+
+	private static T Shown<T>() where T : Component
+	{
+		T view = null;
+		Engine.RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<T>()) != null);
+		Engine.Frames(60);
+		return view;
+	}
+
+	[Fact]
+	public void CurrencyShopListsTheStoreItemsAndAStorePurchaseIsRefused()
+	{
+		EPopupResult? closed = null;
+		Assert.True(ShopCurrencyUtil.OpenCurrencyShop(aResult => closed = aResult));
+		ShopCurrencyPopupView shop = Shown<ShopCurrencyPopupView>();
+		Assert.Equal("Handful of Ringos", shop.m_DisplayList[0].m_Title.text);
+		Assert.Equal("1,000", shop.m_DisplayList[0].m_RingosQuantityLabel.text);
+		int ringos = InventoryModule.Instance.UserCoins.Quantity;
+
+		PlayerInput.Run("click", ScreenDump.PathOf(shop.m_DisplayList[0].m_BuyButton.gameObject));
+		GenericMessagePopupView message = Shown<GenericMessagePopupView>();
+		Assert.Equal(EPopupStringId.GetString(EPopupStringId.POPUP_LABEL_STOREERROR), message.m_MessageLabel.text);
+		Assert.Equal(ringos, InventoryModule.Instance.UserCoins.Quantity);
+		Assert.Null(closed);
+	}
+
+	[Fact]
+	public void PowerUpBundleIsBoughtWithRingos()
+	{
+		int ringos = InventoryModule.Instance.UserCoins.Quantity;
+		int owned = InventoryModule.Instance.PowerUps.GetPowerUpQuantity(EPowerUpType.SlingoVision);
+		EPopupResult? closed = null;
+		PopupManager.Instance.ShowPopup(new ShopPowerUpPopupData { PowerUpType = EPowerUpType.SlingoVision, ShopLocation = EInGameShopLocation.MatchSettingsScreen, PopupClosedCallback = aResult => closed = aResult });
+		ShopPowerUpPopupView shop = Shown<ShopPowerUpPopupView>();
+		Assert.Equal("300", shop.m_PowerUpPriceLabel.text);
+
+		PlayerInput.Run("click", ScreenDump.PathOf(shop.m_BuyButton.gameObject));
+		Engine.RunUntil(() => closed != null);
+		Assert.Equal(EPopupResult.Okay, closed);
+		Assert.Equal(owned + 1, InventoryModule.Instance.PowerUps.GetPowerUpQuantity(EPowerUpType.SlingoVision));
+		Assert.Equal(ringos - 300, InventoryModule.Instance.UserCoins.Quantity);
+	}
+}
