@@ -49,6 +49,9 @@ public class MatchTests
 		if (Environment.GetEnvironmentVariable("MATCH_LOG") != null) Application.logMessageReceived += (aText, aStack, aType) => System.IO.File.AppendAllText("/tmp/match_log.txt", aType + " " + aText + "\n");
 		aServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
 		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = aServer.Port;
+		// The screens' scene first (as the first screen change loads it): the modules made after it stay alive through the match.
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Scene1");
+		Engine.Frames(1);
 		// As AppManager does: the managers live under an object kept across scene loads.
 		GameObject root = new GameObject("Managers");
 		UnityEngine.Object.DontDestroyOnLoad(root);
@@ -56,6 +59,8 @@ public class MatchTests
 		foreach (string manager in Managers) UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/" + manager), root.transform);
 		Engine.Frames(2);
 
+		// A configuration asset Unity preloads; it rebuilds its power-up data when the templates come.
+		Resources.Load<PowerUpGameConfiguration>("Config/PowerUpGameConfiguration").Initialize();
 		ETemplateErrorCode? census = null, files = null;
 		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
 		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
@@ -107,7 +112,7 @@ public class MatchTests
 		Engine.Frames(2);
 	}
 
-	[Fact(Skip = "in progress: ReelDrop and the power-ups find no UserProfile / PowerUps yet, MultiSprite atlases missing")]
+	[Fact]
 	public void SpinThenDaubACaseAReelShows()
 	{
 		var managers = new List<GameObject>();

@@ -88,7 +88,7 @@ namespace UnityStubs
 		{
 			foreach (JProperty p in json.Properties())
 			{
-				if (p.Name == "type" || p.Name == "enabled") continue;
+				if ((p.Name == "type" && target is UnityEngine.Object) || p.Name == "enabled") continue;
 				if (!SetMember(target, p.Name, p.Value, ctx))
 					Debug.LogWarning("No field " + p.Name + " on " + target.GetType().Name + " in " + ctx.Path);
 			}
