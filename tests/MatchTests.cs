@@ -57,6 +57,12 @@ public class MatchTests
 		UnityEngine.Object.DontDestroyOnLoad(root);
 		aManagers.Add(root);
 		foreach (string manager in Managers) UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/" + manager), root.transform);
+		GameObject localization = new GameObject("Localization");
+		localization.AddComponent<LocalizationConfiguration>();
+		localization.AddComponent<LocalizationLoader>();
+		aManagers.Add(localization);
+		// The tutorial module reads its saved steps when the templates come.
+		Assert.NotNull(FtueModule.Instance);
 		Engine.Frames(2);
 
 		// A configuration asset Unity preloads; it rebuilds its power-up data when the templates come.
