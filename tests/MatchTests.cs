@@ -43,24 +43,23 @@ public class MatchTests
 	}
 
 	// Signs up an opponent and the player, fetches the player's data, creates a random challenge and launches the match.
-	private static MatchController StartMatch(GameServer.GameServerHost aServer, List<GameObject> aManagers)
+	private static MatchController StartMatch(GameServer.GameServerHost aServer)
 	{
 		LocalizationTests.UseRepositoryResources();
 		if (Environment.GetEnvironmentVariable("MATCH_LOG") != null) Application.logMessageReceived += (aText, aStack, aType) => System.IO.File.AppendAllText("/tmp/match_log.txt", aType + " " + aText + "\n");
 		aServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
 		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = aServer.Port;
-		// The screens' scene first (as the first screen change loads it): the modules made after it stay alive through the match.
+		// An empty scene 1, the game's scene (the player loads it before the boot objects): the modules made now stay through the match.
+		foreach (GameObject left in UnityStubs.EngineLoop.Roots()) UnityEngine.Object.Destroy(left);
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Scene1");
 		Engine.Frames(1);
 		// As AppManager does: the managers live under an object kept across scene loads.
 		GameObject root = new GameObject("Managers");
 		UnityEngine.Object.DontDestroyOnLoad(root);
-		aManagers.Add(root);
 		foreach (string manager in Managers) UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/" + manager), root.transform);
 		GameObject localization = new GameObject("Localization");
 		localization.AddComponent<LocalizationConfiguration>();
 		localization.AddComponent<LocalizationLoader>();
-		aManagers.Add(localization);
 		// The tutorial module reads its saved steps when the templates come.
 		Assert.NotNull(FtueModule.Instance);
 		Engine.Frames(2);
@@ -102,7 +101,6 @@ public class MatchTests
 		// (A prefab asset runs no coroutine: the preloader runs on a live copy, as a loaded screen would.)
 		MatchPreloader preloader = new GameObject("MatchPreloader").AddComponent<MatchPreloader>();
 		preloader.m_ScoreAnimationRData = Resources.Load<GameObject>("Screens/MatchScreen").GetComponent<MatchPreloader>().m_ScoreAnimationRData;
-		aManagers.Add(preloader.gameObject);
 		preloader.Preload(() => preloaded = true);
 		RunUntil(() => preloaded);
 
@@ -112,22 +110,28 @@ public class MatchTests
 		return UnityEngine.Object.FindObjectOfType<MatchController>();
 	}
 
-	private static void Done(List<GameObject> aManagers)
+	// Everything the match made goes, kept-across-loads objects too.
+	private static void Done()
 	{
-		foreach (GameObject manager in aManagers) UnityEngine.Object.Destroy(manager);
+		foreach (GameObject left in UnityStubs.EngineLoop.Roots()) UnityEngine.Object.Destroy(left);
 		Engine.Frames(2);
 	}
 
 	[Fact]
 	public void SpinThenDaubACaseAReelShows()
 	{
-		var managers = new List<GameObject>();
 		using (GameServer.GameServerHost server = new GameServer.GameServerHost())
 		{
-			MatchController match = StartMatch(server, managers);
-			// Ready, set, go: the first spin runs by itself and the reels stop.
-			RunUntil(() => match.m_ReelController.TypedModel != null && match.m_ReelController.TypedModel.GetReelValueAt(4) > 0 && !match.m_ReelController.IsSpinning, 600);
-			Done(managers);
+			try
+			{
+				MatchController match = StartMatch(server);
+				// Ready, set, go: the first spin runs by itself and the reels stop.
+				RunUntil(() => match.m_ReelController.TypedModel != null && match.m_ReelController.TypedModel.GetReelValueAt(4) > 0 && !match.m_ReelController.IsSpinning, 600);
+			}
+			finally
+			{
+				Done();
+			}
 		}
 	}
 }
