@@ -52,6 +52,8 @@ public class MatchTests
 		// An empty scene 1, the game's scene (the player loads it before the boot objects): the modules made now stay through the match.
 		foreach (GameObject left in UnityStubs.EngineLoop.Roots()) UnityEngine.Object.Destroy(left);
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Scene1");
+		// A new device: no local save of an earlier run.
+		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "match-" + System.IO.Path.GetRandomFileName()));
 		Engine.Frames(1);
 		// As AppManager does: the managers live under an object kept across scene loads.
 		GameObject root = new GameObject("Managers");
@@ -82,6 +84,8 @@ public class MatchTests
 		ProfileModule.Instance.FetchUserProfile();
 		RunUntil(() => profile != null);
 		Assert.Equal(EProfileErrorCode.Success, profile);
+		// A player past the first-time tutorials: the match starts with its countdown, not a power-up tutorial.
+		FtueModule.Instance.m_TutorialNotCompleted = false;
 		EInventoryErrorCode? inventory = null;
 		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
 		InventoryModule.Instance.FetchUserInventory();
@@ -126,7 +130,7 @@ public class MatchTests
 			{
 				MatchController match = StartMatch(server);
 				// Ready, set, go: the first spin runs by itself and the reels stop.
-				RunUntil(() => match.m_ReelController.TypedModel != null && match.m_ReelController.TypedModel.GetReelValueAt(4) > 0 && !match.m_ReelController.IsSpinning, 600);
+				RunUntil(() => match.m_ReelController.TypedModel != null && match.m_ReelController.TypedModel.GetReelValueAt(4) > 0 && !match.m_ReelController.IsSpinning, 1500);
 			}
 			finally
 			{
