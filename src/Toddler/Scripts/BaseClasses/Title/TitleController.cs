@@ -36,7 +36,8 @@ public class TitleController : BaseController
 		switch (aErrorCode)
 		{
 		case TitleModel.ETitleErrorCode.Success:
-			SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
+			// The main menu needs a signed-in account: until then the login screen (which signs a saved login in) comes first.
+			SlingoScreenManager.Instance.ChangeScreen(AuthenticationModule.Instance.UserDatabaseId > 0 ? EScreens.Game.MainMenuScreen : EScreens.Game.LoginScreen);
 			break;
 		case TitleModel.ETitleErrorCode.AssetBundlesFailed:
 			GenericMessagePopupData assetBundleErrorPopupData = new GenericMessagePopupData();
