@@ -37,9 +37,10 @@ public class BootedGame : IDisposable
 }
 
 // The login screen, shown as the title hands over, used through its own controls: each test starts with no saved login.
-public class LoginScreenTests : IClassFixture<BootedGame>, IDisposable
+// The scene is emptied after each test and the game boots once a process: one test a class (tests/run runs each class alone).
+public abstract class LoginScreenTests : IClassFixture<BootedGame>, IDisposable
 {
-	public LoginScreenTests(BootedGame aGame)
+	protected LoginScreenTests(BootedGame aGame)
 	{
 		LocalSaveManager.Instance.LoginData.UpdateValues(ELoginProcessType.None, string.Empty, string.Empty);
 		FtueModule.Instance.m_TutorialEnabled = true;
@@ -53,43 +54,48 @@ public class LoginScreenTests : IClassFixture<BootedGame>, IDisposable
 		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", null);
 	}
 
-	private static bool Shown(string aPath)
+	protected static bool Shown(string aPath)
 	{
 		GameObject go = ScreenDump.Find(aPath);
 		return go != null && go.activeInHierarchy;
 	}
 
-	private static void Input(string aCommand, string aArg)
+	protected static void Input(string aCommand, string aArg)
 	{
 		Assert.True(PlayerInput.Run(aCommand, aArg));
 		Engine.Frames(2);
 	}
 
-	private static string Text(string aPath)
+	protected static string Text(string aPath)
 	{
 		return ScreenDump.Find(aPath).GetComponent<UILabel>().text;
 	}
 
 	// The how-to-play FTUE is off: a new account goes straight on to the lobby.
-	private static void SkipTutorial()
+	protected static void SkipTutorial()
 	{
 		FtueModule.Instance.m_TutorialEnabled = false;
 	}
 
-	private static void EnterEmail(string aEmail)
+	protected static void EnterEmail(string aEmail)
 	{
 		Input("click", "LoginScreen/EmailButton");
 		Input("type", "EmailLoginPanel/EmailInput " + aEmail);
 		Input("click", "EmailLoginPanel/AcceptButton");
 	}
 
-	private static void AssertLoggedInToLobby(ELoginProcessType aLoginType)
+	protected static void AssertLoggedInToLobby(ELoginProcessType aLoginType)
 	{
 		Engine.RunUntil(() => SlingoScreenManager.Instance.CurrentGameScreen == EScreens.Game.LobbyScreen);
 		Assert.Equal(aLoginType, AuthenticationModule.Instance.LoginType);
 		Assert.True(AuthenticationModule.Instance.UserDatabaseId > 0);
 		Assert.Equal(aLoginType, LocalSaveManager.Instance.LoginData.LoginProcessType);
 	}
+}
+
+public class LoginEmailAccountTests : LoginScreenTests
+{
+	public LoginEmailAccountTests(BootedGame aGame) : base(aGame) { }
 
 	[Fact]
 	public void CreatesAnEmailAccountAndLogsIn()
@@ -111,8 +117,13 @@ public class LoginScreenTests : IClassFixture<BootedGame>, IDisposable
 		Assert.Equal("ada@example.com", LocalSaveManager.Instance.LoginData.EmailAddress);
 		Assert.Equal("ada", ProfileModule.Instance.UserName);
 	}
+}
 
-	[Fact(Skip = "passes alone; waits for the Screens/LobbyScreen prefab")]
+public class LoginWrongPasswordTests : LoginScreenTests
+{
+	public LoginWrongPasswordTests(BootedGame aGame) : base(aGame) { }
+
+	[Fact]
 	public void RefusesAWrongPassword()
 	{
 		bool created = false;
@@ -133,10 +144,13 @@ public class LoginScreenTests : IClassFixture<BootedGame>, IDisposable
 		Assert.NotEqual(EScreens.Game.LobbyScreen, SlingoScreenManager.Instance.CurrentGameScreen);
 		Assert.Equal(ELoginProcessType.None, LocalSaveManager.Instance.LoginData.LoginProcessType);
 	}
+}
 
-	// Passes run alone: after another test's login, the lobby screen change finds no Screens/LobbyScreen prefab yet (lobby's)
-	// and the screen manager stays broken for the next login.
-	[Fact(Skip = "passes alone; waits for the Screens/LobbyScreen prefab")]
+public class LoginFacebookTests : LoginScreenTests
+{
+	public LoginFacebookTests(BootedGame aGame) : base(aGame) { }
+
+	[Fact]
 	public void LogsInWithFacebook()
 	{
 		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"email\": \"ada@example.com\"}");
