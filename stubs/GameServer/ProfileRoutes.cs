@@ -32,10 +32,10 @@ namespace GameServer
 				};
 				foreach (string scope in new[] { "country", "region", "world" })
 				{
-					profile[scope + "Ranking"] = rank > 0 ? (JToken)rank : JValue.CreateNull();
-					profile["lastWeek" + char.ToUpper(scope[0]) + scope.Substring(1) + "Ranking"] = lastRank > 0 ? (JToken)lastRank : JValue.CreateNull();
+					profile[scope + "Ranking"] = rank > 0 ? (JToken)(rank - 1) : JValue.CreateNull();
+					profile["lastWeek" + char.ToUpper(scope[0]) + scope.Substring(1) + "Ranking"] = lastRank > 0 ? (JToken)(lastRank - 1) : JValue.CreateNull();
 				}
-				if (world.Count > 0) profile["firstPlayer"] = LeaderboardEntry(world[0], 1, world[0].WeeklyHighScore);
+				if (world.Count > 0) profile["firstPlayer"] = LeaderboardEntry(world[0], 0, world[0].WeeklyHighScore);
 				return profile;
 			});
 			// Once per period of DailyRewardConfig's reset hours: one item drawn by the weights of the player's level.

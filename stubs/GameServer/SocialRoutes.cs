@@ -20,7 +20,7 @@ namespace GameServer
 			{
 				Me(c);
 				List<Player> world = Ranked(p => p.WeeklyHighScore);
-				JArray entries = new JArray(world.Take(100).Select((p, i) => LeaderboardEntry(p, i + 1, p.WeeklyHighScore)));
+				JArray entries = new JArray(world.Take(100).Select((p, i) => LeaderboardEntry(p, i, p.WeeklyHighScore)));
 				return new JObject
 				{
 					["worldEntries"] = entries, ["countryEntries"] = entries.DeepClone(), ["regionEntries"] = entries.DeepClone(),
@@ -161,12 +161,19 @@ namespace GameServer
 			return p.TotalMatchSent + p.TotalMatchReceived > 0 ? (int)MergeCode.MergeProfileNotBlank : 0;
 		}
 
+		// The week ends for every player: at their next call this week's scores become last week's.
+		public void EndWeek()
+		{
+			foreach (Player p in m_Players.Values) p.Week--;
+		}
+
 		// The players who played this week (or last), best first.
 		private List<Player> Ranked(Func<Player, int> aScore)
 		{
 			return m_Accounts.Select(a => RollWeek(PlayerOf(a))).Where(p => aScore(p) > 0).OrderByDescending(aScore).ThenBy(p => p.Account.Id).ToList();
 		}
 
+		// The game counts ranks from 0 (it shows rank + 1).
 		private static JObject LeaderboardEntry(Player aPlayer, int aRank, int aScore)
 		{
 			return new JObject
