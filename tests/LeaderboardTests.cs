@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityStubs;
+using Xunit;
+
+// The weekly leaderboard built by the game-server stand-in from the scores the game sends (each player completes
+// the house challenge through ChallengeModule), shown by the leaderboard slide-in and its world table; last week's
+// reward claimed from its popup.
+public class LeaderboardTests : IDisposable
+{
+	private readonly GameServer.GameServerHost mServer;
+	private readonly List<GameObject> mObjects = new List<GameObject>();
+
+	public LeaderboardTests()
+	{
+		mServer = Engine.StartServer();
+		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "leaderboard-" + System.IO.Path.GetRandomFileName()));
+		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" }) Resources.Load<ScriptableConfiguration>(asset).Initialize();
+
+		mObjects.Add(new GameObject("Thanos"));
+		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+		Engine.Frames(1);
+		// The boot scene's objects but its startup (the title screen): localization, analytics, the managers.
+		GameObject bootScene = Resources.Load<GameObject>("Boot");
+		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
+		{
+			GameObject go = UnityEngine.Object.Instantiate(bootScene.transform.Find(name).gameObject);
+			go.name = name;
+			mObjects.Add(go);
+		}
+		AppManager boot = bootScene.GetComponentInChildren<AppManager>(true);
+		GameObject app = new GameObject("AppManager");
+		app.SetActive(false);
+		AppManager appManager = app.AddComponent<AppManager>();
+		appManager.m_ManagerList = new List<BelmeZa.RData>(boot.m_ManagerList);
+		appManager.m_StartupGameObject = new GameObject("Startup");
+		appManager.m_StartupGameObject.SetActive(false);
+		app.SetActive(true);
+		mObjects.Add(app);
+		mObjects.Add(appManager.m_StartupGameObject);
+		Engine.RunUntil(() => appManager.m_StartupGameObject.activeSelf);
+		BelmeZa.MonoSingleton<TimeModule>.Instance.ToString();
+		Engine.Frames(1);
+		BelmeZa.MonoSingleton<LeaderboardModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<ChallengeModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<ProfileModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<InventoryModule>.Instance.ToString();
+		Engine.Frames(1);
+		// The pictures of players without Facebook, as the account data fetch preloads them.
+		bool pictures = false;
+		ScriptableConfiguration<ProfileGameConfiguration>.Instance.PreloadProfilePictures(() => pictures = true);
+		Engine.RunUntil(() => pictures);
+	}
+
+	public void Dispose()
+	{
+		foreach (GameObject go in mObjects) UnityEngine.Object.Destroy(go);
+		Engine.Frames(2);
+		mServer.Dispose();
+	}
+
+	// Signs up and in, loads the templates, the inventory and the server time.
+	private static void SignIn(string aEmail)
+	{
+		EAuthenticationErrorCode? created = null;
+		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
+		AuthenticationModule.Instance.CreateEmailUserAccount(aEmail, "secret");
+		Engine.RunUntil(() => created != null);
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" });
+		Engine.RunUntil(() => connected != null);
+		Assert.Equal(EConnectionErrorCode.Success, connected);
+
+		ETemplateErrorCode? census = null, files = null;
+		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
+		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+		Engine.RunUntil(() => census != null);
+		TemplateModule.Instance.FetchLatestTemplates();
+		Engine.RunUntil(() => files != null);
+		EInventoryErrorCode? inventory = null;
+		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
+		InventoryModule.Instance.FetchUserInventory();
+		Engine.RunUntil(() => inventory != null);
+		ETimeErrorCode? time = null;
+		TimeModule.Instance.OnServerTimeFetched += aCode => time = aCode;
+		TimeModule.Instance.FetchServerTime();
+		Engine.RunUntil(() => time != null);
+	}
+
+	// A new player plays the challenge the house sent them and sends the score.
+	private static void PlayHouseChallenge(string aEmail, int aScore)
+	{
+		SignIn(aEmail);
+		EChallengeErrorCode? fetched = null, completed = null;
+		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
+		ChallengeModule.Instance.FetchUserChallenges();
+		Engine.RunUntil(() => fetched != null);
+		ChallengeEntry house = ChallengeModule.Instance.ChallengeEntryList.Single(x => x.SenderId == 0);
+		ChallengeModule.Instance.OnChallengeComplete += (aCode, aItems) => completed = aCode;
+		ChallengeModule.Instance.CompleteChallenge(house.ChallengeId, aScore);
+		Engine.RunUntil(() => completed != null);
+		Assert.Equal(EChallengeErrorCode.Success, completed);
+	}
+
+	private static string PathOf(Component aComponent)
+	{
+		return ScreenDump.PathOf(aComponent.gameObject);
+	}
+
+	[Fact]
+	public void WorldTableListsPlayersRankedByTheirScores()
+	{
+		PlayHouseChallenge("ann@example.com", 12000);
+		PlayHouseChallenge("bob@example.com", 30000);
+		PlayHouseChallenge("cat@example.com", 20000);
+
+		SlideInManager.Instance.ShowSlideIn(EScreens.SlideInContent.LeaderboardScreen);
+		LeaderboardView menu = null;
+		Engine.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LeaderboardView>()) != null && menu.m_ContentContainer.gameObject.activeInHierarchy);
+		Assert.Equal(LocalizationUtil.Format(20000), menu.m_HighScoreLabel.text);
+		Assert.Equal(LocalizationUtil.FormatRank(2), menu.m_WorldRanking.text);
+
+		PlayerInput.Run("click", PathOf(menu.m_WorldRankingButton));
+		LeaderboardTableView table = null;
+		Engine.RunUntil(() => (table = UnityEngine.Object.FindObjectOfType<LeaderboardTableView>()) != null && table.m_ContentContainer.gameObject.activeInHierarchy);
+		LeaderboardEntryScreen[] rows = { table.m_First, table.m_Second, table.m_Third };
+		Assert.Equal(new[] { "bob", "cat", "ann" }, rows.Select(r => r.m_NameLabel.text.ToLowerInvariant()));
+		Assert.Equal(new[] { 30000, 20000, 12000 }.Select(s => LocalizationUtil.Format(s)), rows.Select(r => r.m_ScoreLabel.text));
+		Assert.Equal(new[] { 1, 2, 3 }.Select(LocalizationUtil.FormatRank), rows.Select(r => r.m_RankLabel.text));
+		Assert.True(table.m_Second.m_GlowYourPositionTop3.gameObject.activeSelf);
+	}
+}
