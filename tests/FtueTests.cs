@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using UnityStubs;
+using Xunit;
+
+// The tutorials: the game's managers (Boot.prefab's list), an email account signed in and the templates loaded (FtueModule
+// reads the saved steps then), then a step validated through FtueModule, shown in the tutorial popup and completed by a tap.
+public abstract class FtueSession : IDisposable
+{
+	private readonly GameServer.GameServerHost mServer;
+	private readonly List<GameObject> mObjects = new List<GameObject>();
+
+	protected FtueSession()
+	{
+		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ftue-" + System.IO.Path.GetRandomFileName()));
+		mServer = Engine.StartServer();
+		Resources.Load<ScriptableObject>("Config/PopupGameConfiguration");
+		mObjects.Add(new GameObject("Thanos"));
+		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+		Engine.Frames(1);
+		GameObject bootScene = Resources.Load<GameObject>("Boot");
+		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
+		{
+			GameObject go = UnityEngine.Object.Instantiate(bootScene.transform.Find(name).gameObject);
+			go.name = name;
+			mObjects.Add(go);
+		}
+		AppManager boot = bootScene.GetComponentInChildren<AppManager>(true);
+		GameObject app = new GameObject("AppManager");
+		app.SetActive(false);
+		AppManager appManager = app.AddComponent<AppManager>();
+		appManager.m_ManagerList = new List<BelmeZa.RData>(boot.m_ManagerList);
+		appManager.m_StartupGameObject = new GameObject("Startup");
+		appManager.m_StartupGameObject.SetActive(false);
+		app.SetActive(true);
+		mObjects.Add(app);
+		mObjects.Add(appManager.m_StartupGameObject);
+		Engine.RunUntil(() => appManager.m_StartupGameObject.activeSelf);
+		BelmeZa.MonoSingleton<ProfileModule>.Instance.ToString();
+		Engine.Frames(1);
+
+		// Signed up and in, the profile (tutorial flag) and the templates (FtueModule loads the saved steps).
+		AuthenticationModule.Instance.CreateEmailUserAccount("ftue@example.com", "secret");
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) =>
+			AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = "ftue@example.com", Password = "secret" });
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		Engine.RunUntil(() => connected != null);
+		EProfileErrorCode? profile = null;
+		ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
+		ProfileModule.Instance.FetchUserProfile();
+		Engine.RunUntil(() => profile != null);
+		ETemplateErrorCode? census = null, files = null;
+		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
+		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+		Engine.RunUntil(() => census != null);
+		TemplateModule.Instance.FetchLatestTemplates();
+		Engine.RunUntil(() => files != null);
+		Assert.Equal(ETemplateErrorCode.Success, files);
+	}
+
+	public void Dispose()
+	{
+		foreach (GameObject go in mObjects) UnityEngine.Object.Destroy(go);
+		Engine.Frames(2);
+		mServer.Dispose();
+	}
+
+	// Shows the Profile step in the tutorial popup and taps the popup after the half second its actions wait for.
+	protected static TutorialPopupView RunProfileStep()
+	{
+		AbstractTutorial step = FtueModule.Instance.ValidateTutorialStep(ETutorial.Profile, new Rect(100, 100, 200, 200));
+		Assert.IsType<ProfileTutorial>(step);
+		TutorialPopupView view = null;
+		Engine.RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<TutorialPopupView>()) != null);
+		Engine.Frames(20);
+		Assert.True(FtueModule.Instance.IsTutorialStepInProgress);
+		Assert.NotEqual("", view.m_CharacterContainer.GetComponentInChildren<TutorialBubble>().m_BubbleLabel.text);
+		Assert.True(view.m_BlockerNoHole.activeSelf);
+		PlayerInput.Run("click", ScreenDump.PathOf(view.m_BlockerNoHole));
+		// Done by the tap, well before the step's own 10 s timer.
+		Engine.Frames(5);
+		Assert.True(FtueModule.Instance.IsTutorialCompleted(ETutorial.Profile));
+		return view;
+	}
+}
+
+// Each in its own process (the save registrations are static, as in one run of the app).
+public class FtueTests : FtueSession
+{
+	[Fact]
+	public void StepCompletesOnATapIsSavedAndDoesNotStartAgain()
+	{
+		TutorialPopupView view = RunProfileStep();
+		Assert.False(FtueModule.Instance.IsTutorialStepInProgress);
+		Assert.True(view == null || !view.gameObject.activeInHierarchy);
+
+		// Saved: the file read back over a changed memory copy.
+		LocalTutorialData saves = LocalSaveManager.Instance.TutorialData;
+		saves.UpdateTutorialStep(ETutorial.Profile, false);
+		BelmeZa.ProfileManager.InstanceQuick.LoadDataFromFile("TutorialData", false);
+		Assert.True(saves.TutorialStepStatus[ETutorial.Profile]);
+
+		FtueModule.Instance.LoadTutorialStatus();
+		Assert.Null(FtueModule.Instance.ValidateTutorialStep(ETutorial.Profile, new Rect(100, 100, 200, 200)));
+		Assert.False(FtueModule.Instance.IsTutorialStepInProgress);
+	}
+}
+
+public class FtueCompletionTests : FtueSession
+{
+	[Fact]
+	public void LastStepTellsTheServerTheTutorialIsComplete()
+	{
+		for (int i = 1; i < 46; i++)
+			if ((ETutorial)i != ETutorial.Profile) LocalSaveManager.Instance.TutorialData.UpdateTutorialStep((ETutorial)i, true);
+		RunProfileStep();
+		Assert.True(FtueModule.Instance.IsAllTutorialCompleted());
+
+		// The server's profile now says the tutorial is done: FtueModule is turned off on the next fetch.
+		Engine.Frames(30);
+		EProfileErrorCode? profile = null;
+		ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
+		ProfileModule.Instance.FetchUserProfile();
+		Engine.RunUntil(() => profile != null);
+		Assert.True(ProfileModule.Instance.UserProfile.IsTutorialCompleted);
+		Assert.False(FtueModule.Instance.m_TutorialNotCompleted);
+	}
+}
