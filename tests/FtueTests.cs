@@ -111,6 +111,28 @@ public class FtueTests : FtueSession
 	}
 }
 
+public class FtueHoleTests : FtueSession
+{
+	[Fact]
+	public void StepWithAHoleCompletesOnAPressInsideIt()
+	{
+		// As the lobby starts it over its New Game button: the blocker's hole and an action collider there.
+		Camera camera = new GameObject("Camera").AddComponent<Camera>();
+		AbstractTutorial step = FtueModule.Instance.InitTutorialFromScreen(ETutorial.NewGame, Vector3.zero, 200, 100, camera);
+		Assert.IsType<NewGameTutorial>(step);
+		TutorialPopupView view = null;
+		Engine.RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<TutorialPopupView>()) != null);
+		Engine.Frames(20);
+		Assert.True(view.m_BlockerWithHole.activeSelf);
+		Assert.Equal(255, view.m_BlockerHole.width);
+		PlayerInput.Run("click", ScreenDump.PathOf(view.m_ActionContainer.GetChild(0).gameObject));
+		Engine.Frames(5);
+		Assert.True(FtueModule.Instance.IsTutorialCompleted(ETutorial.NewGame));
+		Assert.False(FtueModule.Instance.IsTutorialStepInProgress);
+		UnityEngine.Object.Destroy(camera.gameObject);
+	}
+}
+
 public class FtueCompletionTests : FtueSession
 {
 	[Fact]
