@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 public static class Boot
 {
 	private static GameServer.GameServerHost s_Server;
-	private static readonly string[] s_PreloadedAssets = { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" };
+	private static readonly string[] s_PreloadedAssets = { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration", "Config/PowerUpGameConfiguration" };
 
 	public static void Start()
 	{

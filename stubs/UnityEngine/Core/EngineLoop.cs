@@ -129,12 +129,14 @@ namespace UnityStubs
 		{
 			if (go.activeInHierarchy)
 				foreach (Component c in go.m_Components.ToArray()) if (c is Behaviour) CallDisable((Behaviour)c);
+			// As Unity: the object's OnDestroy calls run while its other components and its children are still there.
+			foreach (Component c in go.m_Components.ToArray()) DestroyComponent(c, false);
 			foreach (Transform child in go.transform.m_Children.ToArray()) DestroyTree(child.gameObject);
-			foreach (Component c in go.m_Components.ToArray()) DestroyComponent(c);
+			foreach (Component c in go.m_Components.ToArray()) c.OnDestroyedInternal();
 			go.OnDestroyedInternal();
 		}
 
-		private static void DestroyComponent(Component c)
+		private static void DestroyComponent(Component c, bool aMarkDestroyed = true)
 		{
 			Behaviour b = c as Behaviour;
 			if (b != null)
@@ -144,7 +146,7 @@ namespace UnityStubs
 				if (b.m_Awoken) Messages.Invoke(b, "OnDestroy", null, false);
 				s_Behaviours.Remove(b);
 			}
-			c.OnDestroyedInternal();
+			if (aMarkDestroyed) c.OnDestroyedInternal();
 		}
 
 		// Invokes

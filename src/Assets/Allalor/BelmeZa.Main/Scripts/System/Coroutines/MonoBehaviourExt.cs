@@ -11,8 +11,19 @@ namespace BelmeZa {
         /// Starts a coroutine whose nested routines (IEnumerator, Coroutine, Coroutine&lt;T&gt;) are waited for.
         /// </summary>
         public static Coroutine StartCoroutineAdvanced(this MonoBehaviour aBehaviour, IEnumerator aRoutine) {
+            //-- A behaviour outside the scene (a loaded screen prefab's preloader) has its routine run by a persistent owner --//
+            if (!aBehaviour.gameObject.activeInHierarchy) {
+                if (s_RoutineOwner == null) {
+                    GameObject lOwnerObject = new GameObject("AdvancedCoroutineOwner");
+                    Object.DontDestroyOnLoad(lOwnerObject);
+                    s_RoutineOwner = lOwnerObject.AddComponent<CoroutineOwner>();
+                }
+                return s_RoutineOwner.StartCoroutine(Advanced(aRoutine));
+            }
             return aBehaviour.StartCoroutine(Advanced(aRoutine));
         }
+
+        private static CoroutineOwner s_RoutineOwner;
 
         /// <summary>
         /// Starts a coroutine that keeps the last T it yields.

@@ -60,6 +60,14 @@ public class SlingoScreenManager : ScreenManager
 		mCurrentGameScreen = aScreen;
 		mBackButtonNextContext = aBackContext;
 
+		// A screen with a preloader comes through the loading screen: the LoadingManager preloads its data meanwhile.
+		RDataWithLayer lLoading = UIManager.Instance.GetData(EScreens.Game.LoadingScreen);
+		GameObject lScreenObject = lData.RData.target as GameObject;
+		if (lLoading != null && lScreenObject != null && lScreenObject.GetComponent<Preloader>() != null)
+		{
+			LoadingScreen_SetLoading(lLoading.RData);
+		}
+
 		return ChangeScreen(lData.RData);
 	}
 	#endregion
@@ -73,6 +81,23 @@ public class SlingoScreenManager : ScreenManager
 	public Coroutine ShowScreen(RData aScreen, object aInitInfos, Action<UIScreen> aCallback, Layer aLayer, int aPriority)
 	{
 		return ShowScreen(aScreen, aInitInfos, aCallback, aLayer, aPriority, false);
+	}
+	#endregion
+
+	#region Loading
+	private void Start()
+	{
+		OnLoadingScreenLoaded += OnLoadingScreenReady;
+	}
+
+	private void OnDestroy()
+	{
+		OnLoadingScreenLoaded -= OnLoadingScreenReady;
+	}
+
+	private void OnLoadingScreenReady(UIScreenLoading aLoadingScreen)
+	{
+		LoadingManager.Instance.StartLoading(aLoadingScreen as SlingoScreenLoading, aLoadingScreen.m_PreviousScreen, aLoadingScreen.m_NextScreen);
 	}
 	#endregion
 
