@@ -11,8 +11,9 @@ namespace BelmeZa {
         /// Starts a coroutine whose nested routines (IEnumerator, Coroutine, Coroutine&lt;T&gt;) are waited for.
         /// </summary>
         public static Coroutine StartCoroutineAdvanced(this MonoBehaviour aBehaviour, IEnumerator aRoutine) {
-            //-- A behaviour outside the scene (a loaded screen prefab's preloader) has its routine run by a persistent owner --//
-            if (!aBehaviour.gameObject.activeInHierarchy) {
+            //-- A behaviour of a loaded prefab, outside the scene (a screen's preloader), has its routine run by a persistent owner --//
+            GameObject lObject = aBehaviour.gameObject;
+            if (lObject != null && lObject.activeSelf && !lObject.activeInHierarchy && lObject.transform.parent == null) {
                 if (s_RoutineOwner == null) {
                     GameObject lOwnerObject = new GameObject("AdvancedCoroutineOwner");
                     Object.DontDestroyOnLoad(lOwnerObject);
