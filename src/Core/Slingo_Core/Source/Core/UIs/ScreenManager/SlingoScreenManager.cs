@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The game's screen manager: changes the game screens by their EScreens.Game name (UIManager gives their RData),
-/// remembers where the back button leads, and sends the back key to the last registered popup or slide-in.
+/// remembers where the back button leads, and sends the back key to the last registered popup or slide-in
+/// (to the current game screen when none is open).
 /// </summary>
 public class SlingoScreenManager : ScreenManager
 {
@@ -96,6 +97,15 @@ public class SlingoScreenManager : ScreenManager
 		if (Input.GetKeyDown(KeyCode.Escape) && mBackButtonStack.Count > 0)
 		{
 			mBackButtonStack[mBackButtonStack.Count - 1].ExecuteBackButton();
+		}
+		else if (Input.GetKeyDown(KeyCode.Escape) && UIManager.Instance.GetData(mCurrentGameScreen) != null)
+		{
+			// No popup or slide-in open: the current game screen handles the back button
+			BaseController lScreen = GetScreen(UIManager.Instance.GetData(mCurrentGameScreen).RData) as BaseController;
+			if (lScreen != null)
+			{
+				lScreen.ExecuteBackAction();
+			}
 		}
 	}
 	#endregion
