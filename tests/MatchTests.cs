@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -86,6 +87,7 @@ public class MatchTests
 		Assert.Equal(EProfileErrorCode.Success, profile);
 		// A player past the first-time tutorials: the match starts with its countdown, not a power-up tutorial.
 		FtueModule.Instance.m_TutorialNotCompleted = false;
+		FtueModule.Instance.m_TutorialEnabled = false;
 		EInventoryErrorCode? inventory = null;
 		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
 		InventoryModule.Instance.FetchUserInventory();
@@ -122,15 +124,16 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void SpinThenDaubACaseAReelShows()
+	public void FirstSpinStopsEveryReel()
 	{
 		using (GameServer.GameServerHost server = new GameServer.GameServerHost())
 		{
 			try
 			{
 				MatchController match = StartMatch(server);
-				// Ready, set, go: the first spin runs by itself and the reels stop.
-				RunUntil(() => match.m_ReelController.TypedModel != null && match.m_ReelController.TypedModel.GetReelValueAt(4) > 0 && !match.m_ReelController.IsSpinning, 1500);
+				// Ready, set, go: the first spin runs by itself and every reel stops on a number or a special tile.
+				ReelModel reels = null;
+				RunUntil(() => (reels = match.m_ReelController.TypedModel) != null && Enumerable.Range(0, 5).All(i => !reels.GetReelSpinning(i) && !string.IsNullOrEmpty(reels.GetReelTypeValueAt(i))), 1500);
 			}
 			finally
 			{
