@@ -19,29 +19,7 @@ public class LeaderboardTests : IDisposable
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "leaderboard-" + System.IO.Path.GetRandomFileName()));
 		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" }) Resources.Load<ScriptableConfiguration>(asset).Initialize();
 
-		mObjects.Add(new GameObject("Thanos"));
-		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
-		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
-		Engine.Frames(1);
-		// The boot scene's objects but its startup (the title screen): localization, analytics, the managers.
-		GameObject bootScene = Resources.Load<GameObject>("Boot");
-		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
-		{
-			GameObject go = UnityEngine.Object.Instantiate(bootScene.transform.Find(name).gameObject);
-			go.name = name;
-			mObjects.Add(go);
-		}
-		AppManager boot = bootScene.GetComponentInChildren<AppManager>(true);
-		GameObject app = new GameObject("AppManager");
-		app.SetActive(false);
-		AppManager appManager = app.AddComponent<AppManager>();
-		appManager.m_ManagerList = new List<BelmeZa.RData>(boot.m_ManagerList);
-		appManager.m_StartupGameObject = new GameObject("Startup");
-		appManager.m_StartupGameObject.SetActive(false);
-		app.SetActive(true);
-		mObjects.Add(app);
-		mObjects.Add(appManager.m_StartupGameObject);
-		Engine.RunUntil(() => appManager.m_StartupGameObject.activeSelf);
+		Engine.BootScene(mObjects);
 		BelmeZa.MonoSingleton<TimeModule>.Instance.ToString();
 		Engine.Frames(1);
 		BelmeZa.MonoSingleton<LeaderboardModule>.Instance.ToString();

@@ -10,41 +10,15 @@ using Xunit;
 // the templates loaded, then the main menu opened through the game's own screen change.
 public class MainMenuTests : IDisposable
 {
-	private readonly GameServer.GameServerHost mServer = new GameServer.GameServerHost();
+	private readonly GameServer.GameServerHost mServer = Engine.StartServer();
 	private readonly List<GameObject> mObjects = new List<GameObject>();
 
 	public MainMenuTests()
 	{
-		LocalizationTests.UseRepositoryResources();
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "lobby-" + System.IO.Path.GetRandomFileName()));
-		mServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
-		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = mServer.Port;
 		Resources.Load<ScriptableObject>("Config/PopupGameConfiguration");
 
-		mObjects.Add(new GameObject("Thanos"));
-		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
-		// Scene 1, the game's first scene (the screens live in it), as the Thanos boot scene loads it.
-		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
-		Engine.Frames(1);
-		// The boot scene's objects but its startup (the title screen): localization, analytics, the managers.
-		GameObject bootScene = Resources.Load<GameObject>("Boot");
-		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
-		{
-			GameObject go = UnityEngine.Object.Instantiate(bootScene.transform.Find(name).gameObject);
-			go.name = name;
-			mObjects.Add(go);
-		}
-		AppManager boot = bootScene.GetComponentInChildren<AppManager>(true);
-		GameObject app = new GameObject("AppManager");
-		app.SetActive(false);
-		AppManager appManager = app.AddComponent<AppManager>();
-		appManager.m_ManagerList = new List<BelmeZa.RData>(boot.m_ManagerList);
-		appManager.m_StartupGameObject = new GameObject("Startup");
-		appManager.m_StartupGameObject.SetActive(false);
-		app.SetActive(true);
-		mObjects.Add(app);
-		mObjects.Add(appManager.m_StartupGameObject);
-		RunUntil(() => appManager.m_StartupGameObject.activeSelf);
+		Engine.BootScene(mObjects);
 		// The game modules the lobby calls, up (HandleModuleReady) before the first call as in the game's scene.
 		BelmeZa.MonoSingleton<TimeModule>.Instance.ToString();
 		Engine.Frames(1);

@@ -18,27 +18,7 @@ public class ShopTests : IDisposable
 		mServer = Engine.StartServer();
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "shop-" + System.IO.Path.GetRandomFileName()));
 		Resources.Load<ScriptableObject>("Config/PopupGameConfiguration");
-		mObjects.Add(new GameObject("Thanos"));
-		mObjects[0].AddComponent<Thanos.Core.ThanosManager>();
-		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
-		Engine.Frames(1);
-		GameObject bootScene = Resources.Load<GameObject>("Boot");
-		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
-		{
-			GameObject go = UnityEngine.Object.Instantiate(bootScene.transform.Find(name).gameObject);
-			go.name = name;
-			mObjects.Add(go);
-		}
-		GameObject app = new GameObject("AppManager");
-		app.SetActive(false);
-		AppManager appManager = app.AddComponent<AppManager>();
-		appManager.m_ManagerList = new List<BelmeZa.RData>(bootScene.GetComponentInChildren<AppManager>(true).m_ManagerList);
-		appManager.m_StartupGameObject = new GameObject("Startup");
-		appManager.m_StartupGameObject.SetActive(false);
-		app.SetActive(true);
-		mObjects.Add(app);
-		mObjects.Add(appManager.m_StartupGameObject);
-		Engine.RunUntil(() => appManager.m_StartupGameObject.activeSelf);
+		Engine.BootScene(mObjects);
 
 		EAuthenticationErrorCode? created = null;
 		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;

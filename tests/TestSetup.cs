@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -42,5 +43,34 @@ public static class Engine
 		server.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
 		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = server.Port;
 		return server;
+	}
+
+	// Scene 1 with the boot scene's objects but its startup (the title screen): localization, analytics, and AppManager
+	// instantiating Boot.prefab's managers. The objects made are added to aObjects.
+	public static void BootScene(List<GameObject> aObjects)
+	{
+		GameObject thanos = new GameObject("Thanos");
+		thanos.AddComponent<Thanos.Core.ThanosManager>();
+		aObjects.Add(thanos);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+		Frames(1);
+		GameObject bootScene = Resources.Load<GameObject>("Boot");
+		foreach (string name in new[] { "Localization", "PellaNoAnalyticsPlugin" })
+		{
+			GameObject go = UnityEngine.Object.Instantiate(bootScene.transform.Find(name).gameObject);
+			go.name = name;
+			aObjects.Add(go);
+		}
+		AppManager boot = bootScene.GetComponentInChildren<AppManager>(true);
+		GameObject app = new GameObject("AppManager");
+		app.SetActive(false);
+		AppManager appManager = app.AddComponent<AppManager>();
+		appManager.m_ManagerList = new List<BelmeZa.RData>(boot.m_ManagerList);
+		appManager.m_StartupGameObject = new GameObject("Startup");
+		appManager.m_StartupGameObject.SetActive(false);
+		app.SetActive(true);
+		aObjects.Add(app);
+		aObjects.Add(appManager.m_StartupGameObject);
+		RunUntil(() => appManager.m_StartupGameObject.activeSelf);
 	}
 }
