@@ -35,7 +35,16 @@ public abstract class UIRect : MonoBehaviour
 
 	public abstract float alpha { get; set; }
 	internal abstract Vector3[] localCorners { get; }
-	internal abstract Vector3[] worldCorners { get; }
+	internal Vector3[] worldCorners
+	{
+		get
+		{
+			Vector3[] corners = localCorners;
+			Transform t = cachedTransform;
+			for (int i = 0; i < 4; ++i) corners[i] = t.TransformPoint(corners[i]);
+			return corners;
+		}
+	}
 
 	// Corners of this rectangle in the space of another transform: bottom-left, top-left, top-right, bottom-right.
 	internal Vector3[] GetSides(Transform relativeTo)

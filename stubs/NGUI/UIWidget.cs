@@ -116,17 +116,6 @@ public class UIWidget : UIRect
 		}
 	}
 
-	internal override Vector3[] worldCorners
-	{
-		get
-		{
-			Vector3[] corners = localCorners;
-			Transform t = cachedTransform;
-			for (int i = 0; i < 4; ++i) corners[i] = t.TransformPoint(corners[i]);
-			return corners;
-		}
-	}
-
 	protected override void OnAnchor(float left, float bottom, float right, float top)
 	{
 		Vector2 offset = pivotOffset;
