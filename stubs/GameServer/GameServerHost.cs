@@ -63,6 +63,7 @@ namespace GameServer
 			Port = port > 0 ? port : FreePort();
 			m_Listener.Prefixes.Add(Url + "/");
 			RegisterRoutes();
+			AddBots("Ruby Stone", "Max Rivers", "Lena Fox");
 			m_Listener.Start();
 			m_Thread = new Thread(Serve) { IsBackground = true, Name = "GameServer" };
 			m_Thread.Start();
