@@ -44,7 +44,6 @@ public abstract class LoginScreenTests : IClassFixture<BootedGame>, IDisposable
 	{
 		LocalSaveManager.Instance.LoginData.UpdateValues(ELoginProcessType.None, string.Empty, string.Empty);
 		FtueModule.Instance.m_TutorialEnabled = true;
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LoginScreen);
 		Engine.RunUntil(() => Shown("LoginScreen/EmailButton") && !Shown("PasswordLoginPanel"));
 		Engine.Frames(5);
 	}
@@ -135,6 +134,8 @@ public class LoginWrongPasswordTests : LoginScreenTests
 
 		EnterEmail("bob@example.com");
 		Engine.RunUntil(() => Shown("PasswordLoginPanel/PasswordInput"));
+		// The panel's Start (which disables Accept until a password is typed) runs on the frame after it shows.
+		Engine.Frames(1);
 		Input("type", "PasswordLoginPanel/PasswordInput wrong-one");
 		Input("click", "PasswordLoginPanel/AcceptButton");
 

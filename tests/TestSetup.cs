@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -24,14 +23,10 @@ public static class Engine
 		for (int i = 0; i < aCount; i++) UnityStubs.EngineLoop.Frame();
 	}
 
-	// Runs frames (giving the local server time to answer) until the condition holds.
+	// Runs frames until the condition holds.
 	public static void RunUntil(Func<bool> aDone)
 	{
-		for (int i = 0; i < 2000 && !aDone(); i++)
-		{
-			Frames(1);
-			Thread.Sleep(2);
-		}
+		for (int i = 0; i < 2000 && !aDone(); i++) Frames(1);
 		Assert.True(aDone());
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW: real HTTP through HttpClient (and file:// reads) on a background task; a coroutine
-// waits on it until isDone; images decode through Texture2D.LoadImage. LoadFromCacheOrDownload keeps downloaded bundles in Application.temporaryCachePath.
+// waits on it until isDone, which an answer sets at the end of a frame (the frame after the request on this machine); images decode through Texture2D.LoadImage. LoadFromCacheOrDownload keeps downloaded bundles in Application.temporaryCachePath.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,14 +16,17 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true, UseCookies = false });
-		private static int s_InFlight;
-		private static readonly System.Diagnostics.Stopwatch s_FrameClock = System.Diagnostics.Stopwatch.StartNew();
+		private static readonly List<WWW> s_InFlight = new List<WWW>();
+		// The real time a frame waits for an answer before the request counts as hanging (an unreachable host).
+		private const int AnswerWaitMilliseconds = 30000;
 		private const string UrlForbidden = "@&;:<>=?\"'/\\!#%+$,{}|^[]`";
 
 		private readonly string m_Url;
 		private readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		private readonly string m_CacheFile;
 		private volatile bool m_IsDone;
+		private Task m_Task;
+		private readonly System.Diagnostics.Stopwatch m_Sent = System.Diagnostics.Stopwatch.StartNew();
 		private long m_Received;
 		private long m_Expected = -1;
 		private byte[] m_Bytes;
@@ -46,20 +49,26 @@ namespace UnityEngine
 			else if (IsFileUrl(url)) ReadFile(FilePath(url));
 			else
 			{
-				Interlocked.Increment(ref s_InFlight);
-				Task.Run(() => Send(postData, headersCopy)).ContinueWith(t => Interlocked.Decrement(ref s_InFlight));
+				m_Task = Task.Run(() => Send(postData, headersCopy));
+				s_InFlight.Add(this);
 			}
 		}
 
-		static WWW() { UnityStubs.EngineLoop.FrameEnded += PaceFrame; }
+		static WWW() { UnityStubs.EngineLoop.FrameEnded += DeliverAnswers; }
 
-		// While a request is on the network a frame lasts the real time it stands for, as in Unity: the simulated
-		// clock (and the game's request timeouts measured on it) does not outrun the answer.
-		private static void PaceFrame()
+		// At the end of a frame the answers come in: the frame waits (in real time, the simulated clock stopped) for
+		// each request in flight, so the game sees an answer in the frame after its request whatever the machine's
+		// speed, as a fast network would give it. A request left unanswered for AnswerWaitMilliseconds is no longer
+		// waited for: it comes in at the end of the frame where it has its answer, past the game's own timeouts.
+		private static void DeliverAnswers()
 		{
-			int left = (int)(UnityStubs.EngineLoop.FrameStep * 1000) - (int)s_FrameClock.ElapsedMilliseconds;
-			if (Volatile.Read(ref s_InFlight) > 0 && left > 0) Thread.Sleep(left);
-			s_FrameClock.Restart();
+			foreach (WWW w in s_InFlight.ToArray())
+			{
+				if (!w.m_Task.IsCompleted) w.m_Task.Wait(Math.Max(0, AnswerWaitMilliseconds - (int)w.m_Sent.ElapsedMilliseconds));
+				if (!w.m_Task.IsCompleted) continue;
+				w.m_IsDone = true;
+				s_InFlight.Remove(w);
+			}
 		}
 
 		// A bundle kept after its first download (per URL and version); a file:// bundle is read where it is.
@@ -230,7 +239,6 @@ namespace UnityEngine
 			{
 				m_Error = Describe(e);
 			}
-			m_IsDone = true;
 		}
 
 		private void WriteCache(byte[] data)
