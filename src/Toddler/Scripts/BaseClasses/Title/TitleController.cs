@@ -38,6 +38,8 @@ public class TitleController : BaseController
 		case TitleModel.ETitleErrorCode.Success:
 			// The main menu needs a signed-in account: until then the login screen (which signs a saved login in) comes first.
 			SlingoScreenManager.Instance.ChangeScreen(AuthenticationModule.Instance.UserDatabaseId > 0 ? EScreens.Game.MainMenuScreen : EScreens.Game.LoginScreen);
+			// The boot's title, which no screen manager removes, leaves as it hands over.
+			if (!SlingoScreenManager.Instance.ContainsScreen(this)) Destroy(gameObject);
 			break;
 		case TitleModel.ETitleErrorCode.AssetBundlesFailed:
 			GenericMessagePopupData assetBundleErrorPopupData = new GenericMessagePopupData();

@@ -378,6 +378,7 @@ public class AuthenticationModule : AbstractModule<AuthenticationModule>
         {
             RaiseUserSignedOut(EAuthenticationErrorCode.Success);
             mActiveLoginType = ELoginProcessType.None;
+            mUserDatabaseId = 0;
 
             RaiseSignOutProcessComplete();
         }

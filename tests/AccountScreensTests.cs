@@ -1,0 +1,85 @@
+using System;
+using UnityEngine;
+using UnityStubs;
+using Xunit;
+
+// The account screens reached from the lobby's profile slide-in (log out, password change, Facebook link), from the
+// login screen once the boot's title has handed over.
+public abstract class AccountScreensTests : LoginScreenTests
+{
+	protected AccountScreensTests(BootedGame aGame) : base(aGame)
+	{
+		// The boot's title leaves as it hands over to the login screen.
+		Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<TitleController>() == null);
+		WaitForLoginScreen();
+		SkipTutorial();
+	}
+
+	protected static void WaitForLoginScreen()
+	{
+		Engine.Frames(30);
+		Engine.RunUntil(() => Shown("LoginScreen/EmailButton") && !Shown("TitleScreen"));
+		Engine.Frames(5);
+	}
+
+	protected static void CreateAccount(string aEmail, string aPassword)
+	{
+		bool created = false;
+		Action<EAuthenticationErrorCode, CreateEmailUserAccountResponse> onCreated = (aCode, aResponse) => created = aCode == EAuthenticationErrorCode.Success;
+		AuthenticationModule.Instance.OnEmailUserAccountCreated += onCreated;
+		AuthenticationModule.Instance.CreateEmailUserAccount(aEmail, aPassword);
+		Engine.RunUntil(() => created);
+		AuthenticationModule.Instance.OnEmailUserAccountCreated -= onCreated;
+	}
+
+	protected static void SignIn(string aEmail, string aPassword)
+	{
+		EnterEmail(aEmail);
+		Engine.RunUntil(() => Shown("PasswordLoginPanel/PasswordInput"));
+		Engine.Frames(2);
+		Input("type", "PasswordLoginPanel/PasswordInput " + aPassword);
+		Input("click", "PasswordLoginPanel/AcceptButton");
+	}
+
+	// The side panel's profile button (LobbySlideInPanelController) opens this slide-in for an email account.
+	protected static void ShowProfile()
+	{
+		SlideInManager.Instance.ShowSlideIn(EScreens.SlideInContent.ProfileSlideInScreen);
+		Engine.RunUntil(() => Shown("ProfileSlideInScreen/Container/Content/LogOutButton"));
+		Engine.Frames(20);
+	}
+
+	// The popup is there once its slide-in has ended.
+	protected static void ClickInPopup(string aPath)
+	{
+		Engine.RunUntil(() => Shown(aPath));
+		Engine.Frames(30);
+		Input("click", aPath);
+	}
+}
+
+public class LogOutTests : AccountScreensTests
+{
+	public LogOutTests(BootedGame aGame) : base(aGame) { }
+
+	[Fact]
+	public void LogsOutToTheTitleThenTheLoginScreen()
+	{
+		CreateAccount("cy@example.com", "secret1");
+		SignIn("cy@example.com", "secret1");
+		AssertLoggedInToLobby(ELoginProcessType.Email);
+		ShowProfile();
+
+		Input("click", "ProfileSlideInScreen/Container/Content/LogOutButton");
+		ClickInPopup("ConfirmationPopupScreen/Container/OkayButton");
+		Engine.RunUntil(() => Shown("TitleScreen/LoadingText"));
+		Assert.Equal(0, AuthenticationModule.Instance.UserDatabaseId);
+		Assert.Equal(ELoginProcessType.None, LocalSaveManager.Instance.LoginData.LoginProcessType);
+
+		// The title loads again, then the login screen: the same account signs in again.
+		WaitForLoginScreen();
+		Assert.Equal(EScreens.Game.LoginScreen, SlingoScreenManager.Instance.CurrentGameScreen);
+		SignIn("cy@example.com", "secret1");
+		AssertLoggedInToLobby(ELoginProcessType.Email);
+	}
+}
