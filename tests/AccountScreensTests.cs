@@ -83,3 +83,45 @@ public class LogOutTests : AccountScreensTests
 		AssertLoggedInToLobby(ELoginProcessType.Email);
 	}
 }
+
+public class PasswordResetTests : AccountScreensTests
+{
+	public PasswordResetTests(BootedGame aGame) : base(aGame) { }
+
+	[Fact]
+	public void TemporaryPasswordSignsInThenTheLogOutAsksForANewOne()
+	{
+		CreateAccount("dee@example.com", "secret1");
+		EnterEmail("dee@example.com");
+		Engine.RunUntil(() => Shown("PasswordLoginPanel/ForgotPasswordButton"));
+		Engine.Frames(2);
+		Input("click", "PasswordLoginPanel/ForgotPasswordButton");
+
+		// The server mails the temporary password: here, a line of its log.
+		System.IO.TextWriter output = Console.Out;
+		System.IO.StringWriter mail = new System.IO.StringWriter();
+		Console.SetOut(mail);
+		ClickInPopup("ConfirmationPopupScreen/Container/OkayButton");
+		Engine.RunUntil(() => mail.ToString().Contains("dee@example.com"));
+		Console.SetOut(output);
+		string temporary = mail.ToString().Trim().Split(' ')[^1];
+		Engine.RunUntil(() => Shown("PasswordLoginPanel/PasswordInput"));
+		Input("type", "PasswordLoginPanel/PasswordInput " + temporary);
+		Input("click", "PasswordLoginPanel/AcceptButton");
+		AssertLoggedInToLobby(ELoginProcessType.Email);
+
+		// The sign-out of an account on a temporary password asks for a new one, then signs out.
+		ShowProfile();
+		Input("click", "ProfileSlideInScreen/Container/Content/LogOutButton");
+		ClickInPopup("ConfirmationPopupScreen/Container/OkayButton");
+		Engine.RunUntil(() => Shown("ChangePasswordPopupScreen/Container/Input"));
+		Engine.Frames(30);
+		Input("type", "ChangePasswordPopupScreen/Container/Input secret2");
+		Input("type", "ChangePasswordPopupScreen/Container/InputConfirm secret2");
+		Input("click", "ChangePasswordPopupScreen/Container/OkayButton");
+		Engine.RunUntil(() => Shown("TitleScreen"));
+		WaitForLoginScreen();
+		SignIn("dee@example.com", "secret2");
+		AssertLoggedInToLobby(ELoginProcessType.Email);
+	}
+}

@@ -55,7 +55,8 @@ namespace GameServer
 			});
 			Route("POST", "/auth/signout", c =>
 			{
-				Authorized(c);
+				// An account on a temporary password sets a new one before it leaves.
+				if (PlayerOf(Authorized(c)).NeedsPasswordReset) return Status("AuthNeedPasswordReset");
 				m_Sessions.Remove(c.Token);
 				return new JObject();
 			});

@@ -10,6 +10,8 @@ namespace GameServer
 {
 	public partial class GameServerHost
 	{
+		// Temporary passwords, the same from one run to the next (as the players' challenge seeds are).
+		private readonly Random m_PasswordRandom = new Random(11);
 		// Every player here plays from one place.
 		public string Country = "Local";
 		public string Region = "Loopback";
@@ -107,11 +109,14 @@ namespace GameServer
 				PlayerOf(c.User).NeedsPasswordReset = false;
 				return new JObject();
 			});
-			// The password is reset: the account must set a new one (its status says so until then).
+			// The password is reset to a temporary one, mailed to the account (here: written to the log); the account
+			// must set a new one (its status and its sign-out say so until then).
 			Route("POST", "/auth/password/reset", c =>
 			{
 				Account a = m_Accounts.FirstOrDefault(x => x.Email != null && x.Email == (string)c.Body["email"]);
 				if (a == null) return Status("ResetPasswordFailed");
+				a.Password = m_PasswordRandom.Next(10000000, 100000000).ToString("x");
+				Console.Out.WriteLine("GameServer: mail to " + a.Email + ": your temporary password is " + a.Password);
 				PlayerOf(a).NeedsPasswordReset = true;
 				return new JObject();
 			});
