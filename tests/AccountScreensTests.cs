@@ -125,3 +125,37 @@ public class PasswordResetTests : AccountScreensTests
 		AssertLoggedInToLobby(ELoginProcessType.Email);
 	}
 }
+
+public class ProfileSlideInTests : AccountScreensTests
+{
+	public ProfileSlideInTests(BootedGame aGame) : base(aGame) { }
+
+	private static string Picture()
+	{
+		return ScreenDump.Find("ProfileSlideInScreen/Container/Content/Picture").GetComponent<UITexture>().mainTexture.name;
+	}
+
+	[Fact]
+	public void ShowsTheStatsAndChangesThePicture()
+	{
+		CreateAccount("fay@example.com", "secret1");
+		SignIn("fay@example.com", "secret1");
+		AssertLoggedInToLobby(ELoginProcessType.Email);
+		ShowProfile();
+		Assert.Equal("fay", Text("ProfileSlideInScreen/Container/Content/Username"));
+		Assert.Equal("1", Text("ProfileSlideInScreen/Container/Content/Level"));
+		Assert.Equal("0", Text("ProfileSlideInScreen/Container/Content/GamesPlayed"));
+		Assert.Equal("0", Text("ProfileSlideInScreen/Container/Content/Highscore"));
+
+		// The account's id gives its picture until it picks the other one.
+		long index = AuthenticationModule.Instance.UserDatabaseId % 2;
+		Assert.Equal("NonFacebookPicture" + (index + 1), Picture());
+		Input("click", "ProfileSlideInScreen/Container/Content/EditButton");
+		ClickInPopup("POPUP_CHANGE_PROFILE_PICTURE/Container/Pictures/Picture" + (2 - index));
+		Engine.RunUntil(() => !Shown("POPUP_CHANGE_PROFILE_PICTURE"));
+		Input("key", "Escape");
+		Engine.RunUntil(() => !Shown("ProfileSlideInScreen"));
+		ShowProfile();
+		Assert.Equal("NonFacebookPicture" + (2 - index), Picture());
+	}
+}

@@ -15,4 +15,6 @@ public class UITexture : UIBasicSprite
 			MarkAsChanged();
 		}
 	}
+
+	internal override string DescribeForScreen() { return mTexture != null ? "[texture " + mTexture.name + "]" : null; }
 }

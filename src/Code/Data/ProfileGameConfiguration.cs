@@ -87,13 +87,27 @@ public class ProfileGameConfiguration : ScriptableConfiguration<ProfileGameConfi
         {
             aUserUniqueId = 0;
         }
-        int index = (int)(aUserUniqueId % (mNonFacebookPictureToUseList.Count));
+        int index = PlayerPrefs.GetInt(CHOSEN_PICTURE_KEY + aUserUniqueId, (int)(aUserUniqueId % (mNonFacebookPictureToUseList.Count)));
         if (index < 0)
         {
             index = 0;
         }
 
         return mNonFacebookPictureToUseList[index];
+    }
+
+    // The picture an account chose on this device (ChangeProfilePicture popup), by its index in the list.
+    private const string CHOSEN_PICTURE_KEY = "NonFacebookPicture_";
+
+    public void ChooseNonFacebookPicture(long aUserUniqueId, int aIndex)
+    {
+        PlayerPrefs.SetInt(CHOSEN_PICTURE_KEY + aUserUniqueId, aIndex);
+        PlayerPrefs.Save();
+    }
+
+    public RData GetNonFacebookPictureRDataAt(int aIndex)
+    {
+        return mNonFacebookPictureToUseList[aIndex];
     }
 
     public RData GetNonFacebookPictureSmallRData(long aUserUniqueId)
