@@ -126,6 +126,35 @@ public class PasswordResetTests : AccountScreensTests
 	}
 }
 
+public class FacebookLinkTests : AccountScreensTests
+{
+	public FacebookLinkTests(BootedGame aGame) : base(aGame) { }
+
+	[Fact]
+	public void LinksAnEmailAccountToAFacebookIdentityTheServerDoesNotKnow()
+	{
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"20002\", \"first_name\": \"Eve\", \"last_name\": \"Link\", \"email\": \"eve@example.com\"}");
+		CreateAccount("eve@example.com", "secret1");
+		SignIn("eve@example.com", "secret1");
+		AssertLoggedInToLobby(ELoginProcessType.Email);
+		long account = AuthenticationModule.Instance.UserDatabaseId;
+		bool merged = false;
+		Action onMerged = () => merged = true;
+		AppManager.Instance.FacebookMergeComplete += onMerged;
+
+		ShowProfile();
+		Input("click", "ProfileSlideInScreen/Container/Content/LinkToFacebookButton");
+		// The merge, then the account signed in again through Facebook, its data fetched once more.
+		Engine.RunUntil(() => merged && LocalSaveManager.Instance.LoginData.LoginProcessType == ELoginProcessType.Facebook);
+		AppManager.Instance.FacebookMergeComplete -= onMerged;
+		Assert.Equal(ELoginProcessType.Facebook, AuthenticationModule.Instance.LoginType);
+		Assert.Equal(account, AuthenticationModule.Instance.UserDatabaseId);
+		Assert.Equal("eve@example.com", LocalSaveManager.Instance.LoginData.EmailAddress);
+		Assert.False(Shown("GenericMessagePopupScreen"));
+		FacebookModule.Instance.LogOut();
+	}
+}
+
 public class ProfileSlideInTests : AccountScreensTests
 {
 	public ProfileSlideInTests(BootedGame aGame) : base(aGame) { }

@@ -124,7 +124,10 @@ namespace GameServer
 			{
 				Account me = Authorized(c);
 				Account facebook = m_Accounts.FirstOrDefault(x => x != me && x.FacebookId != null && x.FacebookId == (string)c.Body["token"]);
-				return new JObject { ["currentEmail"] = me.Email, ["facebookEmail"] = facebook == null ? null : facebook.Email, ["mergeStatus"] = MergeStatus(me, facebook) };
+				// Nothing in the way: MergeSameEmail, the answer on which the client merges at once (it asks first on
+				// MergeDifferentEmail, and gives up on MergeProfileNotBlank).
+				int status = MergeStatus(me, facebook);
+				return new JObject { ["currentEmail"] = me.Email, ["facebookEmail"] = facebook == null ? null : facebook.Email, ["mergeStatus"] = status == 0 ? (int)MergeCode.MergeSameEmail : status };
 			});
 			// The Facebook identity joins the signed-in account.
 			Route("POST", "/auth/merge", c =>
