@@ -10,6 +10,8 @@ namespace GameServer
 {
 	public partial class GameServerHost
 	{
+		// Temporary passwords, the same from one run to the next (as the players' challenge seeds are).
+		private readonly Random m_PasswordRandom = new Random(11);
 		// Every player here plays from one place.
 		public string Country = "Local";
 		public string Region = "Loopback";
@@ -107,11 +109,14 @@ namespace GameServer
 				PlayerOf(c.User).NeedsPasswordReset = false;
 				return new JObject();
 			});
-			// The password is reset: the account must set a new one (its status says so until then).
+			// The password is reset to a temporary one, mailed to the account (here: written to the log); the account
+			// must set a new one (its status and its sign-out say so until then).
 			Route("POST", "/auth/password/reset", c =>
 			{
 				Account a = m_Accounts.FirstOrDefault(x => x.Email != null && x.Email == (string)c.Body["email"]);
 				if (a == null) return Status("ResetPasswordFailed");
+				a.Password = m_PasswordRandom.Next(10000000, 100000000).ToString("x");
+				Console.Out.WriteLine("GameServer: mail to " + a.Email + ": your temporary password is " + a.Password);
 				PlayerOf(a).NeedsPasswordReset = true;
 				return new JObject();
 			});
@@ -119,7 +124,10 @@ namespace GameServer
 			{
 				Account me = Authorized(c);
 				Account facebook = m_Accounts.FirstOrDefault(x => x != me && x.FacebookId != null && x.FacebookId == (string)c.Body["token"]);
-				return new JObject { ["currentEmail"] = me.Email, ["facebookEmail"] = facebook == null ? null : facebook.Email, ["mergeStatus"] = MergeStatus(me, facebook) };
+				// Nothing in the way: MergeSameEmail, the answer on which the client merges at once (it asks first on
+				// MergeDifferentEmail, and gives up on MergeProfileNotBlank).
+				int status = MergeStatus(me, facebook);
+				return new JObject { ["currentEmail"] = me.Email, ["facebookEmail"] = facebook == null ? null : facebook.Email, ["mergeStatus"] = status == 0 ? (int)MergeCode.MergeSameEmail : status };
 			});
 			// The Facebook identity joins the signed-in account.
 			Route("POST", "/auth/merge", c =>
