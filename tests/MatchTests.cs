@@ -5,11 +5,56 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// A match played on the match screen: signed in through the game's modules, a random challenge launched by MatchLauncher.
-public class MatchTests
+// Matches played on the match screen: the game's managers (Boot.prefab's list) and an email account signed in with
+// what the login loads; then a random challenge launched through MatchLauncher. The game's timer counts real time: a
+// test ends its match by taking the time left off it, as a time-substract tile takes time.
+public class MatchTests : IDisposable
 {
-	private static readonly string[] Managers = { "ProfileManager", "LocalSaveManager", "SlingoPoolManager", "SlingoScreenManager", "UIManager",
-		"PopupManager", "SlideInManager", "WaiterManager", "BackgroundManager", "HUDManager", "AdModule", "ServerComManager" };
+	private readonly GameServer.GameServerHost mServer = Engine.StartServer();
+
+	public MatchTests()
+	{
+		if (Environment.GetEnvironmentVariable("MATCH_LOG") != null) Application.logMessageReceived += (aText, aStack, aType) => System.IO.File.AppendAllText("/tmp/match_log.txt", aType + " " + aText + "\n" + (aType == LogType.Exception ? aStack + "\n" : ""));
+		// A new device and a new run of the app: no local save, no save file registered by an earlier test.
+		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "match-" + System.IO.Path.GetRandomFileName()));
+		foreach (string saves in new[] { "s_SaveMethodQuick", "s_SaveMethodAdvanced" })
+			typeof(BelmeZa.ProfileManager).GetField(saves, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		Engine.BootScene(new List<GameObject>());
+		Engine.Frames(2);
+		// The configuration assets Unity preloads, as the player loads them.
+		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration", "Config/PowerUpGameConfiguration" })
+			((ScriptableConfiguration)Resources.Load<ScriptableObject>(asset)).Initialize();
+		ETemplateErrorCode? census = null, files = null;
+		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
+		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+		RunUntil(() => census != null);
+		TemplateModule.Instance.FetchLatestTemplates();
+		RunUntil(() => files != null);
+		Assert.Equal(ETemplateErrorCode.Success, files);
+
+		SignUp("player" + DateTime.Now.Ticks + "@example.com");
+		// What the login shows and loads: its background, then profile, inventory, store, pictures, the FX pools, friends.
+		BackgroundManager.Instance.DisplayBackground(EScreens.Background.MainBackgroundScreen);
+		BelmeZa.MonoSingleton<NGUIRetinaManager>.Instance.ToString();
+		bool? fetched = null;
+		RequiredAccountDataFetcher fetcher = new RequiredAccountDataFetcher();
+		fetcher.OnProcessCompleted += (aSuccess, aError) => fetched = aSuccess;
+		fetcher.StartProcess();
+		RunUntil(() => fetched != null);
+		Assert.True(fetched);
+		// A player past the first-time tutorials: the match starts with its countdown, not a power-up tutorial.
+		FtueModule.Instance.m_TutorialNotCompleted = false;
+		FtueModule.Instance.m_TutorialEnabled = false;
+	}
+
+	// Everything the test made goes, kept-across-loads objects too.
+	public void Dispose()
+	{
+		foreach (GameObject left in UnityStubs.EngineLoop.Roots()) UnityEngine.Object.Destroy(left);
+		Engine.Frames(2);
+		mServer.Dispose();
+	}
 
 	private static void RunUntil(Func<bool> aDone, int aFrames = 3000)
 	{
@@ -43,72 +88,16 @@ public class MatchTests
 		Assert.Equal(EConnectionErrorCode.Success, connected);
 	}
 
-	// Signs up an opponent and the player, fetches the player's data, creates a random challenge and launches the match.
-	private static MatchController StartMatch(GameServer.GameServerHost aServer)
+	// Creates a random challenge and launches its match.
+	private static MatchController StartMatch()
 	{
-		LocalizationTests.UseRepositoryResources();
-		if (Environment.GetEnvironmentVariable("MATCH_LOG") != null) Application.logMessageReceived += (aText, aStack, aType) => System.IO.File.AppendAllText("/tmp/match_log.txt", aType + " " + aText + "\n");
-		aServer.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
-		foreach (EnvironmentConfigContent config in Resources.Load<EnvironmentConfigs>("Config/EnvironmentConfigs").environmentConfigs) config.handshakePort = aServer.Port;
-		// An empty scene 1, the game's scene (the player loads it before the boot objects): the modules made now stay through the match.
-		foreach (GameObject left in UnityStubs.EngineLoop.Roots()) UnityEngine.Object.Destroy(left);
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Scene1");
-		// A new device: no local save of an earlier run.
-		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "match-" + System.IO.Path.GetRandomFileName()));
-		Engine.Frames(1);
-		// As AppManager does: the managers live under an object kept across scene loads.
-		GameObject root = new GameObject("Managers");
-		UnityEngine.Object.DontDestroyOnLoad(root);
-		foreach (string manager in Managers) UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/" + manager), root.transform);
-		GameObject localization = new GameObject("Localization");
-		localization.AddComponent<LocalizationConfiguration>();
-		localization.AddComponent<LocalizationLoader>();
-		// The tutorial module reads its saved steps when the templates come.
-		Assert.NotNull(FtueModule.Instance);
-		Engine.Frames(2);
-
-		// A configuration asset Unity preloads; it rebuilds its power-up data when the templates come.
-		Resources.Load<PowerUpGameConfiguration>("Config/PowerUpGameConfiguration").Initialize();
-		ETemplateErrorCode? census = null, files = null;
-		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
-		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
-		TemplateModule.Instance.FetchLatestTemplateCensus();
-		RunUntil(() => census != null);
-		TemplateModule.Instance.FetchLatestTemplates();
-		RunUntil(() => files != null);
-		Assert.Equal(ETemplateErrorCode.Success, files);
-
-		SignUp("opponent" + DateTime.Now.Ticks + "@example.com");
-		SignUp("player" + DateTime.Now.Ticks + "@example.com");
-		EProfileErrorCode? profile = null;
-		ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
-		ProfileModule.Instance.FetchUserProfile();
-		RunUntil(() => profile != null);
-		Assert.Equal(EProfileErrorCode.Success, profile);
-		// A player past the first-time tutorials: the match starts with its countdown, not a power-up tutorial.
-		FtueModule.Instance.m_TutorialNotCompleted = false;
-		FtueModule.Instance.m_TutorialEnabled = false;
-		EInventoryErrorCode? inventory = null;
-		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
-		InventoryModule.Instance.FetchUserInventory();
-		RunUntil(() => inventory != null);
-		Assert.Equal(EInventoryErrorCode.Success, inventory);
-
-		Assert.NotNull(BelmeZa.MonoSingleton<ChallengeModule>.Instance);
-		Engine.Frames(1);
 		EChallengeErrorCode? ready = null;
-		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady += aCode => ready = aCode;
+		Action<EChallengeErrorCode> onReady = aCode => ready = aCode;
+		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady += onReady;
 		ChallengeModule.Instance.ChallengeFlowController.CreateRandomChallenge();
 		RunUntil(() => ready != null);
+		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady -= onReady;
 		Assert.Equal(EChallengeErrorCode.Success, ready);
-
-		// The match screen's loading step (LoadingManager.LoadData): its preloader fills the "GameGrid" pools.
-		bool preloaded = false;
-		// (A prefab asset runs no coroutine: the preloader runs on a live copy, as a loaded screen would.)
-		MatchPreloader preloader = new GameObject("MatchPreloader").AddComponent<MatchPreloader>();
-		preloader.m_ScoreAnimationRData = Resources.Load<GameObject>("Screens/MatchScreen").GetComponent<MatchPreloader>().m_ScoreAnimationRData;
-		preloader.Preload(() => preloaded = true);
-		RunUntil(() => preloaded);
 
 		MatchLauncher.NewMatch();
 		MatchLauncher.LaunchMatch();
@@ -116,29 +105,69 @@ public class MatchTests
 		return UnityEngine.Object.FindObjectOfType<MatchController>();
 	}
 
-	// Everything the match made goes, kept-across-loads objects too.
-	private static void Done()
+	// The reels once every one has stopped on a number or a special tile (or is locked).
+	private static ReelModel Stopped(MatchController aMatch)
 	{
-		foreach (GameObject left in UnityStubs.EngineLoop.Roots()) UnityEngine.Object.Destroy(left);
-		Engine.Frames(2);
+		ReelModel reels = null;
+		RunUntil(() => (reels = aMatch.m_ReelController.TypedModel) != null && !aMatch.m_ReelController.IsSpinning && Enumerable.Range(0, 5).All(i => reels.GetReelLock(i) || (!reels.GetReelSpinning(i) && !string.IsNullOrEmpty(reels.GetReelTypeValueAt(i)))), 1500);
+		return reels;
+	}
+
+	// The exceptions and errors logged from now on (text and stack).
+	private static List<string> Errors()
+	{
+		List<string> errors = new List<string>();
+		Application.logMessageReceived += (aText, aStack, aType) => { if (aType == LogType.Exception || aType == LogType.Error) errors.Add(aText + "\n" + aStack); };
+		return errors;
+	}
+
+	// Time runs out as a time-substract tile takes time; the match ends when no animation plays, on the send screen.
+	private static void TimeOut()
+	{
+		GameTimerController.Instance.GameTimer.RemoveTime(GameTimerController.Instance.GameTimer.RemainingMilliseconds + 1000);
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchSendController>() != null, 1500);
+	}
+
+	[Fact]
+	public void DaubedBombExplodesAndTheMatchEnds()
+	{
+		MatchController match = StartMatch();
+		List<string> errors = Errors();
+		List<string> sounds = new List<string>();
+		Application.logMessageReceived += (aText, aStack, aType) => sounds.Add(aText);
+		// Spun as the spin button does until a reel shows a bomb.
+		ReelModel reels = Stopped(match);
+		Func<int, bool> bomb = i => reels.GetReelTypeValueAt(i) == ReelController.SPECIAL_NAME && reels.GetReelValueAt(i) == (int)EReelSpecialTile.Bomb;
+		for (int spin = 0; spin < 100 && !Enumerable.Range(0, 5).Any(bomb); spin++)
+		{
+			match.m_ReelController.OnSpin();
+			reels = Stopped(match);
+		}
+		int column = Enumerable.Range(0, 5).First(bomb);
+		GridController grid = match.m_GridController;
+		int line = Enumerable.Range(0, 5).First(l => grid.GetCase(column, l).Status == EGridCaseStatus.Clear && !grid.GetCaseProperty(column, l).IsVoidCell);
+
+		// The bomb's animation passes its explosion frame: the sound, the four neighbours daubed, then it leaves the grid.
+		grid.ProcessGridClick(column, line);
+		RunUntil(() => sounds.Any(t => t.Contains("'BombExplosion'")), 300);
+		MatchView view = match.GetComponent<MatchView>();
+		RunUntil(() => !view.IsInAnimation, 300);
+		foreach (int[] near in new[] { new[] { column, line - 1 }, new[] { column + 1, line }, new[] { column, line + 1 }, new[] { column - 1, line } })
+			if (near[0] >= 0 && near[0] < 5 && near[1] >= 0 && near[1] < 5 && !grid.GetCaseProperty(near[0], near[1]).IsVoidCell)
+				Assert.NotEqual(EGridCaseStatus.Clear, grid.GetCase(near[0], near[1]).Status);
+
+		// The match ends; the grid and reel controllers go with no exception.
+		TimeOut();
+		Assert.DoesNotContain(errors, e => e.Contains("ContainsScreen") || e.Contains("MultiSpriteBehavior"));
 	}
 
 	[Fact]
 	public void FirstSpinStopsEveryReel()
 	{
-		using (GameServer.GameServerHost server = new GameServer.GameServerHost())
-		{
-			try
-			{
-				MatchController match = StartMatch(server);
-				// Ready, set, go: the first spin runs by itself and every reel stops on a number or a special tile.
-				ReelModel reels = null;
-				RunUntil(() => (reels = match.m_ReelController.TypedModel) != null && Enumerable.Range(0, 5).All(i => !reels.GetReelSpinning(i) && !string.IsNullOrEmpty(reels.GetReelTypeValueAt(i))), 1500);
-			}
-			finally
-			{
-				Done();
-			}
-		}
+		MatchController match = StartMatch();
+		// Ready, set, go: the first spin runs by itself and every reel stops on a number or a special tile.
+		ReelModel reels = null;
+		RunUntil(() => (reels = match.m_ReelController.TypedModel) != null && Enumerable.Range(0, 5).All(i => !reels.GetReelSpinning(i) && !string.IsNullOrEmpty(reels.GetReelTypeValueAt(i))), 1500);
+		TimeOut();
 	}
 }
