@@ -63,7 +63,7 @@ public class AdTests
 			InventoryModule.Instance.OnUserInventoryFetched += aCode => fetched = aCode;
 			InventoryModule.Instance.FetchUserInventory();
 			RunUntil(() => fetched != null);
-			int before = InventoryModule.Instance.PowerUps.GetPowerUpQuantity(EPowerUpType.SlingoVision);
+			int before = InventoryModule.Instance.UserCoins.Quantity;
 
 			AdMobHandler adMob = AdModule.Instance.AdMob;
 			bool ready = false, rewarded = false, closed = false;
@@ -81,7 +81,8 @@ public class AdTests
 			RewardAdModule.Instance.ClaimAdReward(EAdMobRewardedVideoRequestType.RewardedGameStart);
 			RunUntil(() => claimed != null);
 			Assert.True(claimed);
-			Assert.Equal(before + 1, InventoryModule.Instance.PowerUps.GetPowerUpQuantity(EPowerUpType.SlingoVision));
+			// The free match's placement: the ringos a random match costs.
+			Assert.Equal(before + 100, InventoryModule.Instance.UserCoins.Quantity);
 			Assert.Equal(1, ProfileModule.Instance.UserProfile.RewardAdsConsumed);
 
 			// Not left to the next tests: the ad handlers AdModule made, the FtueModule the profile made (its template handler), the TemplateModule.
