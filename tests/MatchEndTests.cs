@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityStubs;
+using Xunit;
+
+// The end of a match and its pause: the game's managers (Boot.prefab's list), an email account signed in past the
+// tutorials, the lobby opened, then a challenge played from its list item through the match settings and the match
+// screen. The game's timer counts real time: a match is ended by taking the time left off it, as the game's timer cheat
+// does. Each job in its own class: one process each (the game's singletons and save registrations are static).
+public abstract class MatchEndSession : IDisposable
+{
+	private readonly GameServer.GameServerHost mServer = Engine.StartServer();
+	private readonly List<GameObject> mObjects = new List<GameObject>();
+
+	protected MatchEndSession()
+	{
+		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "matchend-" + System.IO.Path.GetRandomFileName()));
+		// The configurations Unity preloads, as the player loads them.
+		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration", "Config/PowerUpGameConfiguration" })
+			((ScriptableConfiguration)Resources.Load<ScriptableObject>(asset)).Initialize();
+		Engine.BootScene(mObjects);
+		BelmeZa.MonoSingleton<TimeModule>.Instance.ToString();
+		Engine.Frames(1);
+		BelmeZa.MonoSingleton<LeaderboardModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<ChallengeModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<ProfileModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<InventoryModule>.Instance.ToString();
+		BelmeZa.MonoSingleton<NGUIRetinaManager>.Instance.ToString();
+		Engine.Frames(1);
+		SignIn("end" + DateTime.Now.Ticks + "@example.com");
+	}
+
+	public void Dispose()
+	{
+		foreach (GameObject go in mObjects) UnityEngine.Object.Destroy(go);
+		foreach (GameObject left in EngineLoop.Roots()) UnityEngine.Object.Destroy(left);
+		Engine.Frames(2);
+		mServer.Dispose();
+	}
+
+	// Signs up and in, then loads what the login screen loads.
+	private static void SignIn(string aEmail)
+	{
+		EAuthenticationErrorCode? created = null;
+		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
+		AuthenticationModule.Instance.CreateEmailUserAccount(aEmail, "secret");
+		Engine.RunUntil(() => created != null);
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" });
+		Engine.RunUntil(() => connected != null);
+		Assert.Equal(EConnectionErrorCode.Success, connected);
+		ETemplateErrorCode? census = null, files = null;
+		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
+		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+		Engine.RunUntil(() => census != null);
+		TemplateModule.Instance.FetchLatestTemplates();
+		Engine.RunUntil(() => files != null);
+		Assert.Equal(ETemplateErrorCode.Success, files);
+		// The account's data, as the login screen (over the main background) fetches it: profile, time, inventory,
+		// pictures, effects, friends.
+		BackgroundManager.Instance.DisplayBackground(EScreens.Background.MainBackgroundScreen);
+		bool? fetched = null;
+		RequiredAccountDataFetcher fetcher = new RequiredAccountDataFetcher();
+		fetcher.OnProcessCompleted += (aSuccess, aCode) => fetched = aSuccess;
+		fetcher.StartProcess();
+		Engine.RunUntil(() => fetched != null);
+		Assert.True(fetched);
+		// A player past the first-time tutorials.
+		FtueModule.Instance.m_TutorialNotCompleted = false;
+		FtueModule.Instance.m_TutorialEnabled = false;
+	}
+
+	protected static MainMenuView OpenMainMenu()
+	{
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
+		MainMenuView view = null;
+		Engine.RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
+		Engine.Frames(30);
+		return view;
+	}
+
+	protected static T Screen<T>() where T : Component
+	{
+		T screen = null;
+		Engine.RunUntil(() => (screen = UnityEngine.Object.FindObjectOfType<T>()) != null && screen.gameObject.activeInHierarchy);
+		return screen;
+	}
+
+	protected static void Click(Component aComponent)
+	{
+		PlayerInput.Run("click", ScreenDump.PathOf(aComponent.gameObject));
+	}
+
+	// From the match settings of the challenge launched: pays, plays the match until the timer has started.
+	protected static MatchController PlayFromSettings()
+	{
+		MatchSettingsView settings = Screen<MatchSettingsView>();
+		Engine.Frames(30);
+		Click(settings.m_PurchaseButton);
+		MatchController match = Screen<MatchController>();
+		Engine.RunUntil(() => AbstractSingleton<GameTimerController>.Instance.GameTimer.IsRunning);
+		return match;
+	}
+
+	// Ends the match: once the first spin has stopped, daubs every case of the grid if asked, then takes the time left
+	// off the timer.
+	protected static void EndMatch(bool aDaub)
+	{
+		ReelModel reels = null;
+		MatchController match = UnityEngine.Object.FindObjectOfType<MatchController>();
+		Engine.RunUntil(() => (reels = match.m_ReelController.TypedModel) != null && Enumerable.Range(0, 5).All(i => !reels.GetReelSpinning(i) && !string.IsNullOrEmpty(reels.GetReelTypeValueAt(i))));
+		for (int i = 0; aDaub && i < 25; i++) PlayerInput.Run("click", "MatchScreen/Grid/GridCase[" + i + "]");
+		Engine.Frames(120);
+		IGameTimer timer = AbstractSingleton<GameTimerController>.Instance.GameTimer;
+		timer.RemoveTime(timer.RemainingMilliseconds);
+	}
+
+	// Launches the received challenge at the top of the lobby's list, pays and plays it; returns its entry.
+	protected static ChallengeEntry PlayReceived(MainMenuView aLobby)
+	{
+		ChallengeReceivedListItem item = (ChallengeReceivedListItem)aLobby.m_ReceivedChallengesScrollList.Children[0].m_Model;
+		ChallengeEntry entry = item.GetChallengeEntry();
+		Click(item.m_LaunchChallengeButton);
+		PlayFromSettings();
+		return entry;
+	}
+}
+
+public class MatchResultTests : MatchEndSession
+{
+	[Fact]
+	public void ReceivedChallengeEndsOnItsResultWithTheRewardsTheServerGives()
+	{
+		int gained = -1, won = -1;
+		ChallengeModule.Instance.OnChallengeResultsFetched += (aCode, aExperience, aRingos) => { gained = aExperience; won = aRingos; };
+		ChallengeEntry entry = PlayReceived(OpenMainMenu());
+		GameTimerController timer = AbstractSingleton<GameTimerController>.Instance;
+		List<string> thrown = new List<string>();
+		Application.logMessageReceived += (aText, aStack, aType) => { if (aType == LogType.Exception) thrown.Add(aStack); };
+		EndMatch(true);
+		int experience = InventoryModule.Instance.UserExperience.Quantity, ringos = InventoryModule.Instance.UserCoins.Quantity;
+
+		// Both scores counted up, the experience the server gives shown, then Continue.
+		MatchResultView result = Screen<MatchResultView>();
+		int score = ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.UserScore;
+		bool counted = false;
+		result.OnRewardSequenceComplete += () => counted = true;
+		Engine.RunUntil(() => counted);
+		Engine.Frames(60);
+		// The match screen went whole: nothing thrown by its controller, its timer gone with it.
+		Assert.DoesNotContain(thrown, aStack => aStack.Contains("MatchController"));
+		Assert.NotSame(timer, AbstractSingleton<GameTimerController>.Instance);
+		Assert.True(score > 0);
+		Assert.Equal(score.Format(), result.m_UserScoreLabel.text);
+		// The house player (id 0) is the game's computer opponent: its score shown is nine tenths of the player's.
+		Assert.Equal(((int)(score * 0.9)).Format(), result.m_OpponentScoreLabel.text);
+		Assert.True(gained > 0);
+		Assert.Equal(gained.ToString(), result.m_XPBadgeLabel.text);
+		Click(result.m_NextButton);
+
+		// Completed on the server: the experience and ringos it sent added, and the lobby lists it as completed.
+		MainMenuView lobby = OpenMainMenu();
+		Assert.Equal(experience + gained, InventoryModule.Instance.UserExperience.Quantity);
+		Assert.Equal(ringos + won, InventoryModule.Instance.UserCoins.Quantity);
+		Assert.Empty(lobby.m_ReceivedChallengesScrollList.Children);
+		ChallengeCompletedListItem completed = (ChallengeCompletedListItem)Assert.Single(lobby.m_CompletedChallengesScrollList.Children).m_Model;
+		Assert.Equal(entry.ChallengeId, completed.GetChallengeEntry().ChallengeId);
+	}
+}
+
+public class MatchPauseTests : MatchEndSession
+{
+	[Fact]
+	public void PauseStopsTheTimerResumeGoesOnAndQuitForfeitsOnTheServer()
+	{
+		ChallengeEntry entry = PlayReceived(OpenMainMenu());
+		MatchController match = UnityEngine.Object.FindObjectOfType<MatchController>();
+		IGameTimer timer = AbstractSingleton<GameTimerController>.Instance.GameTimer;
+		SlingoUIButton pause = match.GetComponentInChildren<TopNavigationView>().m_ContextualButton;
+
+		// Paused: the timer stands still while real time passes.
+		Click(pause);
+		PausePopupView popup = Screen<PausePopupView>();
+		long left = timer.RemainingMilliseconds;
+		Thread.Sleep(300);
+		Engine.Frames(30);
+		Assert.False(timer.IsRunning);
+		Assert.Equal(left, timer.RemainingMilliseconds);
+
+		// Resumed: the popup goes and the timer counts on from where it stopped.
+		Engine.Frames(30);
+		Click(popup.m_ResumeButton);
+		Engine.RunUntil(() => popup == null && timer.IsRunning);
+		Thread.Sleep(100);
+		Assert.InRange(timer.RemainingMilliseconds, left - 1000, left - 100);
+
+		// Paused again, quit and its confirmation: the challenge is forfeited on the server (completed with no score).
+		Click(pause);
+		popup = Screen<PausePopupView>();
+		Engine.Frames(30);
+		Click(popup.m_QuitButton);
+		ConfirmationPopupView confirmation = Screen<ConfirmationPopupView>();
+		Engine.Frames(30);
+		EChallengeErrorCode? forfeited = null;
+		ChallengeModule.Instance.OnChallengeForfeited += aCode => forfeited = aCode;
+		Click(confirmation.m_OkayButton);
+		Engine.RunUntil(() => forfeited != null);
+		Assert.Equal(EChallengeErrorCode.Success, forfeited);
+		MainMenuView lobby = OpenMainMenu();
+		ChallengeCompletedListItem completed = (ChallengeCompletedListItem)Assert.Single(lobby.m_CompletedChallengesScrollList.Children).m_Model;
+		Assert.Equal(entry.ChallengeId, completed.GetChallengeEntry().ChallengeId);
+		Assert.Equal(0, completed.GetChallengeEntry().ReceiverScore);
+	}
+}
