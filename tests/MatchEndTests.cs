@@ -217,3 +217,44 @@ public class MatchPauseTests : MatchEndSession
 		Assert.Equal(0, completed.GetChallengeEntry().ReceiverScore);
 	}
 }
+
+public class MatchRetryTests : MatchEndSession
+{
+	[Fact]
+	public void LostReceivedChallengeIsRetriedOnceAndExtendedNearItsTimeout()
+	{
+		ChallengeEntry entry = PlayReceived(OpenMainMenu());
+		EndMatch(false);
+		MatchResultView result = Screen<MatchResultView>();
+		bool counted = false;
+		result.OnRewardSequenceComplete += () => counted = true;
+		Engine.RunUntil(() => counted);
+		Engine.Frames(60);
+		Assert.True(result.m_RetryButton.gameObject.activeSelf);
+
+		// Ten minutes or less before its timeout, the retry first extends the challenge on the server, then pays for it.
+		ChallengeEntry held = ChallengeModule.Instance.GetChallengeById(entry.ChallengeId);
+		held.TimeoutDate = TimeModule.Instance.ServerTime.AddMinutes(5);
+		DateTime timeout = held.TimeoutDate;
+		int ringos = InventoryModule.Instance.UserCoins.Quantity;
+		Click(result.m_RetryButton);
+		PlayFromSettings();
+		Assert.Equal(timeout.AddMinutes(10), held.TimeoutDate);
+		int cost = allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.slingo.templates.RetryConfiguration>().cost;
+		int response = allalor.common.patterns.Singleton<com.garrarel.snowstorm.template.TemplateManager>.Instance.GetFirstTemplate<com.garrarel.slingo.templates.ChallengeConfig>().randomMatchResponseCost;
+		Assert.Equal(ringos - cost - response, InventoryModule.Instance.UserCoins.Quantity);
+
+		// Played again, and lost again: no second retry asked for, Continue completes it on the server.
+		EndMatch(false);
+		result = Screen<MatchResultView>();
+		counted = false;
+		result.OnRewardSequenceComplete += () => counted = true;
+		Engine.RunUntil(() => counted);
+		Engine.Frames(60);
+		Click(result.m_NextButton);
+		MainMenuView lobby = OpenMainMenu();
+		ChallengeCompletedListItem completed = (ChallengeCompletedListItem)Assert.Single(lobby.m_CompletedChallengesScrollList.Children).m_Model;
+		Assert.Equal(entry.ChallengeId, completed.GetChallengeEntry().ChallengeId);
+		Assert.Equal(0, completed.GetChallengeEntry().ReceiverScore);
+	}
+}

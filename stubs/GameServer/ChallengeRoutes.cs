@@ -89,19 +89,13 @@ namespace GameServer
 			Route("POST", "/challenge/result/receiver", c => Result(c, (int?)c.Body["receiverScore"] ?? 0, (int?)c.Body["senderScore"] ?? 0));
 			Route("POST", "/challenge/hide", c => Hide(c, false));
 			Route("POST", "/challenge/delete", c => Hide(c, true));
-			// A receiver who lost pays to play the last challenge they lost with that score again.
+			// A receiver who lost pays to play again a received challenge, not completed yet, that this score loses.
 			Route("POST", "/challenge/retry", c =>
 			{
 				Player me = Me(c);
 				int score = (int?)c.Body["receiverScore"] ?? 0;
-				Challenge ch = m_Challenges.LastOrDefault(x => x.ReceiverId == me.Account.Id && x.ReceiverScore == score && score < x.SenderScore);
-				if (ch == null) return Status("ChallengeDoesntExistsAnymore");
+				if (!m_Challenges.Any(x => x.ReceiverId == me.Account.Id && !x.Completed && score < x.SenderScore)) return Status("ChallengeDoesntExistsAnymore");
 				if (!Pay(me, (int)Template("RetryConfiguration")["cost"])) return Status("PurchaseIngameNotEnoughCoin");
-				me.GamesLost--;
-				FindPlayer(ch.SenderId).GamesWon--;
-				ch.ReceiverScore = null;
-				ch.CompletionDate = DateTime.MinValue;
-				ch.TimeoutDate = DateTime.UtcNow + ChallengeLifetime;
 				return new JObject();
 			});
 			Route("POST", "/challenge/purchase/random", c => PurchaseMatch(c, "Random", "randomMatchCost"));
