@@ -15,8 +15,10 @@ public abstract class MatchEndSession : IDisposable
 	private readonly GameServer.GameServerHost mServer = Engine.StartServer();
 	private readonly List<GameObject> mObjects = new List<GameObject>();
 
-	protected MatchEndSession()
+	// aTemplatesFolder: the templates the server serves, when not the game's own.
+	protected MatchEndSession(string aTemplatesFolder = null)
 	{
+		if (aTemplatesFolder != null) mServer.TemplatesFolder = aTemplatesFolder;
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "matchend-" + System.IO.Path.GetRandomFileName()));
 		// The configurations Unity preloads, as the player loads them.
 		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration", "Config/PowerUpGameConfiguration" })
@@ -78,6 +80,12 @@ public abstract class MatchEndSession : IDisposable
 	protected static MainMenuView OpenMainMenu()
 	{
 		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
+		return MainMenu();
+	}
+
+	// The lobby the game went back to, once its lists are filled.
+	protected static MainMenuView MainMenu()
+	{
 		MainMenuView view = null;
 		Engine.RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
 		Engine.Frames(30);
@@ -164,7 +172,7 @@ public class MatchResultTests : MatchEndSession
 		Click(result.m_NextButton);
 
 		// Completed on the server: the experience and ringos it sent added, and the lobby lists it as completed.
-		MainMenuView lobby = OpenMainMenu();
+		MainMenuView lobby = MainMenu();
 		Assert.Equal(experience + gained, InventoryModule.Instance.UserExperience.Quantity);
 		Assert.Equal(ringos + won, InventoryModule.Instance.UserCoins.Quantity);
 		Assert.Empty(lobby.m_ReceivedChallengesScrollList.Children);
@@ -211,6 +219,7 @@ public class MatchPauseTests : MatchEndSession
 		Click(confirmation.m_OkayButton);
 		Engine.RunUntil(() => forfeited != null);
 		Assert.Equal(EChallengeErrorCode.Success, forfeited);
+		Screen<LobbyView>();
 		MainMenuView lobby = OpenMainMenu();
 		ChallengeCompletedListItem completed = (ChallengeCompletedListItem)Assert.Single(lobby.m_CompletedChallengesScrollList.Children).m_Model;
 		Assert.Equal(entry.ChallengeId, completed.GetChallengeEntry().ChallengeId);
@@ -252,9 +261,48 @@ public class MatchRetryTests : MatchEndSession
 		Engine.RunUntil(() => counted);
 		Engine.Frames(60);
 		Click(result.m_NextButton);
-		MainMenuView lobby = OpenMainMenu();
+		MainMenuView lobby = MainMenu();
 		ChallengeCompletedListItem completed = (ChallengeCompletedListItem)Assert.Single(lobby.m_CompletedChallengesScrollList.Children).m_Model;
 		Assert.Equal(entry.ChallengeId, completed.GetChallengeEntry().ChallengeId);
 		Assert.Equal(0, completed.GetChallengeEntry().ReceiverScore);
+	}
+}
+
+public class LevelUpTests : MatchEndSession
+{
+	// The game's templates, levels a tenth as far apart: the experience of one match reaches level 2.
+	public LevelUpTests() : base(ShortLevels()) { }
+
+	private static string ShortLevels()
+	{
+		string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "templates-" + System.IO.Path.GetRandomFileName());
+		System.IO.Directory.CreateDirectory(folder);
+		foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates")))
+			System.IO.File.Copy(file, System.IO.Path.Combine(folder, System.IO.Path.GetFileName(file)));
+		string levels = System.IO.Path.Combine(folder, "LevelConfig.json");
+		System.IO.File.WriteAllText(levels, System.IO.File.ReadAllText(levels).Replace("\"stepPerLevel\": 1000", "\"stepPerLevel\": 100"));
+		return folder;
+	}
+
+	[Fact]
+	public void LevelReachedShowsItsRewardPopupAndTheServerGivesTheReward()
+	{
+		PlayReceived(OpenMainMenu());
+		EndMatch(false);
+		int ringos = InventoryModule.Instance.UserCoins.Quantity;
+		Assert.Equal(1, InventoryModule.Instance.GetUserLevel());
+
+		// The level reached and its reward (LevelConfig: 200 ringos at level 2).
+		RewardPopupView popup = Screen<RewardPopupView>();
+		Engine.Frames(60);
+		Assert.Equal("2", popup.m_LevelLabel[1].text);
+		Assert.True(popup.m_RewardScreenPanel[1].gameObject.activeSelf);
+		Assert.Equal("x200", popup.m_RewardContainer[1].GetComponentInChildren<UILabel>().text);
+
+		// Continue: the challenge is completed, the server gives the level's reward.
+		Click(popup.m_ContinueButton[1]);
+		MainMenu();
+		Assert.Equal(2, InventoryModule.Instance.GetUserLevel());
+		Assert.Equal(ringos + 200, InventoryModule.Instance.UserCoins.Quantity);
 	}
 }
