@@ -104,11 +104,14 @@ public abstract class MatchEndSession : IDisposable
 		PlayerInput.Run("click", ScreenDump.PathOf(aComponent.gameObject));
 	}
 
-	// From the match settings of the challenge launched: pays, plays the match until the timer has started.
+	// From the match settings of the challenge launched: spins the match's settings first for a challenge created by the
+	// player, pays, plays the match until the timer has started.
 	protected static MatchController PlayFromSettings()
 	{
 		MatchSettingsView settings = Screen<MatchSettingsView>();
 		Engine.Frames(30);
+		if (!settings.m_PurchaseButton.IsEnabled) Click(settings.m_SpinButton);
+		Engine.RunUntil(() => settings.m_PurchaseButton.IsEnabled);
 		Click(settings.m_PurchaseButton);
 		MatchController match = Screen<MatchController>();
 		Engine.RunUntil(() => AbstractSingleton<GameTimerController>.Instance.GameTimer.IsRunning);
@@ -304,5 +307,50 @@ public class LevelUpTests : MatchEndSession
 		MainMenu();
 		Assert.Equal(2, InventoryModule.Instance.GetUserLevel());
 		Assert.Equal(ringos + 200, InventoryModule.Instance.UserCoins.Quantity);
+	}
+}
+
+public class MatchClaimTests : MatchEndSession
+{
+	[Fact]
+	public void SentChallengeResultIsClaimedFromTheLobbyThenDeleted()
+	{
+		// A random challenge played from the lobby and sent: the house player answers it at once.
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
+		LobbyView lobby = Screen<LobbyView>();
+		Engine.Frames(30);
+		Click(lobby.GetComponentsInChildren<LabelButton>().First(aButton => aButton.name.Contains("MatchButton") || aButton.name == "RandomChallengeButton"));
+		PlayFromSettings();
+		EndMatch(false);
+		MatchSendView sent = Screen<MatchSendView>();
+		int score = ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.UserScore;
+		Engine.Frames(60);
+		Click(sent.m_NextButton);
+		Screen<LobbyView>();
+
+		// Claimed from the lobby's completed list: the result screen, then the experience and ringos the server gives.
+		ChallengeCompletedListItem item = (ChallengeCompletedListItem)Assert.Single(OpenMainMenu().m_CompletedChallengesScrollList.Children).m_Model;
+		int experience = InventoryModule.Instance.UserExperience.Quantity, ringos = InventoryModule.Instance.UserCoins.Quantity;
+		int gained = -1, won = -1;
+		ChallengeModule.Instance.OnChallengeResultsFetched += (aCode, aExperience, aRingos) => { gained = aExperience; won = aRingos; };
+		Click(item.m_ClaimRewardsButton);
+		MatchResultView result = Screen<MatchResultView>();
+		bool counted = false;
+		result.OnRewardSequenceComplete += () => counted = true;
+		Engine.RunUntil(() => counted);
+		Engine.Frames(60);
+		Assert.Equal(score.Format(), result.m_UserScoreLabel.text);
+		Assert.Equal(gained.ToString(), result.m_XPBadgeLabel.text);
+		Click(result.m_NextButton);
+		MainMenuView menu = MainMenu();
+		Assert.Equal(experience + gained, InventoryModule.Instance.UserExperience.Quantity);
+		Assert.Equal(ringos + won, InventoryModule.Instance.UserCoins.Quantity);
+
+		// Claimed, then deleted from the list.
+		item = (ChallengeCompletedListItem)Assert.Single(menu.m_CompletedChallengesScrollList.Children).m_Model;
+		Assert.True(item.GetChallengeEntry().SenderClaimedReward);
+		Click(item.m_DeleteHideButton);
+		Engine.RunUntil(() => menu.m_CompletedChallengesScrollList.Children.Count == 0);
+		Assert.Empty(OpenMainMenu().m_CompletedChallengesScrollList.Children);
 	}
 }
