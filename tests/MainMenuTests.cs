@@ -16,7 +16,7 @@ public class MainMenuTests : IDisposable
 	public MainMenuTests()
 	{
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "lobby-" + System.IO.Path.GetRandomFileName()));
-		Resources.Load<ScriptableObject>("Config/PopupGameConfiguration");
+		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" }) Resources.Load<ScriptableConfiguration>(asset).Initialize();
 
 		Engine.BootScene(mObjects);
 		// The game modules the lobby calls, up (HandleModuleReady) before the first call as in the game's scene.
@@ -27,6 +27,10 @@ public class MainMenuTests : IDisposable
 		BelmeZa.MonoSingleton<ProfileModule>.Instance.ToString();
 		BelmeZa.MonoSingleton<InventoryModule>.Instance.ToString();
 		Engine.Frames(1);
+		// The pictures of players without Facebook, as the account data fetch preloads them.
+		bool pictures = false;
+		ScriptableConfiguration<ProfileGameConfiguration>.Instance.PreloadProfilePictures(() => pictures = true);
+		RunUntil(() => pictures);
 	}
 
 	public void Dispose()
@@ -46,8 +50,9 @@ public class MainMenuTests : IDisposable
 		Assert.True(aDone());
 	}
 
-	// Signs up and in as the login screen does, loads the templates, the inventory and the server time, then opens the lobby.
-	private static MainMenuView OpenMainMenu(string aEmail)
+	// Signs up and in as the login screen does, loads the templates, the inventory and the server time, then opens the lobby
+	// (for a player past the tutorials, which hold the lobby's buttons, if asked).
+	private static MainMenuView OpenMainMenu(string aEmail, bool aPastTutorials = false)
 	{
 		EAuthenticationErrorCode? created = null;
 		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
@@ -77,6 +82,7 @@ public class MainMenuTests : IDisposable
 		TimeModule.Instance.FetchServerTime();
 		RunUntil(() => time != null);
 
+		if (aPastTutorials) FtueModule.Instance.m_TutorialNotCompleted = FtueModule.Instance.m_TutorialEnabled = false;
 		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
 		MainMenuView view = null;
 		RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
@@ -105,9 +111,30 @@ public class MainMenuTests : IDisposable
 	}
 
 	[Fact]
+	public void ReceivedChallengeTutorialLaunchesItsChallenge()
+	{
+		MainMenuView view = OpenMainMenu("tutorial@example.com");
+		ChallengeReceivedListItem item = (ChallengeReceivedListItem)Assert.Single(view.m_ReceivedChallengesScrollList.Children).m_Model;
+		TutorialPopupView popup = null;
+		RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<TutorialPopupView>()) != null);
+		Assert.Equal(ETutorial.MatchReceived, FtueModule.Instance.GetCurrentActiveTutorial());
+		// The hole is where the received list's camera shows the Launch button (its top, as the controller aims).
+		Vector3 launch = view.m_ReceivedChallengesScrollList.m_Cam.WorldToScreenPoint(item.m_LaunchChallengeButton.transform.position + new Vector3(0f, 0.06f, 0f));
+		Vector3 hole = popup.GetComponent<TutorialPopupController>().m_ScreenCameras[0].WorldToScreenPoint(popup.m_BlockerHole.transform.position);
+		Assert.Equal(launch.x, hole.x, 1);
+		Assert.Equal(launch.y, hole.y, 1);
+
+		int challengeId = item.GetChallengeEntry().ChallengeId;
+		Engine.Frames(30);
+		PlayerInput.Run("click", PathOf(popup.m_ActionContainer) + "/ActionCollider");
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchSettingsController>() != null);
+		Assert.Equal(challengeId, ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.ChallengeId);
+	}
+
+	[Fact]
 	public void DailyRewardIsClaimedFromItsListItem()
 	{
-		MainMenuView view = OpenMainMenu("daily@example.com");
+		MainMenuView view = OpenMainMenu("daily@example.com", true);
 		Assert.True(ProfileModule.Instance.IsDailyRewardReady());
 		DailyRewardListItem item = (DailyRewardListItem)view.m_DailyRewardScrollList.FirstRenderer.m_Model;
 		Assert.True(view.m_HitZoneTabD.gameObject.activeSelf);
