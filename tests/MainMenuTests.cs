@@ -54,6 +54,17 @@ public class MainMenuTests : IDisposable
 	// (for a player past the tutorials, which hold the lobby's buttons, if asked).
 	private static MainMenuView OpenMainMenu(string aEmail, bool aPastTutorials = false)
 	{
+		SignIn(aEmail);
+		if (aPastTutorials) FtueModule.Instance.m_TutorialNotCompleted = FtueModule.Instance.m_TutorialEnabled = false;
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
+		MainMenuView view = null;
+		RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
+		Engine.Frames(30);
+		return view;
+	}
+
+	private static void SignIn(string aEmail)
+	{
 		EAuthenticationErrorCode? created = null;
 		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
 		AuthenticationModule.Instance.CreateEmailUserAccount(aEmail, "secret");
@@ -81,13 +92,6 @@ public class MainMenuTests : IDisposable
 		TimeModule.Instance.OnServerTimeFetched += aCode => time = aCode;
 		TimeModule.Instance.FetchServerTime();
 		RunUntil(() => time != null);
-
-		if (aPastTutorials) FtueModule.Instance.m_TutorialNotCompleted = FtueModule.Instance.m_TutorialEnabled = false;
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
-		MainMenuView view = null;
-		RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
-		Engine.Frames(30);
-		return view;
 	}
 
 	private static string PathOf(Component aComponent)
@@ -129,6 +133,49 @@ public class MainMenuTests : IDisposable
 		PlayerInput.Run("click", PathOf(popup.m_ActionContainer) + "/ActionCollider");
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchSettingsController>() != null);
 		Assert.Equal(challengeId, ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.ChallengeId);
+	}
+
+	[Fact]
+	public void ReceivedChallengeIsDeletedAndSentOneForfeited()
+	{
+		// Bea, who has not played yet, receives Cal's friend challenge.
+		SignIn("bea@example.com");
+		long bea = AuthenticationModule.Instance.UserDatabaseId;
+		SignIn("cal@example.com");
+		FriendChallenge challenge = new FriendChallenge(AuthenticationModule.Instance.UserDatabaseId, 7);
+		challenge.AddOpponent(new HumanOpponent("Bea", null, bea));
+		challenge.UpdateUserScore(12000);
+		EChallengeErrorCode? sent = null;
+		ChallengeModule.Instance.OnChallengeSent += aCode => sent = aCode;
+		ChallengeModule.Instance.SendChallenge(challenge);
+		RunUntil(() => sent != null);
+		Assert.Equal(EChallengeErrorCode.Success, sent);
+
+		MainMenuView view = OpenMainMenu("cal@example.com", true);
+		// The house challenge, not played, is deleted (given up) from Your turn.
+		ChallengeReceivedListItem received = (ChallengeReceivedListItem)Assert.Single(view.m_ReceivedChallengesScrollList.Children).m_Model;
+		PlayerInput.Run("click", PathOf(received.m_DeleteChallengeButton));
+		RunUntil(() => view.m_ReceivedChallengesScrollList.Children.Count == 0);
+		Assert.DoesNotContain(ChallengeModule.Instance.ChallengeEntryList, x => x.SenderId == 0);
+
+		// The challenge sent to Bea is forfeited once confirmed: it is over, with nothing to claim.
+		ChallengeSentListItem waiting = (ChallengeSentListItem)Assert.Single(view.m_SentChallengesScrollList.Children).m_Model;
+		PlayerInput.Run("click", PathOf(waiting.m_ForfeitChallengeButton));
+		ConfirmationPopupView confirmation = null;
+		RunUntil(() => (confirmation = UnityEngine.Object.FindObjectOfType<ConfirmationPopupView>()) != null);
+		Engine.Frames(30);
+		EChallengeErrorCode? forfeited = null;
+		ChallengeModule.Instance.OnChallengeForfeited += aCode => forfeited = aCode;
+		PlayerInput.Run("click", PathOf(confirmation.m_OkayButton));
+		RunUntil(() => forfeited != null);
+		Assert.Equal(EChallengeErrorCode.Success, forfeited);
+		EChallengeErrorCode? fetched = null;
+		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
+		ChallengeModule.Instance.FetchUserChallenges();
+		RunUntil(() => fetched != null);
+		ChallengeEntry entry = ChallengeModule.Instance.ChallengeEntryList.Single(x => x.ReceiverId == bea);
+		Assert.True(entry.SenderClaimedReward);
+		Assert.NotEqual(DateTime.MinValue, entry.CompletionDate);
 	}
 
 	[Fact]

@@ -58,8 +58,10 @@ namespace GameServer
 				Player me = Me(c);
 				Challenge ch = FindChallenge(c);
 				if (ch == null) return Status("ChallengeDoesntExistsAnymore");
-				if (ch.ReceiverId != me.Account.Id) return Status("ChallengeUnauthorizedToModifyChallenge");
+				if (ch.ReceiverId != me.Account.Id && ch.SenderId != me.Account.Id) return Status("ChallengeUnauthorizedToModifyChallenge");
 				if (ch.Completed) return Status("ChallengeAlreadyCompleted");
+				// The sender gives up the challenge sent: their score is dropped and there is nothing left for them to claim.
+				if (ch.SenderId == me.Account.Id) { ch.SenderScore = 0; ch.SenderClaimedReward = true; }
 				CompleteChallenge(ch, 0, null);
 				return new JObject();
 			});
@@ -220,13 +222,15 @@ namespace GameServer
 			return new JObject { ["gainedXP"] = ExperienceFor(aScore, aOtherScore), ["ringosWon"] = RingosFor(aScore, aOtherScore) };
 		}
 
-		// The receiver hides a finished challenge; the sender deletes it once its reward is claimed.
+		// The receiver hides a challenge (one not played yet is given up, as its forfeit does); the sender deletes a
+		// finished one once its reward is claimed.
 		private JObject Hide(Call aCall, bool aIsSender)
 		{
 			Player me = Me(aCall);
 			Challenge ch = FindChallenge(aCall);
 			if (ch == null) return Status("ChallengeDoesntExistsAnymore");
 			if ((aIsSender ? ch.SenderId : ch.ReceiverId) != me.Account.Id) return Status("ChallengeUnauthorizedToModifyChallenge");
+			if (!aIsSender && !ch.Completed) CompleteChallenge(ch, 0, null);
 			if (!ch.Completed) return Status("ChallengeNotCompleted");
 			if (aIsSender && !ch.SenderClaimedReward) return Status("ChallengeRewardNotClaimed");
 			if (aIsSender) ch.HiddenBySender = true; else ch.HiddenByReceiver = true;
