@@ -52,7 +52,12 @@ public class LeaderboardTests : IDisposable
 		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" });
 		Engine.RunUntil(() => connected != null);
 		Assert.Equal(EConnectionErrorCode.Success, connected);
+		FetchAccountData();
+	}
 
+	// The templates, the inventory and the server time, as the title fetches them once signed in.
+	private static void FetchAccountData()
+	{
 		ETemplateErrorCode? census = null, files = null;
 		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
 		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
@@ -111,6 +116,43 @@ public class LeaderboardTests : IDisposable
 		Assert.Equal(new[] { 30000, 20000, 12000 }.Select(s => LocalizationUtil.Format(s)), rows.Select(r => r.m_ScoreLabel.text));
 		Assert.Equal(new[] { 1, 2, 3 }.Select(LocalizationUtil.FormatRank), rows.Select(r => r.m_RankLabel.text));
 		Assert.True(table.m_Second.m_GlowYourPositionTop3.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void FacebookPlayerWithAScoreHasTheFriendsBoard()
+	{
+		// A Facebook player signs in with the token the Facebook stand-in gives, and plays the house challenge.
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"token\": \"tok-ada\"}");
+		EFacebookErrorCode? facebook = null;
+		FacebookModule.Instance.OnFacebookLoginComplete += aCode => facebook = aCode;
+		FacebookModule.Instance.LoginToFacebook();
+		Engine.RunUntil(() => facebook != null);
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		AuthenticationModule.Instance.AuthenticateAsFacebookUser(new AuthenticateFacebookRequest { token = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString });
+		Engine.RunUntil(() => connected != null);
+		FetchAccountData();
+		EChallengeErrorCode? fetched = null, completed = null;
+		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
+		ChallengeModule.Instance.FetchUserChallenges();
+		Engine.RunUntil(() => fetched != null);
+		ChallengeModule.Instance.OnChallengeComplete += (aCode, aItems) => completed = aCode;
+		ChallengeModule.Instance.CompleteChallenge(ChallengeModule.Instance.ChallengeEntryList.Single(x => x.SenderId == 0).ChallengeId, 20000);
+		Engine.RunUntil(() => completed != null);
+
+		// The Friends board holds the player's entry; the time left and the place names fill the strings' tags.
+		mServer.Country = "CA";
+		mServer.Region = "AB";
+		SlideInManager.Instance.ShowSlideIn(EScreens.SlideInContent.LeaderboardScreen);
+		LeaderboardView menu = null;
+		Engine.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LeaderboardView>()) != null && menu.m_ContentContainer.gameObject.activeInHierarchy);
+		Engine.Frames(30);
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", null);
+		Assert.True(menu.m_FriendRankingButton.GetComponent<SlingoUIButton>().isEnabled);
+		Assert.Equal(LocalizationUtil.FormatRank(1), menu.m_FriendRanking.text);
+		Assert.Matches(@"^\d+d \d\dh \d\dm left$", menu.m_TimeLeftLabel.text);
+		Assert.Equal("Canada", menu.m_CountryRankingButton.Label.text);
+		Assert.Equal("Alberta", menu.m_RegionRankingButton.Label.text);
 	}
 
 	[Fact]

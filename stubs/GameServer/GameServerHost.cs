@@ -112,6 +112,8 @@ namespace GameServer
 			{
 				Account user;
 				if (call.Token != null && m_Sessions.TryGetValue(call.Token, out user)) call.User = user;
+				// A Facebook access token sent (sign-in, merge) stands for its Facebook user: the routes get that user's id.
+				if (call.Body["token"] != null) call.Body["token"] = FacebookIdOf((string)call.Body["token"]);
 				Func<Call, JObject> handler = FindRoute(call);
 				try
 				{

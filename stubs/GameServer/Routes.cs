@@ -1,5 +1,6 @@
 // Stand-in for the game's REST server: the routes, each answering from what the client sent and the state it keeps.
 using System;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -67,5 +68,24 @@ namespace GameServer
 		}
 
 		private static JObject Status(string statusCode) { return new JObject { ["statusCode"] = statusCode }; }
+
+		// The Facebook id of the user an access token was given to, as the server asks Facebook: here the Facebook
+		// stand-in's test user (the FACEBOOK_TEST_USER setting, inline JSON or a file) and the token it gives ("token",
+		// else TEST_TOKEN_ and the id); a token it did not give stays as it is. The friends Facebook lists for that user
+		// play the game: each has an account here.
+		private string FacebookIdOf(string aToken)
+		{
+			string setting = Environment.GetEnvironmentVariable("FACEBOOK_TEST_USER");
+			if (string.IsNullOrWhiteSpace(setting)) return aToken;
+			JObject user = JObject.Parse(setting.TrimStart().StartsWith("{") ? setting : File.ReadAllText(setting));
+			string id = (string)user["id"];
+			if (aToken != ((string)user["token"] ?? "TEST_TOKEN_" + id)) return aToken;
+			foreach (JToken friend in user["friends"] ?? new JArray())
+			{
+				if (m_Accounts.Any(a => a.FacebookId == (string)friend["id"])) continue;
+				m_Accounts.Add(new Account { Id = m_Accounts.Count + 1, FacebookId = (string)friend["id"], Name = ((string)friend["first_name"] + " " + (string)friend["last_name"]).Trim() });
+			}
+			return id;
+		}
 	}
 }

@@ -10,9 +10,10 @@ namespace GameServer
 {
 	public partial class GameServerHost
 	{
-		// Every player here plays from one place.
-		public string Country = "Local";
-		public string Region = "Loopback";
+		// Every player here plays from one place, the loopback address, which names no country or region (the game
+		// shows them as unknown).
+		public string Country = "";
+		public string Region = "";
 
 		private void RegisterSocialRoutes()
 		{
