@@ -16,7 +16,7 @@ public class MainMenuTests : IDisposable
 	public MainMenuTests()
 	{
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "lobby-" + System.IO.Path.GetRandomFileName()));
-		Resources.Load<ScriptableObject>("Config/PopupGameConfiguration");
+		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" }) Resources.Load<ScriptableConfiguration>(asset).Initialize();
 
 		Engine.BootScene(mObjects);
 		// The game modules the lobby calls, up (HandleModuleReady) before the first call as in the game's scene.
@@ -27,6 +27,10 @@ public class MainMenuTests : IDisposable
 		BelmeZa.MonoSingleton<ProfileModule>.Instance.ToString();
 		BelmeZa.MonoSingleton<InventoryModule>.Instance.ToString();
 		Engine.Frames(1);
+		// The pictures of players without Facebook, as the account data fetch preloads them.
+		bool pictures = false;
+		ScriptableConfiguration<ProfileGameConfiguration>.Instance.PreloadProfilePictures(() => pictures = true);
+		RunUntil(() => pictures);
 	}
 
 	public void Dispose()
@@ -46,8 +50,20 @@ public class MainMenuTests : IDisposable
 		Assert.True(aDone());
 	}
 
-	// Signs up and in as the login screen does, loads the templates, the inventory and the server time, then opens the lobby.
-	private static MainMenuView OpenMainMenu(string aEmail)
+	// Signs up and in as the login screen does, loads the templates, the inventory and the server time, then opens the lobby
+	// (for a player past the tutorials, which hold the lobby's buttons, if asked).
+	private static MainMenuView OpenMainMenu(string aEmail, bool aPastTutorials = false)
+	{
+		SignIn(aEmail);
+		if (aPastTutorials) FtueModule.Instance.m_TutorialNotCompleted = FtueModule.Instance.m_TutorialEnabled = false;
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
+		MainMenuView view = null;
+		RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
+		Engine.Frames(30);
+		return view;
+	}
+
+	private static void SignIn(string aEmail)
 	{
 		EAuthenticationErrorCode? created = null;
 		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
@@ -76,12 +92,6 @@ public class MainMenuTests : IDisposable
 		TimeModule.Instance.OnServerTimeFetched += aCode => time = aCode;
 		TimeModule.Instance.FetchServerTime();
 		RunUntil(() => time != null);
-
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
-		MainMenuView view = null;
-		RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && view.m_ContentContainer.activeInHierarchy);
-		Engine.Frames(30);
-		return view;
 	}
 
 	private static string PathOf(Component aComponent)
@@ -105,9 +115,73 @@ public class MainMenuTests : IDisposable
 	}
 
 	[Fact]
+	public void ReceivedChallengeTutorialLaunchesItsChallenge()
+	{
+		MainMenuView view = OpenMainMenu("tutorial@example.com");
+		ChallengeReceivedListItem item = (ChallengeReceivedListItem)Assert.Single(view.m_ReceivedChallengesScrollList.Children).m_Model;
+		TutorialPopupView popup = null;
+		RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<TutorialPopupView>()) != null);
+		Assert.Equal(ETutorial.MatchReceived, FtueModule.Instance.GetCurrentActiveTutorial());
+		// The hole is where the received list's camera shows the Launch button (its top, as the controller aims).
+		Vector3 launch = view.m_ReceivedChallengesScrollList.m_Cam.WorldToScreenPoint(item.m_LaunchChallengeButton.transform.position + new Vector3(0f, 0.06f, 0f));
+		Vector3 hole = popup.GetComponent<TutorialPopupController>().m_ScreenCameras[0].WorldToScreenPoint(popup.m_BlockerHole.transform.position);
+		Assert.Equal(launch.x, hole.x, 1);
+		Assert.Equal(launch.y, hole.y, 1);
+
+		int challengeId = item.GetChallengeEntry().ChallengeId;
+		Engine.Frames(30);
+		PlayerInput.Run("click", PathOf(popup.m_ActionContainer) + "/ActionCollider");
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchSettingsController>() != null);
+		Assert.Equal(challengeId, ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.ChallengeId);
+	}
+
+	[Fact]
+	public void ReceivedChallengeIsDeletedAndSentOneForfeited()
+	{
+		// Bea, who has not played yet, receives Cal's friend challenge.
+		SignIn("bea@example.com");
+		long bea = AuthenticationModule.Instance.UserDatabaseId;
+		SignIn("cal@example.com");
+		FriendChallenge challenge = new FriendChallenge(AuthenticationModule.Instance.UserDatabaseId, 7);
+		challenge.AddOpponent(new HumanOpponent("Bea", null, bea));
+		challenge.UpdateUserScore(12000);
+		EChallengeErrorCode? sent = null;
+		ChallengeModule.Instance.OnChallengeSent += aCode => sent = aCode;
+		ChallengeModule.Instance.SendChallenge(challenge);
+		RunUntil(() => sent != null);
+		Assert.Equal(EChallengeErrorCode.Success, sent);
+
+		MainMenuView view = OpenMainMenu("cal@example.com", true);
+		// The house challenge, not played, is deleted (given up) from Your turn.
+		ChallengeReceivedListItem received = (ChallengeReceivedListItem)Assert.Single(view.m_ReceivedChallengesScrollList.Children).m_Model;
+		PlayerInput.Run("click", PathOf(received.m_DeleteChallengeButton));
+		RunUntil(() => view.m_ReceivedChallengesScrollList.Children.Count == 0);
+		Assert.DoesNotContain(ChallengeModule.Instance.ChallengeEntryList, x => x.SenderId == 0);
+
+		// The challenge sent to Bea is forfeited once confirmed: it is over, with nothing to claim.
+		ChallengeSentListItem waiting = (ChallengeSentListItem)Assert.Single(view.m_SentChallengesScrollList.Children).m_Model;
+		PlayerInput.Run("click", PathOf(waiting.m_ForfeitChallengeButton));
+		ConfirmationPopupView confirmation = null;
+		RunUntil(() => (confirmation = UnityEngine.Object.FindObjectOfType<ConfirmationPopupView>()) != null);
+		Engine.Frames(30);
+		EChallengeErrorCode? forfeited = null;
+		ChallengeModule.Instance.OnChallengeForfeited += aCode => forfeited = aCode;
+		PlayerInput.Run("click", PathOf(confirmation.m_OkayButton));
+		RunUntil(() => forfeited != null);
+		Assert.Equal(EChallengeErrorCode.Success, forfeited);
+		EChallengeErrorCode? fetched = null;
+		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
+		ChallengeModule.Instance.FetchUserChallenges();
+		RunUntil(() => fetched != null);
+		ChallengeEntry entry = ChallengeModule.Instance.ChallengeEntryList.Single(x => x.ReceiverId == bea);
+		Assert.True(entry.SenderClaimedReward);
+		Assert.NotEqual(DateTime.MinValue, entry.CompletionDate);
+	}
+
+	[Fact]
 	public void DailyRewardIsClaimedFromItsListItem()
 	{
-		MainMenuView view = OpenMainMenu("daily@example.com");
+		MainMenuView view = OpenMainMenu("daily@example.com", true);
 		Assert.True(ProfileModule.Instance.IsDailyRewardReady());
 		DailyRewardListItem item = (DailyRewardListItem)view.m_DailyRewardScrollList.FirstRenderer.m_Model;
 		Assert.True(view.m_HitZoneTabD.gameObject.activeSelf);

@@ -12,9 +12,10 @@ namespace GameServer
 	{
 		// Temporary passwords, the same from one run to the next (as the players' challenge seeds are).
 		private readonly Random m_PasswordRandom = new Random(11);
-		// Every player here plays from one place.
-		public string Country = "Local";
-		public string Region = "Loopback";
+		// Every player here plays from one place, the loopback address, which names no country or region (the game
+		// shows them as unknown).
+		public string Country = "";
+		public string Region = "";
 
 		private void RegisterSocialRoutes()
 		{
