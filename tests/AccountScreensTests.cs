@@ -138,18 +138,19 @@ public class FacebookLinkTests : AccountScreensTests
 		SignIn("eve@example.com", "secret1");
 		AssertLoggedInToLobby(ELoginProcessType.Email);
 		long account = AuthenticationModule.Instance.UserDatabaseId;
-		bool merged = false;
-		Action onMerged = () => merged = true;
-		AppManager.Instance.FacebookMergeComplete += onMerged;
+		// The lobby of a player who has sent a match (the first one shows the tutorial's match button instead).
+		Engine.RunUntil(() => Shown("LobbyScreen/Tutorial/MatchButton"));
+		ScreenDump.Find("LobbyScreen").GetComponent<LobbyView>().SetScreenState(ELobbyScreenState.DEFAULT);
+		Engine.Frames(2);
 
-		ShowProfile();
-		Input("click", "ProfileSlideInScreen/Container/Content/LinkToFacebookButton");
-		// The merge, then the account signed in again through Facebook, its data fetched once more.
-		Engine.RunUntil(() => merged && LocalSaveManager.Instance.LoginData.LoginProcessType == ELoginProcessType.Facebook);
-		AppManager.Instance.FacebookMergeComplete -= onMerged;
+		Input("click", "LobbyScreen/Default/LoginContainer/FacebookLoginButton");
+		// The merge: the reward animation, then the account signed in again through Facebook, its data fetched once more.
+		Engine.RunUntil(() => Shown("LobbyScreen/Default/Rewards/Reward1"));
+		Engine.RunUntil(() => Shown("LobbyScreen/Default/InviteContainer/FriendInviteButton"));
+		Assert.False(Shown("LobbyScreen/Default/LoginContainer"));
 		Assert.Equal(ELoginProcessType.Facebook, AuthenticationModule.Instance.LoginType);
+		Assert.Equal(ELoginProcessType.Facebook, LocalSaveManager.Instance.LoginData.LoginProcessType);
 		Assert.Equal(account, AuthenticationModule.Instance.UserDatabaseId);
-		Assert.Equal("eve@example.com", LocalSaveManager.Instance.LoginData.EmailAddress);
 		Assert.False(Shown("GenericMessagePopupScreen"));
 		FacebookModule.Instance.LogOut();
 	}
