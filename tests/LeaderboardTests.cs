@@ -102,6 +102,10 @@ public class LeaderboardTests : IDisposable
 		Engine.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LeaderboardView>()) != null && menu.m_ContentContainer.gameObject.activeInHierarchy);
 		Assert.Equal(LocalizationUtil.Format(20000), menu.m_HighScoreLabel.text);
 		Assert.Equal(LocalizationUtil.FormatRank(2), menu.m_WorldRanking.text);
+		// An email player has no friends' table: the Friends button is disabled and its click opens nothing.
+		PlayerInput.Run("click", PathOf(menu.m_FriendRankingButton));
+		Engine.Frames(30);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LeaderboardTableView>());
 
 		PlayerInput.Run("click", PathOf(menu.m_WorldRankingButton));
 		LeaderboardTableView table = null;

@@ -110,6 +110,9 @@ public class LoginEmailAccountTests : LoginScreenTests
 		Engine.RunUntil(() => Shown("GenericMessagePopupScreen/Container/OkayButton"));
 		Engine.Frames(30);
 		Assert.Equal(EEmailsigninStringId.GetString(EEmailsigninStringId.EMAILSIGNIN_TOASTER_CONFIRMACCOUNTCREATION), Text("GenericMessagePopupScreen/Container/Message"));
+		// The open popup takes the clicks: the login screen's panel under it is not reached.
+		Input("click", "CreatePasswordLoginPanel/CancelButton");
+		Assert.True(Shown("CreatePasswordLoginPanel/ConfirmPasswordInput"));
 		Input("click", "GenericMessagePopupScreen/Container/OkayButton");
 
 		AssertLoggedInToLobby(ELoginProcessType.Email);

@@ -125,4 +125,23 @@ public class MainMenuTests : IDisposable
 		Assert.False(item.gameObject.activeSelf);
 		if (rewards[0].ItemTemplateId == EItemTemplateId.RINGO) Assert.Equal(ringos + rewards[0].Quantity, InventoryModule.Instance.UserCoins.Quantity);
 	}
+
+	[Fact]
+	public void SwipesToTheSecondPageAndOpensAChallengesDeleteButton()
+	{
+		MainMenuView view = OpenMainMenu("swipe@example.com");
+		ChallengeReceivedListItem item = (ChallengeReceivedListItem)Assert.Single(view.m_ReceivedChallengesScrollList.Children).m_Model;
+		Vector3 itemAt = item.m_SwipeContainer.transform.localPosition;
+
+		// A swipe on a received challenge slides it left, over its delete button.
+		PlayerInput.Run("drag", PathOf(item.m_SwipeContainer) + " -200 0");
+		Engine.Frames(30);
+		Assert.Equal(itemAt.x - 300f, item.m_SwipeContainer.transform.localPosition.x, 1);
+
+		// A swipe on the background turns the page: the leaderboard's page shows, the challenges' page goes.
+		PlayerInput.Run("drag", "MainMenuScreen/SwipeZone -800 0");
+		Engine.Frames(30);
+		Assert.True(view.m_ListPage[1].gameObject.activeInHierarchy);
+		Assert.False(view.m_ListPage[0].gameObject.activeInHierarchy);
+	}
 }

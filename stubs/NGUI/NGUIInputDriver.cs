@@ -16,8 +16,11 @@ internal class NGUIInputDriver : IInputDriver
 		return null;
 	}
 
+	// An object whose collider is off (a disabled button) is not hit: the raycast goes on to what is behind it.
 	static bool TakesEvents(GameObject go)
 	{
+		Collider col = go.GetComponent<Collider>();
+		if (col != null && !col.enabled) return false;
 		foreach (Component c in go.m_Components)
 		{
 			if (!(c is MonoBehaviour) || !c.IsAlive || c is UnityEngine.EventSystems.IEventSystemHandler) continue;
@@ -94,13 +97,19 @@ internal class NGUIInputDriver : IInputDriver
 		touch.dragged = null;
 	}
 
+	// A tap: press, the frame the finger is down (the game's Input sees it pressed before NGUI's click, as on a
+	// device), then release.
 	public bool Click(GameObject go)
 	{
 		GameObject target = Receiver(go);
 		if (target == null) return false;
 		if (Begin(target))
 		{
+			UICamera.MouseOrTouch touch = UICamera.currentTouch;
 			Press(target);
+			EngineLoop.Frame();
+			UICamera.currentTouch = touch;
+			UICamera.currentTouchID = 0;
 			Release(target);
 			End();
 		}

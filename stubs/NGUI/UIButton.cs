@@ -11,7 +11,7 @@ public class UIButton : UIButtonColor
 	public string disabledSprite;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	// Stands for the button's collider being enabled (NGUI turns the collider off to disable a button).
+	// Stands for the button's collider being enabled where the button has none (NGUI turns the collider off to disable a button).
 	[SerializeField] bool mColliderEnabled = true;
 
 	[System.NonSerialized] UISprite mSprite;
@@ -19,11 +19,13 @@ public class UIButton : UIButtonColor
 
 	public override bool isEnabled
 	{
-		get { return enabled && mColliderEnabled; }
+		get { Collider col = GetComponent<Collider>(); return enabled && (col != null ? col.enabled : mColliderEnabled); }
 		set
 		{
 			if (isEnabled == value) return;
-			mColliderEnabled = value;
+			Collider col = GetComponent<Collider>();
+			if (col != null) col.enabled = value;
+			else mColliderEnabled = value;
 			SetState(value ? State.Normal : State.Disabled, false);
 		}
 	}

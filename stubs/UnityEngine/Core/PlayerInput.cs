@@ -29,7 +29,8 @@ namespace UnityStubs
 				if (s_Drivers == null)
 					s_Drivers = typeof(PlayerInput).Assembly.GetTypes()
 						.Where(t => typeof(IInputDriver).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract)
-						.OrderBy(t => t.FullName, StringComparer.Ordinal)
+						// The device (Input's finger) first: on a device a tap or a drag is seen by Input and by the UI system both.
+						.OrderBy(t => t != typeof(DeviceInputDriver)).ThenBy(t => t.FullName, StringComparer.Ordinal)
 						.Select(t => (IInputDriver)Activator.CreateInstance(t, true)).ToList();
 				return s_Drivers;
 			}

@@ -8,7 +8,7 @@ using UnityEngine;
 /// remembers where the back button leads, and sends the back key to the last registered popup or slide-in
 /// (to the current game screen when none is open).
 /// </summary>
-public class SlingoScreenManager : ScreenManager
+public class SlingoScreenManager : NGUIScreenManager
 {
 	#region Attributes
 	private EScreens.Game mCurrentGameScreen = EScreens.Game.None;
