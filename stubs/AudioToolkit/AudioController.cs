@@ -1,4 +1,4 @@
-// Stand-in for the ClockStone Audio Toolkit's AudioController, as the game names it (BelmeZa.AudioController): no sound device; it keeps what plays, for how long and at what volume, per category.
+// Stand-in for the ClockStone Audio Toolkit's AudioController, as the game names it (BelmeZa.AudioController): no sound device; it keeps what plays, for how long and at what volume, per category, and logs each sound heard.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -128,7 +128,7 @@ namespace BelmeZa
 			playing.m_StartedAt = Time.time + delay;
 			playing.m_StartOffset = startTime;
 			s_Playing.Add(playing);
-			Debug.Log("AudioController: plays '" + audioID + "'" + (category != null ? " (" + category + ")" : string.Empty) + (isMusic ? " as music" : string.Empty));
+			if (playing.volume > 0f) Debug.Log("AudioController: plays '" + audioID + "'" + (category != null ? " (" + category + ")" : string.Empty) + (isMusic ? " as music" : string.Empty));
 			return playing;
 		}
 

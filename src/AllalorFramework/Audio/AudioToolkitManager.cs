@@ -98,7 +98,8 @@ namespace BelmeZa
 
 		public override IAudioObject PlayMusic(string aSoundName, float aVolume = 1.0f, float aDelay = 0.0f, float aStartTime = 0.0f)
 		{
-			return Wrap(AudioController.PlayMusic(aSoundName, aVolume, aDelay, aStartTime));
+			// The music is in the Music category, at its volume before its sound bank is loaded too (the title's loading music).
+			return Wrap(AudioController.PlayMusic(aSoundName, aVolume * GetCategoryVolume(ESoundConfig.SoundCategory.Music.ToString()), aDelay, aStartTime));
 		}
 
 		// No sound device: where the music plays from does not matter.

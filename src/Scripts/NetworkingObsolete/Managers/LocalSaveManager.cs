@@ -52,6 +52,15 @@ public class LocalSaveManager : BelmeZa.MonoSingleton<LocalSaveManager>
 
         mLocalChallengeData = new LocalChallengeData();
         mLocalChallengeData.Initialize();
+
+        // The saved preferences apply from the start: the sound categories the options mute, and the selected language.
+        if (BelmeZa.AudioManager.IsInstantiated)
+        {
+            BelmeZa.AudioManager.Instance.SetCategoryVolume(ESoundConfig.SoundCategory.Music.ToString(), mLocalPreferencesData.IsMusicEnabled ? 1 : 0);
+            BelmeZa.AudioManager.Instance.SetCategoryVolume(ESoundConfig.SoundCategory.SFX.ToString(), mLocalPreferencesData.IsSFXEnabled ? 1 : 0);
+        }
+        LocalizationUtil.SetActiveCultureInfo(mLocalPreferencesData.SelectedLanguage);
+        LocalizerManager.Instance.ChangeLanguage(mLocalPreferencesData.SelectedLanguage);
     }
     #endregion
     
