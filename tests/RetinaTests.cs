@@ -4,7 +4,7 @@ using Xunit;
 
 public class RetinaTests
 {
-	// With no RetinaConfig asset the manager keeps the reference definition (HD, 800 to 2000 pixels high):
+	// Resources/Configs/RetinaConfig holds the reference definition only (HD, 800 to 2000 pixels high):
 	// a 1920 pixel high screen is HD, and the UI grows by 1920 / 1536.
 	[Fact]
 	public void PicksTheDefinitionForTheScreenHeight()

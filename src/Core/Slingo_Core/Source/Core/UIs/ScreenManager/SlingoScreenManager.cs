@@ -6,9 +6,9 @@ using UnityEngine;
 /// <summary>
 /// The game's screen manager: changes the game screens by their EScreens.Game name (UIManager gives their RData),
 /// remembers where the back button leads, and sends the back key to the last registered popup or slide-in
-/// (to the current game screen when none is open).
+/// (to the current game screen when none is open). As an NGUIScreenManager, a screen's NGUI cameras take input only while it does.
 /// </summary>
-public class SlingoScreenManager : ScreenManager
+public class SlingoScreenManager : NGUIScreenManager
 {
 	#region Attributes
 	private EScreens.Game mCurrentGameScreen = EScreens.Game.None;
