@@ -35,9 +35,9 @@ namespace GameServer
 
 		public int Port { get; private set; }
 		public string Url { get { return "http://" + Host + ":" + Port; } }
-		// What the server holds about the client's versions.
-		public string MinimumVersion = "0.0.1";
-		public string CurrentVersion = "1.0.0";
+		// What the server holds about the client's versions (settings SERVER_MINIMUM_VERSION, SERVER_CURRENT_VERSION).
+		public string MinimumVersion = Environment.GetEnvironmentVariable("SERVER_MINIMUM_VERSION") ?? "0.0.1";
+		public string CurrentVersion = Environment.GetEnvironmentVariable("SERVER_CURRENT_VERSION") ?? "1.0.0";
 
 		public class Call
 		{
@@ -64,6 +64,7 @@ namespace GameServer
 			m_Listener.Prefixes.Add(Url + "/");
 			RegisterRoutes();
 			AddBots("Ruby Stone", "Max Rivers", "Lena Fox");
+			AddCampaigns(Environment.GetEnvironmentVariable("SERVER_CAMPAIGNS"));
 			m_Listener.Start();
 			m_Thread = new Thread(Serve) { IsBackground = true, Name = "GameServer" };
 			m_Thread.Start();

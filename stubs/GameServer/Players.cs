@@ -58,6 +58,14 @@ namespace GameServer
 		public readonly Dictionary<string, KeyValuePair<DateTime, Dictionary<string, int>>> Campaigns = new Dictionary<string, KeyValuePair<DateTime, Dictionary<string, int>>>();
 		private readonly Random m_Random = new Random(7);
 
+		// The campaigns of the SERVER_CAMPAIGNS setting (a JSON file): {"7": {"expires": "2099-01-01", "items": {"RINGO": 250}}}.
+		private void AddCampaigns(string aFile)
+		{
+			if (string.IsNullOrEmpty(aFile)) return;
+			foreach (KeyValuePair<string, JToken> campaign in JObject.Parse(System.IO.File.ReadAllText(aFile)))
+				Campaigns[campaign.Key] = new KeyValuePair<DateTime, Dictionary<string, int>>((DateTime)campaign.Value["expires"], campaign.Value["items"].ToObject<Dictionary<string, int>>());
+		}
+
 		protected Player PlayerOf(Account aAccount)
 		{
 			Player p;

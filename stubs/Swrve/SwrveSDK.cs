@@ -1,4 +1,7 @@
-// Stand-in for the Swrve Unity SDK's SwrveSDK: a user id kept in persistentDataPath, events and user properties recorded in memory, user resources read from the SWRVE_RESOURCES setting (a JSON file).
+// Stand-in for the Swrve Unity SDK's SwrveSDK: a user id kept in persistentDataPath, events and user properties recorded in memory, user resources read from the SWRVE_RESOURCES setting (a JSON file),
+// in-app messages and the push the app starts from read from the SWRVE_CAMPAIGNS setting (a JSON file):
+// {"messages": [{"event": "main_menu", "buttons": [{"text": "Claim", "action": "campaignid=7"}, {"text": "Close"}]}], "push": {"opened": true, "payload": {"campaignid": "7"}}}.
+// A message shows when its event is sent (SwrveComponent draws its buttons); the push reaches the first push listener set.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,9 +21,44 @@ public class SwrveSDK
 	public readonly List<string> SentEvents = new List<string>();
 	public readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
 
-	public ISwrvePushNotificationListener PushNotificationListener;
+	private ISwrvePushNotificationListener mPushNotificationListener;
+	private Dictionary<string, object> mCampaigns;
 	public ISwrveMessageListener GlobalMessageListener;
 	public ISwrveCustomButtonListener GlobalCustomButtonListener;
+
+	// The in-app message on screen: its buttons, each {"text", "action"}.
+	public List<object> ShownMessageButtons { get; private set; }
+
+	public ISwrvePushNotificationListener PushNotificationListener
+	{
+		get { return mPushNotificationListener; }
+		set
+		{
+			mPushNotificationListener = value;
+			Dictionary<string, object> push = Campaigns.ContainsKey("push") ? Campaigns["push"] as Dictionary<string, object> : null;
+			if (value == null || push == null) return;
+			Campaigns.Remove("push");
+			Dictionary<string, object> payload = push["payload"] as Dictionary<string, object>;
+			object opened;
+			push.TryGetValue("opened", out opened);
+			if (true.Equals(opened)) UnityStubs.ServiceCallbacks.NextFrame(() => value.OnOpenedFromPushNotification(payload));
+			else UnityStubs.ServiceCallbacks.NextFrame(() => value.OnNotificationReceived(payload));
+		}
+	}
+
+	private Dictionary<string, object> Campaigns
+	{
+		get
+		{
+			if (mCampaigns == null)
+			{
+				string file = Environment.GetEnvironmentVariable("SWRVE_CAMPAIGNS");
+				mCampaigns = !string.IsNullOrEmpty(file) && File.Exists(file) ? MiniJSON.Json.Deserialize(File.ReadAllText(file)) as Dictionary<string, object> : null;
+				mCampaigns = mCampaigns ?? new Dictionary<string, object>();
+			}
+			return mCampaigns;
+		}
+	}
 
 	public string UserId
 	{
@@ -47,7 +85,23 @@ public class SwrveSDK
 
 	public bool NamedEvent(string name, Dictionary<string, string> payload = null)
 	{
-		return Record("event " + name, payload);
+		Record("event " + name, payload);
+		List<object> messages = Campaigns.ContainsKey("messages") ? Campaigns["messages"] as List<object> : null;
+		Dictionary<string, object> message = messages == null ? null : messages.Find(m => name.Equals(((Dictionary<string, object>)m)["event"])) as Dictionary<string, object>;
+		if (message != null && ShownMessageButtons == null)
+		{
+			ShownMessageButtons = (List<object>)message["buttons"];
+			if (GlobalMessageListener != null) GlobalMessageListener.OnShow(new SwrveMessageFormat());
+		}
+		return true;
+	}
+
+	// A button of the message pressed: a custom one hands its action to the custom button listener, then the message closes.
+	public void PressButton(Dictionary<string, object> button)
+	{
+		ShownMessageButtons = null;
+		if (button.ContainsKey("action") && GlobalCustomButtonListener != null) GlobalCustomButtonListener.OnAction(button["action"].ToString());
+		if (GlobalMessageListener != null) GlobalMessageListener.OnDismiss(new SwrveMessageFormat());
 	}
 
 	public bool UserUpdate(Dictionary<string, string> attributes)

@@ -33,7 +33,9 @@ public class NotificationModule : AbstractModule<NotificationModule>, ISwrveCust
 	
 	#region states
 	protected override void HandleModuleReady()
-	{}
+	{
+		InitializeSWRVE();
+	}
 	protected override void HandleTemplateFilesUpdated()
 	{}
 	protected override void HandleUserSignedOut()
