@@ -1,5 +1,5 @@
 // The player: Unity's part of the start. Loads the boot prefab, runs frames, reads commands
-// (frames N, wait SECONDS, screen, click PATH, type PATH TEXT, submit PATH, key NAME, drag PATH DX DY, quit).
+// (frames N, wait SECONDS, screen, click PATH, type PATH TEXT, submit PATH, key NAME, drag PATH DX DY, pause, resume, quit).
 using System;
 using System.IO;
 using UnityEngine;
@@ -35,6 +35,7 @@ public static class Program
 			case "wait": Frames((int)Math.Ceiling(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / EngineLoop.FrameStep)); return true;
 			case "screen": Console.Out.Write(ScreenDump.Print()); return true;
 			case "quit": return false;
+			case "pause": case "resume": EngineLoop.Pause(parts[0] == "pause"); Frames(1); return true;
 			default:
 				if (!PlayerInput.Run(parts[0], arg)) Console.Out.WriteLine("unknown command: " + line);
 				Frames(1);

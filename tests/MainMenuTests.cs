@@ -47,7 +47,7 @@ public class MainMenuTests : IDisposable
 	}
 
 	// Signs up and in as the login screen does, loads the templates, the inventory and the server time, then opens the lobby.
-	private static MainMenuView OpenMainMenu(string aEmail)
+	internal static MainMenuView OpenMainMenu(string aEmail)
 	{
 		EAuthenticationErrorCode? created = null;
 		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
@@ -124,5 +124,21 @@ public class MainMenuTests : IDisposable
 		Assert.False(view.m_HitZoneTabD.gameObject.activeSelf);
 		Assert.False(item.gameObject.activeSelf);
 		if (rewards[0].ItemTemplateId == EItemTemplateId.RINGO) Assert.Equal(ringos + rewards[0].Quantity, InventoryModule.Instance.UserCoins.Quantity);
+	}
+
+	// The app back from the background (the engine's OnApplicationPause) on the main menu fetches the server time again.
+	[Fact]
+	public void ResumeResyncsTheServerTime()
+	{
+		OpenMainMenu("resume@example.com");
+		ETimeErrorCode? time = null;
+		TimeModule.Instance.OnServerTimeFetched += aCode => time = aCode;
+		EngineLoop.Pause(true);
+		Engine.Frames(30);
+		Assert.Null(time);
+
+		EngineLoop.Pause(false);
+		RunUntil(() => time != null);
+		Assert.Equal(ETimeErrorCode.Success, time);
 	}
 }

@@ -216,6 +216,13 @@ namespace UnityStubs
 
 		public static void Quit() { Broadcast("OnApplicationQuit", null); }
 
+		// The app sent to the background and back, as a device does: focus lost then paused; unpaused then focus back.
+		public static void Pause(bool aPaused)
+		{
+			if (aPaused) { Broadcast("OnApplicationFocus", false); Broadcast("OnApplicationPause", true); }
+			else { Broadcast("OnApplicationPause", false); Broadcast("OnApplicationFocus", true); }
+		}
+
 		// Destroys every object of the scene, DontDestroyOnLoad ones too, with what they had pending (for tests).
 		public static void ResetScene()
 		{
