@@ -52,7 +52,7 @@ public class MainMenuTests : IDisposable
 
 	// Signs up and in as the login screen does, loads the templates, the inventory and the server time, then opens the lobby
 	// (for a player past the tutorials, which hold the lobby's buttons, if asked).
-	private static MainMenuView OpenMainMenu(string aEmail, bool aPastTutorials = false)
+	internal static MainMenuView OpenMainMenu(string aEmail, bool aPastTutorials = false)
 	{
 		SignIn(aEmail);
 		if (aPastTutorials) FtueModule.Instance.m_TutorialNotCompleted = FtueModule.Instance.m_TutorialEnabled = false;
@@ -203,7 +203,7 @@ public class MainMenuTests : IDisposable
 	[Fact]
 	public void SwipesToTheSecondPageAndOpensAChallengesDeleteButton()
 	{
-		MainMenuView view = OpenMainMenu("swipe@example.com");
+		MainMenuView view = OpenMainMenu("swipe@example.com", true);
 		ChallengeReceivedListItem item = (ChallengeReceivedListItem)Assert.Single(view.m_ReceivedChallengesScrollList.Children).m_Model;
 		Vector3 itemAt = item.m_SwipeContainer.transform.localPosition;
 
@@ -217,5 +217,21 @@ public class MainMenuTests : IDisposable
 		Engine.Frames(30);
 		Assert.True(view.m_ListPage[1].gameObject.activeInHierarchy);
 		Assert.False(view.m_ListPage[0].gameObject.activeInHierarchy);
+	}
+
+	// The app back from the background (the engine's OnApplicationPause) on the main menu fetches the server time again.
+	[Fact]
+	public void ResumeResyncsTheServerTime()
+	{
+		OpenMainMenu("resume@example.com");
+		ETimeErrorCode? time = null;
+		TimeModule.Instance.OnServerTimeFetched += aCode => time = aCode;
+		EngineLoop.Pause(true);
+		Engine.Frames(30);
+		Assert.Null(time);
+
+		EngineLoop.Pause(false);
+		RunUntil(() => time != null);
+		Assert.Equal(ETimeErrorCode.Success, time);
 	}
 }
