@@ -44,6 +44,8 @@ public abstract class AccountScreensTests : LoginScreenTests
 	// The side panel's profile button (LobbySlideInPanelController) opens this slide-in for an email account.
 	protected static void ShowProfile()
 	{
+		Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<LobbyController>() != null);
+		Engine.Frames(5);
 		SlideInManager.Instance.ShowSlideIn(EScreens.SlideInContent.ProfileSlideInScreen);
 		Engine.RunUntil(() => Shown("ProfileSlideInScreen/Container/Content/LogOutButton"));
 		Engine.Frames(20);
@@ -105,7 +107,8 @@ public class PasswordResetTests : AccountScreensTests
 		Engine.RunUntil(() => mail.ToString().Contains("dee@example.com"));
 		Console.SetOut(output);
 		string temporary = mail.ToString().Trim().Split(' ')[^1];
-		Engine.RunUntil(() => Shown("PasswordLoginPanel/PasswordInput"));
+		Engine.RunUntil(() => Shown("PasswordLoginPanel/PasswordInput") && !Shown("ConfirmationPopupScreen"));
+		Engine.Frames(5);
 		Input("type", "PasswordLoginPanel/PasswordInput " + temporary);
 		Input("click", "PasswordLoginPanel/AcceptButton");
 		AssertLoggedInToLobby(ELoginProcessType.Email);

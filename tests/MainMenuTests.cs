@@ -155,7 +155,8 @@ public class MainMenuTests : IDisposable
 		// The house challenge, not played, is deleted (given up) from Your turn.
 		ChallengeReceivedListItem received = (ChallengeReceivedListItem)Assert.Single(view.m_ReceivedChallengesScrollList.Children).m_Model;
 		PlayerInput.Run("click", PathOf(received.m_DeleteChallengeButton));
-		RunUntil(() => view.m_ReceivedChallengesScrollList.Children.Count == 0);
+		RunUntil(() => view.m_ReceivedChallengesScrollList.Children.Count == 0 && !WaiterManager.Instance.IsWaiterDisplayed);
+		Engine.Frames(30);
 		Assert.DoesNotContain(ChallengeModule.Instance.ChallengeEntryList, x => x.SenderId == 0);
 
 		// The challenge sent to Bea is forfeited once confirmed: it is over, with nothing to claim.

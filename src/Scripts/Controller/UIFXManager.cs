@@ -159,6 +159,9 @@ public class UIFXManager : MonoSingleton<UIFXManager>
 
     public GameObject PlayUIFX(EUIFX aUIFX, Vector3 aScreenPosition = new Vector3(), float aMaxDuration = 10, System.Action aCallback = null, bool aConvertScreenToWorldPoint = true, Vector3 aAttractorPosition = new Vector3())
     {
+        // The display screen is made anew when the login screen shows again (after a log out): its new camera.
+        if (mUIFXCamera == null)
+            mUIFXCamera = ScreenManager.Instance.GetScreen(m_DisplayScreenRData).m_ScreenCameras[0];
         var attr = aUIFX.GetAttribute<UIFXAttribute>();
         var path = attr.Path + "/" + MonoSingleton<NGUIRetinaManager>.Instance.CurrentDefUsed;
         var name = attr.Name;
