@@ -97,6 +97,26 @@ public class OptionsTests : IDisposable
 		Assert.True(Shown("OptionsSlideInScreen"));
 	}
 
+	// The options' Credits button opens the credits (the company, job and name labels from the credits data), the back
+	// key closes them, and the button opens them again.
+	[Fact]
+	public void CreditsButtonOpensTheCreditsEachTime()
+	{
+		OpenOptions();
+		for (int i = 0; i < 2; i++)
+		{
+			UnityStubs.PlayerInput.Run("click", "OptionsSlideInScreen/Container/CreditsButton");
+			Engine.Frames(120);
+			Assert.True(Shown("CreditsSlideInScreen"));
+			CreditsSlideInView credits = Object.FindObjectOfType<CreditsSlideInView>();
+			Assert.Equal(new[] { "Slingo", "Development", "The development team" }, credits.m_Container.GetComponentsInChildren<UILabel>().Select(l => l.text));
+			UnityStubs.PlayerInput.Run("key", "Escape");
+			Engine.Frames(60);
+			Assert.False(Shown("CreditsSlideInScreen"));
+			Assert.True(Shown("OptionsSlideInScreen"));
+		}
+	}
+
 	// A Swrve in-app message puts the blocker popup over the input blocker layer until it is dismissed.
 	[Fact]
 	public void SwrveMessageBlocksInput()
