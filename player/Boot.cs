@@ -42,6 +42,12 @@ public static class Boot
 		foreach (EnvironmentConfigContent config in configs.environmentConfigs) config.handshakePort = aPort;
 	}
 
+	// The server stand-in's week ends (the player's endweek command): this week's scores and figures become last week's.
+	public static void EndWeek()
+	{
+		s_Server.EndWeek();
+	}
+
 	public static void Stop()
 	{
 		SceneManager.sceneLoaded -= OnSceneLoaded;

@@ -32,6 +32,7 @@ public static class Program
 		switch (parts[0])
 		{
 			case "frames": Frames(int.Parse(arg)); return true;
+			case "endweek": Boot.EndWeek(); return true;
 			case "wait": Frames((int)Math.Ceiling(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / EngineLoop.FrameStep)); return true;
 			case "screen": Console.Out.Write(ScreenDump.Print()); return true;
 			case "quit": return false;

@@ -163,15 +163,19 @@ public class LeaderboardTests : IDisposable
 		mServer.EndWeek();
 		SignIn("bob@example.com", false);
 
-		// The lobby offers last week's reward (second place, the Gold tier) to a player past the tutorials.
+		// The lobby shows a player past the tutorials last week's figures, then last week's reward (second place, the Gold tier).
 		FtueModule.Instance.m_TutorialNotCompleted = false;
 		FtueModule.Instance.m_TutorialEnabled = false;
 		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
-		MainMenuView lobby = null;
-		Engine.RunUntil(() => (lobby = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && ProfileModule.Instance.UserProfile != null);
-		Engine.Frames(30);
+		WeeklyStatsPopupView stats = null;
+		Engine.RunUntil(() => (stats = UnityEngine.Object.FindObjectOfType<WeeklyStatsPopupView>()) != null);
+		Engine.Frames(60);
 		Assert.Equal(3000, ProfileModule.Instance.UserProfile.LeaderboardRingoReward);
-		if (UnityEngine.Object.FindObjectOfType<LeaderboardRewardPopupView>() == null) lobby.DisplayLeaderboardReward();
+		Assert.EndsWith("/" + LocalizationUtil.Format(1), stats.m_GamesWonField.text);
+		Assert.Equal(LocalizationUtil.Format(20000), stats.m_HighestScoreField.text);
+		Assert.Equal(LocalizationUtil.Format(2L), stats.m_RankingField.text);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LeaderboardRewardPopupView>());
+		PlayerInput.Run("click", PathOf(stats.m_ContinueButton));
 		LeaderboardRewardPopupView popup = null;
 		Engine.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<LeaderboardRewardPopupView>()) != null);
 		Engine.Frames(60);

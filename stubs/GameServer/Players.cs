@@ -25,6 +25,7 @@ namespace GameServer
 		public readonly HashSet<string> ClaimedCampaigns = new HashSet<string>();
 		public readonly Dictionary<string, int> WeeklyStats = new Dictionary<string, int>();
 		public int WeeklyGamesPlayed, WeeklyGamesWon;
+		public JObject LastWeekResults;		// last week's figures, handed on once in the profile
 		public bool IncentiveLoginRewarded, NeedsPasswordReset;
 		public DateTime LastSeen = DateTime.UtcNow;
 
@@ -182,16 +183,17 @@ namespace GameServer
 			return new DateTime(2000, 1, 3, 0, 0, 0, DateTimeKind.Utc).AddDays(7 * (WeekNumber(aDate) + 1));
 		}
 
-		// A new week: this week's best becomes last week's.
-		protected static Player RollWeek(Player aPlayer)
+		// A new week: this week's best becomes last week's, and the figures of a week played are kept for the player.
+		protected Player RollWeek(Player aPlayer)
 		{
-			int week = WeekNumber(DateTime.UtcNow);
-			if (aPlayer.Week == week) return aPlayer;
-			aPlayer.LastWeekHighScore = aPlayer.Week == week - 1 ? aPlayer.WeeklyHighScore : 0;
+			int week = WeekNumber(DateTime.UtcNow), played = aPlayer.Week;
+			if (played == week) return aPlayer;
+			aPlayer.Week = week;
+			aPlayer.LastWeekResults = played == week - 1 && aPlayer.WeeklyGamesPlayed > 0 ? WeeklyResults(aPlayer) : null;
+			aPlayer.LastWeekHighScore = played == week - 1 ? aPlayer.WeeklyHighScore : 0;
 			aPlayer.WeeklyHighScore = 0;
 			aPlayer.WeeklyGamesPlayed = aPlayer.WeeklyGamesWon = 0;
 			aPlayer.WeeklyStats.Clear();
-			aPlayer.Week = week;
 			return aPlayer;
 		}
 	}

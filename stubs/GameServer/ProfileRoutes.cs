@@ -28,8 +28,14 @@ namespace GameServer
 					["lastWeekCountryTotal"] = lastWeek.Count, ["lastWeekRegionTotal"] = lastWeek.Count, ["lastWeekWorldTotal"] = lastWeek.Count,
 					["leaderboardTier"] = Tier(lastRank), ["leaderboardRingoReward"] = TierReward(lastRank),
 					["dailyAdRewardViews"] = me.AdViewsDay == DateTime.UtcNow.Date ? me.AdViews : 0,
-					["weeklyResults"] = WeeklyResults(me),
 				};
+				// Last week's figures, once, at the first call after the week the player played ended.
+				if (me.LastWeekResults != null)
+				{
+					me.LastWeekResults["highScoreRanking"] = lastRank;
+					profile["weeklyResults"] = me.LastWeekResults;
+					me.LastWeekResults = null;
+				}
 				foreach (string scope in new[] { "country", "region", "world" })
 				{
 					profile[scope + "Ranking"] = rank > 0 ? (JToken)(rank - 1) : JValue.CreateNull();
@@ -150,7 +156,7 @@ namespace GameServer
 			return new JObject
 			{
 				["gamesPlayed"] = aPlayer.WeeklyGamesPlayed, ["gamesWon"] = aPlayer.WeeklyGamesWon, ["highestScore"] = aPlayer.WeeklyHighScore,
-				["highScoreRanking"] = Ranked(p => p.WeeklyHighScore).IndexOf(aPlayer) + 1, ["favouritePupItemId"] = stat(pups[favourite]) > 0 ? pupItems[favourite] : 0,
+				["favouritePupItemId"] = stat(pups[favourite]) > 0 ? pupItems[favourite] : 0,
 				["totalSingleSlingos"] = single, ["totalDoubleSlingos"] = dbl, ["totalTripleSlingos"] = triple, ["totalQuadSlingos"] = quad,
 				["totalSlingos"] = single + dbl + triple + quad, ["totalBlastTiles"] = stat("blastTiles"), ["totalBlastChains"] = stat("blastChains"),
 				["bestMatch"] = rival(played.OrderByDescending(margin).FirstOrDefault()), ["worstMatch"] = rival(played.OrderBy(margin).FirstOrDefault()),
