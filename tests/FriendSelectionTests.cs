@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using BelmeZa;
 using UnityEngine;
 using Xunit;
 
-// The friend picker's model (FriendSelectionSlideInModel) over FriendModule's friends.
+// The friend picker: its model (FriendSelectionSlideInModel) over FriendModule's friends, and the slide-in in the
+// friend challenge's flow.
 public class FriendSelectionTests
 {
 	[Fact]
@@ -42,5 +44,72 @@ public class FriendSelectionTests
 
 		UnityEngine.Object.Destroy(friends.gameObject);
 		Engine.Frames(1);
+	}
+
+	// The lobby's friend challenge, on the game's managers and the server stand-in: the slide-in lists the Facebook
+	// friends who play; the one picked gets the challenge once its match is played.
+	[Fact]
+	public void FriendChallengeGoesToTheFacebookFriendPicked()
+	{
+		List<GameObject> objects = new List<GameObject>();
+		GameServer.GameServerHost server = Engine.StartServer();
+		try
+		{
+			MainMenuTests.BootLobby(objects);
+			SendsAFriendChallenge();
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", null);
+			foreach (GameObject go in objects) UnityEngine.Object.Destroy(go);
+			Engine.Frames(2);
+			server.Dispose();
+		}
+	}
+
+	private static void SendsAFriendChallenge()
+	{
+		// Ada signs in with Facebook; Gus, her Facebook friend, plays the game too.
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"friends\": [{\"id\": \"10002\", \"first_name\": \"Gus\", \"last_name\": \"Friend\"}]}");
+		EFacebookErrorCode? facebook = null;
+		FacebookModule.Instance.OnFacebookLoginComplete += aCode => facebook = aCode;
+		FacebookModule.Instance.LoginToFacebook();
+		Engine.RunUntil(() => facebook != null);
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		AuthenticationModule.Instance.AuthenticateAsFacebookUser(new AuthenticateFacebookRequest { token = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString });
+		Engine.RunUntil(() => connected != null);
+		MainMenuTests.FetchAccountData();
+		EFriendErrorCode? friends = null;
+		FriendModule.Instance.OnUserFacebookFriendsFetched += aCode => friends = aCode;
+		FriendModule.Instance.FetchUserFacebookFriends();
+		Engine.RunUntil(() => friends != null);
+
+		// The friend challenge's slide-in lists Gus; picking him readies the challenge against him.
+		EChallengeErrorCode? ready = null;
+		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady += aCode => ready = aCode;
+		ChallengeModule.Instance.ChallengeFlowController.CreateFriendChallenge();
+		FriendSelectionListItem friend = null;
+		Engine.RunUntil(() => (friend = UnityEngine.Object.FindObjectOfType<FriendSelectionListItem>()) != null && friend.gameObject.activeInHierarchy);
+		Engine.Frames(60);
+		Assert.Equal("Gus F.", friend.m_UsernameLabel.text);
+		UnityStubs.PlayerInput.Run("click", UnityStubs.ScreenDump.PathOf(friend.m_SelectFriendButton.gameObject));
+		Engine.RunUntil(() => ready != null);
+		Assert.Equal(EChallengeErrorCode.Success, ready);
+
+		// Its match played, the challenge is sent to Gus.
+		AbstractChallenge challenge = ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge;
+		challenge.UpdateUserScore(15000);
+		EChallengeErrorCode? sent = null, fetched = null;
+		ChallengeModule.Instance.OnChallengeSent += aCode => sent = aCode;
+		ChallengeModule.Instance.SendChallenge(challenge);
+		Engine.RunUntil(() => sent != null);
+		Assert.Equal(EChallengeErrorCode.Success, sent);
+		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
+		ChallengeModule.Instance.FetchUserChallenges();
+		Engine.RunUntil(() => fetched != null);
+		ChallengeEntry entry = Assert.Single(ChallengeModule.Instance.ChallengeEntryList, x => x.SenderId == AuthenticationModule.Instance.UserDatabaseId);
+		Assert.Equal(EChallengeType.Friend, entry.ChallengeType);
+		Assert.Equal("10002", entry.ReceiverFacebookId);
 	}
 }

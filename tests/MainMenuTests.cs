@@ -15,10 +15,16 @@ public class MainMenuTests : IDisposable
 
 	public MainMenuTests()
 	{
+		BootLobby(mObjects);
+	}
+
+	// The managers and the modules the lobby calls, on a new data folder (the objects made are added to aObjects).
+	internal static void BootLobby(List<GameObject> aObjects)
+	{
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "lobby-" + System.IO.Path.GetRandomFileName()));
 		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration" }) Resources.Load<ScriptableConfiguration>(asset).Initialize();
 
-		Engine.BootScene(mObjects);
+		Engine.BootScene(aObjects);
 		// The game modules the lobby calls, up (HandleModuleReady) before the first call as in the game's scene.
 		BelmeZa.MonoSingleton<TimeModule>.Instance.ToString();
 		Engine.Frames(1);
@@ -74,7 +80,11 @@ public class MainMenuTests : IDisposable
 		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" });
 		RunUntil(() => connected != null);
 		Assert.Equal(EConnectionErrorCode.Success, connected);
+		FetchAccountData();
+	}
 
+	internal static void FetchAccountData()
+	{
 		ETemplateErrorCode? census = null, files = null;
 		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
 		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
