@@ -69,7 +69,7 @@ public class MainMenuTests : IDisposable
 		return view;
 	}
 
-	private static void SignIn(string aEmail)
+	internal static void SignIn(string aEmail)
 	{
 		EAuthenticationErrorCode? created = null;
 		AuthenticationModule.Instance.OnEmailUserAccountCreated += (aCode, aResponse) => created = aCode;
