@@ -70,16 +70,7 @@ public class FriendSelectionTests
 	private static void SendsAFriendChallenge()
 	{
 		// Ada signs in with Facebook; Gus, her Facebook friend, plays the game too.
-		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"friends\": [{\"id\": \"10002\", \"first_name\": \"Gus\", \"last_name\": \"Friend\"}]}");
-		EFacebookErrorCode? facebook = null;
-		FacebookModule.Instance.OnFacebookLoginComplete += aCode => facebook = aCode;
-		FacebookModule.Instance.LoginToFacebook();
-		Engine.RunUntil(() => facebook != null);
-		EConnectionErrorCode? connected = null;
-		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
-		AuthenticationModule.Instance.AuthenticateAsFacebookUser(new AuthenticateFacebookRequest { token = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString });
-		Engine.RunUntil(() => connected != null);
-		MainMenuTests.FetchAccountData();
+		LeaderboardTests.SignInWithFacebook("{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"friends\": [{\"id\": \"10002\", \"first_name\": \"Gus\", \"last_name\": \"Friend\"}]}");
 		EFriendErrorCode? friends = null;
 		FriendModule.Instance.OnUserFacebookFriendsFetched += aCode => friends = aCode;
 		FriendModule.Instance.FetchUserFacebookFriends();

@@ -52,27 +52,24 @@ public class LeaderboardTests : IDisposable
 		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" });
 		Engine.RunUntil(() => connected != null);
 		Assert.Equal(EConnectionErrorCode.Success, connected);
-		FetchAccountData();
+		MainMenuTests.FetchAccountData();
 	}
 
-	// The templates, the inventory and the server time, as the title fetches them once signed in.
-	private static void FetchAccountData()
+	// Signs in with Facebook as the test user given (FACEBOOK_TEST_USER, set until the test clears it), with the token
+	// the Facebook stand-in gives, and loads the templates, the inventory and the server time.
+	internal static void SignInWithFacebook(string aTestUser)
 	{
-		ETemplateErrorCode? census = null, files = null;
-		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
-		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
-		TemplateModule.Instance.FetchLatestTemplateCensus();
-		Engine.RunUntil(() => census != null);
-		TemplateModule.Instance.FetchLatestTemplates();
-		Engine.RunUntil(() => files != null);
-		EInventoryErrorCode? inventory = null;
-		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
-		InventoryModule.Instance.FetchUserInventory();
-		Engine.RunUntil(() => inventory != null);
-		ETimeErrorCode? time = null;
-		TimeModule.Instance.OnServerTimeFetched += aCode => time = aCode;
-		TimeModule.Instance.FetchServerTime();
-		Engine.RunUntil(() => time != null);
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", aTestUser);
+		EFacebookErrorCode? facebook = null;
+		FacebookModule.Instance.OnFacebookLoginComplete += aCode => facebook = aCode;
+		FacebookModule.Instance.LoginToFacebook();
+		Engine.RunUntil(() => facebook != null);
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		AuthenticationModule.Instance.AuthenticateAsFacebookUser(new AuthenticateFacebookRequest { token = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString });
+		Engine.RunUntil(() => connected != null);
+		Assert.Equal(EConnectionErrorCode.Success, connected);
+		MainMenuTests.FetchAccountData();
 	}
 
 	// A new player plays the challenge the house sent them and sends the score.
@@ -122,16 +119,7 @@ public class LeaderboardTests : IDisposable
 	public void FacebookPlayerWithAScoreHasTheFriendsBoard()
 	{
 		// A Facebook player signs in with the token the Facebook stand-in gives, and plays the house challenge.
-		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"token\": \"tok-ada\"}");
-		EFacebookErrorCode? facebook = null;
-		FacebookModule.Instance.OnFacebookLoginComplete += aCode => facebook = aCode;
-		FacebookModule.Instance.LoginToFacebook();
-		Engine.RunUntil(() => facebook != null);
-		EConnectionErrorCode? connected = null;
-		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
-		AuthenticationModule.Instance.AuthenticateAsFacebookUser(new AuthenticateFacebookRequest { token = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString });
-		Engine.RunUntil(() => connected != null);
-		FetchAccountData();
+		SignInWithFacebook("{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"token\": \"tok-ada\"}");
 		EChallengeErrorCode? fetched = null, completed = null;
 		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
 		ChallengeModule.Instance.FetchUserChallenges();
