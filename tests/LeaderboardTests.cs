@@ -52,27 +52,24 @@ public class LeaderboardTests : IDisposable
 		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" });
 		Engine.RunUntil(() => connected != null);
 		Assert.Equal(EConnectionErrorCode.Success, connected);
-		FetchAccountData();
+		MainMenuTests.FetchAccountData();
 	}
 
-	// The templates, the inventory and the server time, as the title fetches them once signed in.
-	private static void FetchAccountData()
+	// Signs in with Facebook as the test user given (FACEBOOK_TEST_USER, set until the test clears it), with the token
+	// the Facebook stand-in gives, and loads the templates, the inventory and the server time.
+	internal static void SignInWithFacebook(string aTestUser)
 	{
-		ETemplateErrorCode? census = null, files = null;
-		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
-		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
-		TemplateModule.Instance.FetchLatestTemplateCensus();
-		Engine.RunUntil(() => census != null);
-		TemplateModule.Instance.FetchLatestTemplates();
-		Engine.RunUntil(() => files != null);
-		EInventoryErrorCode? inventory = null;
-		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
-		InventoryModule.Instance.FetchUserInventory();
-		Engine.RunUntil(() => inventory != null);
-		ETimeErrorCode? time = null;
-		TimeModule.Instance.OnServerTimeFetched += aCode => time = aCode;
-		TimeModule.Instance.FetchServerTime();
-		Engine.RunUntil(() => time != null);
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", aTestUser);
+		EFacebookErrorCode? facebook = null;
+		FacebookModule.Instance.OnFacebookLoginComplete += aCode => facebook = aCode;
+		FacebookModule.Instance.LoginToFacebook();
+		Engine.RunUntil(() => facebook != null);
+		EConnectionErrorCode? connected = null;
+		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
+		AuthenticationModule.Instance.AuthenticateAsFacebookUser(new AuthenticateFacebookRequest { token = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString });
+		Engine.RunUntil(() => connected != null);
+		Assert.Equal(EConnectionErrorCode.Success, connected);
+		MainMenuTests.FetchAccountData();
 	}
 
 	// A new player plays the challenge the house sent them and sends the score.
@@ -126,16 +123,7 @@ public class LeaderboardTests : IDisposable
 	public void FacebookPlayerWithAScoreHasTheFriendsBoard()
 	{
 		// A Facebook player signs in with the token the Facebook stand-in gives, and plays the house challenge.
-		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"token\": \"tok-ada\"}");
-		EFacebookErrorCode? facebook = null;
-		FacebookModule.Instance.OnFacebookLoginComplete += aCode => facebook = aCode;
-		FacebookModule.Instance.LoginToFacebook();
-		Engine.RunUntil(() => facebook != null);
-		EConnectionErrorCode? connected = null;
-		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
-		AuthenticationModule.Instance.AuthenticateAsFacebookUser(new AuthenticateFacebookRequest { token = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString });
-		Engine.RunUntil(() => connected != null);
-		FetchAccountData();
+		SignInWithFacebook("{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"token\": \"tok-ada\"}");
 		EChallengeErrorCode? fetched = null, completed = null;
 		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
 		ChallengeModule.Instance.FetchUserChallenges();
@@ -167,15 +155,19 @@ public class LeaderboardTests : IDisposable
 		mServer.EndWeek();
 		SignIn("bob@example.com", false);
 
-		// The lobby offers last week's reward (second place, the Gold tier) to a player past the tutorials.
+		// The lobby shows a player past the tutorials last week's figures, then last week's reward (second place, the Gold tier).
 		FtueModule.Instance.m_TutorialNotCompleted = false;
 		FtueModule.Instance.m_TutorialEnabled = false;
 		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.MainMenuScreen);
-		MainMenuView lobby = null;
-		Engine.RunUntil(() => (lobby = UnityEngine.Object.FindObjectOfType<MainMenuView>()) != null && ProfileModule.Instance.UserProfile != null);
-		Engine.Frames(30);
+		WeeklyStatsPopupView stats = null;
+		Engine.RunUntil(() => (stats = UnityEngine.Object.FindObjectOfType<WeeklyStatsPopupView>()) != null);
+		Engine.Frames(60);
 		Assert.Equal(3000, ProfileModule.Instance.UserProfile.LeaderboardRingoReward);
-		if (UnityEngine.Object.FindObjectOfType<LeaderboardRewardPopupView>() == null) lobby.DisplayLeaderboardReward();
+		Assert.EndsWith("/" + LocalizationUtil.Format(1), stats.m_GamesWonField.text);
+		Assert.Equal(LocalizationUtil.Format(20000), stats.m_HighestScoreField.text);
+		Assert.Equal(LocalizationUtil.Format(2L), stats.m_RankingField.text);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LeaderboardRewardPopupView>());
+		PlayerInput.Run("click", PathOf(stats.m_ContinueButton));
 		LeaderboardRewardPopupView popup = null;
 		Engine.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<LeaderboardRewardPopupView>()) != null);
 		Engine.Frames(60);
