@@ -1,5 +1,5 @@
 // The player: Unity's part of the start. Loads the boot prefab, runs frames, reads commands
-// (frames N, wait SECONDS, screen, click PATH, type PATH TEXT, submit PATH, key NAME, drag PATH DX DY, pause, resume, quit).
+// (frames N, wait SECONDS, screen, click PATH, type PATH TEXT, submit PATH, key NAME, drag PATH DX DY, pause, resume, endweek, quit).
 using System;
 using System.IO;
 using UnityEngine;
