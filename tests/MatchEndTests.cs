@@ -203,6 +203,21 @@ public class MatchPauseTests : MatchEndSession
 		Assert.False(timer.IsRunning);
 		Assert.Equal(left, timer.RemainingMilliseconds);
 
+		// Its how-to-play and options open over it, and close by the back key, the match still paused.
+		Engine.Frames(30);
+		Click(popup.m_HowToPlayButton);
+		HowToPlaySlideInView howTo = Screen<HowToPlaySlideInView>();
+		Engine.Frames(60);
+		PlayerInput.Run("key", "Escape");
+		Engine.RunUntil(() => howTo == null);
+		Click(popup.m_SettingsButton);
+		OptionsSlideInView options = Screen<OptionsSlideInView>();
+		Engine.Frames(60);
+		PlayerInput.Run("key", "Escape");
+		Engine.RunUntil(() => options == null);
+		Assert.True(popup != null && popup.gameObject.activeInHierarchy);
+		Assert.Equal(left, timer.RemainingMilliseconds);
+
 		// Resumed: the popup goes and the timer counts on from where it stopped.
 		Engine.Frames(30);
 		Click(popup.m_ResumeButton);
