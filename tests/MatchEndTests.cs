@@ -343,8 +343,21 @@ public class MatchClaimTests : MatchEndSession
 		Click(sent.m_NextButton);
 		Screen<LobbyView>();
 
+		// The next match, the received one, deals its reels and ends (the send screen's preloader left the match's pools
+		// to be made again).
+		PlayReceived(OpenMainMenu());
+		Assert.Equal(5, UnityEngine.Object.FindObjectOfType<MatchController>().m_ReelController.GetComponentsInChildren<Reel>().Length);
+		EndMatch(false);
+		MatchResultView received = Screen<MatchResultView>();
+		bool shown = false;
+		received.OnRewardSequenceComplete += () => shown = true;
+		Engine.RunUntil(() => shown);
+		Engine.Frames(60);
+		Click(received.m_NextButton);
+
 		// Claimed from the lobby's completed list: the result screen, then the experience and ringos the server gives.
-		ChallengeCompletedListItem item = (ChallengeCompletedListItem)Assert.Single(OpenMainMenu().m_CompletedChallengesScrollList.Children).m_Model;
+		ChallengeCompletedListItem item = MainMenu().m_CompletedChallengesScrollList.Children.Select(aChild => (ChallengeCompletedListItem)aChild.m_Model).Single(aItem => aItem.m_ClaimRewardsButton.gameObject.activeSelf);
+		int id = item.GetChallengeEntry().ChallengeId;
 		int experience = InventoryModule.Instance.UserExperience.Quantity, ringos = InventoryModule.Instance.UserCoins.Quantity;
 		int gained = -1, won = -1;
 		ChallengeModule.Instance.OnChallengeResultsFetched += (aCode, aExperience, aRingos) => { gained = aExperience; won = aRingos; };
@@ -362,10 +375,10 @@ public class MatchClaimTests : MatchEndSession
 		Assert.Equal(ringos + won, InventoryModule.Instance.UserCoins.Quantity);
 
 		// Claimed, then deleted from the list.
-		item = (ChallengeCompletedListItem)Assert.Single(menu.m_CompletedChallengesScrollList.Children).m_Model;
+		item = menu.m_CompletedChallengesScrollList.Children.Select(aChild => (ChallengeCompletedListItem)aChild.m_Model).Single(aItem => aItem.GetChallengeEntry().ChallengeId == id);
 		Assert.True(item.GetChallengeEntry().SenderClaimedReward);
 		Click(item.m_DeleteHideButton);
-		Engine.RunUntil(() => menu.m_CompletedChallengesScrollList.Children.Count == 0);
-		Assert.Empty(OpenMainMenu().m_CompletedChallengesScrollList.Children);
+		Engine.RunUntil(() => menu.m_CompletedChallengesScrollList.Children.Count == 1);
+		Assert.DoesNotContain(OpenMainMenu().m_CompletedChallengesScrollList.Children, aChild => ((ChallengeCompletedListItem)aChild.m_Model).GetChallengeEntry().ChallengeId == id);
 	}
 }
