@@ -131,6 +131,16 @@ public abstract class MatchEndSession : IDisposable
 		timer.RemoveTime(timer.RemainingMilliseconds);
 	}
 
+	// From the lobby, a random match: its settings spun, paid and played.
+	protected static void PlayRandom()
+	{
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
+		LobbyView lobby = Screen<LobbyView>();
+		Engine.Frames(30);
+		Click(lobby.GetComponentsInChildren<LabelButton>().First(aButton => aButton.name.Contains("MatchButton") || aButton.name == "RandomChallengeButton"));
+		PlayFromSettings();
+	}
+
 	// Launches the received challenge at the top of the lobby's list, pays and plays it; returns its entry.
 	protected static ChallengeEntry PlayReceived(MainMenuView aLobby)
 	{
@@ -242,6 +252,10 @@ public class MatchPauseTests : MatchEndSession
 		ChallengeCompletedListItem completed = (ChallengeCompletedListItem)Assert.Single(lobby.m_CompletedChallengesScrollList.Children).m_Model;
 		Assert.Equal(entry.ChallengeId, completed.GetChallengeEntry().ChallengeId);
 		Assert.Equal(0, completed.GetChallengeEntry().ReceiverScore);
+
+		// The next match deals its reels (the lobby's preloader, through the loading screen, unloaded the match's pools).
+		PlayRandom();
+		Assert.Equal(5, UnityEngine.Object.FindObjectOfType<MatchController>().m_ReelController.GetComponentsInChildren<Reel>().Length);
 	}
 }
 
@@ -331,11 +345,7 @@ public class MatchClaimTests : MatchEndSession
 	public void SentChallengeResultIsClaimedFromTheLobbyThenDeleted()
 	{
 		// A random challenge played from the lobby and sent: the house player answers it at once.
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
-		LobbyView lobby = Screen<LobbyView>();
-		Engine.Frames(30);
-		Click(lobby.GetComponentsInChildren<LabelButton>().First(aButton => aButton.name.Contains("MatchButton") || aButton.name == "RandomChallengeButton"));
-		PlayFromSettings();
+		PlayRandom();
 		EndMatch(false);
 		MatchSendView sent = Screen<MatchSendView>();
 		int score = ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.UserScore;
