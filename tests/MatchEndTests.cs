@@ -131,6 +131,16 @@ public abstract class MatchEndSession : IDisposable
 		timer.RemoveTime(timer.RemainingMilliseconds);
 	}
 
+	// From the lobby, a random match: its settings spun, paid and played.
+	protected static void PlayRandom()
+	{
+		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
+		LobbyView lobby = Screen<LobbyView>();
+		Engine.Frames(30);
+		Click(lobby.GetComponentsInChildren<LabelButton>().First(aButton => aButton.name.Contains("MatchButton") || aButton.name == "RandomChallengeButton"));
+		PlayFromSettings();
+	}
+
 	// Launches the received challenge at the top of the lobby's list, pays and plays it; returns its entry.
 	protected static ChallengeEntry PlayReceived(MainMenuView aLobby)
 	{
@@ -203,6 +213,21 @@ public class MatchPauseTests : MatchEndSession
 		Assert.False(timer.IsRunning);
 		Assert.Equal(left, timer.RemainingMilliseconds);
 
+		// Its how-to-play and options open over it, and close by the back key, the match still paused.
+		Engine.Frames(30);
+		Click(popup.m_HowToPlayButton);
+		HowToPlaySlideInView howTo = Screen<HowToPlaySlideInView>();
+		Engine.Frames(60);
+		PlayerInput.Run("key", "Escape");
+		Engine.RunUntil(() => howTo == null);
+		Click(popup.m_SettingsButton);
+		OptionsSlideInView options = Screen<OptionsSlideInView>();
+		Engine.Frames(60);
+		PlayerInput.Run("key", "Escape");
+		Engine.RunUntil(() => options == null);
+		Assert.True(popup != null && popup.gameObject.activeInHierarchy);
+		Assert.Equal(left, timer.RemainingMilliseconds);
+
 		// Resumed: the popup goes and the timer counts on from where it stopped.
 		Engine.Frames(30);
 		Click(popup.m_ResumeButton);
@@ -227,6 +252,10 @@ public class MatchPauseTests : MatchEndSession
 		ChallengeCompletedListItem completed = (ChallengeCompletedListItem)Assert.Single(lobby.m_CompletedChallengesScrollList.Children).m_Model;
 		Assert.Equal(entry.ChallengeId, completed.GetChallengeEntry().ChallengeId);
 		Assert.Equal(0, completed.GetChallengeEntry().ReceiverScore);
+
+		// The next match deals its reels (the lobby's preloader, through the loading screen, unloaded the match's pools).
+		PlayRandom();
+		Assert.Equal(5, UnityEngine.Object.FindObjectOfType<MatchController>().m_ReelController.GetComponentsInChildren<Reel>().Length);
 	}
 }
 
@@ -316,11 +345,7 @@ public class MatchClaimTests : MatchEndSession
 	public void SentChallengeResultIsClaimedFromTheLobbyThenDeleted()
 	{
 		// A random challenge played from the lobby and sent: the house player answers it at once.
-		SlingoScreenManager.Instance.ChangeScreen(EScreens.Game.LobbyScreen);
-		LobbyView lobby = Screen<LobbyView>();
-		Engine.Frames(30);
-		Click(lobby.GetComponentsInChildren<LabelButton>().First(aButton => aButton.name.Contains("MatchButton") || aButton.name == "RandomChallengeButton"));
-		PlayFromSettings();
+		PlayRandom();
 		EndMatch(false);
 		MatchSendView sent = Screen<MatchSendView>();
 		int score = ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.UserScore;
@@ -328,8 +353,21 @@ public class MatchClaimTests : MatchEndSession
 		Click(sent.m_NextButton);
 		Screen<LobbyView>();
 
+		// The next match, the received one, deals its reels and ends (the send screen's preloader left the match's pools
+		// to be made again).
+		PlayReceived(OpenMainMenu());
+		Assert.Equal(5, UnityEngine.Object.FindObjectOfType<MatchController>().m_ReelController.GetComponentsInChildren<Reel>().Length);
+		EndMatch(false);
+		MatchResultView received = Screen<MatchResultView>();
+		bool shown = false;
+		received.OnRewardSequenceComplete += () => shown = true;
+		Engine.RunUntil(() => shown);
+		Engine.Frames(60);
+		Click(received.m_NextButton);
+
 		// Claimed from the lobby's completed list: the result screen, then the experience and ringos the server gives.
-		ChallengeCompletedListItem item = (ChallengeCompletedListItem)Assert.Single(OpenMainMenu().m_CompletedChallengesScrollList.Children).m_Model;
+		ChallengeCompletedListItem item = MainMenu().m_CompletedChallengesScrollList.Children.Select(aChild => (ChallengeCompletedListItem)aChild.m_Model).Single(aItem => aItem.m_ClaimRewardsButton.gameObject.activeSelf);
+		int id = item.GetChallengeEntry().ChallengeId;
 		int experience = InventoryModule.Instance.UserExperience.Quantity, ringos = InventoryModule.Instance.UserCoins.Quantity;
 		int gained = -1, won = -1;
 		ChallengeModule.Instance.OnChallengeResultsFetched += (aCode, aExperience, aRingos) => { gained = aExperience; won = aRingos; };
@@ -347,10 +385,10 @@ public class MatchClaimTests : MatchEndSession
 		Assert.Equal(ringos + won, InventoryModule.Instance.UserCoins.Quantity);
 
 		// Claimed, then deleted from the list.
-		item = (ChallengeCompletedListItem)Assert.Single(menu.m_CompletedChallengesScrollList.Children).m_Model;
+		item = menu.m_CompletedChallengesScrollList.Children.Select(aChild => (ChallengeCompletedListItem)aChild.m_Model).Single(aItem => aItem.GetChallengeEntry().ChallengeId == id);
 		Assert.True(item.GetChallengeEntry().SenderClaimedReward);
 		Click(item.m_DeleteHideButton);
-		Engine.RunUntil(() => menu.m_CompletedChallengesScrollList.Children.Count == 0);
-		Assert.Empty(OpenMainMenu().m_CompletedChallengesScrollList.Children);
+		Engine.RunUntil(() => menu.m_CompletedChallengesScrollList.Children.Count == 1);
+		Assert.DoesNotContain(OpenMainMenu().m_CompletedChallengesScrollList.Children, aChild => ((ChallengeCompletedListItem)aChild.m_Model).GetChallengeEntry().ChallengeId == id);
 	}
 }
