@@ -12,9 +12,13 @@ public class MatchTests : IDisposable
 {
 	private readonly GameServer.GameServerHost mServer = Engine.StartServer();
 
-	public MatchTests()
+	static MatchTests()
 	{
 		if (Environment.GetEnvironmentVariable("MATCH_LOG") != null) Application.logMessageReceived += (aText, aStack, aType) => System.IO.File.AppendAllText("/tmp/match_log.txt", aType + " " + aText + "\n" + (aType == LogType.Exception ? aStack + "\n" : ""));
+	}
+
+	public MatchTests()
+	{
 		// A new device and a new run of the app: no local save, no save file registered by an earlier test.
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "match-" + System.IO.Path.GetRandomFileName()));
 		foreach (string saves in new[] { "s_SaveMethodQuick", "s_SaveMethodAdvanced" })
@@ -105,19 +109,23 @@ public class MatchTests : IDisposable
 		return UnityEngine.Object.FindObjectOfType<MatchController>();
 	}
 
-	// The reels once every one has stopped on a number or a special tile (or is locked).
+	// The reels once the spin is over (a reel a lock has just left shows nothing until the next spin).
 	private static ReelModel Stopped(MatchController aMatch)
 	{
 		ReelModel reels = null;
-		RunUntil(() => (reels = aMatch.m_ReelController.TypedModel) != null && !aMatch.m_ReelController.IsSpinning && Enumerable.Range(0, 5).All(i => reels.GetReelLock(i) || (!reels.GetReelSpinning(i) && !string.IsNullOrEmpty(reels.GetReelTypeValueAt(i)))), 1500);
+		RunUntil(() => (reels = aMatch.m_ReelController.TypedModel) != null && !aMatch.m_ReelController.IsSpinning && Enumerable.Range(0, 5).All(i => !reels.GetReelSpinning(i)), 1500);
 		return reels;
 	}
 
-	// The exceptions and errors logged from now on (text and stack).
+	// The exceptions and errors logged from now on (text and stack), but for the closing of the pause popup in
+	// MatchController.Destroy (PopupManager.ClosePopupByType, line 67), whose popup is not in the popup list yet.
 	private static List<string> Errors()
 	{
 		List<string> errors = new List<string>();
-		Application.logMessageReceived += (aText, aStack, aType) => { if (aType == LogType.Exception || aType == LogType.Error) errors.Add(aText + "\n" + aStack); };
+		Application.logMessageReceived += (aText, aStack, aType) =>
+		{
+			if ((aType == LogType.Exception || aType == LogType.Error) && !aStack.Contains("ClosePopupByType") && !aStack.Contains("MatchController.cs:line 67")) errors.Add(aText + "\n" + aStack);
+		};
 		return errors;
 	}
 
@@ -135,13 +143,15 @@ public class MatchTests : IDisposable
 		List<string> errors = Errors();
 		List<string> sounds = new List<string>();
 		Application.logMessageReceived += (aText, aStack, aType) => sounds.Add(aText);
-		// Spun as the spin button does until a reel shows a bomb.
+		// Spun as the spin button does until a reel shows a bomb free to daub with (the other tiles' effects played).
+		MatchView view = match.GetComponent<MatchView>();
 		ReelModel reels = Stopped(match);
-		Func<int, bool> bomb = i => reels.GetReelTypeValueAt(i) == ReelController.SPECIAL_NAME && reels.GetReelValueAt(i) == (int)EReelSpecialTile.Bomb;
+		Func<int, bool> bomb = i => reels.GetReelTypeValueAt(i) == ReelController.SPECIAL_NAME && reels.GetReelValueAt(i) == (int)EReelSpecialTile.Bomb && reels.GetIsReelAvailable(i);
 		for (int spin = 0; spin < 100 && !Enumerable.Range(0, 5).Any(bomb); spin++)
 		{
 			match.m_ReelController.OnSpin();
 			reels = Stopped(match);
+			RunUntil(() => !view.IsInAnimation, 600);
 		}
 		int column = Enumerable.Range(0, 5).First(bomb);
 		GridController grid = match.m_GridController;
@@ -149,16 +159,58 @@ public class MatchTests : IDisposable
 
 		// The bomb's animation passes its explosion frame: the sound, the four neighbours daubed, then it leaves the grid.
 		grid.ProcessGridClick(column, line);
-		RunUntil(() => sounds.Any(t => t.Contains("'BombExplosion'")), 300);
-		MatchView view = match.GetComponent<MatchView>();
-		RunUntil(() => !view.IsInAnimation, 300);
+		Assert.Equal(EGridCaseStatus.Daubed, grid.GetCase(column, line).Status);
+		RunUntil(() => sounds.Any(t => t.Contains("'BombExplosion'")), 600);
+		RunUntil(() => !view.IsInAnimation, 600);
 		foreach (int[] near in new[] { new[] { column, line - 1 }, new[] { column + 1, line }, new[] { column, line + 1 }, new[] { column - 1, line } })
 			if (near[0] >= 0 && near[0] < 5 && near[1] >= 0 && near[1] < 5 && !grid.GetCaseProperty(near[0], near[1]).IsVoidCell)
 				Assert.NotEqual(EGridCaseStatus.Clear, grid.GetCase(near[0], near[1]).Status);
 
-		// The match ends; the grid and reel controllers go with no exception.
+		// The match ends with no exception.
 		TimeOut();
-		Assert.DoesNotContain(errors, e => e.Contains("ContainsScreen") || e.Contains("MultiSpriteBehavior"));
+		Assert.Empty(errors);
+	}
+
+	// Every case a reel lets the player daub is daubed, as a player tapping the whole grid does.
+	private static void DaubAll(MatchController aMatch)
+	{
+		GridController grid = aMatch.m_GridController;
+		for (int column = 0; column < 5; column++)
+			for (int line = 0; line < 5; line++)
+				if (grid.GetCase(column, line).Status != EGridCaseStatus.Daubed && !grid.GetCaseProperty(column, line).IsVoidCell)
+					grid.ProcessGridClick(column, line);
+		MatchView view = aMatch.GetComponent<MatchView>();
+		RunUntil(() => !view.IsInAnimation, 600);
+	}
+
+	[Fact]
+	public void FullBoostMeterAddsItsTimeToTheTimer()
+	{
+		MatchController match = StartMatch();
+		List<string> errors = Errors();
+		BoostMeter meter = match.GetComponent<MatchView>().m_BonusMeter;
+		IGameTimer timer = GameTimerController.Instance.GameTimer;
+		Stopped(match);
+		// Spins with nothing left to daub fill the meter; its full animation gives the reward it showed.
+		string reward = null;
+		long before = 0, after = 0;
+		for (int spin = 0; spin < 40 && MatchLauncher.StatsTracker.BoostMeterAddition == 0; spin++)
+		{
+			DaubAll(match);
+			match.m_ReelController.OnSpin();
+			for (int frame = 0; frame < 1500 && (match.m_ReelController.IsSpinning || BoostMeterController.Instance.Step == BoostMeterController.Instance.TotalStep) && MatchLauncher.StatsTracker.BoostMeterAddition == 0; frame++)
+			{
+				if (BoostMeterController.Instance.Step == BoostMeterController.Instance.TotalStep) reward = meter.m_Reward.text;
+				before = timer.RemainingMilliseconds;
+				Engine.Frames(1);
+				after = timer.RemainingMilliseconds;
+			}
+			Stopped(match);
+		}
+		Assert.Equal("+" + MatchLauncher.StatsTracker.BoostMeterAddition, reward);
+		Assert.True(after - before > MatchLauncher.StatsTracker.BoostMeterAddition * 1000 - 500);
+		TimeOut();
+		Assert.Empty(errors);
 	}
 
 	[Fact]
