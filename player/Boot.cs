@@ -16,8 +16,6 @@ public static class Boot
 		s_Server = new GameServer.GameServerHost();
 		s_Server.TemplatesFolder = System.IO.Path.Combine(UnityStubs.Assets.Root, "Templates");
 		PointEnvironmentsAt(s_Server.Port);
-		// The game's configurations are initialized once loaded (ScriptableConfiguration.Initialize has no caller in the game's code).
-		foreach (string asset in s_PreloadedAssets) (Resources.Load<ScriptableObject>(asset) as ScriptableConfiguration)?.Initialize();
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		GameObject thanos = Resources.Load<GameObject>("ThanosBoot");
 		if (thanos == null) { Debug.LogError("Resources/ThanosBoot.prefab is missing"); return; }
@@ -29,6 +27,9 @@ public static class Boot
 	{
 		if (aScene.buildIndex != 1) return;
 		SceneManager.sceneLoaded -= OnSceneLoaded;
+		// The game's configurations are initialized once loaded (ScriptableConfiguration.Initialize has no caller in the game's
+		// code), in the scene whose TemplateModule they listen to (scene 0's goes with it).
+		foreach (string asset in s_PreloadedAssets) (Resources.Load<ScriptableObject>(asset) as ScriptableConfiguration)?.Initialize();
 		GameObject boot = Resources.Load<GameObject>("Boot");
 		if (boot == null) { Debug.LogError("Resources/Boot.prefab is missing"); return; }
 		GameObject scene = Object.Instantiate(boot);
