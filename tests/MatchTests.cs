@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Matches played on the match screen: the game's managers (Boot.prefab's list) and an email account signed in with
-// what the login loads; then a random challenge launched through MatchLauncher. The game's timer counts real time: a
+// what the login loads; then a random challenge opened from its match settings. The game's timer counts real time: a
 // test ends its match by taking the time left off it, as a time-substract tile takes time.
 public class MatchTests : IDisposable
 {
@@ -17,12 +17,27 @@ public class MatchTests : IDisposable
 		if (Environment.GetEnvironmentVariable("MATCH_LOG") != null) Application.logMessageReceived += (aText, aStack, aType) => System.IO.File.AppendAllText("/tmp/match_log.txt", aType + " " + aText + "\n" + (aType == LogType.Exception ? aStack + "\n" : ""));
 	}
 
+	private readonly string mEmail = "player" + DateTime.Now.Ticks + "@example.com";
+
 	public MatchTests()
 	{
-		// A new device and a new run of the app: no local save, no save file registered by an earlier test.
+		Start(true);
+	}
+
+	// A run of the app on a new device: no local save, no save file registered by an earlier run; the player signs up (or
+	// in) and what the login loads is loaded.
+	private void Start(bool aSignUp)
+	{
+		foreach (GameObject left in UnityStubs.EngineLoop.Roots()) UnityEngine.Object.Destroy(left);
+		Engine.Frames(2);
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "match-" + System.IO.Path.GetRandomFileName()));
 		foreach (string saves in new[] { "s_SaveMethodQuick", "s_SaveMethodAdvanced" })
 			typeof(BelmeZa.ProfileManager).GetField(saves, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		// Nor a match's singletons an earlier match left (MatchController.Destroy stops short of them at the pause popup).
+		AbstractSingleton<GameTimerController>.DestroyInstance();
+		AbstractSingleton<GameScoreController>.DestroyInstance();
+		AbstractSingleton<BoostMeterController>.DestroyInstance();
+		AbstractSingleton<GamePowerUpController>.DestroyInstance();
 		Engine.BootScene(new List<GameObject>());
 		Engine.Frames(2);
 		// The configuration assets Unity preloads, as the player loads them.
@@ -37,7 +52,7 @@ public class MatchTests : IDisposable
 		RunUntil(() => files != null);
 		Assert.Equal(ETemplateErrorCode.Success, files);
 
-		SignUp("player" + DateTime.Now.Ticks + "@example.com");
+		SignIn(mEmail, aSignUp);
 		// What the login shows and loads: its background, then profile, inventory, store, pictures, the FX pools, friends.
 		BackgroundManager.Instance.DisplayBackground(EScreens.Background.MainBackgroundScreen);
 		BelmeZa.MonoSingleton<NGUIRetinaManager>.Instance.ToString();
@@ -70,12 +85,12 @@ public class MatchTests : IDisposable
 		Assert.True(aDone());
 	}
 
-	private static void SignUp(string aEmail)
+	private static void SignIn(string aEmail, bool aSignUp)
 	{
-		EAuthenticationErrorCode? created = null;
+		EAuthenticationErrorCode? created = aSignUp ? null : (EAuthenticationErrorCode?)EAuthenticationErrorCode.Success;
 		Action<EAuthenticationErrorCode, CreateEmailUserAccountResponse> onCreated = (aCode, aResponse) => created = aCode;
 		AuthenticationModule.Instance.OnEmailUserAccountCreated += onCreated;
-		AuthenticationModule.Instance.CreateEmailUserAccount(aEmail, "secret12");
+		if (aSignUp) AuthenticationModule.Instance.CreateEmailUserAccount(aEmail, "secret12");
 		RunUntil(() => created != null);
 		AuthenticationModule.Instance.OnEmailUserAccountCreated -= onCreated;
 		Assert.Equal(EAuthenticationErrorCode.Success, created);
@@ -92,8 +107,9 @@ public class MatchTests : IDisposable
 		Assert.Equal(EConnectionErrorCode.Success, connected);
 	}
 
-	// Creates a random challenge and launches its match.
-	private static MatchController StartMatch()
+	// Creates a random challenge, shows its match settings as the lobby does and opens the match with their button
+	// (the Play button, paid in ringos, unless another is named).
+	private static MatchController StartMatch(Func<MatchSettingsView, LabelButton> aButton = null)
 	{
 		EChallengeErrorCode? ready = null;
 		Action<EChallengeErrorCode> onReady = aCode => ready = aCode;
@@ -103,8 +119,15 @@ public class MatchTests : IDisposable
 		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady -= onReady;
 		Assert.Equal(EChallengeErrorCode.Success, ready);
 
-		MatchLauncher.NewMatch();
-		MatchLauncher.LaunchMatch();
+		ChallengeModule.Instance.ChallengeFlowController.LaunchChallenge(EScreens.Game.LobbyScreen);
+		MatchSettingsView settings = null;
+		RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<MatchSettingsView>()) != null);
+		Engine.Frames(60);
+		// The player's challenge: its match modifiers are spun first.
+		UnityStubs.PlayerInput.Run("click", UnityStubs.ScreenDump.PathOf(settings.m_SpinButton.gameObject));
+		RunUntil(() => settings.m_PurchaseButton.IsEnabled);
+		Engine.Frames(60);
+		UnityStubs.PlayerInput.Run("click", UnityStubs.ScreenDump.PathOf((aButton ?? (aView => aView.m_PurchaseButton))(settings).gameObject));
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchController>() != null);
 		return UnityEngine.Object.FindObjectOfType<MatchController>();
 	}
@@ -118,13 +141,14 @@ public class MatchTests : IDisposable
 	}
 
 	// The exceptions and errors logged from now on (text and stack), but for the closing of the pause popup in
-	// MatchController.Destroy (PopupManager.ClosePopupByType, line 67), whose popup is not in the popup list yet.
+	// MatchController.Destroy (PopupManager.ClosePopupByType, line 67), whose popup is not in the popup list yet, and for
+	// the asset bundles the title screen downloads (not here).
 	private static List<string> Errors()
 	{
 		List<string> errors = new List<string>();
 		Application.logMessageReceived += (aText, aStack, aType) =>
 		{
-			if ((aType == LogType.Exception || aType == LogType.Error) && !aStack.Contains("ClosePopupByType") && !aStack.Contains("MatchController.cs:line 67")) errors.Add(aText + "\n" + aStack);
+			if ((aType == LogType.Exception || aType == LogType.Error) && !aStack.Contains("ClosePopupByType") && !aStack.Contains("MatchController.cs:line 67") && !aText.Contains("This Bundle does not exist")) errors.Add(aText + "\n" + aStack);
 		};
 		return errors;
 	}
@@ -146,7 +170,9 @@ public class MatchTests : IDisposable
 		// Spun as the spin button does until a reel shows a bomb free to daub with (the other tiles' effects played).
 		MatchView view = match.GetComponent<MatchView>();
 		ReelModel reels = Stopped(match);
-		Func<int, bool> bomb = i => reels.GetReelTypeValueAt(i) == ReelController.SPECIAL_NAME && reels.GetReelValueAt(i) == (int)EReelSpecialTile.Bomb && reels.GetIsReelAvailable(i);
+		GridController grid = match.m_GridController;
+		Func<int, int, bool> clear = (aColumn, aLine) => grid.GetCase(aColumn, aLine).Status == EGridCaseStatus.Clear && !grid.GetCaseProperty(aColumn, aLine).IsVoidCell;
+		Func<int, bool> bomb = i => reels.GetReelTypeValueAt(i) == ReelController.SPECIAL_NAME && reels.GetReelValueAt(i) == (int)EReelSpecialTile.Bomb && reels.GetIsReelAvailable(i) && Enumerable.Range(0, 5).Any(l => clear(i, l));
 		for (int spin = 0; spin < 100 && !Enumerable.Range(0, 5).Any(bomb); spin++)
 		{
 			match.m_ReelController.OnSpin();
@@ -154,17 +180,17 @@ public class MatchTests : IDisposable
 			RunUntil(() => !view.IsInAnimation, 600);
 		}
 		int column = Enumerable.Range(0, 5).First(bomb);
-		GridController grid = match.m_GridController;
-		int line = Enumerable.Range(0, 5).First(l => grid.GetCase(column, l).Status == EGridCaseStatus.Clear && !grid.GetCaseProperty(column, l).IsVoidCell);
+		int line = Enumerable.Range(0, 5).First(l => clear(column, l));
 
 		// The bomb's animation passes its explosion frame: the sound, the four neighbours daubed, then it leaves the grid.
+		List<GridCase> near = new[] { new[] { column, line - 1 }, new[] { column + 1, line }, new[] { column, line + 1 }, new[] { column - 1, line } }
+			.Where(p => p[0] >= 0 && p[0] < 5 && p[1] >= 0 && p[1] < 5 && clear(p[0], p[1]))
+			.Select(p => grid.GetCase(p[0], p[1])).ToList();
 		grid.ProcessGridClick(column, line);
 		Assert.Equal(EGridCaseStatus.Daubed, grid.GetCase(column, line).Status);
 		RunUntil(() => sounds.Any(t => t.Contains("'BombExplosion'")), 600);
+		Assert.All(near, aCase => Assert.Equal(EGridCaseStatus.Daubed, aCase.Status));
 		RunUntil(() => !view.IsInAnimation, 600);
-		foreach (int[] near in new[] { new[] { column, line - 1 }, new[] { column + 1, line }, new[] { column, line + 1 }, new[] { column - 1, line } })
-			if (near[0] >= 0 && near[0] < 5 && near[1] >= 0 && near[1] < 5 && !grid.GetCaseProperty(near[0], near[1]).IsVoidCell)
-				Assert.NotEqual(EGridCaseStatus.Clear, grid.GetCase(near[0], near[1]).Status);
 
 		// The match ends with no exception.
 		TimeOut();
@@ -209,6 +235,81 @@ public class MatchTests : IDisposable
 		}
 		Assert.Equal("+" + MatchLauncher.StatsTracker.BoostMeterAddition, reward);
 		Assert.True(after - before > MatchLauncher.StatsTracker.BoostMeterAddition * 1000 - 500);
+		TimeOut();
+		Assert.Empty(errors);
+	}
+
+	// Matches against the computer-held players, each sent as the send screen's Next button does, until one is won; then
+	// the app starts again (one match a run: the pause popup MatchController.Destroy closes is not in the popup list yet).
+	private void WinAMatch()
+	{
+		for (int match = 0; match < 8 && ProfileModule.Instance.UserProfile.IsInFirstPlay; match++)
+		{
+			MatchController played = StartMatch();
+			Stopped(played);
+			DaubAll(played);
+			for (int spin = 0; spin < 20 && played.TypedModel.ScoreValue == 0; spin++)
+			{
+				played.m_ReelController.OnSpin();
+				Stopped(played);
+				DaubAll(played);
+			}
+			TimeOut();
+			MatchSendController send = UnityEngine.Object.FindObjectOfType<MatchSendController>();
+			send.OnNextButtonClicked(null);
+			RunUntil(() => send == null, 600);
+			Start(false);
+		}
+		Assert.False(ProfileModule.Instance.UserProfile.IsInFirstPlay);
+	}
+
+	[Fact]
+	public void AfterAWonMatchEachPowerUpIsUsedFromItsButton()
+	{
+		WinAMatch();
+		MatchController match = StartMatch();
+		List<string> errors = Errors();
+		Stopped(match);
+		MatchView view = match.GetComponent<MatchView>();
+		GridController grid = match.m_GridController;
+		Func<Func<GridCase, GridCaseProperty, bool>, bool> anyCase = aTest => Enumerable.Range(0, 25).Any(i => aTest(grid.GetCase(i / 5, i % 5), grid.GetCaseProperty(i / 5, i % 5)));
+		Action<LabelButton, EPowerUpType> use = (aButton, aType) =>
+		{
+			Assert.Equal("1", aButton.Label.text);
+			UnityStubs.PlayerInput.Run("click", UnityStubs.ScreenDump.PathOf(aButton.gameObject));
+			RunUntil(() => GamePowerUpController.Instance.IsPowerUpActive(aType), 300);
+		};
+
+		// Slingo Vision (once a reel shows a number of the grid): the cases the reels' numbers daub glow.
+		ReelModel reels = Stopped(match);
+		Func<bool> onGrid = () => Enumerable.Range(0, 5).Any(i => reels.GetReelTypeValueAt(i) == ReelController.NUMBER_NAME && reels.GetIsReelAvailable(i) && Enumerable.Range(0, 5).Any(l => grid.GetCase(i, l).Value == reels.GetReelValueAt(i)));
+		for (int spin = 0; spin < 30 && !onGrid(); spin++)
+		{
+			match.m_ReelController.OnSpin();
+			reels = Stopped(match);
+		}
+		use(view.m_PowerUp1Button, EPowerUpType.SlingoVision);
+		RunUntil(() => anyCase((aCase, aProperty) => aCase.CurrentGlowType == EGlowType.PowerUpSlingoVision), 300);
+		// Cherub's arrows: blast tiles land on the grid.
+		use(view.m_PowerUp2Button, EPowerUpType.BlastTile);
+		RunUntil(() => anyCase((aCase, aProperty) => aProperty.IsSet(EBlastTile.Horizontal) || aProperty.IsSet(EBlastTile.Vertical) || aProperty.IsSet(EBlastTile.Left) || aProperty.IsSet(EBlastTile.Right)), 600);
+		// Devil's luck: a daub scores more.
+		int daub = GameScoreController.Instance.GetScoreActionValue(EScoreAction.Daub);
+		use(view.m_PowerUp3Button, EPowerUpType.PointMultiplier);
+		RunUntil(() => GameScoreController.Instance.GetScoreActionValue(EScoreAction.Daub) > daub, 300);
+		// Instant Slingo: a case tapped shows its line, tapped again the line is a slingo.
+		bool slingo = false;
+		grid.TypedModel.OnSlingoDectected += (aCount, aLines, aBlast) => slingo = true;
+		use(view.m_PowerUp4Button, EPowerUpType.InstaSlingo);
+		RunUntil(() => !view.IsInAnimation, 600);
+		GridCell cell = match.GetComponentsInChildren<GridCell>().Where(aCell => grid.GetCase(aCell.Column, aCell.Line).Status == EGridCaseStatus.Clear && !grid.GetCaseProperty(aCell.Column, aCell.Line).IsVoidCell)
+			.OrderBy(aCell => Math.Abs(aCell.Column - 2) + Math.Abs(aCell.Line - 2)).First();
+		UnityStubs.PlayerInput.Run("click", UnityStubs.ScreenDump.PathOf(cell.gameObject));
+		Engine.Frames(10);
+		UnityStubs.PlayerInput.Run("click", UnityStubs.ScreenDump.PathOf(cell.gameObject));
+		RunUntil(() => slingo, 600);
+
+		foreach (EPowerUpType type in Enum.GetValues(typeof(EPowerUpType))) Assert.Equal(0, GamePowerUpController.Instance.GetRemainingQuantity(type));
 		TimeOut();
 		Assert.Empty(errors);
 	}
