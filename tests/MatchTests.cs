@@ -315,6 +315,55 @@ public class MatchTests : IDisposable
 	}
 
 	[Fact]
+	public void WithoutTheRingosOfAMatchARewardedVideoPaysForIt()
+	{
+		// The ringos spent on power-up bundles (300, 300 and 400 of the 1000 a new player has).
+		foreach (int bundle in new[] { 1, 2, 3 })
+		{
+			EPurchaseErrorCode? bought = null;
+			Action<EPurchaseErrorCode> onBought = aCode => bought = aCode;
+			PurchaseModule.Instance.OnPurchaseComplete += onBought;
+			PurchaseModule.Instance.PurchaseInGameBundle(bundle);
+			RunUntil(() => bought != null);
+			PurchaseModule.Instance.OnPurchaseComplete -= onBought;
+			Assert.Equal(EPurchaseErrorCode.Success, bought);
+		}
+		Assert.Equal(0, InventoryModule.Instance.UserCoins.Quantity);
+
+		// Play free: the rewarded video is shown, its reward (the ringos of a random match) claimed, and they open the match.
+		bool rewarded = false;
+		AdModule.Instance.AdMob.OnRewardedVideoRewarded += () => rewarded = true;
+		MatchController match = StartMatch(aView =>
+		{
+			Assert.True(aView.m_PlayFreeButton.gameObject.activeInHierarchy);
+			return aView.m_PlayFreeButton;
+		});
+		List<string> errors = Errors();
+		Assert.True(rewarded);
+		Assert.Equal(1, ProfileModule.Instance.UserProfile.RewardAdsConsumed);
+		Assert.Equal(0, InventoryModule.Instance.UserCoins.Quantity);
+		Stopped(match);
+		TimeOut();
+		Assert.Empty(errors);
+
+		// Five videos a day: the sixth is refused with its message.
+		bool? claimed = null;
+		RewardAdModule.Instance.OnAdRewardClaimComplete += aSuccess => claimed = aSuccess;
+		for (int video = 2; video <= 6; video++)
+		{
+			claimed = null;
+			RewardAdModule.Instance.ClaimAdReward(EAdMobRewardedVideoRequestType.RewardedGameStart);
+			RunUntil(() => claimed != null);
+			Assert.Equal(video <= 5, claimed);
+		}
+		GenericMessagePopupView message = null;
+		RunUntil(() => (message = UnityEngine.Object.FindObjectOfType<GenericMessagePopupView>()) != null);
+		Engine.Frames(30);
+		Assert.Equal(ERewardAdStringId.GetString(ERewardAdStringId.REWARDAD_LIMITREACHED), message.m_MessageLabel.text);
+		Assert.Equal(400, InventoryModule.Instance.UserCoins.Quantity);
+	}
+
+	[Fact]
 	public void FirstSpinStopsEveryReel()
 	{
 		MatchController match = StartMatch();
