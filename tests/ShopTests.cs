@@ -43,6 +43,8 @@ public class ShopTests : IDisposable
 		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
 		InventoryModule.Instance.FetchUserInventory();
 		Engine.RunUntil(() => inventory == EInventoryErrorCode.Success);
+		// A new run of the app: the store plugin not initialised by an earlier test.
+		typeof(Unibiller).GetProperty("Initialised").SetValue(null, false);
 		bool store = false;
 		PurchaseModule.Instance.OnInAppPurchasesInitialized += () => store = true;
 		PurchaseModule.Instance.InitializeInAppPurchases();
@@ -96,5 +98,21 @@ public class ShopTests : IDisposable
 		Assert.Equal(EPopupResult.Okay, closed);
 		Assert.Equal(owned + 1, InventoryModule.Instance.PowerUps.GetPowerUpQuantity(EPowerUpType.SlingoVision));
 		Assert.Equal(ringos - 300, InventoryModule.Instance.UserCoins.Quantity);
+
+		// A second bundle (400), then one beyond the ringos left (500 of 300): the currency shop opens, nothing is bought.
+		foreach (EPowerUpType type in new[] { EPowerUpType.PointMultiplier, EPowerUpType.InstaSlingo })
+		{
+			closed = null;
+			owned = InventoryModule.Instance.PowerUps.GetPowerUpQuantity(type);
+			PopupManager.Instance.ShowPopup(new ShopPowerUpPopupData { PowerUpType = type, ShopLocation = EInGameShopLocation.MatchSettingsScreen, PopupClosedCallback = aResult => closed = aResult });
+			Engine.RunUntil(() => (shop = UnityEngine.Object.FindObjectOfType<ShopPowerUpPopupView>()) != null && shop.m_PowerUpPriceLabel.text == (type == EPowerUpType.InstaSlingo ? "500" : "400"));
+			Engine.Frames(60);
+			PlayerInput.Run("click", ScreenDump.PathOf(shop.m_BuyButton.gameObject));
+			if (type == EPowerUpType.PointMultiplier) Engine.RunUntil(() => closed != null);
+			Assert.Equal(owned + (type == EPowerUpType.PointMultiplier ? 1 : 0), InventoryModule.Instance.PowerUps.GetPowerUpQuantity(type));
+		}
+		Assert.Equal(ringos - 700, InventoryModule.Instance.UserCoins.Quantity);
+		Shown<ShopCurrencyPopupView>();
+		Assert.Null(closed);
 	}
 }
