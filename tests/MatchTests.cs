@@ -33,11 +33,9 @@ public class MatchTests : IDisposable
 		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "match-" + System.IO.Path.GetRandomFileName()));
 		foreach (string saves in new[] { "s_SaveMethodQuick", "s_SaveMethodAdvanced" })
 			typeof(BelmeZa.ProfileManager).GetField(saves, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		// Nor a match's singletons an earlier match left (MatchController.Destroy stops short of them at the pause popup).
-		AbstractSingleton<GameTimerController>.DestroyInstance();
-		AbstractSingleton<GameScoreController>.DestroyInstance();
-		AbstractSingleton<BoostMeterController>.DestroyInstance();
-		AbstractSingleton<GamePowerUpController>.DestroyInstance();
+		// Nor the match singletons of an earlier run.
+		foreach (Type singleton in new[] { typeof(GameTimerController), typeof(GameScoreController), typeof(BoostMeterController), typeof(GamePowerUpController) })
+			typeof(AbstractSingleton<>).MakeGenericType(singleton).GetField("mInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		Engine.BootScene(new List<GameObject>());
 		Engine.Frames(2);
 		// The configuration assets Unity preloads, as the player loads them.
