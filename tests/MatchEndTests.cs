@@ -255,7 +255,7 @@ public class MatchPauseTests : MatchEndSession
 
 		// The next match deals its reels (the lobby's preloader, through the loading screen, unloaded the match's pools).
 		PlayRandom();
-		Assert.Equal(5, UnityEngine.Object.FindObjectOfType<MatchController>().m_ReelController.GetComponentsInChildren<Reel>().Length);
+		Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchController>().m_ReelController.GetComponentsInChildren<Reel>().Length == 5);
 	}
 }
 
@@ -356,7 +356,7 @@ public class MatchClaimTests : MatchEndSession
 		// The next match, the received one, deals its reels and ends (the send screen's preloader left the match's pools
 		// to be made again).
 		PlayReceived(OpenMainMenu());
-		Assert.Equal(5, UnityEngine.Object.FindObjectOfType<MatchController>().m_ReelController.GetComponentsInChildren<Reel>().Length);
+		Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchController>().m_ReelController.GetComponentsInChildren<Reel>().Length == 5);
 		EndMatch(false);
 		MatchResultView received = Screen<MatchResultView>();
 		bool shown = false;
