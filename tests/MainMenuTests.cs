@@ -175,6 +175,7 @@ public class MainMenuTests : IDisposable
 		ConfirmationPopupView confirmation = null;
 		RunUntil(() => (confirmation = UnityEngine.Object.FindObjectOfType<ConfirmationPopupView>()) != null);
 		Engine.Frames(30);
+		Assert.Equal("Forfeit the challenge?", confirmation.m_MessageLabel.text);
 		EChallengeErrorCode? forfeited = null;
 		ChallengeModule.Instance.OnChallengeForfeited += aCode => forfeited = aCode;
 		PlayerInput.Run("click", PathOf(confirmation.m_OkayButton));

@@ -473,7 +473,7 @@ public class MainMenuController : BaseController {
         ConfirmationPopupData vPopupData = new ConfirmationPopupData();
         vPopupData.ButtonCancelLocalizationId = EGeneralStringId.GetLocalizationId(EGeneralStringId.GENERAL_CANCEL);
         vPopupData.ButtonOkayLocalizationId = EGeneralStringId.GetLocalizationId(EGeneralStringId.GENERAL_OKAY);
-        vPopupData.MessageLocalizationId = EGeneralStringId.GetLocalizationId(EPopupStringId.POPUP_LABEL_FORFEITTEXT);
+        vPopupData.MessageLocalizationId = EPopupStringId.GetLocalizationId(EPopupStringId.POPUP_LABEL_FORFEITTEXT);
         vPopupData.TitleLocalizationId = EPopupStringId.GetLocalizationId(EPopupStringId.POPUP_TITLE_FORFEIT);
 
         vPopupData.PopupClosedCallback = (EPopupResult aPopupResult) => {
