@@ -43,14 +43,7 @@ public class AdTests
 			Engine.Frames(1);
 
 			// The templates (AdModule hands AdMobConfig to its AdMobHandler), then a new account signed in, its profile and inventory.
-			ETemplateErrorCode? census = null, files = null;
-			templates.OnTemplateCensusUpdated += aCode => census = aCode;
-			templates.OnTemplateFilesUpdated += aCode => files = aCode;
-			templates.FetchLatestTemplateCensus();
-			RunUntil(() => census != null);
-			templates.FetchLatestTemplates();
-			RunUntil(() => files != null);
-			Assert.Equal(ETemplateErrorCode.Success, files);
+			Engine.FetchTemplates();
 			AuthenticateEmailResponse session = null;
 			ServerComManager.Instance.Request<CreateEmailUserAccountResponse>(new CreateEmailUserAccountRequest { Email = "viewer@example.com", Password = "secret" }, aCreated =>
 				ServerComManager.Instance.Authenticate<AuthenticateEmailResponse>(new AuthenticateEmailRequest { Email = "viewer@example.com", Password = "secret" }, aResponse => session = aResponse));

@@ -32,14 +32,7 @@ public abstract class FtueSession : IDisposable
 		ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
 		ProfileModule.Instance.FetchUserProfile();
 		Engine.RunUntil(() => profile != null);
-		ETemplateErrorCode? census = null, files = null;
-		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
-		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
-		TemplateModule.Instance.FetchLatestTemplateCensus();
-		Engine.RunUntil(() => census != null);
-		TemplateModule.Instance.FetchLatestTemplates();
-		Engine.RunUntil(() => files != null);
-		Assert.Equal(ETemplateErrorCode.Success, files);
+		Engine.FetchTemplates();
 	}
 
 	public void Dispose()

@@ -85,14 +85,7 @@ public class MainMenuTests : IDisposable
 
 	internal static void FetchAccountData()
 	{
-		ETemplateErrorCode? census = null, files = null;
-		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
-		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
-		TemplateModule.Instance.FetchLatestTemplateCensus();
-		RunUntil(() => census != null);
-		TemplateModule.Instance.FetchLatestTemplates();
-		RunUntil(() => files != null);
-		Assert.Equal(ETemplateErrorCode.Success, files);
+		Engine.FetchTemplates();
 		EInventoryErrorCode? inventory = null;
 		InventoryModule.Instance.OnUserInventoryFetched += aCode => inventory = aCode;
 		InventoryModule.Instance.FetchUserInventory();

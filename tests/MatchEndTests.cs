@@ -55,14 +55,7 @@ public abstract class MatchEndSession : IDisposable
 		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = aEmail, Password = "secret" });
 		Engine.RunUntil(() => connected != null);
 		Assert.Equal(EConnectionErrorCode.Success, connected);
-		ETemplateErrorCode? census = null, files = null;
-		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
-		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
-		TemplateModule.Instance.FetchLatestTemplateCensus();
-		Engine.RunUntil(() => census != null);
-		TemplateModule.Instance.FetchLatestTemplates();
-		Engine.RunUntil(() => files != null);
-		Assert.Equal(ETemplateErrorCode.Success, files);
+		Engine.FetchTemplates();
 		// The account's data, as the login screen (over the main background) fetches it: profile, time, inventory,
 		// pictures, effects, friends.
 		BackgroundManager.Instance.DisplayBackground(EScreens.Background.MainBackgroundScreen);

@@ -41,14 +41,7 @@ public class MatchTests : IDisposable
 		// The configuration assets Unity preloads, as the player loads them.
 		foreach (string asset in new[] { "Config/PopupGameConfiguration", "Config/ProfileGameConfiguration", "Config/PowerUpGameConfiguration" })
 			((ScriptableConfiguration)Resources.Load<ScriptableObject>(asset)).Initialize();
-		ETemplateErrorCode? census = null, files = null;
-		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
-		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
-		TemplateModule.Instance.FetchLatestTemplateCensus();
-		RunUntil(() => census != null);
-		TemplateModule.Instance.FetchLatestTemplates();
-		RunUntil(() => files != null);
-		Assert.Equal(ETemplateErrorCode.Success, files);
+		Engine.FetchTemplates();
 
 		SignIn(mEmail, aSignUp);
 		// What the login shows and loads: its background, then profile, inventory, store, pictures, the FX pools, friends.

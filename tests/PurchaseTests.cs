@@ -18,15 +18,7 @@ public class PurchaseTests
 			Engine.Frames(1);
 
 			// As the game's loading steps do: the census, then the template files.
-			ETemplateErrorCode? census = null, files = null;
-			templates.OnTemplateCensusUpdated += aCode => census = aCode;
-			templates.OnTemplateFilesUpdated += aCode => files = aCode;
-			templates.FetchLatestTemplateCensus();
-			Engine.RunUntil(() => census != null);
-			Assert.Equal(ETemplateErrorCode.Success, census);
-			templates.FetchLatestTemplates();
-			Engine.RunUntil(() => files != null);
-			Assert.Equal(ETemplateErrorCode.Success, files);
+			Engine.FetchTemplates();
 
 			bool initialized = false;
 			purchases.OnInAppPurchasesInitialized += () => initialized = true;

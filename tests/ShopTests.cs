@@ -28,13 +28,7 @@ public class ShopTests : IDisposable
 		AuthenticationModule.Instance.OnConnectionComplete += aCode => connected = aCode;
 		AuthenticationModule.Instance.AuthenticateAsEmailUser(new AuthenticateEmailRequest { Email = "shopper@example.com", Password = "secret" });
 		Engine.RunUntil(() => connected != null);
-		ETemplateErrorCode? census = null, files = null;
-		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
-		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
-		TemplateModule.Instance.FetchLatestTemplateCensus();
-		Engine.RunUntil(() => census != null);
-		TemplateModule.Instance.FetchLatestTemplates();
-		Engine.RunUntil(() => files == ETemplateErrorCode.Success);
+		Engine.FetchTemplates();
 		EProfileErrorCode? profile = null;
 		ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
 		ProfileModule.Instance.FetchUserProfile();

@@ -30,6 +30,20 @@ public static class Engine
 		Assert.True(aDone());
 	}
 
+	// The template census, then the template files, as the game's loading steps fetch them.
+	public static void FetchTemplates()
+	{
+		ETemplateErrorCode? census = null, files = null;
+		TemplateModule.Instance.OnTemplateCensusUpdated += aCode => census = aCode;
+		TemplateModule.Instance.OnTemplateFilesUpdated += aCode => files = aCode;
+		TemplateModule.Instance.FetchLatestTemplateCensus();
+		RunUntil(() => census != null);
+		Assert.Equal(ETemplateErrorCode.Success, census);
+		TemplateModule.Instance.FetchLatestTemplates();
+		RunUntil(() => files != null);
+		Assert.Equal(ETemplateErrorCode.Success, files);
+	}
+
 	// The game-server stand-in, with the game's environment setting pointed at it, as the player does.
 	public static GameServer.GameServerHost StartServer()
 	{
