@@ -283,17 +283,18 @@ public class MatchTests : IDisposable
 		RunUntil(() => anyCase((aCase, aProperty) => aCase.CurrentGlowType == EGlowType.PowerUpSlingoVision), 300);
 		// Cherub's arrows: blast tiles land on the grid.
 		use(view.m_PowerUp2Button, EPowerUpType.BlastTile);
-		RunUntil(() => anyCase((aCase, aProperty) => aProperty.IsSet(EBlastTile.Horizontal) || aProperty.IsSet(EBlastTile.Vertical) || aProperty.IsSet(EBlastTile.Left) || aProperty.IsSet(EBlastTile.Right)), 600);
+		Func<GridCaseProperty, bool> blast = aProperty => aProperty.IsSet(EBlastTile.Horizontal) || aProperty.IsSet(EBlastTile.Vertical) || aProperty.IsSet(EBlastTile.Left) || aProperty.IsSet(EBlastTile.Right);
+		RunUntil(() => anyCase((aCase, aProperty) => blast(aProperty)), 600);
 		// Devil's luck: a daub scores more.
 		int daub = GameScoreController.Instance.GetScoreActionValue(EScoreAction.Daub);
 		use(view.m_PowerUp3Button, EPowerUpType.PointMultiplier);
 		RunUntil(() => GameScoreController.Instance.GetScoreActionValue(EScoreAction.Daub) > daub, 300);
-		// Instant Slingo: a case tapped shows its line, tapped again the line is a slingo.
+		// Instant Slingo: a case tapped (not a blast tile, which blasts) shows its line, tapped again the line is a slingo.
 		bool slingo = false;
 		grid.TypedModel.OnSlingoDectected += (aCount, aLines, aBlast) => slingo = true;
 		use(view.m_PowerUp4Button, EPowerUpType.InstaSlingo);
 		RunUntil(() => !view.IsInAnimation, 600);
-		GridCell cell = match.GetComponentsInChildren<GridCell>().Where(aCell => grid.GetCase(aCell.Column, aCell.Line).Status == EGridCaseStatus.Clear && !grid.GetCaseProperty(aCell.Column, aCell.Line).IsVoidCell)
+		GridCell cell = match.GetComponentsInChildren<GridCell>().Where(aCell => grid.GetCase(aCell.Column, aCell.Line).Status == EGridCaseStatus.Clear && !grid.GetCaseProperty(aCell.Column, aCell.Line).IsVoidCell && !blast(grid.GetCaseProperty(aCell.Column, aCell.Line)))
 			.OrderBy(aCell => Math.Abs(aCell.Column - 2) + Math.Abs(aCell.Line - 2)).First();
 		UnityStubs.PlayerInput.Run("click", UnityStubs.ScreenDump.PathOf(cell.gameObject));
 		Engine.Frames(10);
