@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -7,16 +6,6 @@ using Xunit;
 // over Thanos.Ads, then, as MatchSettingsController does, the reward claimed through RewardAdModule at the game-server stand-in.
 public class AdTests
 {
-	private static void RunUntil(Func<bool> aDone)
-	{
-		for (int i = 0; i < 2000 && !aDone(); i++)
-		{
-			Engine.Frames(1);
-			Thread.Sleep(2);
-		}
-		Assert.True(aDone());
-	}
-
 	private static GameObject Manager(string aName)
 	{
 		return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/" + aName));
@@ -47,15 +36,15 @@ public class AdTests
 			AuthenticateEmailResponse session = null;
 			ServerComManager.Instance.Request<CreateEmailUserAccountResponse>(new CreateEmailUserAccountRequest { Email = "viewer@example.com", Password = "secret" }, aCreated =>
 				ServerComManager.Instance.Authenticate<AuthenticateEmailResponse>(new AuthenticateEmailRequest { Email = "viewer@example.com", Password = "secret" }, aResponse => session = aResponse));
-			RunUntil(() => session != null);
+			Engine.RunUntil(() => session != null);
 			EProfileErrorCode? profile = null;
 			ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
 			ProfileModule.Instance.FetchUserProfile();
-			RunUntil(() => profile != null);
+			Engine.RunUntil(() => profile != null);
 			EInventoryErrorCode? fetched = null;
 			InventoryModule.Instance.OnUserInventoryFetched += aCode => fetched = aCode;
 			InventoryModule.Instance.FetchUserInventory();
-			RunUntil(() => fetched != null);
+			Engine.RunUntil(() => fetched != null);
 			int before = InventoryModule.Instance.UserCoins.Quantity;
 
 			AdMobHandler adMob = AdModule.Instance.AdMob;
@@ -64,15 +53,15 @@ public class AdTests
 			adMob.OnRewardedVideoRewarded += () => rewarded = true;
 			adMob.OnRewardedVideoClosed += () => closed = true;
 			adMob.PreloadRewardedVideo(EAdMobRewardedVideoRequestType.RewardedGameStart);
-			RunUntil(() => ready);
+			Engine.RunUntil(() => ready);
 			adMob.ShowRewardedVideo(EAdMobRewardedVideoRequestType.RewardedGameStart);
-			RunUntil(() => closed);
+			Engine.RunUntil(() => closed);
 			Assert.True(rewarded);
 
 			bool? claimed = null;
 			RewardAdModule.Instance.OnAdRewardClaimComplete += aSuccess => claimed = aSuccess;
 			RewardAdModule.Instance.ClaimAdReward(EAdMobRewardedVideoRequestType.RewardedGameStart);
-			RunUntil(() => claimed != null);
+			Engine.RunUntil(() => claimed != null);
 			Assert.True(claimed);
 			// The free match's placement: the ringos a random match costs.
 			Assert.Equal(before + 100, InventoryModule.Instance.UserCoins.Quantity);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -40,12 +39,7 @@ public class GameServerTests : IDisposable
 	{
 		T response = null;
 		aSend(aResponse => response = aResponse);
-		for (int i = 0; i < 2000 && response == null; i++)
-		{
-			Engine.Frames(1);
-			Thread.Sleep(2);
-		}
-		Assert.NotNull(response);
+		Engine.RunUntil(() => response != null);
 		return response;
 	}
 
@@ -87,12 +81,12 @@ public class GameServerTests : IDisposable
 		ETimeErrorCode? fetched = null;
 		timeModule.OnServerTimeFetched += aCode => fetched = aCode;
 		timeModule.FetchServerTime();
-		for (int i = 0; i < 2000 && fetched == null; i++) { Engine.Frames(1); Thread.Sleep(2); }
+		Engine.RunUntil(() => fetched != null);
 		GameStatusHandler status = new GameStatusHandler();
 		bool found = false;
 		status.OnGameStatusFound += aHandler => found = true;
 		status.FindGameStatus();
-		for (int i = 0; i < 2000 && !found; i++) { Engine.Frames(1); Thread.Sleep(2); }
+		Engine.RunUntil(() => found);
 
 		Assert.Equal(ETimeErrorCode.Success, fetched);
 		Assert.InRange((timeModule.ServerTime - DateTime.UtcNow).TotalSeconds, -60, 60);

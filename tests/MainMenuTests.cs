@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityStubs;
 using Xunit;
@@ -48,12 +47,7 @@ public class MainMenuTests : IDisposable
 
 	private static void RunUntil(Func<bool> aDone)
 	{
-		for (int i = 0; i < 3000 && !aDone(); i++)
-		{
-			Engine.Frames(1);
-			Thread.Sleep(1);
-		}
-		Assert.True(aDone());
+		Engine.RunUntil(aDone, 3000);
 	}
 
 	// Signs up and in as the login screen does, loads the templates, the inventory and the server time, then opens the lobby

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -68,12 +67,7 @@ public class MatchTests : IDisposable
 
 	private static void RunUntil(Func<bool> aDone, int aFrames = 3000)
 	{
-		for (int i = 0; i < aFrames && !aDone(); i++)
-		{
-			Engine.Frames(1);
-			Thread.Sleep(1);
-		}
-		Assert.True(aDone());
+		Engine.RunUntil(aDone, aFrames);
 	}
 
 	private static void SignIn(string aEmail, bool aSignUp)

@@ -23,10 +23,10 @@ public static class Engine
 		for (int i = 0; i < aCount; i++) UnityStubs.EngineLoop.Frame();
 	}
 
-	// Runs frames until the condition holds.
-	public static void RunUntil(Func<bool> aDone)
+	// Runs frames (at most aFrames) until the condition holds.
+	public static void RunUntil(Func<bool> aDone, int aFrames = 2000)
 	{
-		for (int i = 0; i < 2000 && !aDone(); i++) Frames(1);
+		for (int i = 0; i < aFrames && !aDone(); i++) Frames(1);
 		Assert.True(aDone());
 	}
 
