@@ -132,21 +132,47 @@ public class MainMenuTests : IDisposable
 		Assert.Equal(challengeId, ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.ChallengeId);
 	}
 
-	[Fact]
-	public void ReceivedChallengeIsDeletedAndSentOneForfeited()
+	// Signs in as aSender and sends a friend challenge to the player aReceiver.
+	private static void SendFriendChallenge(string aSender, long aReceiver)
 	{
-		// Bea, who has not played yet, receives Cal's friend challenge.
-		SignIn("bea@example.com");
-		long bea = AuthenticationModule.Instance.UserDatabaseId;
-		SignIn("cal@example.com");
+		SignIn(aSender);
 		FriendChallenge challenge = new FriendChallenge(AuthenticationModule.Instance.UserDatabaseId, 7);
-		challenge.AddOpponent(new HumanOpponent("Bea", null, bea));
+		challenge.AddOpponent(new HumanOpponent("Bea", null, aReceiver));
 		challenge.UpdateUserScore(12000);
 		EChallengeErrorCode? sent = null;
 		ChallengeModule.Instance.OnChallengeSent += aCode => sent = aCode;
 		ChallengeModule.Instance.SendChallenge(challenge);
 		RunUntil(() => sent != null);
 		Assert.Equal(EChallengeErrorCode.Success, sent);
+	}
+
+	// A drag on a list longer than its view scrolls it (its camera moves down the list); started on a Launch button, the
+	// drag launches nothing.
+	[Fact]
+	public void DragScrollsTheReceivedListWithoutLaunching()
+	{
+		SignIn("dan@example.com");
+		long dan = AuthenticationModule.Instance.UserDatabaseId;
+		for (int i = 0; i < 6; i++) SendFriendChallenge("sender" + i + "@example.com", dan);
+		MainMenuView view = OpenMainMenu("dan@example.com", true);
+		Assert.Equal(7, view.m_ReceivedChallengesScrollList.Children.Count);
+		ChallengeReceivedListItem first = (ChallengeReceivedListItem)view.m_ReceivedChallengesScrollList.Children[0].m_Model;
+		Transform cam = view.m_ReceivedChallengesScrollList.m_Cam.transform;
+		Assert.Equal(0f, cam.localPosition.y);
+
+		PlayerInput.Run("drag", PathOf(first.m_LaunchChallengeButton) + " 0 300");
+		Engine.Frames(60);
+		Assert.True(cam.localPosition.y < -220f);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<MatchSettingsController>());
+	}
+
+	[Fact]
+	public void ReceivedChallengeIsDeletedAndSentOneForfeited()
+	{
+		// Bea, who has not played yet, receives Cal's friend challenge.
+		SignIn("bea@example.com");
+		long bea = AuthenticationModule.Instance.UserDatabaseId;
+		SendFriendChallenge("cal@example.com", bea);
 
 		MainMenuView view = OpenMainMenu("cal@example.com", true);
 		// The house challenge, not played, is deleted (given up) from Your turn.

@@ -83,14 +83,16 @@ internal class NGUIInputDriver : IInputDriver
 		if (target.activeInHierarchy && UICamera.selectedObject != target) UICamera.selectedObject = target;
 	}
 
-	// Release: OnDragEnd if dragged, OnPress(false), then OnClick unless the touch moved too far for a click.
+	// Release: OnDragEnd if dragged, OnPress(false), then OnClick unless the touch moved too far for a click: past
+	// its UICamera's drag threshold, or past the click threshold of a drag that asked for it (BasedOnDelta).
 	static void Release(GameObject target)
 	{
 		UICamera.MouseOrTouch touch = UICamera.currentTouch;
 		touch.pressStarted = false;
 		if (touch.dragStarted) Notify(touch.dragged, "OnDragEnd", null);
 		Notify(target, "OnPress", false);
-		if (touch.clickNotification != UICamera.ClickNotification.None && touch.pressed == touch.current)
+		float dragThreshold = UICamera.current != null ? UICamera.current.touchDragThreshold : 40f;
+		if (touch.clickNotification != UICamera.ClickNotification.None && touch.pressed == touch.current && touch.totalDelta.magnitude <= dragThreshold)
 			Notify(touch.pressed, "OnClick", null);
 		touch.dragStarted = false;
 		touch.pressed = null;

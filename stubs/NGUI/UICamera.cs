@@ -38,6 +38,9 @@ public class UICamera : MonoBehaviour
 
 	static GameObject mCurrentSelection = null;
 
+	// A touch that moved farther than this (pixels) before its release is a drag, not a click (NGUI's default for touches).
+	public float touchDragThreshold = 40f;
+
 	// Off while the game blocks the input of the screen this camera draws (the game's own addition to NGUI).
 	public bool AllowInputs = true;
 
