@@ -146,4 +146,19 @@ public class StartupTests : IDisposable
 		Engine.Frames(30);
 		Assert.False(Shown("BlockerPopupScreen"));
 	}
+
+	// A campaign of power-ups: the power-ups fetched after the claim differ from those kept before it, so its reward
+	// popup names them.
+	[Fact]
+	public void PowerUpCampaignShowsItsReward()
+	{
+		mServer.Campaigns["welcome"] = new KeyValuePair<DateTime, Dictionary<string, int>>(DateTime.UtcNow.AddDays(1), new Dictionary<string, int> { { "SLINGO_VISION", 3 } });
+		Engine.Frames(1);
+		bool preloaded = false;
+		ScriptableConfiguration<ProfileGameConfiguration>.Instance.PreloadProfilePictures(() => preloaded = true);
+		Engine.RunUntil(() => preloaded);
+		MainMenuTests.OpenMainMenu("vision@example.com");
+		Engine.RunUntil(() => Shown("GenericMessagePopupScreen"));
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<UILabel>(), aLabel => aLabel.text.Contains("3 Slingo Vision"));
+	}
 }

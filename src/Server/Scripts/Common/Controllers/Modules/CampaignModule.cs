@@ -71,7 +71,10 @@ public class CampaignModule : AbstractModule<CampaignModule>
                     mUserCoins = InventoryModule.Instance.UserCoins.Quantity;
                     Logger.Log(ELogCategory.Server, "   >>> OnCampaignClaimResponse Currency: " + mUserCoins);
 
-                    mUserPowerupCollection = InventoryModule.Instance.PowerUps;
+                    // The quantities before the fetch: the inventory's own collection is updated in place by it.
+                    PowerUpCollection l_PowerUpsBefore = new PowerUpCollection();
+                    foreach (EPowerUpType eType in Enum.GetValues(typeof(EPowerUpType))) l_PowerUpsBefore.RegisterPowerUp(new PowerUp(eType, InventoryModule.Instance.PowerUps.GetPowerUpQuantity(eType)));
+                    mUserPowerupCollection = l_PowerUpsBefore;
                     InventoryModule.Instance.FetchUserInventory();
                 }
                 break;
