@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityStubs;
 using Xunit;
@@ -258,5 +259,33 @@ public class MainMenuTests : IDisposable
 		EngineLoop.Pause(false);
 		RunUntil(() => time != null);
 		Assert.Equal(ETimeErrorCode.Success, time);
+	}
+
+	// A won challenge's ringos reach the inventory with its results; the completion's currency_add then logs the balance
+	// before them below the balance after.
+	[Fact]
+	public void ChallengeRingosLogTheirBalanceBeforeAndAfter()
+	{
+		SignIn("ringos@example.com");
+		List<string> added = new List<string>();
+		Application.LogCallback onLog = (aText, aTrace, aType) => { if (aText.StartsWith("[PellaNo] currency_add ")) added.Add(aText); };
+		Application.logMessageReceived += onLog;
+		EChallengeErrorCode? fetched = null, results = null, completed = null;
+		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
+		ChallengeModule.Instance.FetchUserChallenges();
+		RunUntil(() => fetched != null);
+		int challengeId = ChallengeModule.Instance.ChallengeEntryList.Single(x => x.SenderId == 0).ChallengeId;
+		ChallengeModule.Instance.OnChallengeResultsFetched += (aCode, aXP, aRingos) => results = aCode;
+		ChallengeModule.Instance.GetChallengeResults(challengeId, false, 45000);
+		RunUntil(() => results != null);
+		ChallengeModule.Instance.OnChallengeComplete += (aCode, aItems) => completed = aCode;
+		ChallengeModule.Instance.CompleteChallenge(challengeId, 45000);
+		RunUntil(() => completed != null);
+		Application.logMessageReceived -= onLog;
+
+		string logged = Assert.Single(added, x => x.Contains(EGHBIString.CurrencyAddIncomingChallengeCompleteRewards));
+		int before = int.Parse(Regex.Match(logged, "before_balance=(\\d+)").Groups[1].Value), after = int.Parse(Regex.Match(logged, "after_balance=(\\d+)").Groups[1].Value);
+		Assert.True(before < after);
+		Assert.Equal(InventoryModule.Instance.UserCoins.Quantity, after);
 	}
 }

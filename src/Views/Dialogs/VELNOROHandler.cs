@@ -242,10 +242,11 @@ public class VELNOROHandler : UnityBehaviour {
 			foreach(var tInventoryItem in aInventoryItemList){
 				if(tInventoryItem != null && tInventoryItem.ItemTemplateId == EItemTemplateId.RINGO){
 
-					int tPrevBalance		= InventoryModule.Instance.UserCoins != null ? InventoryModule.Instance.UserCoins.Quantity : 0;
-					int tNewBalance			= tPrevBalance - tInventoryItem.Quantity;
-					if(tNewBalance < 0){
-						tNewBalance			= 0;
+					// Called once the ringos are in the inventory: the balance is the one after.
+					int tNewBalance			= InventoryModule.Instance.UserCoins != null ? InventoryModule.Instance.UserCoins.Quantity : 0;
+					int tPrevBalance		= tNewBalance - tInventoryItem.Quantity;
+					if(tPrevBalance < 0){
+						tPrevBalance		= 0;
 					}
 					var tMap					= GetSharedExtensionData();
 					tMap.Add("round_id", MatchLauncher.CurrentMatchId.ToString());
