@@ -279,9 +279,9 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 			if( (aServerResponse.LevelUpRewardList != null)
 			    && (aServerResponse.LevelUpRewardList.Count > 0 ) )
 			{
-				AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.LevelUpRewardList, EGHBIString.CurrencyAddIncomingChallengeCompleteLevelUp);
 
 				BelmeZa.MonoSingleton<InventoryModule>.Instance.AddInventoryItems(aServerResponse.LevelUpRewardList, EGHBIString.CurrencyAddIncomingChallengeCompleteLevelUp);
+				AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.LevelUpRewardList, EGHBIString.CurrencyAddIncomingChallengeCompleteLevelUp);
 				mChallengeFlowController.QueueLevelUpRewards(aServerResponse.LevelUpRewardList);
 			}
 			
@@ -517,9 +517,9 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 			if( (aServerResponse.LevelUpRewardList != null)
 			    && (aServerResponse.LevelUpRewardList.Count > 0 ) )
 			{
-				AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.LevelUpRewardList, EGHBIString.CurrencyAddOutgoingChallengeCompleteLevelUp);
 
 				BelmeZa.MonoSingleton<InventoryModule>.Instance.AddInventoryItems(aServerResponse.LevelUpRewardList, EGHBIString.CurrencyAddOutgoingChallengeCompleteLevelUp);
+				AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.LevelUpRewardList, EGHBIString.CurrencyAddOutgoingChallengeCompleteLevelUp);
 				mChallengeFlowController.QueueLevelUpRewards(aServerResponse.LevelUpRewardList);
 			}
 			

@@ -282,8 +282,8 @@ public class PurchaseModule : AbstractModule<PurchaseModule>
 		switch(aServerResponse.StatusCode)
 		{
 		case EResponseStatusCode.Success:
-			AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
 			InventoryModule.Instance.AddInventoryItems(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
+			AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
 			InventoryModule.Instance.ReduceCurrency(aServerResponse.PurchaseCost);
 
 			RaisePurchaseComplete(EPurchaseErrorCode.Success);
@@ -429,8 +429,8 @@ public class PurchaseModule : AbstractModule<PurchaseModule>
 		switch(aServerResponse.StatusCode)
 		{
 		case EResponseStatusCode.Success:
-			AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
 			InventoryModule.Instance.AddInventoryItems(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
+			AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
 			
 			RaisePurchaseComplete(EPurchaseErrorCode.Success);
 			break;
@@ -469,8 +469,8 @@ public class PurchaseModule : AbstractModule<PurchaseModule>
 		switch (aServerResponse.StatusCode)
 		{
 		case EResponseStatusCode.Success:
-			AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
 			InventoryModule.Instance.AddInventoryItems(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
+			AdModule.Instance.PellaNoBI.LogAddedInventory(aServerResponse.PurchasedItemsList, EGHBIString.CurrencyAddPurchase);
 			
 			RaisePurchaseComplete(EPurchaseErrorCode.Success);
 			break;

@@ -49,8 +49,8 @@ public class LeaderboardRewardPopupController : PopupSlideController
 
         if(aErrorCode == ELeaderboardErrorCode.Success)
         {
-			MonoSingleton<AdModule>.Instance.PellaNoBI.LogAddedInventory(MonoSingleton<LeaderboardModule>.Instance.LeaderboardRewards, EGHBIString.SourceLeaderboard);
 			MonoSingleton<InventoryModule>.Instance.AddInventoryItems(MonoSingleton<LeaderboardModule>.Instance.LeaderboardRewards, EGHBIString.SourceLeaderboard);
+			MonoSingleton<AdModule>.Instance.PellaNoBI.LogAddedInventory(MonoSingleton<LeaderboardModule>.Instance.LeaderboardRewards, EGHBIString.SourceLeaderboard);
         }
         else
         {
