@@ -94,6 +94,8 @@ public class LobbyView : BaseGameView
 	{
         LocalizeComponentsByState();
         _tutorialDescriptionLabel.text = ELobbyStringId.GetString(ELobbyStringId.LOBBY_LABEL_FIRSTPLAY);
+        _facebookLoginLabel.text = ELobbyStringId.GetString(ELobbyStringId.LOBBY_FACEBOOK_LOGIN_PROMPT);
+        _friendInviteLabel.text = ELobbyStringId.GetString(ELobbyStringId.LOBBY_FRIEND_INVITE_PROMPT);
         _randomChallengeButton.Label.text = ELobbyStringId.GetString(ELobbyStringId.LOBBY_BUTTON_RANDOM);
         _tutorialMatchButton.Label.text = ELobbyStringId.GetString(ELobbyStringId.LOBBY_BUTTON_RANDOM);
         _facebookLoginRewardAmount.text = TypedController.GetRewardQuantityByItem(TypedController.FacebookLoginRewards,EItemTemplateId.RINGO).ToString();

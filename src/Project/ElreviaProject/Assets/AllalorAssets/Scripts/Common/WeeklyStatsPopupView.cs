@@ -60,6 +60,7 @@ public class WeeklyStatsPopupView : PopupSlideView
 		m_FavouritePowerupLabel.text= EPopupStringId.GetString( EPopupStringId.POPUP_FAVOURITE_POWERUP );
 		m_BestMatch.m_MatchLabel.text	= EPopupStringId.GetString( EPopupStringId.POPUP_BEST_MATCH );
 		m_WorstMatch.m_MatchLabel.text	= EPopupStringId.GetString( EPopupStringId.POPUP_WORST_MATCH );
+		m_ContinueButton.Label.text		= EGeneralStringId.GetString( EGeneralStringId.GENERAL_CONTINUE );
 	}
 	
 	private void DisplayPopup()
