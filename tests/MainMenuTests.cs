@@ -120,14 +120,15 @@ public class MainMenuTests : IDisposable
 		TutorialPopupView popup = null;
 		RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<TutorialPopupView>()) != null);
 		Assert.Equal(ETutorial.MatchReceived, FtueModule.Instance.GetCurrentActiveTutorial());
-		// The hole is where the received list's camera shows the Launch button (its top, as the controller aims).
+		Engine.Frames(30);
+		// The hole is where the received list's camera shows the Launch button (its top, as the controller aims), within a
+		// pixel (the popup's world position, far from the origin, keeps fewer digits).
 		Vector3 launch = view.m_ReceivedChallengesScrollList.m_Cam.WorldToScreenPoint(item.m_LaunchChallengeButton.transform.position + new Vector3(0f, 0.06f, 0f));
 		Vector3 hole = popup.GetComponent<TutorialPopupController>().m_ScreenCameras[0].WorldToScreenPoint(popup.m_BlockerHole.transform.position);
-		Assert.Equal(launch.x, hole.x, 1);
-		Assert.Equal(launch.y, hole.y, 1);
+		Assert.Equal(launch.x, hole.x, 1.0);
+		Assert.Equal(launch.y, hole.y, 1.0);
 
 		int challengeId = item.GetChallengeEntry().ChallengeId;
-		Engine.Frames(30);
 		PlayerInput.Run("click", PathOf(popup.m_ActionContainer) + "/ActionCollider");
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<MatchSettingsController>() != null);
 		Assert.Equal(challengeId, ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.ChallengeId);
@@ -147,23 +148,24 @@ public class MainMenuTests : IDisposable
 		Assert.Equal(EChallengeErrorCode.Success, sent);
 	}
 
-	// A drag on a list longer than its view scrolls it (its camera moves down the list); started on a Launch button, the
-	// drag launches nothing.
+	// A drag on a list longer than its view (five challenges where four fit) scrolls it: the last one comes into its
+	// camera's view; started on a Launch button, the drag launches nothing.
 	[Fact]
 	public void DragScrollsTheReceivedListWithoutLaunching()
 	{
 		SignIn("dan@example.com");
 		long dan = AuthenticationModule.Instance.UserDatabaseId;
-		for (int i = 0; i < 6; i++) SendFriendChallenge("sender" + i + "@example.com", dan);
+		for (int i = 0; i < 4; i++) SendFriendChallenge("sender" + i + "@example.com", dan);
 		MainMenuView view = OpenMainMenu("dan@example.com", true);
-		Assert.Equal(7, view.m_ReceivedChallengesScrollList.Children.Count);
+		Assert.Equal(5, view.m_ReceivedChallengesScrollList.Children.Count);
 		ChallengeReceivedListItem first = (ChallengeReceivedListItem)view.m_ReceivedChallengesScrollList.Children[0].m_Model;
-		Transform cam = view.m_ReceivedChallengesScrollList.m_Cam.transform;
-		Assert.Equal(0f, cam.localPosition.y);
+		Camera cam = view.m_ReceivedChallengesScrollList.m_Cam;
+		Transform last = view.m_ReceivedChallengesScrollList.Children[4].m_Model.transform;
+		Assert.True(cam.WorldToViewportPoint(last.position).y < 0f);
 
 		PlayerInput.Run("drag", PathOf(first.m_LaunchChallengeButton) + " 0 300");
 		Engine.Frames(60);
-		Assert.True(cam.localPosition.y < -220f);
+		Assert.InRange(cam.WorldToViewportPoint(last.position).y, 0f, 1f);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<MatchSettingsController>());
 	}
 
