@@ -23,8 +23,24 @@ namespace UnityStubs
 			sb.Append(' ', depth * 2).Append(t.name);
 			string described = string.Join(" ", t.gameObject.m_Components.Where(c => c.IsAlive && (!(c is Behaviour) || ((Behaviour)c).enabled)).Select(c => c.DescribeForScreen()).Where(d => !string.IsNullOrEmpty(d)));
 			if (described.Length > 0) sb.Append("  ").Append(described);
+			if (OutOfView(t)) sb.Append("  (out of view)");
 			sb.AppendLine();
 			foreach (Transform c in t.m_Children.ToArray()) Print(c, depth + 1, sb);
+		}
+
+		// Outside the view of the camera drawing it: the camera beside it or beside its nearest parent that has one (a
+		// list's own camera, fitted to the list's part of the screen, draws the list's items).
+		private static bool OutOfView(Transform t)
+		{
+			for (Transform p = t.parent; p != null; p = p.parent)
+				foreach (Transform c in p.m_Children)
+				{
+					Camera cam = c.GetComponent<Camera>();
+					if (cam == null) continue;
+					Vector3 v = cam.WorldToViewportPoint(t.position);
+					return v.x < 0f || v.x > 1f || v.y < 0f || v.y > 1f;
+				}
+			return false;
 		}
 
 		// An active object by its path from a root ("UI Root/Panel/Button"), or else by its name.
