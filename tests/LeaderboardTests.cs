@@ -122,8 +122,12 @@ public class LeaderboardTests : IDisposable
 	[Fact]
 	public void FacebookPlayerWithAScoreHasTheFriendsBoard()
 	{
-		// A Facebook player signs in with the token the Facebook stand-in gives, and plays the house challenge.
-		SignInWithFacebook("{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"token\": \"tok-ada\"}");
+		// A Facebook player with two friends signs in with the token the Facebook stand-in gives, and plays the house challenge.
+		SignInWithFacebook("{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\", \"token\": \"tok-ada\", \"permissions\": [\"user_friends\"], \"friends\": [{\"id\": \"10002\", \"first_name\": \"Gus\", \"last_name\": \"F\"}, {\"id\": \"10003\", \"first_name\": \"Hal\", \"last_name\": \"P\"}]}");
+		EFriendErrorCode? friends = null;
+		FriendModule.Instance.OnUserFacebookFriendsFetched += aCode => friends = aCode;
+		FriendModule.Instance.FetchUserFacebookFriends();
+		Engine.RunUntil(() => friends != null);
 		EChallengeErrorCode? fetched = null, completed = null;
 		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
 		ChallengeModule.Instance.FetchUserChallenges();
@@ -139,12 +143,20 @@ public class LeaderboardTests : IDisposable
 		LeaderboardView menu = null;
 		Engine.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LeaderboardView>()) != null && menu.m_ContentContainer.gameObject.activeInHierarchy);
 		Engine.Frames(30);
-		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", null);
 		Assert.True(menu.m_FriendRankingButton.GetComponent<SlingoUIButton>().isEnabled);
 		Assert.Equal(LocalizationUtil.FormatRank(1), menu.m_FriendRanking.text);
 		Assert.Matches(@"^\d+d \d\dh \d\dm left$", menu.m_TimeLeftLabel.text);
 		Assert.Equal("Canada", menu.m_CountryRankingButton.Label.text);
 		Assert.Equal("Alberta", menu.m_RegionRankingButton.Label.text);
+
+		// The Friends board: the player first among the friends.
+		PlayerInput.Run("click", PathOf(menu.m_FriendRankingButton));
+		LeaderboardTableView table = null;
+		Engine.RunUntil(() => (table = UnityEngine.Object.FindObjectOfType<LeaderboardTableView>()) != null && table.m_ContentContainer.gameObject.activeInHierarchy);
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", null);
+		Assert.Equal(new[] { 1, 2, 3 }.Select(LocalizationUtil.FormatRank), new[] { table.m_First, table.m_Second, table.m_Third }.Select(r => r.m_RankLabel.text));
+		Assert.Equal(LocalizationUtil.Format(20000), table.m_First.m_ScoreLabel.text);
+		Assert.True(table.m_First.m_GlowYourPositionTop3.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -173,6 +185,9 @@ public class LeaderboardTests : IDisposable
 		Engine.Frames(60);
 		Assert.Equal("2", popup.m_UserRanking.text);
 		Assert.Equal(LocalizationUtil.Format(20000), popup.m_UserScore.text);
+		// Last week's winner.
+		Assert.Equal("ann", popup.m_WinnerName.text.ToLowerInvariant());
+		Assert.Equal(LocalizationUtil.Format(30000), popup.m_WinnerScore.text);
 
 		int ringos = InventoryModule.Instance.UserCoins.Quantity;
 		PlayerInput.Run("click", PathOf(popup.m_ClaimYourPrizeButton));

@@ -175,12 +175,21 @@ public class MatchResultTests : MatchEndSession
 		Assert.Equal(((int)(score * 0.9)).Format(), result.m_OpponentScoreLabel.text);
 		Assert.True(gained > 0);
 		Assert.Equal(gained.ToString(), result.m_XPBadgeLabel.text);
+		// Won: the server pays the ringos its badge shows.
+		Assert.True(result.m_UserWinBG.gameObject.activeSelf);
+		Assert.Equal(won.ToString(), result.m_RingoBadgeLabel.text);
 		Click(result.m_NextButton);
 
-		// Completed on the server: the experience and ringos it sent added, and the lobby lists it as completed.
+		// Completed on the server: the experience and ringos it sent added, the lobby lists it as completed, the
+		// profile counts it won.
 		MainMenuView lobby = MainMenu();
 		Assert.Equal(experience + gained, InventoryModule.Instance.UserExperience.Quantity);
 		Assert.Equal(ringos + won, InventoryModule.Instance.UserCoins.Quantity);
+		EProfileErrorCode? profile = null;
+		ProfileModule.Instance.OnUserProfileFetched += aCode => profile = aCode;
+		ProfileModule.Instance.FetchUserProfile();
+		Engine.RunUntil(() => profile != null);
+		Assert.Equal(1, ProfileModule.Instance.UserProfile.MatchesWon);
 		Assert.Empty(lobby.m_ReceivedChallengesScrollList.Children);
 		ChallengeCompletedListItem completed = (ChallengeCompletedListItem)Assert.Single(lobby.m_CompletedChallengesScrollList.Children).m_Model;
 		Assert.Equal(entry.ChallengeId, completed.GetChallengeEntry().ChallengeId);
@@ -383,5 +392,34 @@ public class MatchClaimTests : MatchEndSession
 		Click(item.m_DeleteHideButton);
 		Engine.RunUntil(() => menu.m_CompletedChallengesScrollList.Children.Count == 1);
 		Assert.DoesNotContain(OpenMainMenu().m_CompletedChallengesScrollList.Children, aChild => ((ChallengeCompletedListItem)aChild.m_Model).GetChallengeEntry().ChallengeId == id);
+	}
+}
+
+public class MatchCancelTests : MatchEndSession
+{
+	[Fact]
+	public void CancelledBoughtMatchLeavesTheRingosAsTheServerHasThem()
+	{
+		// A random match bought from the lobby, paused, quit and its cancel confirmed: cancelled on the server.
+		PlayRandom();
+		Click(UnityEngine.Object.FindObjectOfType<MatchController>().GetComponentInChildren<TopNavigationView>().m_ContextualButton);
+		Engine.Frames(30);
+		Click(Screen<PausePopupView>().m_QuitButton);
+		ConfirmationPopupView confirmation = Screen<ConfirmationPopupView>();
+		Engine.Frames(30);
+		EChallengeErrorCode? cancelled = null;
+		ChallengeModule.Instance.OnChallengeCanceled += aCode => cancelled = aCode;
+		Click(confirmation.m_OkayButton);
+		Engine.RunUntil(() => cancelled != null);
+		Assert.Equal(EChallengeErrorCode.Success, cancelled);
+		Screen<LobbyView>();
+
+		// The ringos the game shows are those the server holds.
+		int shown = InventoryModule.Instance.UserCoins.Quantity;
+		EInventoryErrorCode? fetched = null;
+		InventoryModule.Instance.OnUserInventoryFetched += aCode => fetched = aCode;
+		InventoryModule.Instance.FetchUserInventory();
+		Engine.RunUntil(() => fetched != null);
+		Assert.Equal(shown, InventoryModule.Instance.UserCoins.Quantity);
 	}
 }

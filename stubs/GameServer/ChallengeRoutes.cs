@@ -91,12 +91,13 @@ namespace GameServer
 			Route("POST", "/challenge/result/receiver", c => Result(c, (int?)c.Body["receiverScore"] ?? 0, (int?)c.Body["senderScore"] ?? 0));
 			Route("POST", "/challenge/hide", c => Hide(c, false));
 			Route("POST", "/challenge/delete", c => Hide(c, true));
-			// A receiver who lost pays to play again a received challenge, not completed yet, that this score loses.
+			// A receiver who lost pays to play again a received challenge, not completed yet, that this score loses (the
+			// game counts a score of 0 lost).
 			Route("POST", "/challenge/retry", c =>
 			{
 				Player me = Me(c);
 				int score = (int?)c.Body["receiverScore"] ?? 0;
-				if (!m_Challenges.Any(x => x.ReceiverId == me.Account.Id && !x.Completed && score < x.SenderScore)) return Status("ChallengeDoesntExistsAnymore");
+				if (!m_Challenges.Any(x => x.ReceiverId == me.Account.Id && !x.Completed && (score == 0 || score < (x.SenderId == m_House.Id ? HouseScore(score) : x.SenderScore)))) return Status("ChallengeDoesntExistsAnymore");
 				if (!Pay(me, (int)Template("RetryConfiguration")["cost"])) return Status("PurchaseIngameNotEnoughCoin");
 				return new JObject();
 			});
@@ -104,12 +105,11 @@ namespace GameServer
 			Route("POST", "/challenge/purchase/random/response", c => PurchaseMatch(c, "RandomResponse", "randomMatchResponseCost"));
 			Route("POST", "/challenge/purchase/friend", c => PurchaseMatch(c, "Friend", "friendMatchCost"));
 			Route("POST", "/challenge/purchase/friend/response", c => PurchaseMatch(c, "FriendResponse", "friendMatchResponseCost"));
-			// The match paid for is given up: its price comes back.
+			// The match paid for is given up: its price stays spent (the game neither adds it back nor reads the inventory again).
 			Route("POST", "/challenge/cancel", c =>
 			{
 				Player me = Me(c);
 				if (me.PaidMatch == null) return Status("ChallengeDoesntExistsAnymore");
-				Credit(me, "RINGO", MatchCost(me.PaidMatch));
 				me.PaidMatch = null;
 				return new JObject();
 			});
@@ -152,8 +152,8 @@ namespace GameServer
 			me.TotalMatchSent++;
 			aReceiver.TotalMatchReceived++;
 			RecordScore(me, ch.SenderScore, aCall.Body["gameStats"] as JObject);
-			// A computer-held opponent plays the same seed at once, a little better or worse.
-			if (aReceiver.IsBot) CompleteChallenge(ch, (int)(ch.SenderScore * (0.7 + new Random(ch.Seed).NextDouble() * 0.6)), null);
+			// A computer-held opponent plays the same seed at once, a little better or worse (the house as the game counts it).
+			if (aReceiver.IsBot) CompleteChallenge(ch, aReceiver.Account == m_House ? HouseScore(ch.SenderScore) : (int)(ch.SenderScore * (0.7 + new Random(ch.Seed).NextDouble() * 0.6)), null);
 			return new JObject();
 		}
 
@@ -165,7 +165,9 @@ namespace GameServer
 			aChallenge.CompletionDate = DateTime.UtcNow;
 			aChallenge.TimeoutDate = DateTime.MinValue;
 			receiver.PaidMatch = null;
-			bool senderWon = aChallenge.SenderScore > aReceiverScore;
+			// The house scores as the game counts it, and wins a match its opponent scored 0 in (the game counts it lost).
+			if (sender.Account == m_House) aChallenge.SenderScore = HouseScore(aReceiverScore);
+			bool senderWon = aChallenge.SenderScore > aReceiverScore || (sender.Account == m_House && aReceiverScore == 0);
 			Player winner = senderWon ? sender : receiver, loser = senderWon ? receiver : sender;
 			winner.GamesWon++; winner.WeeklyGamesWon++;
 			loser.GamesLost++;
@@ -229,11 +231,6 @@ namespace GameServer
 			if (aIsSender && !ch.SenderClaimedReward) return Status("ChallengeRewardNotClaimed");
 			if (aIsSender) ch.HiddenBySender = true; else ch.HiddenByReceiver = true;
 			return new JObject();
-		}
-
-		private int MatchCost(string aMatch)
-		{
-			return (int)Template("ChallengeConfig")[aMatch.StartsWith("Random") ? (aMatch.EndsWith("Response") ? "randomMatchResponseCost" : "randomMatchCost") : (aMatch.EndsWith("Response") ? "friendMatchResponseCost" : "friendMatchCost")];
 		}
 
 		private JObject PurchaseMatch(Call aCall, string aMatch, string aCostName)

@@ -76,14 +76,13 @@ namespace GameServer
 			if (!p.Items.ContainsKey("XP")) p.Items["XP"] = 0;
 			m_Players[aAccount.Id] = p;
 			p.IsBot = aAccount == m_House;
-			// A newcomer finds a first challenge from the house player (id 0) waiting.
+			// A newcomer finds a first challenge from the house player (id 0) waiting; the house scores once it is played.
 			if (!p.IsBot)
 			{
-				int seed = m_Random.Next(1, int.MaxValue);
 				m_Challenges.Add(new Challenge
 				{
-					Id = m_Challenges.Count + 1, Type = "Random", SenderId = m_House.Id, ReceiverId = aAccount.Id, Seed = seed,
-					SenderScore = new Random(seed).Next(15000, 30000), TimeoutDate = DateTime.UtcNow + ChallengeLifetime, CompletionDate = DateTime.MinValue,
+					Id = m_Challenges.Count + 1, Type = "Random", SenderId = m_House.Id, ReceiverId = aAccount.Id, Seed = m_Random.Next(1, int.MaxValue),
+					TimeoutDate = DateTime.UtcNow + ChallengeLifetime, CompletionDate = DateTime.MinValue,
 				});
 				p.TotalMatchReceived++;
 			}
@@ -99,6 +98,9 @@ namespace GameServer
 
 		// The house player (id 0): the game's computer opponent, who answers at once.
 		protected readonly Account m_House = new Account { Id = 0, Name = "House" };
+
+		// The house's score as the game counts it (MatchResultModel): nine tenths of its opponent's.
+		protected static int HouseScore(int aOtherScore) { return aOtherScore > 0 ? Convert.ToInt32(aOtherScore * 0.9) : 0; }
 
 		protected Player FindPlayer(long aId)
 		{

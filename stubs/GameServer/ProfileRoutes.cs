@@ -41,7 +41,8 @@ namespace GameServer
 					profile[scope + "Ranking"] = rank > 0 ? (JToken)(rank - 1) : JValue.CreateNull();
 					profile["lastWeek" + char.ToUpper(scope[0]) + scope.Substring(1) + "Ranking"] = lastRank > 0 ? (JToken)(lastRank - 1) : JValue.CreateNull();
 				}
-				if (world.Count > 0) profile["firstPlayer"] = LeaderboardEntry(world[0], 0, world[0].WeeklyHighScore);
+				// Last week's winner, whom the last week's reward popup names.
+				if (lastWeek.Count > 0) profile["firstPlayer"] = LeaderboardEntry(lastWeek[0], 0, lastWeek[0].LastWeekHighScore);
 				return profile;
 			});
 			// Once per period of DailyRewardConfig's reset hours: one item drawn by the weights of the player's level.
@@ -150,7 +151,13 @@ namespace GameServer
 			{
 				if (x == null) return null;
 				Player p = FindPlayer(x.SenderId == aPlayer.Account.Id ? x.ReceiverId : x.SenderId);
-				return new JObject { ["userId"] = p.Account.Id, ["facebookId"] = p.Account.FacebookId, ["firstName"] = p.FirstName, ["lastName"] = p.LastName, ["experience"] = p.Item("XP") };
+				// The house under the name the game gives it in the lists (ChallengeModule): Nora Whitfield sends, Lina Marsh receives.
+				bool house = p.Account == m_House, sent = x.SenderId == p.Account.Id;
+				return new JObject
+				{
+					["userId"] = p.Account.Id, ["facebookId"] = p.Account.FacebookId, ["experience"] = p.Item("XP"),
+					["firstName"] = house ? (sent ? "Nora" : "Lina") : p.FirstName, ["lastName"] = house ? (sent ? "Whitfield" : "Marsh") : p.LastName,
+				};
 			};
 			int single = stat("singleSlingos"), dbl = stat("doubleSlingos"), triple = stat("tripleSlingos"), quad = stat("quadSlingos");
 			return new JObject

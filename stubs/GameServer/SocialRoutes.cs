@@ -209,11 +209,11 @@ namespace GameServer
 			return tier == 0 ? 0 : (int)Template("LeaderboardConfig")["tier" + tier + "RingoReward"];
 		}
 
-		// Followed players and the players of the Facebook ids given.
+		// Followed players and the players of the Facebook ids given (the player's own too: the friends board asks for it).
 		private IEnumerable<Player> Friends(Player aPlayer, IEnumerable<string> aFacebookIds = null)
 		{
 			HashSet<string> facebookIds = new HashSet<string>(aFacebookIds ?? Enumerable.Empty<string>());
-			return m_Accounts.Where(a => a != aPlayer.Account && (aPlayer.Follows.Contains(a.Id) || (a.FacebookId != null && facebookIds.Contains(a.FacebookId))))
+			return m_Accounts.Where(a => (a != aPlayer.Account && aPlayer.Follows.Contains(a.Id)) || (a.FacebookId != null && facebookIds.Contains(a.FacebookId)))
 				.Select(a => RollWeek(PlayerOf(a)));
 		}
 
