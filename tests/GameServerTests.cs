@@ -90,6 +90,9 @@ public class GameServerTests : IDisposable
 
 		Assert.Equal(ETimeErrorCode.Success, fetched);
 		Assert.InRange((timeModule.ServerTime - DateTime.UtcNow).TotalSeconds, -60, 60);
+		// The clock keeps real time, however fast frames run (Unity's realtimeSinceStartup): a match's worth of frames.
+		Engine.Frames(4000);
+		Assert.InRange((timeModule.ServerTime - DateTime.UtcNow).TotalSeconds, -60, 60);
 		Assert.Equal(mServer.CurrentVersion, AppManager.Instance.m_GameVersion);
 		Assert.True(status.IsGamePlayable);
 	}

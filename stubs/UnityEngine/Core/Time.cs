@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Time: simulated, each frame advances by a fixed step so runs repeat.
+// Stand-in for UnityEngine.Time: simulated, each frame advances by a fixed step so runs repeat; realtimeSinceStartup is
+// the real time since start, as in Unity.
 namespace UnityEngine
 {
 	public static class Time
@@ -9,13 +10,14 @@ namespace UnityEngine
 		internal static float s_DeltaTime;
 		internal static float s_UnscaledDelta;
 		internal static int s_FrameCount;
+		private static readonly System.Diagnostics.Stopwatch s_Real = System.Diagnostics.Stopwatch.StartNew();
 
 		public static float time { get { return s_Scaled; } }
 		public static float unscaledTime { get { return s_Unscaled; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
 		public static float smoothDeltaTime { get { return s_DeltaTime; } }
-		public static float realtimeSinceStartup { get { return s_Unscaled; } }
+		public static float realtimeSinceStartup { get { return (float)s_Real.Elapsed.TotalSeconds; } }
 		public static float timeSinceLevelLoad { get { return s_Scaled - s_LevelLoadTime; } }
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
