@@ -92,12 +92,12 @@ namespace GameServer
 			Route("POST", "/challenge/hide", c => Hide(c, false));
 			Route("POST", "/challenge/delete", c => Hide(c, true));
 			// A receiver who lost pays to play again a received challenge, not completed yet, that this score loses (the
-			// game counts a score of 0 lost).
+			// game counts a score of 0 lost; the house, not scored till it is played, loses to any score above it).
 			Route("POST", "/challenge/retry", c =>
 			{
 				Player me = Me(c);
 				int score = (int?)c.Body["receiverScore"] ?? 0;
-				if (!m_Challenges.Any(x => x.ReceiverId == me.Account.Id && !x.Completed && (score == 0 || score < (x.SenderId == m_House.Id ? HouseScore(score) : x.SenderScore)))) return Status("ChallengeDoesntExistsAnymore");
+				if (!m_Challenges.Any(x => x.ReceiverId == me.Account.Id && !x.Completed && (score == 0 || score < x.SenderScore))) return Status("ChallengeDoesntExistsAnymore");
 				if (!Pay(me, (int)Template("RetryConfiguration")["cost"])) return Status("PurchaseIngameNotEnoughCoin");
 				return new JObject();
 			});
