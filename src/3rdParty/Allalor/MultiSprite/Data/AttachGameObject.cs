@@ -57,8 +57,8 @@ namespace BelmeZa
             m_TempVec01.x = m_ParentMatrix[0];
             m_TempVec01.y = m_ParentMatrix[1];
             m_TempScale.x = Mathf.Sign(m_TempVec01.x) * m_TempVec01.magnitude;
-            m_TempVec34.x = m_ParentMatrix[1];
-            m_TempVec34.y = m_ParentMatrix[0];
+            m_TempVec34.x = m_ParentMatrix[3];
+            m_TempVec34.y = m_ParentMatrix[4];
             m_TempScale.y = Mathf.Sign(m_TempVec34.y) * m_TempVec34.magnitude;
             m_TempScale.z = 1.0f;
 
