@@ -575,6 +575,12 @@ namespace BelmeZa
 
 		private void AddSoundBank(SoundBankInfo aBank)
 		{
+			if (IsSoundBankLoaded(aBank.m_RData))
+			{
+				m_Logger.WarnFormat("You're trying to load a sound bank that is already loaded: '{0}'.", aBank.m_RData);
+				return;
+			}
+
 			if (!m_SoundBanksByCategory.ContainsKey(aBank.m_Category))
 			{
 				m_Logger.WarnFormat("You're trying to load a sound bank with an unsupported category: '{0}'.", aBank.m_Category);
