@@ -201,7 +201,13 @@ using com.garrarel.snowstorm.template;
     {
         string buildTarget = string.Empty;
 
+#if UNITY_IOS
+        buildTarget = IOS_FILE_NAME;
+#elif UNITY_STANDALONE_WIN
+        buildTarget = STANDALONE_WINDOWS_FILE_NAME;
+#else
         buildTarget = ANDROID_FILE_NAME;
+#endif
 
         return buildTarget;
     }
