@@ -76,6 +76,7 @@ public class TopNavigationView : BaseStandaloneView
     public void DisplayTitle(string aTitleToDisplay)
     {
         m_CurrencyDisplay.gameObject.SetActive(false);
+        m_TitleLabel.gameObject.SetActive(true);
         m_TitleLabel.text = aTitleToDisplay;
     }
 
