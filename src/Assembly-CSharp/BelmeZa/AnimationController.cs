@@ -156,9 +156,9 @@ namespace BelmeZa
                     AnimInfo.KeyFrame lFrame = m_AnimInfo.m_FramePool[v];
                     if (lFrame.m_Data.m_Index == aFrameIndex)
                     {
-                        lRT.m_CurrentFrame = (ushort)lFrame.m_Data.m_Index;
+                        lRT.m_CurrentFrame = (ushort)v;
                         m_AnimPosition = lFrame.m_Time;
-                        m_MultiSprite.SetFrame( lRT.m_CurrentFrame);
+                        m_MultiSprite.SetFrame((ushort)lFrame.m_Data.m_Index);
                     	break;
                     }
                 }
@@ -170,6 +170,7 @@ namespace BelmeZa
 		/// </summary>
 		private void Reset()
 		{
+			m_AnimPosition = (m_AnimTimeScale > 0.0f) ? 0.0f : m_AnimInfo.m_AnimLen;
 			// Recalculates the anim(s) positions
 			this.RecalcPositions();
 
