@@ -23,7 +23,7 @@ namespace BelmeZa {
         /// </summary>
         /// <returns></returns>
         public override string ToString() {
-            return Message.ToString();
+            return Message != null ? Message.ToString() : string.Empty;
         }
     }
 }
