@@ -155,6 +155,7 @@ namespace AllalorAMFSerializer
 				if (aValue is DateTime)
 				{
 					mStream.WriteByte(DATE);
+					if (WriteReference(aValue)) return;
 					WriteU29(1);
 					WriteDouble((((DateTime)aValue).ToUniversalTime() - EPOCH).TotalMilliseconds);
 					return;
