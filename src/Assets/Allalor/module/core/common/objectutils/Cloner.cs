@@ -2,7 +2,9 @@ namespace allalor.common.objectutils
 {
 	using System;
 	using System.Collections;
+	using System.Collections.Generic;
 	using System.Reflection;
+	using System.Runtime.CompilerServices;
 	
 	/// <summary>
 	/// Utility class capable of cloning an object graph.
@@ -11,19 +13,42 @@ namespace allalor.common.objectutils
 	/// </summary>
 	public static class Cloner
 	{	
+		[ThreadStatic]
+		private static Dictionary<object, object> visited;
+
 		public static T Clone<T>(T obj) where T : class
 		{
-			var result = (T) CloneImpl(obj, BindingFlags.Instance | BindingFlags.Public);
+			var result = (T) CloneRoot(obj, BindingFlags.Instance | BindingFlags.Public);
 			return result;
 		}
 
 		public static T Clone<T>(T obj, BindingFlags bindingAttr) where T : class
 		{
-			var result = (T) CloneImpl(obj, bindingAttr);
+			var result = (T) CloneRoot(obj, bindingAttr);
 			return result;
 		}
 
 		#region Private helper methods
+		
+		private sealed class ReferenceComparer : IEqualityComparer<object>
+		{
+			bool IEqualityComparer<object>.Equals(object x, object y) { return ReferenceEquals(x, y); }
+			public int GetHashCode(object obj) { return RuntimeHelpers.GetHashCode(obj); }
+		}
+
+		private static object CloneRoot(object obj, BindingFlags bindingAttr)
+		{
+			var previous = visited;
+			visited = new Dictionary<object, object>(new ReferenceComparer());
+			try
+			{
+				return CloneImpl(obj, bindingAttr);
+			}
+			finally
+			{
+				visited = previous;
+			}
+		}
 		
 		private static object CloneImpl(object obj, BindingFlags bindingAttr)
 		{
@@ -132,8 +157,14 @@ namespace allalor.common.objectutils
 		
 		private static object CloneObject(object obj, BindingFlags bindingAttr)
 		{
+			if (visited == null)
+				visited = new Dictionary<object, object>(new ReferenceComparer());
+			object existingClone;
+			if (visited.TryGetValue(obj, out existingClone))
+				return existingClone;
 			var objType = obj.GetType();
 			object objClone = Activator.CreateInstance(objType, true);
+			visited[obj] = objClone;
 			
 			// Clone the fields.
 			FieldInfo[] fields = objType.GetFields(bindingAttr);
