@@ -36,7 +36,7 @@ namespace allalor.common.json
 		{
 			// Serialize into fsData
 			fsData jsondata;
-			Serializer.TrySerialize(obj, out jsondata);
+			Serializer.TrySerialize(obj, out jsondata).AssertSuccess();
 
 			// Remove embeded metadata
 			if (stripMetaData) {
