@@ -330,6 +330,11 @@ namespace BelmeZa
 			// Several levels, call the children to continue recursivity
 			string lNextLevelAttachPointPath = GetNextLevelAttachPointPath(lAttachPointPathArray);
 
+			if (m_AttachDisplayObject[lIndex] == null)
+			{
+				return null;
+			}
+
 			return m_AttachDisplayObject[lIndex].GetChildren(lNextLevelAttachPointPath);
 		}
 
@@ -468,6 +473,11 @@ namespace BelmeZa
 				else
 				{
 					Quad lQuad = m_Quads[lInstanceIndex];
+
+					if (m_SwapTable[lMatrixAnimationFrame.m_CellIdx.m_CellIndex] == INVISIBLE_CELL)
+					{
+						continue;
+					}
 
 					ushort lCellIndex = (ushort)m_SwapTable[lMatrixAnimationFrame.m_CellIdx.m_CellIndex];
 
