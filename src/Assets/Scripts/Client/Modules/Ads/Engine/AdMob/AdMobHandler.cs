@@ -126,6 +126,7 @@ public class AdMobHandler : UnityBehaviour
             var request = new InterstitialLoadRequest(GetAdId(aType), null);
             request.OnLoaded += OnInterstitialLoaded;
             request.OnFailedToLoad += OnInterstitialFailedLoad;
+            request.OnFailedToLoad += errorMessage => _thanosAdPlacement[aType] = null;
 
             _thanosAdPlacement[aType] = MonoSingleton<AdModule>.Instance.ThanosAdProvider.LoadInterstitial(request);
         }
@@ -165,6 +166,7 @@ public class AdMobHandler : UnityBehaviour
                 case EAdMobRequestType.DailyRewardClaim:
                     isInterstitialReady = tempAd.IsReady;
                     break;
+                case EAdMobRequestType.MainMenu:
                 case EAdMobRequestType.ChallengeReceive:
                 case EAdMobRequestType.ChallengeSent:
                     isInterstitialReady = tempAd.IsReady && mIsInterstitialRequired;
@@ -273,6 +275,9 @@ public class AdMobHandler : UnityBehaviour
     }
     void OnActiveRewardedVideoClosed(Thanos.Ads.RewardedVideo sender)
     {
+        ThanosManager.Instance.QueueActionOnMainThread(() => {
+            MonoSingleton<AudioManager>.Instance.UnPauseMusic(INTERSTITIAL_MUSIC_FADE_DURATION);
+        });
         if (this.OnRewardedVideoClosed != null)
         {
             this.OnRewardedVideoClosed();
@@ -303,6 +308,7 @@ public class AdMobHandler : UnityBehaviour
     private void OnBannerFailedToLoad(AdBannerView sender)
     {
         Debug.LogError("AdMobHandler.OnBannerFailedToLoad");
+        _isBannerRequired = true;
     }
 
     private void OnBannerLoaded(AdBannerView sender)
