@@ -44,7 +44,8 @@ public class GridView : BaseGameView
             for (int j = 0; j < 5; j++)
             {
                 mGameGridPool.ReleaseInstance(mOverlayGrid[i, j].gameObject);
-                mGameGridPool.ReleaseInstance(mVisualGrid[i, j].gameObject);
+                if (mVisualGrid[i, j] != null)
+                    mGameGridPool.ReleaseInstance(mVisualGrid[i, j].gameObject);
             }
         }
     }
