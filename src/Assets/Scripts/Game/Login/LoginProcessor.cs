@@ -46,6 +46,10 @@ public class LoginProcessor : IDestroyable {
     /// <param name="aLoginProcessType"></param>
     private void LaunchLoginProcess(ELoginProcessType aLoginProcessType, AbstractLoginData aLoginData) {
         mSelectedLoginProcessType = aLoginProcessType;
+        if (mLoginProcess != null) {
+            mLoginProcess.OnProcessComplete -= OnProcessComplete;
+            mLoginProcess.Destroy();
+        }
         mLoginProcess = GetAppropriateLoginProcess(aLoginProcessType);
 
         if (aLoginData != null) {
