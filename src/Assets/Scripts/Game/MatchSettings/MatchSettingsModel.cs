@@ -498,6 +498,8 @@ using allalor.common.patterns;
             {
                 UnityEngine.Debug.LogWarning("MatchSettingsModel.SetFallbackModifiers - IsSuccess: " + serverResponse.IsSuccess);
                 SetFallbackModifiers();
+                _isServerReady = true;
+                OnRequiredDataFetched();
                 return;
             }
             else
