@@ -18,6 +18,7 @@ namespace BelmeZa {
 		protected AllalorEvent<int, bool> m_StateUpdated = new AllalorEvent<int, bool>();
 
 		private AtlasDataController m_AtlasController;
+		private List<UnityEngine.Object> m_CreatedObjects = new List<UnityEngine.Object>();
 		#endregion
 
 		#region Properties
@@ -91,6 +92,8 @@ namespace BelmeZa {
 			// Upate sprites for button
 			if (AtlasData.IsNotNull() && Texture.IsNotNull()) {
 				SpriteState sprite_state = spriteState;
+				List<UnityEngine.Object> previous_objects = m_CreatedObjects;
+				m_CreatedObjects = new List<UnityEngine.Object>();
 
 				foreach (SpriteData sprite_data in AtlasData.m_Sprites) {
 					Vector2 pivot = new Vector2((float)(sprite_data.m_PivotX), (float)(sprite_data.m_PivotY));
@@ -121,22 +124,27 @@ namespace BelmeZa {
 						}
 						tex.SetPixels32(colors);
 						tex.Apply();
+						m_CreatedObjects.Add(tex);
 						rect = new Rect(0, 0, tex.width, tex.height);
 					}
 
 					if (sprite_data.m_Name == m_HighlightSpriteName) {
 						sprite_state.highlightedSprite = Sprite.Create(tex, rect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite_data.Border);
+						m_CreatedObjects.Add(sprite_state.highlightedSprite);
 					}
 					if (sprite_data.m_Name == m_PressedSpriteName) {
 						sprite_state.pressedSprite = Sprite.Create(tex, rect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite_data.Border);
+						m_CreatedObjects.Add(sprite_state.pressedSprite);
 					}
 					if (sprite_data.m_Name == m_DisabledSpriteName) {
 						sprite_state.disabledSprite = Sprite.Create(tex, rect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite_data.Border);
+						m_CreatedObjects.Add(sprite_state.disabledSprite);
 					}
 
 				}
 
 				spriteState = sprite_state;
+				DestroyCreatedObjects(previous_objects, sprite_state);
 			}
 			m_StateUpdated.Invoke(CurrentSelectionState, true);
 
@@ -144,7 +152,24 @@ namespace BelmeZa {
         protected override void OnDestroy() {
             StopAllCoroutines();
             ReleaseAtlasTexture();
+            DestroyCreatedObjects(new List<UnityEngine.Object>(m_CreatedObjects), new SpriteState());
             base.OnDestroy();
+        }
+
+        private void DestroyCreatedObjects(List<UnityEngine.Object> aObjects, SpriteState aKeepState) {
+            foreach (UnityEngine.Object obj in aObjects) {
+                if (IsSpriteUsing(aKeepState.highlightedSprite, obj) || IsSpriteUsing(aKeepState.pressedSprite, obj) || IsSpriteUsing(aKeepState.disabledSprite, obj)) {
+                    m_CreatedObjects.Add(obj);
+                } else if (Application.isPlaying) {
+                    Destroy(obj);
+                } else {
+                    DestroyImmediate(obj);
+                }
+            }
+        }
+
+        private static bool IsSpriteUsing(Sprite aSprite, UnityEngine.Object aObject) {
+            return aSprite != null && (aSprite == aObject || aSprite.texture == aObject);
         }
 
         protected void ReleaseAtlasTexture() {
