@@ -17,6 +17,7 @@ namespace BelmeZa {
 		protected SpriteData m_SpriteData;
 		private AtlasDataController m_AtlasController;
 		private static Sprite m_InvisibleSprite;
+		private Texture2D m_PaddedTexture;
 		#endregion //Fields
 		#region Properties
 		public abstract T Atlas { get; set; }
@@ -249,7 +250,15 @@ namespace BelmeZa {
 			Vector4 border = new Vector4(borderLeft, borderBottom, borderRight, borderTop);
 
 			var pixelsPerUnit = AtlasData.m_PixelUnits * ResolutionManager.CurrentResolutionRefRatio;
+			Sprite oldSprite = Sprite;
 			Sprite = Sprite.Create(tex, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.FullRect, border);
+			if (oldSprite.IsNotNull() && oldSprite != InvisibleSprite) {
+				oldSprite.Destroy();
+			}
+			if (m_PaddedTexture.IsNotNull() && m_PaddedTexture != tex) {
+				Destroy(m_PaddedTexture);
+			}
+			m_PaddedTexture = tex != Texture ? tex : null;
 		}
 
 		private void Swap<VarType>(ref VarType aA, ref VarType aB) {
