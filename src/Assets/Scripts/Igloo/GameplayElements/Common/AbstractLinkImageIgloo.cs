@@ -23,6 +23,9 @@ namespace BelmeZa {
 		protected SpriteState m_SpriteState;
 
 		protected ISpriteSelectableOverride m_Selectable;
+
+		private readonly Dictionary<string, Texture2D> m_PaddedTextures = new Dictionary<string, Texture2D>();
+		private UnityEngine.Object m_PaddedTextureSource;
 		#endregion
 		#region Properties
 		public abstract List<IImageOverride> ChildrenImages { get; }
@@ -91,6 +94,20 @@ namespace BelmeZa {
 			if (AtlasData.IsNotNull()) {
 				SpriteState sprite_state = m_SpriteState;
 
+				if (m_PaddedTextureSource != Texture) {
+					foreach (Texture2D padded in m_PaddedTextures.Values) {
+						if (padded != null) {
+							if (Application.isPlaying) {
+								Destroy(padded);
+							} else {
+								DestroyImmediate(padded);
+							}
+						}
+					}
+					m_PaddedTextures.Clear();
+					m_PaddedTextureSource = Texture;
+				}
+
 				foreach (SpriteData sprite_data in AtlasData.m_Sprites) {
 					Vector2 pivot = new Vector2((float)(sprite_data.m_PivotX), (float)(sprite_data.m_PivotY));
 
@@ -101,6 +118,8 @@ namespace BelmeZa {
 					if (!sprite_data.HasPadding) {
 						tex = Texture;
 						rect = sprite_data.UVRect;
+					} else if (m_PaddedTextures.TryGetValue(sprite_data.m_Name, out tex) && tex != null) {
+						rect = new Rect(0, 0, tex.width, tex.height);
 					} else {
 						tex = new Texture2D(sprite_data.TotalWidth, sprite_data.TotalHeight, TextureFormat.ARGB32, false);
 						Color32[] colors = new Color32[sprite_data.TotalWidth * sprite_data.TotalHeight];
@@ -120,6 +139,7 @@ namespace BelmeZa {
 						}
 						tex.SetPixels32(colors);
 						tex.Apply();
+						m_PaddedTextures[sprite_data.m_Name] = tex;
 						rect = new Rect(0, 0, tex.width, tex.height);
 					}
 
