@@ -112,9 +112,10 @@ public class DragAndDropItem : UIDragDropItem
                 }
             }
 
-            sR.m_DragAndDropItem.mClonedFrom = this;
-            sR.m_DragAndDropItem.Start();
-            sR.m_DragAndDropItem.OnDragDropStart();
+            DragAndDropItem l_clone = sR != null ? sR.m_DragAndDropItem : go.GetComponent<DragAndDropItem>();
+            l_clone.mClonedFrom = this;
+            l_clone.Start();
+            l_clone.OnDragDropStart();
         }
         else
         {
