@@ -195,7 +195,7 @@ public class UIScrollListWheel : UIScrollList
         }
 
         //On test si on est pas le déplacement est correct 
-        if (IndexEnd - a_IndexCenter < m_BufferIndex)
+        if (QtyToDisplay - 1 - ModCount(a_IndexCenter - IndexStart) < m_BufferIndex)
         {
             //On enlève l'index de départ
             RemoveItemInternal(IndexStart);
@@ -315,7 +315,7 @@ public class UIScrollListWheel : UIScrollList
         //On initialise la liste pour pool les models
         m_QtyMaxDisplay = a_QtyToDisplay % 2 == 1 ? a_QtyToDisplay : a_QtyToDisplay + 1;
         QtyToDisplay = a_DatasModel.Count;
-        m_IndexInit = 0;
+        m_IndexInit = Mathf.Min(a_IndexStart, Mathf.Max(0, a_DatasModel.Count - 1));
         m_IndexCenter = 0;
         m_IndexStart = 0;
         m_BufferIndex = m_QtyMaxDisplay / 2;
@@ -501,7 +501,7 @@ public class UIScrollListWheel : UIScrollList
             //On test si on ajoute un model
                 if (ModCount(IndexEnd + 1) <= IndexStart)
                 {
-                    ScrollableRenderer l_Model = GetModelIndexFromPool(Children.Count);
+                    ScrollableRenderer l_Model = GetModelIndexFromPool(Children.Count - 1);
 
                     //On ajoute au bout
                     AddItemInternal(Children.Count -1, l_Model, false);
