@@ -162,6 +162,7 @@ public class UISpriteAnimationAllalor : MonoBehaviour
             if (!string.IsNullOrEmpty(a_NameAnim) && m_NameAnimations.Contains(a_NameAnim))
             {
                 m_CurrentConfigAnim = m_Animations[m_NameAnimations.FindIndex(x => x == a_NameAnim)];
+                m_Active = true;
                 InitBase();
             }
             else
@@ -336,7 +337,8 @@ public class UISpriteAnimationAllalor : MonoBehaviour
             {
                 if (!string.IsNullOrEmpty(item.m_CallMethod) && item.m_ScriptEvent != null)
                 {
-                    ((GameObject)item.m_ScriptEvent).SendMessage(item.m_CallMethod);
+                    if (item.m_ScriptEvent is Component) ((Component)item.m_ScriptEvent).SendMessage(item.m_CallMethod);
+                    else ((GameObject)item.m_ScriptEvent).SendMessage(item.m_CallMethod);
                 }
             }
         }
