@@ -165,7 +165,7 @@ namespace BelmeZa {
 			float timeToProcess = 0;
 
 			// Instantiate Test test prefabs
-			if (m_CurrentTester == null) {
+			if (m_CurrentTester == null || (m_CurrentTester as UnityEngine.Object) == null) {
 				yield return m_QualityTestItem.Load();
 				UnityEngine.GameObject testItem = UnityEngine.Object.Instantiate (m_QualityTestItem.target) as UnityEngine.GameObject;
 				m_InstantiatedObjects.Add(testItem);
@@ -287,6 +287,7 @@ namespace BelmeZa {
         #region Forcing Quality Settings
         public void ForceQuality(int a_Quality) {
 			if (a_Quality >= 0 && a_Quality < m_QualitySettings.Count) {
+				m_CurrentQuality = -1;
 				ForceQuality_Internal (a_Quality);
 				//store this value as tested
 				SaveQualitySettings ();
