@@ -24,6 +24,11 @@ namespace Thanos.Core
 
         public static string CombinePath(params string[] paths)
         {
+            if (paths.Length == 0)
+            {
+                return string.Empty;
+            }
+
             if (paths.Length == 1)
             {
                 return paths[0];
