@@ -61,7 +61,9 @@ namespace Thanos.Core
 				HockeyAppAndroid hockeyAppAndroidInstance = hockeyAppGameObject.AddComponent<HockeyAppAndroid> ();
 				hockeyAppAndroidInstance.appID = config.Platform.HockeyAppID;
 				hockeyAppAndroidInstance.serverURL = "";
+#if UNITY_ANDROID && !UNITY_EDITOR
 				hockeyAppAndroidInstance.packageID = AppInfo.BundleId;
+#endif
 				hockeyAppAndroidInstance.secret = config.Platform.HockeyAppSecret;
 				hockeyAppAndroidInstance.exceptionLogging = true;
 				hockeyAppAndroidInstance.updateAlert = false;
