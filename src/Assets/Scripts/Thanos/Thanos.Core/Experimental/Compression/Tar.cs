@@ -11,7 +11,7 @@ namespace Thanos.Experimental.Compression {
 		public Tar(string filename, FileMode mode) {
 			switch (mode) {
 				case FileMode.Open:
-					reader = new BinaryReader(new FileStream(filename, mode));
+					reader = new BinaryReader(new FileStream(filename, mode, FileAccess.Read));
 					break;
 				case FileMode.Create:
 				case FileMode.CreateNew:
@@ -227,7 +227,7 @@ namespace Thanos.Experimental.Compression {
 						if (Convert.ToInt32(CStringToString(posixHeader.chksum).Trim(), 8) != checksum) {
 							throw new Thanos.Exceptions.InvalidDataException("Invalid tar file. checksum invalid");
 						}
-						if (Encoding.UTF8.GetString(posixHeader.magic, 0, 6) != "ustar") {
+						if (Encoding.UTF8.GetString(posixHeader.magic, 0, 5) != "ustar") {
 							if (posixHeader.version[0] != '0' || posixHeader.version[1] != '0') {
 								throw new Thanos.Exceptions.InvalidDataException("Invalid tar file. magic and version mismatched");
 							}
@@ -249,7 +249,7 @@ namespace Thanos.Experimental.Compression {
 							if (!Directory.Exists(destDirectoryName)) {
 								Directory.CreateDirectory(destDirectoryName);
 							}
-							using (FileStream streamWriter = File.OpenWrite(entryPath)) {
+							using (FileStream streamWriter = File.Create(entryPath)) {
 								byte[] buffer = new byte[512];
 								for (long i = 0; i < size; i += 512) {
 									reader.Read(buffer, 0, 512);
@@ -283,6 +283,15 @@ namespace Thanos.Experimental.Compression {
 
 		private static long DateTimeToUnixTimestamp(DateTime time) {
 			return (long)(time.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+		}
+
+		private static int ReadBlock(Stream stream, byte[] buffer) {
+			int total = 0;
+			int n;
+			while (total < buffer.Length && (n = stream.Read(buffer, total, buffer.Length - total)) > 0) {
+				total += n;
+			}
+			return total;
 		}
 
 		HashSet<string> directorySet = new HashSet<string>();
@@ -479,7 +488,7 @@ namespace Thanos.Experimental.Compression {
 			if (!isDirectory) {
 				byte[] buffer = new byte[512];
 
-				while (stream.Read(buffer, 0, buffer.Length) > 0) {
+				while (ReadBlock(stream, buffer) > 0) {
 					writer.Write(buffer, 0, buffer.Length);
 					// Clear the buffer
 					Array.Clear(buffer, 0, buffer.Length);
