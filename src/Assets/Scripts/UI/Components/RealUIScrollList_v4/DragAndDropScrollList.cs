@@ -865,7 +865,7 @@ public class DragAndDropScrollList : UIScrollList
 		m_Children.InsertRange (destIndex, datasMoved);
 		m_Children[destIndex].m_Position = dataPos;
 		
-		RefreshPosition(a_IndexDest);
+		RefreshPosition(destIndex);
 		SetIndexesScroll();
 		ResetModelUsing();	
 		
