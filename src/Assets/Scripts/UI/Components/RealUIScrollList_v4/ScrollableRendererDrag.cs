@@ -76,12 +76,13 @@ public class ScrollableRendererDrag : ScrollableRenderer
 			EventDelegate.Add (m_UiToggle.onChange, OnSelectionChanged);
 		}
 
-		if (m_ScrollList.IsDragging && isSelected)
+		if (m_ScrollList != null && m_ScrollList.IsDragging && isSelected)
 		{
 			Refresh (State.Highlight);
 		}
 
-		m_DragAndDropItem.enabled = m_ScrollList.IsDragEnabled;
+		if (m_ScrollList != null)
+			m_DragAndDropItem.enabled = m_ScrollList.IsDragEnabled;
 	}
 
 	/// <summary>
