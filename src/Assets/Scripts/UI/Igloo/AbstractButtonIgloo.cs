@@ -23,6 +23,10 @@ namespace BelmeZa
         /// The atlas custom controller.
         /// </summary>
         private AtlasDataController m_AtlasController;
+        /// <summary>
+        /// Textures and sprites created by Refresh.
+        /// </summary>
+        private readonly List<UnityEngine.Object> m_CreatedObjects = new List<UnityEngine.Object>();
 
         #region Serialized Properties
 
@@ -250,6 +254,7 @@ namespace BelmeZa
             // Change the sprite swap
             if (AtlasData.IsNotNull() && Texture.IsNotNull())
             {
+                ReleaseCreatedObjects();
                 SpriteState currentSpriteStates = spriteState;
                 foreach (SpriteData spriteData in AtlasData.m_Sprites)
                 {
@@ -265,6 +270,7 @@ namespace BelmeZa
                     else
                     {
                         spriteTexture = new Texture2D(spriteData.TotalWidth, spriteData.TotalHeight, TextureFormat.ARGB32, false);
+                        m_CreatedObjects.Add(spriteTexture);
 
                         Color32[] colours = new Color32[spriteData.TotalWidth * spriteData.TotalHeight];
 
@@ -296,14 +302,17 @@ namespace BelmeZa
                     if (spriteData.m_Name == m_HighlightSpriteName)
                     {
                         currentSpriteStates.highlightedSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedObjects.Add(currentSpriteStates.highlightedSprite);
                     }
                     if (spriteData.m_Name == m_PressedSpriteName)
                     {
                         currentSpriteStates.pressedSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedObjects.Add(currentSpriteStates.pressedSprite);
                     }
                     if (spriteData.m_Name == m_DisabledSpriteName)
                     {
                         currentSpriteStates.disabledSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedObjects.Add(currentSpriteStates.disabledSprite);
                     }
                 }
 
@@ -320,6 +329,7 @@ namespace BelmeZa
         protected override void OnDestroy()
         {
             StopAllCoroutines();
+            ReleaseCreatedObjects();
             ReleaseAtlasTexture();
             base.OnDestroy();
         }
@@ -335,6 +345,29 @@ namespace BelmeZa
             {
                 m_AtlasController.Release();
             }
+        }
+
+        /// <summary>
+        /// Destroys the textures and sprites created by Refresh.
+        /// </summary>
+        private void ReleaseCreatedObjects()
+        {
+            foreach (UnityEngine.Object createdObject in m_CreatedObjects)
+            {
+                if (createdObject == null)
+                {
+                    continue;
+                }
+                if (Application.isPlaying)
+                {
+                    Destroy(createdObject);
+                }
+                else
+                {
+                    DestroyImmediate(createdObject);
+                }
+            }
+            m_CreatedObjects.Clear();
         }
 
         /// <summary>
