@@ -27,6 +27,10 @@ namespace BelmeZa
         /// The atlas custom controller.
         /// </summary>
         private AtlasDataController m_AtlasController;
+        /// <summary>
+        /// Textures and sprites created by Refresh.
+        /// </summary>
+        private readonly List<UnityEngine.Object> m_CreatedAssets = new List<UnityEngine.Object>();
 
         #region Serialized Properties
 
@@ -252,6 +256,7 @@ namespace BelmeZa
             if (AtlasData.IsNotNull() && Texture.IsNotNull())
             {
                 SpriteState currentSpriteStates = spriteState;
+                DestroyCreatedAssets();
                 foreach (SpriteData spriteData in AtlasData.m_Sprites)
                 {
                     Vector2 pivot = new Vector2(spriteData.m_PivotX, spriteData.m_PivotY);
@@ -266,6 +271,7 @@ namespace BelmeZa
                     else
                     {
                         spriteTexture = new Texture2D(spriteData.TotalWidth, spriteData.TotalHeight, TextureFormat.ARGB32, false);
+                        m_CreatedAssets.Add(spriteTexture);
 
                         Color32[] colours = new Color32[spriteData.TotalWidth * spriteData.TotalHeight];
 
@@ -297,14 +303,17 @@ namespace BelmeZa
                     if (spriteData.m_Name == m_HighlightSpriteName)
                     {
                         currentSpriteStates.highlightedSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedAssets.Add(currentSpriteStates.highlightedSprite);
                     }
                     if (spriteData.m_Name == m_PressedSpriteName)
                     {
                         currentSpriteStates.pressedSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedAssets.Add(currentSpriteStates.pressedSprite);
                     }
                     if (spriteData.m_Name == m_DisabledSpriteName)
                     {
                         currentSpriteStates.disabledSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedAssets.Add(currentSpriteStates.disabledSprite);
                     }
                 }
 
@@ -322,6 +331,7 @@ namespace BelmeZa
         {
             StopAllCoroutines();
             ReleaseAtlasTexture();
+            DestroyCreatedAssets();
             base.OnDestroy();
         }
         #endregion
@@ -336,6 +346,28 @@ namespace BelmeZa
             {
                 m_AtlasController.Release();
             }
+        }
+
+        /// <summary>
+        /// Destroys the textures and sprites created by Refresh.
+        /// </summary>
+        private void DestroyCreatedAssets()
+        {
+            foreach (UnityEngine.Object createdAsset in m_CreatedAssets)
+            {
+                if (createdAsset != null)
+                {
+                    if (Application.isPlaying)
+                    {
+                        Destroy(createdAsset);
+                    }
+                    else
+                    {
+                        DestroyImmediate(createdAsset);
+                    }
+                }
+            }
+            m_CreatedAssets.Clear();
         }
 
         /// <summary>
