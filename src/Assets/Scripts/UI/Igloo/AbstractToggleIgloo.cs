@@ -23,6 +23,10 @@ namespace BelmeZa
         /// The atlas custom controller.
         /// </summary>
         private AtlasDataController m_AtlasController;
+        /// <summary>
+        /// Textures and sprites created by Refresh.
+        /// </summary>
+        private readonly List<UnityEngine.Object> m_CreatedObjects = new List<UnityEngine.Object>();
 
         #region Serialized Properties
 
@@ -246,6 +250,7 @@ namespace BelmeZa
             // Change the sprite swap
             if (AtlasData.IsNotNull() && Texture.IsNotNull())
             {
+                DestroyCreatedObjects();
                 SpriteState currentSpriteStates = spriteState;
                 foreach (SpriteData spriteData in AtlasData.m_Sprites)
                 {
@@ -285,6 +290,7 @@ namespace BelmeZa
 
                         spriteTexture.SetPixels32(colours);
                         spriteTexture.Apply();
+                        m_CreatedObjects.Add(spriteTexture);
 
                         spriteUVRect = new Rect(0.0f, 0.0f, spriteTexture.width, spriteTexture.height);
                     }
@@ -292,14 +298,17 @@ namespace BelmeZa
                     if (spriteData.m_Name == m_HighlightSpriteName)
                     {
                         currentSpriteStates.highlightedSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedObjects.Add(currentSpriteStates.highlightedSprite);
                     }
                     if (spriteData.m_Name == m_PressedSpriteName)
                     {
                         currentSpriteStates.pressedSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedObjects.Add(currentSpriteStates.pressedSprite);
                     }
                     if (spriteData.m_Name == m_DisabledSpriteName)
                     {
                         currentSpriteStates.disabledSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
+                        m_CreatedObjects.Add(currentSpriteStates.disabledSprite);
                     }
                 }
 
@@ -316,12 +325,32 @@ namespace BelmeZa
         protected override void OnDestroy()
         {
             StopAllCoroutines();
+            DestroyCreatedObjects();
             ReleaseAtlasTexture();
             base.OnDestroy();
         }
         #endregion
 
         #region Protected Methods
+        /// <summary>
+        /// Destroys the textures and sprites created by Refresh.
+        /// </summary>
+        private void DestroyCreatedObjects()
+        {
+            foreach (UnityEngine.Object createdObject in m_CreatedObjects)
+            {
+                if (Application.isPlaying)
+                {
+                    Destroy(createdObject);
+                }
+                else
+                {
+                    DestroyImmediate(createdObject);
+                }
+            }
+            m_CreatedObjects.Clear();
+        }
+
         /// <summary>
         /// Destroy the current texture being used by the button. If we're using a static texture, unload it via Resources
         /// </summary>
