@@ -8,6 +8,8 @@ namespace BelmeZa
     {
         protected override void OnEndDrag(PointerEventData aEventData)
         {
+            base.OnEndDrag(aEventData);
+
             Vector2 deceleration = new Vector2(m_Deceleration, m_Deceleration);
             m_PositionDamping = DampVector2.Start(m_Momentum, deceleration, Time.time, m_ItemContainer.LocalPosition, ClampOnChild);
 
