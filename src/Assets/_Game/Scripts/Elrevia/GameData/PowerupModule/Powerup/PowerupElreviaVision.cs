@@ -197,7 +197,7 @@ public class PowerUpElreviaVision : AbstractPowerUp
                 for (int j = 0; j < 5; ++j)
                 {
                     lCaseNumber = mGridController.GetCase(i, j).Value;
-                    if (lReelNumber != lCaseNumber)
+                    if (lReelNumber == lCaseNumber)
                     {
                         lPositions.Add(new GameData.Pos(i, j));
                     }
