@@ -86,10 +86,12 @@ public class LoadingManager : MonoSingleton<LoadingManager>
             List<RData> dataToLoad = mActivePreloader.GetRDataToLoad();
 
             List<Coroutine> routineToWait = new List<Coroutine>();
+            List<RData> loadedData = new List<RData>();
             int currentMax = m_MaximumLoadPerFrame;
             for (int i = 0; i < dataToLoad.Count; ++i)
             {
                 RData rdataToLoad = NGUIRetinaManager.ConvertRDataToCurrenDef(dataToLoad[i]);
+                loadedData.Add(rdataToLoad);
                 routineToWait.Add(rdataToLoad.Load());
                 if (i == currentMax)
                 {
@@ -104,7 +106,7 @@ public class LoadingManager : MonoSingleton<LoadingManager>
             }
 
             // store the data list of this screen
-            mLoadedRData[aScreenRData] = dataToLoad;
+            mLoadedRData[aScreenRData] = loadedData;
 
             mActivePreloader.Preload(OnScreenPreloadComplete);
             while (!mPreloadingDone)
