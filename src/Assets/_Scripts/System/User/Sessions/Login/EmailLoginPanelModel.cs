@@ -10,7 +10,7 @@ public class EmailLoginPanelModel : BaseModel
 	private string mDefaultEmailAddress;
 	private string mInputEmailAddress;
 	private const string VALID_EMAIL_REGEX =	@"^[\w!#$%&'*+\-/=?\^_`{|}~]+(\.[\w!#$%&'*+\-/=?\^_`{|}~]+)*" +
-												"@((([\\-\\w]+\\.)+[a-zA-Z]{2,4})|(([0-9]{1,3}\\.){3}[0-9]{1,3}))$";
+												"@((([\\-\\w]+\\.)+[a-zA-Z]{2,})|(([0-9]{1,3}\\.){3}[0-9]{1,3}))$";
 	#endregion ----------------------------------------------------------------
 	
 	protected override void Destroy()
