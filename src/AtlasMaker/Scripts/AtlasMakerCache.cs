@@ -144,7 +144,10 @@ namespace BelmeZa
                 }
 
                 m_LoadCount = 0;
-                State = AtlasMakerCacheState.Null;
+                if (State != AtlasMakerCacheState.Loading)
+                {
+                    State = AtlasMakerCacheState.Null;
+                }
             }
 
             public IEnumerator LoadTexture()
