@@ -430,6 +430,9 @@ namespace BelmeZa
 			if (!ObreVik.CurrentDevice.HasStorageFreeSpace(a_AssetbundleUpdate.m_UpdateSize))
 			{
 				LogAssetBundleError(AssetBundleError.NotEnoughDiskSpace, a_AssetbundleUpdate.m_BundleVersionToUpdate.ToString(), "Unable to download an update because there is not enough available space on disk.");
+				if (s_OnBundleUpdateEnd != null)
+					s_OnBundleUpdateEnd();
+				_curentDownloadCoroutine = null;
 				yield break;
 			}
 
@@ -854,7 +857,7 @@ namespace BelmeZa
 			// Move all the temporary assetbundles to the correct path
 			foreach (KeyValuePair<string, BundleInfos> keyValuePair in a_UpdateContent.m_BundlesInfoToUpdate)
 			{
-				if (_bundlesInfo[keyValuePair.Key].Valid)
+				if (_bundlesInfo.ContainsKey(keyValuePair.Key) && _bundlesInfo[keyValuePair.Key].Valid)
 					continue;
 				
 				UpdateResourcesInfos(keyValuePair.Key, keyValuePair.Value);
@@ -1170,7 +1173,7 @@ namespace BelmeZa
 						if (!shouldGetBundle)
 							continue;
 
-						if (!Application.isWebPlayer && _bundlesInfo[key].m_Version == bundle.m_Version && !string.IsNullOrEmpty(bundle.m_MD5))
+						if (!Application.isWebPlayer && _bundlesInfo.ContainsKey(key) && _bundlesInfo[key].m_Version == bundle.m_Version && !string.IsNullOrEmpty(bundle.m_MD5))
 						{
 							string temporaryPath = m_DirectoryOutput + "/" + bundle.m_Path.Replace("/", "_");
 
