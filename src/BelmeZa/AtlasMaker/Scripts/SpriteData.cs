@@ -70,6 +70,7 @@ namespace BelmeZa
 
             m_PivotX = aSpriteData.m_PivotX;
             m_PivotY = aSpriteData.m_PivotY;
+            m_Rotation = aSpriteData.m_Rotation;
 
             m_UVPosX = aSpriteData.m_UVPosX;
             m_UVPosY = aSpriteData.m_UVPosY;
