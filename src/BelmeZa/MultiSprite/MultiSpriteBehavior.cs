@@ -51,6 +51,8 @@ namespace BelmeZa
 		
 		MultiSprite m_MultiSprite = null;
 		
+		float m_AppliedResolutionScale = 1f;
+		
 		void Awake()
 		{
 			if (m_Log == null)
@@ -158,9 +160,11 @@ namespace BelmeZa
 					if (ReferenceSprite != ReferenceUsed && ReferenceSprite != 0 && ReferenceUsed != 0)
 					{
 						float iHDScaler = ReferenceSprite / ReferenceUsed;
-						gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x * iHDScaler,
-						                                              gameObject.transform.localScale.y * iHDScaler,
-						                                              gameObject.transform.localScale.z * iHDScaler);
+						float iScaleStep = iHDScaler / m_AppliedResolutionScale;
+						gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x * iScaleStep,
+						                                              gameObject.transform.localScale.y * iScaleStep,
+						                                              gameObject.transform.localScale.z * iScaleStep);
+						m_AppliedResolutionScale = iHDScaler;
 					}
 				}
 				
