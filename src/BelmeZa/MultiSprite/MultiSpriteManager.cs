@@ -126,7 +126,7 @@ namespace BelmeZa
 			AnimInfo animInfo  = AnimInfoManager.Instance.GetAnimInfo(aAnimInfoRData, out animRData);
 			aAnimInfoRData.Dispose();
 
-			AddAnimInfoToDictionary(animRData, animInfo);
+			AddAnimInfoToDictionary(aAnimInfoRData, animInfo);
 			
 			if (aCompleteCallback != null)
 			{
@@ -136,7 +136,8 @@ namespace BelmeZa
 
 		public void UnloadAnimInfo(RData aAnimInfoRData)
 		{
-			ReleaseAnimInfo(aAnimInfoRData);
+			if (m_PreloadedAnimInfos.ContainsKey(aAnimInfoRData))
+				ReleaseAnimInfo(m_PreloadedAnimInfos[aAnimInfoRData]);
 			RemoveAnimInfoFromDictionary(aAnimInfoRData);
 		}
 		
@@ -144,14 +145,14 @@ namespace BelmeZa
 		{
 			foreach(KeyValuePair<RData, AnimInfo> kvp in m_PreloadedAnimInfos)
 			{
-				ReleaseAnimInfo(kvp.Key);
+				ReleaseAnimInfo(kvp.Value);
 			}
 			m_PreloadedAnimInfos.Clear();
 		}
 
-		private void ReleaseAnimInfo(RData aAnimInfoRdata)
+		private void ReleaseAnimInfo(AnimInfo aAnimInfo)
 		{
-			AnimInfoManager.Instance.ReleaseAnimInfo(aAnimInfoRdata);
+			AnimInfoManager.Instance.ReleaseAnimInfo(aAnimInfo);
 		}
 
 		private void AddAnimInfoToDictionary(RData aAnimInfoRData, AnimInfo aAnimInfo)
