@@ -427,6 +427,12 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 	{
 		mProcessedChallengeEntry = GetChallengeById(aChallengeId);
 		
+		if( mProcessedChallengeEntry == null )
+		{
+			RaiseChallengeResultsFetched(EChallengeErrorCode.ChallengeRequestFailed, -1, -1);
+			return;
+		}
+		
 		ChallengeResultRequest request = null;
 		if( aIsSender )
 		{
@@ -512,7 +518,10 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 
 			BelmeZa.MonoSingleton<InventoryModule>.Instance.AddInventoryItems(aServerResponse.ItemList, EGHBIString.CurrencyAddOutgoingChallengeCompleteRewards);
 			
-			mProcessedChallengeEntry.SenderClaimedReward = true;
+			if( mProcessedChallengeEntry != null )
+			{
+				mProcessedChallengeEntry.SenderClaimedReward = true;
+			}
 			
 			if( (aServerResponse.LevelUpRewardList != null)
 			    && (aServerResponse.LevelUpRewardList.Count > 0 ) )
@@ -659,6 +668,11 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 	private void ExtendsChallenge(int aChallengeId)
 	{
 		mProcessedChallengeEntry = GetChallengeById(aChallengeId);
+		if( mProcessedChallengeEntry == null )
+		{
+			RaiseChallengeExtended(EChallengeErrorCode.ChallengeRequestFailed);
+			return;
+		}
 		if( mProcessedChallengeEntry.IsUserSender(AuthenticationModule.Instance.UserDatabaseId) )
 		{
 			Logger.Log(ELogCategory.Challenge, "Cannot extend a Challenge created by the User.", ELogLevel.Error);
@@ -726,6 +740,12 @@ public class ChallengeModule : AbstractModule<ChallengeModule>, IChallengeModule
 	public void DeleteOrHideChallenge(int aChallengeId)
 	{
 		mProcessedChallengeEntry = GetChallengeById(aChallengeId);
+
+		if( mProcessedChallengeEntry == null )
+		{
+			RaiseChallengeDeleted(EChallengeErrorCode.ChallengeNotDeleted);
+			return;
+		}
 
 		if( mProcessedChallengeEntry.IsUserSender(AuthenticationModule.Instance.UserDatabaseId) )
 		{
