@@ -80,8 +80,8 @@ public class MatchSettingsReel : BelmeZa.UnityBehaviour
     private void StartReelAnimation()
     {
         m_MultiSprite1.Play(mReelsSharedData.GetAnimationRData(EMatchSettingsReelStateAnim.Start1), BelmeZa.AnimationController.PlayMode.PLAYMODE_LOOP);
-        m_MultiSprite2.Play(mReelsSharedData.GetAnimationRData(EMatchSettingsReelStateAnim.Start3), BelmeZa.AnimationController.PlayMode.PLAYMODE_LOOP);
-        m_MultiSprite3.Play(mReelsSharedData.GetAnimationRData(EMatchSettingsReelStateAnim.Start2), BelmeZa.AnimationController.PlayMode.PLAYMODE_LOOP);
+        m_MultiSprite2.Play(mReelsSharedData.GetAnimationRData(EMatchSettingsReelStateAnim.Start2), BelmeZa.AnimationController.PlayMode.PLAYMODE_LOOP);
+        m_MultiSprite3.Play(mReelsSharedData.GetAnimationRData(EMatchSettingsReelStateAnim.Start3), BelmeZa.AnimationController.PlayMode.PLAYMODE_LOOP);
 
         m_MultiSprite1.AddLastFrameTriggeredEvent(StartRollAnimation);
     }
