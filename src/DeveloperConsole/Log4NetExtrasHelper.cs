@@ -118,7 +118,7 @@ namespace BelmeZa
 		 */
 		public static void Destroy(this UnityEngine.Object aObject)
 		{
-			if (Application.isEditor) UnityEngine.Object.DestroyImmediate(aObject);
+			if (!Application.isPlaying) UnityEngine.Object.DestroyImmediate(aObject);
 			else UnityEngine.Object.Destroy(aObject);
 		}
 	}
