@@ -245,7 +245,11 @@ public class LeaderboardView : SlideInContentView, IUpdatable
 
     private void UpdateTimeLeft(UILabel aLabel)
     {
-        // The model is expected to be available here.
+        // The weekly leaderboard may not be available here.
+        if (mModel.WeeklyLeaderboard == null || string.IsNullOrEmpty(mModel.WeeklyLeaderboard.NextResetDate))
+        {
+            return;
+        }
         string nextRestDatString = mModel.WeeklyLeaderboard.NextResetDate;
         DateTime nextResetDate = DateTime.Parse(nextRestDatString);
         
