@@ -169,6 +169,7 @@ namespace BelmeZa
 					m_CurrentUser = STRING_GUEST;
 				else
 					m_CurrentUser = aProfileName;
+				BelmeZa.ProfileManager.InstanceAdvanced.ResetUserFiles();
 				BelmeZa.ProfileManager.InstanceAdvanced.LoadUserFiles();
 			}
 			BelmeZa.ProfileManager.InstanceAdvanced.SaveDataToFile("/", m_NameFileGlobalBase, false);
