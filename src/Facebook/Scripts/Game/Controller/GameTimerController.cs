@@ -87,12 +87,14 @@ public class GameTimerController : AbstractSingleton<GameTimerController>
 	{
 		get
 		{
-			return ((int)mMatchElapsedDuration);
+			float lRunning = mIsGamePaused ? 0f : (Time.realtimeSinceStartup - mDurationTimestamp);
+			return ((int)(mMatchElapsedDuration + lRunning));
 		}
 	}
 
 	public void StartDurationMonitoring()
 	{
+		mMatchElapsedDuration = 0f;
 		mDurationTimestamp = Time.realtimeSinceStartup;
 	}
 
