@@ -14,6 +14,7 @@ public class TimeAddTile : AbstractTile
 	private MultiSpriteBehavior mExplosion;
 
 	private int mReelNumber;
+	private int mExplosionReelNumber;
 
 	public TimeAddTile(ReelView aReelView)
 	{
@@ -72,7 +73,18 @@ public class TimeAddTile : AbstractTile
 
 		lTweenParms.Prop("position", mReelView.m_GameView.m_TimerLabel.transform.position);
 		lTweenParms.Ease(EaseType.Linear);
-		lTweenParms.OnComplete(OnTrailComplete);
+		lTweenParms.OnComplete(() =>
+		{
+			if (mExplosion == null)
+			{
+				mExplosionReelNumber = aReelIndex;
+				OnTrailComplete();
+			}
+			else
+			{
+				ApplyTimeAdd(aReelIndex);
+			}
+		});
 
 		HOTween.To(lCoin.transform, ANIMTION_TIME, lTweenParms);
 	}
@@ -102,11 +114,16 @@ public class TimeAddTile : AbstractTile
 			mExplosion = null;
 		}
 
+		ApplyTimeAdd(mExplosionReelNumber);
+	}
+
+	private void ApplyTimeAdd(int aReelIndex)
+	{
 		if (AbstractSingleton<GameTimerController>.Instance.GameTimer.RemainingMilliseconds > 0)
 		{
 			AbstractSingleton<GameTimerController>.Instance.GameTimer.AddTime(mConfig.timeAdd * SECOND_TO_MILLISECOND);
 
-			OnReelUse(mReelNumber);
+			OnReelUse(aReelIndex);
 		}
 	}
 }
