@@ -147,6 +147,7 @@ public class TimePauseTile : AbstractTile
 		{
 			AbstractSingleton<GameTimerController>.Instance.Pause(false);
 			MonoSingleton<AppManager>.Instance.StartCoroutine(OnTimerPauseEnd());
+			mIsPauseRequired = false;
 		}
 		
 		OnEffectComplete();
