@@ -47,8 +47,6 @@ public class TimeSubstractTile : AbstractTile
 
 		MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.TimerSubstract);
 		
-		mReelNumber = aReelIndex;
-		
 		OnEffectComplete();
 	}
 
@@ -70,15 +68,16 @@ public class TimeSubstractTile : AbstractTile
 		
 		lTweenParms.Prop("position", mReelView.m_GameView.m_TimerLabel.transform.position);
 		lTweenParms.Ease(EaseType.Linear);
-		lTweenParms.OnComplete(OnTrailComplete);
+		lTweenParms.OnComplete(() => OnTrailComplete(aReelIndex));
 		
 		HOTween.To(lCoin.transform, ANIMTION_TIME, lTweenParms);
 	}
 	
-	private void OnTrailComplete()
+	private void OnTrailComplete(int aReelIndex)
 	{
 		if (mExplosion == null)
 		{
+			mReelNumber = aReelIndex;
 			GameObject lGameObject = mGameGridPool.GetInstance(mCachedRData, mReelView.m_GameView.m_AnimationContainer);
 			mExplosion = lGameObject.GetComponent<MultiSpriteBehavior>();
 			mExplosion.transform.position = mReelView.m_GameView.m_TimerLabel.transform.position;
@@ -87,6 +86,13 @@ public class TimeSubstractTile : AbstractTile
 			
 			mExplosion.SetFrame(0);
 			mExplosion.Play(AnimationController.PlayMode.PLAYMODE_ONCE);
+		}
+		else
+		{
+			AbstractSingleton<GameTimerController>.Instance.GameTimer.RemoveTime(mConfig.timeSubstract * SECOND_TO_MILLISECOND);
+			
+			OnEffectComplete();
+			OnReelUse(aReelIndex);
 		}
 	}
 	
