@@ -107,6 +107,10 @@ public class LeaderboardModel : BaseModel
 
     public void RefreshLeaderboards()
     {
+        if (mTimeOutRoutine != null)
+        {
+            BelmeZa.MonoSingleton<AppManager>.Instance.StopCoroutine(mTimeOutRoutine);
+        }
         mTimeOutRoutine = TimeOutDelay();
         BelmeZa.MonoSingleton<AppManager>.Instance.StartCoroutine(mTimeOutRoutine);
 
