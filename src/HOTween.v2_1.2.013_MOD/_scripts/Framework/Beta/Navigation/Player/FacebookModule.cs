@@ -187,6 +187,7 @@ public class FacebookModule : AbstractModule<FacebookModule>
         if(result.Error != null)
         {
             Logger.Log(ELogCategory.Facebook, "Facebook User could not be retrieved (" + result.Error + ")", ELogLevel.Error);
+            RaiseFacebookLoginComplete(EFacebookErrorCode.UserNotFound);
             return;
         }
 
