@@ -91,9 +91,10 @@ public class FacebookPlayer : AbstractPlayer
 
         if(texture.width > 8)
         {
-            if(mCachedProfilePicture == null)  
+            if(mCachedProfilePicture == null || mIsDefaultProfilePicture)  
             {
                 mCachedProfilePicture = new Texture2D(128, 128, TextureFormat.ARGB32, false);
+                mIsDefaultProfilePicture = false;
             }
 
             aWWW.LoadImageIntoTexture(mCachedProfilePicture);
