@@ -260,7 +260,8 @@ namespace BelmeZa
             }
             else if (aType == typeof(short) || aType == typeof(int) || aType == typeof(long))
             {
-                result = DisplayInt(aMethodCheat, result);
+                result = DisplayInt(aMethodCheat, result == null ? null : (object)Convert.ToInt32(result));
+                result = Convert.ChangeType(result, aType);
             }
             else if (aType == typeof(float))
             {
