@@ -172,7 +172,7 @@ public class MatchController : BaseController, IUpdatable
 			StartCoroutine(DelayedStart());
 		}
 		
-		if( ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.IsChallengeCreatedByUser){
+		if( ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge != null && ChallengeModule.Instance.ChallengeFlowController.ActiveChallenge.IsChallengeCreatedByUser){
 
 			MonoSingleton<AdModule>.Instance.AdMob.PreloadInterstitial(EAdMobRequestType.ChallengeSent);
 		}
