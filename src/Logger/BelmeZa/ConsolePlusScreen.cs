@@ -303,14 +303,14 @@ namespace BelmeZa
 
                 this.m_FilteredLogs.Enqueue(aLogEvt);
 
-                if (this.m_Logs.Count >= LOG_CAPACITY)
-                {
-                    this.m_Logs.Dequeue();
-                }
-
                 foreach (var log in RenderLogEntry(aLogEvt))
                 {
                     this.m_Logs.Enqueue(log);
+                }
+
+                while (this.m_Logs.Count > LOG_CAPACITY)
+                {
+                    this.m_Logs.Dequeue();
                 }
 
                 m_NewLine = true;
