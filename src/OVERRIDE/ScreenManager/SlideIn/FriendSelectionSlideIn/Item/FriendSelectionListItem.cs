@@ -37,6 +37,7 @@ public class FriendSelectionListItem : ScrollableRenderer
 	public override void OnPool()
 	{
 		base.OnPool();
+		UnregisterEvents();
 		m_ProfileIcon.UnregisterEventListeners();
 	}
 
