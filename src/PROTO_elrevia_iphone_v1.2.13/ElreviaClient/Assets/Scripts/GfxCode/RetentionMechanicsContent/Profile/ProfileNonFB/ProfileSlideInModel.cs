@@ -13,7 +13,12 @@ public class ProfileSlideInModel : BaseModel
     #region ABSTRACT MODEL METHODS IMP
     protected override void Destroy()
     {
-
+        if (mTimeOutRoutine != null)
+        {
+            MonoSingleton<AppManager>.Instance.StopCoroutine(mTimeOutRoutine);
+            mTimeOutRoutine = null;
+        }
+        MonoSingleton<LeaderboardModule>.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsRefreshed;
     }
 
     public override void Initialize()
