@@ -92,7 +92,7 @@ public abstract class AbstractTutorial
 
     public void OnButtonPress(GameObject aGameObject, bool aIsPressed)
     {
-        if (!mActionCanBeDone)
+        if (!mActionCanBeDone || mButton == null)
         {
             return;
         }

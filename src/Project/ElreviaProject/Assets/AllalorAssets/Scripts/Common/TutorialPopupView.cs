@@ -127,7 +127,7 @@ public class TutorialPopupView : BasePopupView
                 {
                     UIEventListener.Get( pressObj ).onPress     = mCurrentTutorial.OnButtonPress;
                 }
-                UIEventListener.Get( pressObj ).onPress         = action.Value;
+                UIEventListener.Get( pressObj ).onPress         += action.Value;
                 mActionCollider.Add( pressObj );
             }
         }
