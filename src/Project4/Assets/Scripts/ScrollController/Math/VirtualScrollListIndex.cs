@@ -101,6 +101,7 @@ namespace BelmeZa
 
         public IEnumerator<int> GetEnumerator()
         {
+            Reset();
             return this;
         }
 
