@@ -96,6 +96,10 @@ namespace BelmeZa
 			var c = false;
 			foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
 			{
+				c = c || aRegInfo.m_CloudBackup; // Backup is required when at least one callback request the backup on the file.
+			}
+			foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
+			{
 				if (aRegInfo.m_ManagerId != aManagerId)
 				{
 					continue;
@@ -103,7 +107,7 @@ namespace BelmeZa
 
 				if (aRegInfo.m_SaveFunction != null)
 				{
-					c = aRegInfo.m_CloudBackup;
+					c = c || aRegInfo.m_CloudBackup;
 					using (MemoryStream aMemStream = new MemoryStream())
 					{
 						using (BinaryWriter aWpr = new BinaryWriter(aMemStream))
@@ -249,6 +253,19 @@ namespace BelmeZa
 						if (aRegInfo.m_ManagerId != aManagerId)
 						{
 							continue;
+						}
+
+						if (!a.ContainsKey(aRegInfo.m_ManagerId))
+						{
+							if (aRegInfo.m_ResetFunction != null)
+							{
+								aRegInfo.m_ResetFunction();
+							}
+							else
+							{
+								m_Log.ErrorFormat("[ProfileManager] Reset Callback file ({0}) and manager ({1}) is NULL", b, aRegInfo.m_ManagerId);
+							}
+							break;
 						}
 
 						if (aRegInfo.m_LoadFunction != null)
