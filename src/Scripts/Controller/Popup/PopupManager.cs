@@ -36,8 +36,9 @@ public class PopupManager : MonoSingleton<PopupManager>
 
 	public void ShowPopup(EScreens.Popup aPopupType, Action<EPopupResult> aCloseCallbackMethod = null)
 	{
-		NullPopupData.Empty.PopupClosedCallback = aCloseCallbackMethod;
-		ShowPopupOnScreen(aPopupType, NullPopupData.Empty);
+		var data = new NullPopupData();
+		data.PopupClosedCallback = aCloseCallbackMethod;
+		ShowPopupOnScreen(aPopupType, data);
 	}
 
 	public void ShowPopup(AbstractPopupData aPopupData)
@@ -53,7 +54,7 @@ public class PopupManager : MonoSingleton<PopupManager>
 		data.PopupClosedCallback = aPopupClosedCallback;
 		data.RawData = aParameters;
 
-		ShowPopup(data);
+		ShowPopupOnScreen(aPopupType, data);
 	}
 
     public void ClosePopupByUIScreen(UIScreen aUIScreen)
