@@ -45,6 +45,7 @@ public class SlideInManager : MonoSingleton<SlideInManager>
     public void CloseSlideInByUIScreen(UIScreen aUIScreen)
     {
         ScreenManager.Instance.HideScreen(aUIScreen);
+        mActiveSlideInStack.Remove(aUIScreen);
     }
 
     public bool CloseLatestSlideIn()
@@ -83,6 +84,8 @@ public class SlideInManager : MonoSingleton<SlideInManager>
                 }
             }
         }
+
+        mActiveSlideInStack.Clear();
     }
 
     private void ShowSlideInOnScreen(EScreens.SlideInContent aSlideInType, AbstractSlideInData aSlideInData)
