@@ -152,6 +152,7 @@ public class AnimationQueue
             animation.Destroy();
         }
         mAnimationQueue.Clear();
+        RemoveBlocker();
         mIsStarted = false;
     }
 }
