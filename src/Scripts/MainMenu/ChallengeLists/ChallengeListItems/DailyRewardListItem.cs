@@ -133,6 +133,8 @@ public class DailyRewardListItem : ScrollableRenderer
     {
         if (aResult != EProfileErrorCode.Success)
         {
+            BelmeZa.MonoSingleton<ProfileModule>.Instance.OnDailyRewardClaimed -= OnDailyRewardClaimed;
+            _isAnimating = false;
             return;
         }
 
