@@ -23,7 +23,8 @@ public class LocalizationConfiguration : UnityBehaviour
 
   private void Awake()
 	{
-		m_AvailableLanguages = new List<ELanguage>();	
+		if (m_AvailableLanguages == null)
+			m_AvailableLanguages = new List<ELanguage>();	
 	}
 
 	public void UpdateDefaultLanguage(ELanguage aDefaultLanguage)
