@@ -1427,7 +1427,7 @@ public class MainMenuView: BaseGameView, IChallengeScrollListHandler, IUpdatable
             }
         }
 
-        if (mCurrentScrollList == m_ScrollListADelimiter)
+        if (!aForceOpen && mCurrentScrollList == m_ScrollListADelimiter)
         {
             mCurrentScrollList = null;
             mTabToOpen = 0;
@@ -1475,7 +1475,7 @@ public class MainMenuView: BaseGameView, IChallengeScrollListHandler, IUpdatable
             }
         }
 
-        if (mCurrentScrollList == m_ScrollListBDelimiter)
+        if (!aForceOpen && mCurrentScrollList == m_ScrollListBDelimiter)
         {
             mCurrentScrollList = null;
             mTabToOpen = 0;
@@ -1523,7 +1523,7 @@ public class MainMenuView: BaseGameView, IChallengeScrollListHandler, IUpdatable
             }
         }
 
-        if (mCurrentScrollList == m_ScrollListCDelimiter)
+        if (!aForceOpen && mCurrentScrollList == m_ScrollListCDelimiter)
         {
             mCurrentScrollList = null;
             mTabToOpen = 0;
@@ -1569,7 +1569,7 @@ public class MainMenuView: BaseGameView, IChallengeScrollListHandler, IUpdatable
             }
         }
 
-        if (mCurrentScrollList == m_ScrollListDDelimiter)
+        if (!aForceOpen && mCurrentScrollList == m_ScrollListDDelimiter)
         {
             mCurrentScrollList = null;
             mTabToOpen = 0;
