@@ -43,6 +43,7 @@ public static class ShopCurrencyUtil
 			genericPopupData.ButtonLocalizationId 	= EPopupStringId.GetLocalizationId( EPopupStringId.POPUP_BTN_OK );
 			PopupManager.Instance.ShowPopup( genericPopupData );
 
+			FtueModule.Instance.BlockTutorial = false;
 			return false;
 		}
 
