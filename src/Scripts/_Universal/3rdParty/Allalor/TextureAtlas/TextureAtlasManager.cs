@@ -85,16 +85,17 @@ namespace BelmeZa
 
         private RData GetAtlasRDataWithCurrentResolution(string aPath, string aName, Type aType)
         {
-            if (!Application.isEditor && m_RDataResolutionAtlasMap.ContainsKey(aPath))
+            string aKey = string.Format("{0}|{1}|{2}", aPath, aName, aType);
+            if (!Application.isEditor && m_RDataResolutionAtlasMap.ContainsKey(aKey))
             {
-                return m_RDataResolutionAtlasMap[aPath];
+                return m_RDataResolutionAtlasMap[aKey];
             }
 
             RData aResult = new RData(GetPathWithCurrentResolution(aPath), aName, aType);
 
             if (!Application.isEditor)
             {
-                m_RDataResolutionAtlasMap.Add(aPath, aResult);
+                m_RDataResolutionAtlasMap.Add(aKey, aResult);
             }
 
             return aResult;
@@ -102,16 +103,17 @@ namespace BelmeZa
 
         private RData GetTextureRDataWithCurrentResolution(string aPath, string aName, Type aType)
         {
-            if (!Application.isEditor && m_RDataResolutionTextureMap.ContainsKey(aPath))
+            string aKey = string.Format("{0}|{1}|{2}", aPath, aName, aType);
+            if (!Application.isEditor && m_RDataResolutionTextureMap.ContainsKey(aKey))
             {
-                return m_RDataResolutionTextureMap[aPath];
+                return m_RDataResolutionTextureMap[aKey];
             }
 
             RData aResult = new RData(GetPathWithCurrentResolution(aPath), aName, aType);
 
             if (!Application.isEditor)
             {
-                m_RDataResolutionTextureMap.Add(aPath, aResult);
+                m_RDataResolutionTextureMap.Add(aKey, aResult);
             }
 
             return aResult;
