@@ -82,6 +82,11 @@ public class WaiterDisplay
 
 	private void OnWaiterLoaded(UIScreen aUIScreen)
 	{
+		if (this.mWaiterScreen != null)
+		{
+			SlingoScreenManager.Instance.HideScreen(aUIScreen);
+			return;
+		}
 		this.mWaiterScreen = aUIScreen;
 		if (this.mWaiterRequestCount == 0)
 		{
