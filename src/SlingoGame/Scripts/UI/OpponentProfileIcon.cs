@@ -98,7 +98,7 @@ public class OpponentProfileIcon : ProfileIcon
 		bool isFacebookFriend = false;
 		if (this.mOpponent != null && this.mOpponent.IsFacebookPlayer || this.mPlayer is FacebookPlayer)
 		{
-			string aUniqueUserId = (this.mOpponent != null) ? ((HumanOpponent)this.mOpponent).FacebookId : ((FacebookPlayer)this.mPlayer).FacebookUniqueId;
+			string aUniqueUserId = (this.mOpponent != null && this.mOpponent.IsFacebookPlayer) ? ((HumanOpponent)this.mOpponent).FacebookId : ((FacebookPlayer)this.mPlayer).FacebookUniqueId;
 			isFacebookFriend = MonoSingleton<FriendModule>.Instance.IsFacebookFriend(aUniqueUserId);
 			if (isFacebookFriend)
 			{
