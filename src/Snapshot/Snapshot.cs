@@ -190,6 +190,7 @@ namespace BelmeZa
                 lDiff._ClassDetails.TrimExcess();
             } else {
                 lDiff = new MemorySnapshot();
+                lDiff._ClassDetails = new List<ClassDetails>();
                 lDiff.mInitialized = true;
             }
             return lDiff;
@@ -318,6 +319,8 @@ namespace BelmeZa
                         }
                     }
                     lDiff._Instances.TrimExcess();
+                } else {
+                    lDiff.Count = aLhs.Count - aRhs.Count;
                 }
             }
             return lDiff;
