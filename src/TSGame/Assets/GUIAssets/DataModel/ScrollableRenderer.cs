@@ -74,7 +74,7 @@ public class ScrollableRenderer : UnityBehaviour
                 m_UIDragCameraRef = value;
                 if (m_UIDragCameraRef != null)
                 {
-                    foreach (var l_UIDragCam in m_UIDragCameras)
+                    foreach (var l_UIDragCam in UIDragCameras)
                     {
                         l_UIDragCam.draggableCamera = m_UIDragCameraRef;
                     }
