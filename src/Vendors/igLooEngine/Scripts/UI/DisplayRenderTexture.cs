@@ -19,6 +19,7 @@ namespace BelmeZa
 
 		void OnEnable()
 		{
+			m_ImageDirty = true;
 			RenderTextureFitScreen align = m_CameraTexture ? m_CameraTexture.gameObject.GetComponent<RenderTextureFitScreen>() : null;
 			if (align != null)
 				align.Updated += OnUpdateImageRect;
