@@ -79,7 +79,7 @@ public class CrossPromoHandler : MonoBehaviour
         try
         {
             launchIntent = pm.Call<AndroidJavaObject>("getLaunchIntentForPackage", _bundleid);
-            _swrveEvent = _swrveplaycampaign;
+            _swrveEvent = launchIntent != null ? _swrveplaycampaign : _swrveinstallcampaign;
         }
         catch (System.Exception)
         {
