@@ -69,7 +69,7 @@ public class MatchModel : BaseModel
                     mStartingScore = mDisplayedScore;
                     mTargetScore = gameScore;
                 }
-                mDisplayedScore += (gameScore - mStartingScore) / mConfig.scoreIncrementFrameCount;
+                mDisplayedScore += Mathf.Max(1, (gameScore - mStartingScore) / mConfig.scoreIncrementFrameCount);
                 if (mDisplayedScore + 1 >= gameScore)
                 {
                     mDisplayedScore = gameScore;
