@@ -104,14 +104,16 @@ namespace BelmeZa
 		}
 
 		/// <summary>
-		/// Checks whether clamping would change <paramref name="aValue"/>
+		/// Clamps <paramref name="aValue"/> if clamping would change it
 		/// </summary>
 		/// <param name="aValue">value</param>
 		/// <returns>true if the clamped value differs from <paramref name="aValue"/></returns>
 		public virtual bool ClampIfRequired(ref Vector3 aValue)
 		{
 			Vector3 clampedValue = Clamp(aValue);
-			return clampedValue != aValue;
+			bool tChanged = clampedValue != aValue;
+			aValue = clampedValue;
+			return tChanged;
 		}
 	}
 
