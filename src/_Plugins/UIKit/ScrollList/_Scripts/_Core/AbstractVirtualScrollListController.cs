@@ -221,7 +221,7 @@ namespace BelmeZa
 				throw new MissingComponentException("VirtualScrollList::AddSizeReference -- Missing " + typeof(IVirtualScrollItem).Name + " on " + aRData + " root");
 			}
 			Vector2 tSize = tScrollListItem.Size;
-			m_EntrySizeByRData.Add(aRData, tSize);
+			m_EntrySizeByRData[aRData] = tSize;
 
 			aRData.Dispose();
 
