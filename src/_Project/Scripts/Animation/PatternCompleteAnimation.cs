@@ -7,6 +7,7 @@ public class PatternCompleteAnimation : AbstractAnimation
 {
 	private List<GameData.Pos> mPatternPosition;
 	private GridOverlay[,] mOverlayGrid;
+	private int mCompletedCount;
 
 	public PatternCompleteAnimation (List<GameData.Pos> aPatternPosition)
 	{
@@ -24,6 +25,7 @@ public class PatternCompleteAnimation : AbstractAnimation
 
 	public override void Execute (){
 		MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.PatternComplete);
+		mCompletedCount = 0;
 
 		for(int i =0; i < mPatternPosition.Count; i++){
 			MonoSingleton<AppManager>.Instance.StartCoroutine(PlayPatternCompleted(mPatternPosition[i]));
@@ -39,7 +41,10 @@ public class PatternCompleteAnimation : AbstractAnimation
 		}
 
 		yield return new WaitForSeconds(1.5f);
-		OnGridAnimationComplete(true);
+		mCompletedCount++;
+		if(mCompletedCount == mPatternPosition.Count){
+			OnGridAnimationComplete(true);
+		}
 	}
 
 	private void OnGridAnimationComplete (bool aSuccess){
