@@ -97,7 +97,7 @@ public class RocketAnimation: AbstractAnimation {
 		Vector3 targetPos = mGridController.GetCasePosition(aReelIndex, 0, null);
 		for (int i = 4; i >= 0; --i) {
 			if(mGridController.GetCase(aReelIndex, i).Status == EGridCaseStatus.Blocked || mGridController.GetCaseProperty(aReelIndex, i).IsPattern){
-				animationTime -= (i * 0.2f);
+				animationTime -= (i * (ROCKET_FX_ANIMATION_TIME / 5f));
 				targetPos = mGridController.GetCasePosition(aReelIndex, i, null);
 				break;
 			}
@@ -110,7 +110,7 @@ public class RocketAnimation: AbstractAnimation {
 
 	private IEnumerator OnRocketLaunched(){
 		mRocketDestroyedCount++;
-		if(mRocketDestroyedCount == mRocketList.Count){
+		if(mRocketDestroyedCount == mPendingRocketAnimation.Count){
 			mRocketDestroyedCount = 0;
 			yield return new WaitForSeconds(0.15f);
 			int cachedListLength = mRocketList.Count;
