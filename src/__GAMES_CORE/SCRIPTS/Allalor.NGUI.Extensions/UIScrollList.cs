@@ -58,6 +58,7 @@ public class UIScrollList : UIWidgetContainer
     protected Transform m_PoolTrans;
     protected Transform m_Trans;
     protected Action m_OnEndInitScroll;
+    private Action m_CallbackEndInit;
     protected Action<int> m_OnCenterIndexChanged;
     protected UIScreen m_MyScreen;
     protected UIRoot m_Root;
@@ -704,7 +705,9 @@ public class UIScrollList : UIWidgetContainer
         this.m_IndexCenter = 0;
         this.IndexStart = 0;
         this.m_BufferIndex = a_QtyToDisplay / 2;
-        this.m_OnEndInitScroll = a_CallbackEndInit;
+        this.m_OnEndInitScroll -= this.m_CallbackEndInit;
+        this.m_CallbackEndInit = a_CallbackEndInit;
+        this.m_OnEndInitScroll += a_CallbackEndInit;
         this.m_VelocityScrollToInit = (float)a_Velocity;
         this.m_IgnoreScrollbarEvent = true;
         this.m_CamTrans.localPosition = Vector3.zero;
