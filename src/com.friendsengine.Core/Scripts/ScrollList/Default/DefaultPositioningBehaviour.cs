@@ -308,7 +308,7 @@ namespace BelmeZa
                 case VirtualScrollListEnum.EFillDirection.RightToLeft:
                 {
                     var lAdjacent = aAdjacent.IsNotNull() ? aAdjacent.Right : 0f;
-                    aTarget.SetX(lAdjacent - aTarget.HalfWidth - m_Config.PaddingBetweenItems);
+                    aTarget.SetX(lAdjacent + aTarget.HalfWidth + m_Config.PaddingBetweenItems);
                     break;
                 }
                 default:
