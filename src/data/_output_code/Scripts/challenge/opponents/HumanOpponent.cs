@@ -71,11 +71,11 @@ public class HumanOpponent : AbstractOpponent, IOpponent
         HumanOpponent ho = aOpponent as HumanOpponent;
         if (ho != null)
         {
-            if (ho.FacebookId == mFacebookId)
+            if (!string.IsNullOrEmpty(mFacebookId) && ho.FacebookId == mFacebookId)
             {
                 return true;
             }
-            if(ho.UniqueUserId == mUserUniqueId)
+            if(ho.UniqueUserId == mUserUniqueId && (mUserUniqueId != 0 || ho.FacebookId == mFacebookId))
             {
                 return true;
             }
