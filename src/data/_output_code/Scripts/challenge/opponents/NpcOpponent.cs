@@ -43,7 +43,8 @@ public class NpcOpponent : AbstractOpponent, IOpponent
     /// <returns>True if both opponents are the same, otherwise false.</returns>
     public override bool Compare(IOpponent aOpponent)
     {
-        if (aOpponent != null && aOpponent.UniqueUserId == this.UniqueUserId)
+        NpcOpponent npcOpponent = aOpponent as NpcOpponent;
+        if (npcOpponent != null && npcOpponent.Username == this.Username)
         {
             return true;
         }
