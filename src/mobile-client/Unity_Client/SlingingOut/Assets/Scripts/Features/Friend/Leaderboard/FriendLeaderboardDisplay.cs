@@ -14,6 +14,10 @@ public class FriendLeaderboardDisplay : UnityBehaviour
 
 	protected override void OnDestroy()
 	{
+		if (mFacebookPlayer != null)
+		{
+			mFacebookPlayer.OnProfilePictureLoaded -= OnProfilePictureLoaded;
+		}
 		m_ProfilePictureTexture.mainTexture = null;
 		m_ProfilePictureTexture = null;
 
@@ -27,6 +31,10 @@ public class FriendLeaderboardDisplay : UnityBehaviour
 
 	public void UpdateContent(FriendLeaderboardEntry aFriendLeaderboardEntry)
 	{
+		if (mFacebookPlayer != null)
+		{
+			mFacebookPlayer.OnProfilePictureLoaded -= OnProfilePictureLoaded;
+		}
 		if (aFriendLeaderboardEntry.FacebookId == MonoSingleton<FacebookModule>.Instance.UserFacebookId)
 		{
 			mFacebookPlayer = MonoSingleton<FacebookModule>.Instance.User;
