@@ -92,6 +92,8 @@ public class NGUIRetinaManager : MonoSingleton<NGUIRetinaManager>
                     break;
                 }
             }
+            if (string.IsNullOrEmpty(m_CurrentDefUsed))
+                m_CurrentDefUsed = m_RetinaSetting.m_ResolutionRef.m_ResolutionName;
         }
     }
 
