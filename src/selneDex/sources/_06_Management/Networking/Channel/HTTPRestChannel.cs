@@ -93,6 +93,8 @@ public class HTTPRestChannel : AbstractChannel
 		{
 			NotifyFailedServerRequest(aRequest, ERequestFailureCause.NotAuthenticated);
 
+			ExecuteNextQueuedRequest();
+
 			return;
 		}
 
@@ -156,7 +158,10 @@ public class HTTPRestChannel : AbstractChannel
 
 		// Set format
 		httpRequest.ContentType = CONTENT_TYPE_HEADER_VALUE;
-		httpRequest.ContentLength = Encoding.UTF8.GetByteCount(aOutgoinJson);
+		if (aAbstractRequest.IsPostRequest)
+		{
+			httpRequest.ContentLength = Encoding.UTF8.GetByteCount(aOutgoinJson);
+		}
 		httpRequest.ServicePoint.Expect100Continue = false;
 
 		httpRequest.KeepAlive = false;
@@ -257,6 +262,8 @@ public class HTTPRestChannel : AbstractChannel
                 {
                     mIsAuthenticated = false;
                     NotifyFailedServerRequest(aRequest, ERequestFailureCause.Unauthorized);
+                    typedResponse = Activator.CreateInstance(aRequest.AbstractRequest.ResponseType) as T;
+                    typedResponse.FlagRequestAsFailed(ERequestFailureCause.Unauthorized);
                 } 
                 else if (failureCause == ERequestFailureCause.DuplicateConnection)
                 {
