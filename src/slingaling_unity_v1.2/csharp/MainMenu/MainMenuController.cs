@@ -244,6 +244,7 @@ public class MainMenuController : BaseController {
 
             int currentOpenedTab = TypedView.GetCurrentOpenTab;
             if(currentOpenedTab != (int)EUIMatchState.Completed) {
+                MonoSingleton<FtueModule>.Instance.IsTutorialInProgress = false;
                 yield break;
             }
 
@@ -258,6 +259,9 @@ public class MainMenuController : BaseController {
                         if (buttonBackground != null && button.activeSelf) {
                             this.mCurrentTutorial = MonoSingleton<FtueModule>.Instance.InitTutorialFromScreen(ETutorial.Rematch, button.transform.position, buttonBackground.width + 30,
                                 buttonBackground.height + 30, this.m_ScreenCameras[(int)EUIMatchState.Completed]);
+                            if (this.mCurrentTutorial == null) {
+                                break;
+                            }
                             ((RematchTutorial)this.mCurrentTutorial).SetMainMenuController(this);
                             ((RematchTutorial)this.mCurrentTutorial).SetChallengeEntry(childModel.GetChallengeEntry());
                             ((RematchTutorial)this.mCurrentTutorial).IsCancellable(true);
