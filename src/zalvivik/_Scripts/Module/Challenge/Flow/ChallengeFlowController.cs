@@ -169,6 +169,7 @@ public class ChallengeFlowController : IChallengeFlowController, IChallengeFlowH
 
     private AbstractChallengeFlow CreateChallengeFlow(EChallengeType aChallengeType,
         AbstractChallengeFlowData aChallengeFlowData) {
+        mIsRetried = false;
         Type challengeFlowType = aChallengeType.GetChallengeFlowType();
         AbstractChallengeFlow challengeFlow =
             Activator.CreateInstance(challengeFlowType, new object[] { aChallengeFlowData }) as AbstractChallengeFlow;
