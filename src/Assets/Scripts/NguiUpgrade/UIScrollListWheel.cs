@@ -218,7 +218,7 @@ public class UIScrollListWheel : UIScrollList
 
 
         //On déclenche un test pour voir si le joueur est dans la bonne zone
-        if (a_IndexCenter - IndexStart < m_BufferIndex)
+        if (QtyToDisplay - 1 - ModCount(IndexEnd - a_IndexCenter) < m_BufferIndex)
         {
             //On enlève le dernier index visible de la liste
             RemoveItemInternal(IndexEnd);
