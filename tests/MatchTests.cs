@@ -358,4 +358,23 @@ public class MatchTests : IDisposable
 		RunUntil(() => (reels = match.m_ReelController.TypedModel) != null && Enumerable.Range(0, 5).All(i => !reels.GetReelSpinning(i) && !string.IsNullOrEmpty(reels.GetReelTypeValueAt(i))), 1500);
 		TimeOut();
 	}
+
+	// The server is out of reach when the match settings ask for their stage: they fall back to the default stage and get
+	// ready (the spin paid in ringos goes until a spin).
+	[Fact]
+	public void MatchSettingsWithoutTheServerGetReady()
+	{
+		EChallengeErrorCode? ready = null;
+		Action<EChallengeErrorCode> onReady = aCode => ready = aCode;
+		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady += onReady;
+		ChallengeModule.Instance.ChallengeFlowController.CreateRandomChallenge();
+		RunUntil(() => ready != null);
+		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady -= onReady;
+		mServer.Dispose();
+
+		ChallengeModule.Instance.ChallengeFlowController.LaunchChallenge(EScreens.Game.LobbyScreen);
+		MatchSettingsView settings = null;
+		RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<MatchSettingsView>()) != null);
+		RunUntil(() => !settings.m_SpinRingosButton.gameObject.activeSelf);
+	}
 }
