@@ -20,6 +20,12 @@ public class LeaderboardModel : BaseModel
 
     protected override void Destroy()
     {
+        if (mTimeOutRoutine != null)
+        {
+            BelmeZa.MonoSingleton<AppManager>.Instance.StopCoroutine(mTimeOutRoutine);
+        }
+        BelmeZa.MonoSingleton<LeaderboardModule>.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsFetched;
+        BelmeZa.MonoSingleton<LeaderboardModule>.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsRefreshed;
         mWeeklyLeaderboard = null;
         mFriendsLeaderboard = null;
     }
