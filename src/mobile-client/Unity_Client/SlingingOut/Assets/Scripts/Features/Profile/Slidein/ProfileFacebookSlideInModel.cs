@@ -15,6 +15,11 @@ public class ProfileFacebookSlideInModel : BaseModel
 	
 	protected override void Destroy()
 	{
+		if(mTimeOutRoutine != null)
+		{
+			MonoSingleton<AppManager>.Instance.StopCoroutine(mTimeOutRoutine);
+		}
+		LeaderboardModule.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsRefreshed;
 	}
 	
 	public override void Initialize()
