@@ -43,6 +43,7 @@ public class ChallengeReceivedListItem : AbstractChallengeListItem
 	{
         base.OnPool();
 		
+		UnregisterEvents();
 		DeactivateSwipe();
 	}
 
