@@ -36,6 +36,7 @@ public class ChallengeSentListItem : AbstractChallengeListItem
 	public override void OnPool()
 	{
         base.OnPool();
+		UnregisterEvents();
 	}
 
 	protected override void UpdateContent()
