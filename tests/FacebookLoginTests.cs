@@ -31,4 +31,29 @@ public class FacebookLoginTests
 		UnityEngine.Object.Destroy(module.gameObject);
 		Engine.Frames(1);
 	}
+
+	// A Graph error on "/me" once logged in (the test user gone while the token still holds) ends the login as UserNotFound.
+	[Fact]
+	public void GraphErrorOnTheUserEndsTheLogin()
+	{
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", "{\"id\": \"10001\", \"first_name\": \"Ada\", \"last_name\": \"Lovelace\"}");
+		FacebookModule module = FacebookModule.Instance;
+		Engine.Frames(1);
+		EFacebookErrorCode? result = null;
+		module.OnFacebookLoginComplete += aCode => result = aCode;
+		module.LoginToFacebook();
+		Engine.RunUntil(() => result != null, 60);
+		Assert.Equal(EFacebookErrorCode.Success, result);
+
+		Environment.SetEnvironmentVariable("FACEBOOK_TEST_USER", null);
+		result = null;
+		module.LoginToFacebook();
+		Engine.RunUntil(() => result != null, 600);
+		Assert.Equal(EFacebookErrorCode.UserNotFound, result);
+
+		module.LogOut();
+		if (AdModule.IsInstantiated) UnityEngine.Object.Destroy(AdModule.Instance.gameObject);
+		UnityEngine.Object.Destroy(module.gameObject);
+		Engine.Frames(1);
+	}
 }
