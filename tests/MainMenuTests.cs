@@ -228,6 +228,27 @@ public class MainMenuTests : IDisposable
 		if (rewards[0].ItemTemplateId == EItemTemplateId.RINGO) Assert.Equal(ringos + rewards[0].Quantity, InventoryModule.Instance.UserCoins.Quantity);
 	}
 
+	// The server refuses a claim made elsewhere first (the reward claimed on another device): the list item is no longer
+	// claiming and waits for no more answers.
+	[Fact]
+	public void DailyRewardRefusedByTheServerLeavesTheItemIdle()
+	{
+		MainMenuView view = OpenMainMenu("daily-elsewhere@example.com", true);
+		DailyRewardListItem item = (DailyRewardListItem)view.m_DailyRewardScrollList.FirstRenderer.m_Model;
+		ProfileDailyRewardResponse elsewhere = null;
+		ServerComManager.Instance.Request<ProfileDailyRewardResponse>(new ProfileDailyRewardRequest(), aResponse => elsewhere = aResponse);
+		RunUntil(() => elsewhere != null);
+
+		EProfileErrorCode? claimed = null;
+		ProfileModule.Instance.OnDailyRewardClaimed += (aCode, aItems) => claimed = aCode;
+		PlayerInput.Run("click", PathOf(item) + "/ClaimButton");
+		RunUntil(() => claimed != null);
+		Engine.Frames(30);
+
+		Assert.Equal(EProfileErrorCode.DailyRewardAlreadyClaim, claimed);
+		Assert.False(item.IsAnimating);
+	}
+
 	[Fact]
 	public void SwipesToTheSecondPageAndOpensAChallengesDeleteButton()
 	{
