@@ -249,6 +249,27 @@ public class MainMenuTests : IDisposable
 		Assert.False(item.IsAnimating);
 	}
 
+	// The received challenges' tab, open as a new player's lobby shows, stays the open one when the app comes back from
+	// the background: opening the daily reward's tab then closes it.
+	[Fact]
+	public void TabOpenBeforeAResumeClosesWhenAnotherOpens()
+	{
+		MainMenuView view = OpenMainMenu("tabs@example.com", true);
+		Assert.True(view.m_ReceivedChallengesScrollList.m_Cam.enabled);
+		EChallengeErrorCode? fetched = null;
+		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
+		EngineLoop.Pause(true);
+		Engine.Frames(30);
+		EngineLoop.Pause(false);
+		RunUntil(() => fetched != null);
+		Engine.Frames(30);
+
+		PlayerInput.Run("click", PathOf(view.m_HitZoneTabD));
+		Engine.Frames(60);
+		Assert.True(view.m_DailyRewardScrollList.m_Cam.enabled);
+		Assert.False(view.m_ReceivedChallengesScrollList.m_Cam.enabled);
+	}
+
 	[Fact]
 	public void SwipesToTheSecondPageAndOpensAChallengesDeleteButton()
 	{
