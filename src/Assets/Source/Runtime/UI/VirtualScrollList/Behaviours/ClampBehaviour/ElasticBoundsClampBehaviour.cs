@@ -135,7 +135,9 @@ namespace BelmeZa
         public override bool ClampIfRequired(ref Vector3 aValue)
         {
             Vector3 clampedTranslate = base.Clamp(aValue);
-            return clampedTranslate != aValue;
+            bool isClamped = clampedTranslate != aValue;
+            aValue = clampedTranslate;
+            return isClamped;
         }
         #endregion
         
