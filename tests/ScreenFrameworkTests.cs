@@ -77,6 +77,24 @@ public class ScreenFrameworkTests : IDisposable
 		Assert.False(Shown("BasicWaiter"));
 	}
 
+	// A waiter shown, hidden and shown again before its screen has loaded hides when the last request is taken back.
+	[Fact]
+	public void WaiterShownAgainWhileLoadingHides()
+	{
+		Manager("SlingoScreenManager");
+		Manager("WaiterManager");
+
+		WaiterManager.Instance.DisplayWaiter(EScreens.Waiter.BasicWaiter);
+		WaiterManager.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
+		WaiterManager.Instance.DisplayWaiter(EScreens.Waiter.BasicWaiter);
+		Engine.Frames(10);
+		Assert.True(Shown("BasicWaiter"));
+		WaiterManager.Instance.HideWaiter(EScreens.Waiter.BasicWaiter);
+		Engine.Frames(10);
+		Assert.False(WaiterManager.Instance.IsWaiterDisplayed);
+		Assert.False(Shown("BasicWaiter"));
+	}
+
 	// The generic error popup shows its message and closes by its OK button, reporting Okay.
 	[Fact]
 	public void GenericMessagePopupClosesByClick()
