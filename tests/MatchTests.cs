@@ -349,6 +349,17 @@ public class MatchTests : IDisposable
 		Assert.Equal(400, InventoryModule.Instance.UserCoins.Quantity);
 	}
 
+	// A score rise smaller than the score's count-up frames (the first tier's bonus of a daub, a tenth of its points, as a
+	// daubed tier cell gives it) is counted up to the end, so the match ends when the time runs out.
+	[Fact]
+	public void SmallScoreRiseIsCountedUpAndTheMatchEnds()
+	{
+		MatchController match = StartMatch();
+		Stopped(match);
+		GameScoreController.Instance.ProcessScoreAction(EScoreAction.TierBonus, 0);
+		TimeOut();
+	}
+
 	[Fact]
 	public void FirstSpinStopsEveryReel()
 	{
