@@ -12,6 +12,7 @@ public class UIScrollListWheel : UIScrollList
 	public bool m_WheelScroll;
     private int m_FirstIndexWheel = 0;
     private int m_LastIndexWheel = 0;
+    private System.Action m_CallbackEndInit;
 
     #endregion
 
@@ -319,7 +320,9 @@ public class UIScrollListWheel : UIScrollList
         m_IndexCenter = 0;
         m_IndexStart = 0;
         m_BufferIndex = m_QtyMaxDisplay / 2;
-        m_OnEndInitScroll = a_CallbackEndInit;
+        m_OnEndInitScroll -= m_CallbackEndInit;
+        m_CallbackEndInit = a_CallbackEndInit;
+        m_OnEndInitScroll += a_CallbackEndInit;
         m_VelocityScrollToInit = a_Velocity;
         m_IgnoreScrollbarEvent = true;
         m_CamTrans.localPosition = Vector3.zero;
