@@ -21,6 +21,7 @@ public class ProfileIcon : MonoBehaviour
 		{
 			this.mProfilePictureTexture.mainTexture = null;
 		}
+		this.mPlayer = null;
 	}
 
 	public virtual void SetData(long aId, int aLevel, string aName, int aXp, bool forceGeneric = false)
@@ -88,6 +89,10 @@ public class ProfileIcon : MonoBehaviour
 	private void OnUserProfilePictureLoaded(FacebookPlayer aFacebookPlayer)
 	{
 		aFacebookPlayer.OnProfilePictureLoaded -= new Action<FacebookPlayer>(this.OnUserProfilePictureLoaded);
+		if (aFacebookPlayer != this.mPlayer)
+		{
+			return;
+		}
 		this.mProfilePictureTexture.mainTexture = aFacebookPlayer.CachedProfilePicture;
 	}
 }
