@@ -121,6 +121,18 @@ public class LoginEmailAccountTests : LoginScreenTests
 	}
 }
 
+public class LoginLongDomainEmailTests : LoginScreenTests
+{
+	public LoginLongDomainEmailTests(BootedGame aGame) : base(aGame) { }
+
+	[Fact]
+	public void AcceptsAnAddressWhoseDomainEndsInMoreThanFourLetters()
+	{
+		EnterEmail("cleo@example.travel");
+		Engine.RunUntil(() => Shown("CreatePasswordLoginPanel/ConfirmPasswordInput"));
+	}
+}
+
 public class LoginWrongPasswordTests : LoginScreenTests
 {
 	public LoginWrongPasswordTests(BootedGame aGame) : base(aGame) { }
