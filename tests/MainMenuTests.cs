@@ -228,6 +228,48 @@ public class MainMenuTests : IDisposable
 		if (rewards[0].ItemTemplateId == EItemTemplateId.RINGO) Assert.Equal(ringos + rewards[0].Quantity, InventoryModule.Instance.UserCoins.Quantity);
 	}
 
+	// The server refuses a claim made elsewhere first (the reward claimed on another device): the list item is no longer
+	// claiming and waits for no more answers.
+	[Fact]
+	public void DailyRewardRefusedByTheServerLeavesTheItemIdle()
+	{
+		MainMenuView view = OpenMainMenu("daily-elsewhere@example.com", true);
+		DailyRewardListItem item = (DailyRewardListItem)view.m_DailyRewardScrollList.FirstRenderer.m_Model;
+		ProfileDailyRewardResponse elsewhere = null;
+		ServerComManager.Instance.Request<ProfileDailyRewardResponse>(new ProfileDailyRewardRequest(), aResponse => elsewhere = aResponse);
+		RunUntil(() => elsewhere != null);
+
+		EProfileErrorCode? claimed = null;
+		ProfileModule.Instance.OnDailyRewardClaimed += (aCode, aItems) => claimed = aCode;
+		PlayerInput.Run("click", PathOf(item) + "/ClaimButton");
+		RunUntil(() => claimed != null);
+		Engine.Frames(30);
+
+		Assert.Equal(EProfileErrorCode.DailyRewardAlreadyClaim, claimed);
+		Assert.False(item.IsAnimating);
+	}
+
+	// The received challenges' tab, open as a new player's lobby shows, stays the open one when the app comes back from
+	// the background: opening the daily reward's tab then closes it.
+	[Fact]
+	public void TabOpenBeforeAResumeClosesWhenAnotherOpens()
+	{
+		MainMenuView view = OpenMainMenu("tabs@example.com", true);
+		Assert.True(view.m_ReceivedChallengesScrollList.m_Cam.enabled);
+		EChallengeErrorCode? fetched = null;
+		ChallengeModule.Instance.OnUserChallengesFetched += aCode => fetched = aCode;
+		EngineLoop.Pause(true);
+		Engine.Frames(30);
+		EngineLoop.Pause(false);
+		RunUntil(() => fetched != null);
+		Engine.Frames(30);
+
+		PlayerInput.Run("click", PathOf(view.m_HitZoneTabD));
+		Engine.Frames(60);
+		Assert.True(view.m_DailyRewardScrollList.m_Cam.enabled);
+		Assert.False(view.m_ReceivedChallengesScrollList.m_Cam.enabled);
+	}
+
 	[Fact]
 	public void SwipesToTheSecondPageAndOpensAChallengesDeleteButton()
 	{

@@ -349,6 +349,17 @@ public class MatchTests : IDisposable
 		Assert.Equal(400, InventoryModule.Instance.UserCoins.Quantity);
 	}
 
+	// A score rise smaller than the score's count-up frames (the first tier's bonus of a daub, a tenth of its points, as a
+	// daubed tier cell gives it) is counted up to the end, so the match ends when the time runs out.
+	[Fact]
+	public void SmallScoreRiseIsCountedUpAndTheMatchEnds()
+	{
+		MatchController match = StartMatch();
+		Stopped(match);
+		GameScoreController.Instance.ProcessScoreAction(EScoreAction.TierBonus, 0);
+		TimeOut();
+	}
+
 	[Fact]
 	public void FirstSpinStopsEveryReel()
 	{
@@ -357,5 +368,24 @@ public class MatchTests : IDisposable
 		ReelModel reels = null;
 		RunUntil(() => (reels = match.m_ReelController.TypedModel) != null && Enumerable.Range(0, 5).All(i => !reels.GetReelSpinning(i) && !string.IsNullOrEmpty(reels.GetReelTypeValueAt(i))), 1500);
 		TimeOut();
+	}
+
+	// The server is out of reach when the match settings ask for their stage: they fall back to the default stage and get
+	// ready (the spin paid in ringos goes until a spin).
+	[Fact]
+	public void MatchSettingsWithoutTheServerGetReady()
+	{
+		EChallengeErrorCode? ready = null;
+		Action<EChallengeErrorCode> onReady = aCode => ready = aCode;
+		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady += onReady;
+		ChallengeModule.Instance.ChallengeFlowController.CreateRandomChallenge();
+		RunUntil(() => ready != null);
+		ChallengeModule.Instance.ChallengeFlowController.OnChallengeReady -= onReady;
+		mServer.Dispose();
+
+		ChallengeModule.Instance.ChallengeFlowController.LaunchChallenge(EScreens.Game.LobbyScreen);
+		MatchSettingsView settings = null;
+		RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<MatchSettingsView>()) != null);
+		RunUntil(() => !settings.m_SpinRingosButton.gameObject.activeSelf);
 	}
 }

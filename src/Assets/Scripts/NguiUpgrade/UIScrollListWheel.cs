@@ -12,6 +12,7 @@ public class UIScrollListWheel : UIScrollList
 	public bool m_WheelScroll;
     private int m_FirstIndexWheel = 0;
     private int m_LastIndexWheel = 0;
+    private System.Action m_CallbackEndInit;
 
     #endregion
 
@@ -195,7 +196,7 @@ public class UIScrollListWheel : UIScrollList
         }
 
         //On test si on est pas le déplacement est correct 
-        if (IndexEnd - a_IndexCenter < m_BufferIndex)
+        if (QtyToDisplay - 1 - ModCount(a_IndexCenter - IndexStart) < m_BufferIndex)
         {
             //On enlève l'index de départ
             RemoveItemInternal(IndexStart);
@@ -218,7 +219,7 @@ public class UIScrollListWheel : UIScrollList
 
 
         //On déclenche un test pour voir si le joueur est dans la bonne zone
-        if (a_IndexCenter - IndexStart < m_BufferIndex)
+        if (QtyToDisplay - 1 - ModCount(IndexEnd - a_IndexCenter) < m_BufferIndex)
         {
             //On enlève le dernier index visible de la liste
             RemoveItemInternal(IndexEnd);
@@ -315,11 +316,13 @@ public class UIScrollListWheel : UIScrollList
         //On initialise la liste pour pool les models
         m_QtyMaxDisplay = a_QtyToDisplay % 2 == 1 ? a_QtyToDisplay : a_QtyToDisplay + 1;
         QtyToDisplay = a_DatasModel.Count;
-        m_IndexInit = 0;
+        m_IndexInit = Mathf.Min(a_IndexStart, Mathf.Max(0, a_DatasModel.Count - 1));
         m_IndexCenter = 0;
         m_IndexStart = 0;
         m_BufferIndex = m_QtyMaxDisplay / 2;
-        m_OnEndInitScroll = a_CallbackEndInit;
+        m_OnEndInitScroll -= m_CallbackEndInit;
+        m_CallbackEndInit = a_CallbackEndInit;
+        m_OnEndInitScroll += a_CallbackEndInit;
         m_VelocityScrollToInit = a_Velocity;
         m_IgnoreScrollbarEvent = true;
         m_CamTrans.localPosition = Vector3.zero;
@@ -501,7 +504,7 @@ public class UIScrollListWheel : UIScrollList
             //On test si on ajoute un model
                 if (ModCount(IndexEnd + 1) <= IndexStart)
                 {
-                    ScrollableRenderer l_Model = GetModelIndexFromPool(Children.Count);
+                    ScrollableRenderer l_Model = GetModelIndexFromPool(Children.Count - 1);
 
                     //On ajoute au bout
                     AddItemInternal(Children.Count -1, l_Model, false);

@@ -20,6 +20,12 @@ public class LeaderboardModel : BaseModel
 
     protected override void Destroy()
     {
+        if (mTimeOutRoutine != null)
+        {
+            BelmeZa.MonoSingleton<AppManager>.Instance.StopCoroutine(mTimeOutRoutine);
+        }
+        BelmeZa.MonoSingleton<LeaderboardModule>.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsFetched;
+        BelmeZa.MonoSingleton<LeaderboardModule>.Instance.OnLeaderboardsRefreshed -= OnLeaderboardsRefreshed;
         mWeeklyLeaderboard = null;
         mFriendsLeaderboard = null;
     }
@@ -107,6 +113,10 @@ public class LeaderboardModel : BaseModel
 
     public void RefreshLeaderboards()
     {
+        if (mTimeOutRoutine != null)
+        {
+            BelmeZa.MonoSingleton<AppManager>.Instance.StopCoroutine(mTimeOutRoutine);
+        }
         mTimeOutRoutine = TimeOutDelay();
         BelmeZa.MonoSingleton<AppManager>.Instance.StartCoroutine(mTimeOutRoutine);
 
