@@ -20,7 +20,6 @@ namespace BelmeZa
 		{
 			if(m_Bundle != null)
 			{
-				// Issue 10338
 				if(m_Bundle.isDone && string.IsNullOrEmpty(m_Bundle.error) && m_Bundle.assetBundle != null)
 				{
 					m_Bundle.assetBundle.Unload(false);

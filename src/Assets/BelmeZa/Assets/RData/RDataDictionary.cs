@@ -172,14 +172,14 @@ namespace BelmeZa
 				return RDataAddResult.UnknownError;
 			}
 
-			// Issue 6791: Let's be smart and use HashCode as a second key.
+			// Let's be smart and use HashCode as a second key.
 			if (m_ReversedDictionary.ContainsKey(aValue))
 			{
 				if (!string.IsNullOrEmpty(m_ReversedDictionary[aValue]))
 				{
 					return RDataAddResult.None;
 				}
-				else // TT 765 when game is loaded
+				else // when game is loaded
 				{
 					addResult = RDataAddResult.Modified;
 					m_ReversedDictionary.Remove(aValue);

@@ -105,7 +105,7 @@ namespace BelmeZa
 			var lTypeName = aTypeValue;
 
 			// But there is a nasty typename issue on iOS build, Culture is empty instead of being neutral.
-			// Edit Issue 6420: if we set the Culture at 'neutral' on Editor then, we won't be able to retrieve the PrefabMaster.
+			// If we set the Culture at 'neutral' on Editor then, we won't be able to retrieve the PrefabMaster.
 			// It seems that we have to set it at empty on Editor and neutral when game is playing...
 			if(Application.platform == RuntimePlatform.IPhonePlayer)
 			{
