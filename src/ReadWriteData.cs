@@ -107,7 +107,6 @@ namespace BelmeZa
 
 				if (aRegInfo.m_SaveFunction != null)
 				{
-					c = c || aRegInfo.m_CloudBackup;
 					using (MemoryStream aMemStream = new MemoryStream())
 					{
 						using (BinaryWriter aWpr = new BinaryWriter(aMemStream))

@@ -157,8 +157,6 @@ namespace allalor.common.objectutils
 		
 		private static object CloneObject(object obj, BindingFlags bindingAttr)
 		{
-			if (visited == null)
-				visited = new Dictionary<object, object>(new ReferenceComparer());
 			object existingClone;
 			if (visited.TryGetValue(obj, out existingClone))
 				return existingClone;
