@@ -97,7 +97,7 @@ public class RocketAnimation: AbstractAnimation {
 		Vector3 targetPos = mGridController.GetCasePosition(aReelIndex, 0, null);
 		for (int i = 4; i >= 0; --i) {
 			if(mGridController.GetCase(aReelIndex, i).Status == EGridCaseStatus.Blocked || mGridController.GetCaseProperty(aReelIndex, i).IsPattern){
-				animationTime -= (i * (ROCKET_FX_ANIMATION_TIME / 5f));
+				animationTime -= (i * (ROCKET_FX_ANIMATION_TIME / GridSize.GRID_DIMENSION));
 				targetPos = mGridController.GetCasePosition(aReelIndex, i, null);
 				break;
 			}
