@@ -254,7 +254,7 @@ namespace BelmeZa
             // Change the sprite swap
             if (AtlasData.IsNotNull() && Texture.IsNotNull())
             {
-                ReleaseCreatedObjects();
+                DestroyCreatedObjects();
                 SpriteState currentSpriteStates = spriteState;
                 foreach (SpriteData spriteData in AtlasData.m_Sprites)
                 {
@@ -329,7 +329,7 @@ namespace BelmeZa
         protected override void OnDestroy()
         {
             StopAllCoroutines();
-            ReleaseCreatedObjects();
+            DestroyCreatedObjects();
             ReleaseAtlasTexture();
             base.OnDestroy();
         }
@@ -350,7 +350,7 @@ namespace BelmeZa
         /// <summary>
         /// Destroys the textures and sprites created by Refresh.
         /// </summary>
-        private void ReleaseCreatedObjects()
+        private void DestroyCreatedObjects()
         {
             foreach (UnityEngine.Object createdObject in m_CreatedObjects)
             {

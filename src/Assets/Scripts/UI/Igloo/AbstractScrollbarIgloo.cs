@@ -30,7 +30,7 @@ namespace BelmeZa
         /// <summary>
         /// Textures and sprites created by Refresh.
         /// </summary>
-        private readonly List<UnityEngine.Object> m_CreatedAssets = new List<UnityEngine.Object>();
+        private readonly List<UnityEngine.Object> m_CreatedObjects = new List<UnityEngine.Object>();
 
         #region Serialized Properties
 
@@ -256,7 +256,7 @@ namespace BelmeZa
             if (AtlasData.IsNotNull() && Texture.IsNotNull())
             {
                 SpriteState currentSpriteStates = spriteState;
-                DestroyCreatedAssets();
+                DestroyCreatedObjects();
                 foreach (SpriteData spriteData in AtlasData.m_Sprites)
                 {
                     Vector2 pivot = new Vector2(spriteData.m_PivotX, spriteData.m_PivotY);
@@ -271,7 +271,7 @@ namespace BelmeZa
                     else
                     {
                         spriteTexture = new Texture2D(spriteData.TotalWidth, spriteData.TotalHeight, TextureFormat.ARGB32, false);
-                        m_CreatedAssets.Add(spriteTexture);
+                        m_CreatedObjects.Add(spriteTexture);
 
                         Color32[] colours = new Color32[spriteData.TotalWidth * spriteData.TotalHeight];
 
@@ -303,17 +303,17 @@ namespace BelmeZa
                     if (spriteData.m_Name == m_HighlightSpriteName)
                     {
                         currentSpriteStates.highlightedSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
-                        m_CreatedAssets.Add(currentSpriteStates.highlightedSprite);
+                        m_CreatedObjects.Add(currentSpriteStates.highlightedSprite);
                     }
                     if (spriteData.m_Name == m_PressedSpriteName)
                     {
                         currentSpriteStates.pressedSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
-                        m_CreatedAssets.Add(currentSpriteStates.pressedSprite);
+                        m_CreatedObjects.Add(currentSpriteStates.pressedSprite);
                     }
                     if (spriteData.m_Name == m_DisabledSpriteName)
                     {
                         currentSpriteStates.disabledSprite = Sprite.Create(spriteTexture, spriteUVRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.Tight, spriteData.Border);
-                        m_CreatedAssets.Add(currentSpriteStates.disabledSprite);
+                        m_CreatedObjects.Add(currentSpriteStates.disabledSprite);
                     }
                 }
 
@@ -331,7 +331,7 @@ namespace BelmeZa
         {
             StopAllCoroutines();
             ReleaseAtlasTexture();
-            DestroyCreatedAssets();
+            DestroyCreatedObjects();
             base.OnDestroy();
         }
         #endregion
@@ -351,23 +351,23 @@ namespace BelmeZa
         /// <summary>
         /// Destroys the textures and sprites created by Refresh.
         /// </summary>
-        private void DestroyCreatedAssets()
+        private void DestroyCreatedObjects()
         {
-            foreach (UnityEngine.Object createdAsset in m_CreatedAssets)
+            foreach (UnityEngine.Object createdObject in m_CreatedObjects)
             {
-                if (createdAsset != null)
+                if (createdObject != null)
                 {
                     if (Application.isPlaying)
                     {
-                        Destroy(createdAsset);
+                        Destroy(createdObject);
                     }
                     else
                     {
-                        DestroyImmediate(createdAsset);
+                        DestroyImmediate(createdObject);
                     }
                 }
             }
-            m_CreatedAssets.Clear();
+            m_CreatedObjects.Clear();
         }
 
         /// <summary>
