@@ -49,7 +49,7 @@ namespace BelmeZa
 
             if (m_LabelBackgrounds != null)
             {
-                for (int i = 0; i < (int) m_LabelBackgrounds.Length; ++i)
+                for (int i = 0; i < m_LabelBackgrounds.Length; ++i)
                 {
                     m_LabelBackgrounds[i] = null;
                 }

@@ -155,7 +155,7 @@ public class FriendChallengeFlow : AbstractChallengeFlow
 
 	private void OnSlideInClosed(UIScreen aSlideInUIScreen)
 	{
-	    FriendSelectionSlideInController lFriendSelectionSlideInController = aSlideInUIScreen.GetComponent<FriendSelectionSlideInController>() as FriendSelectionSlideInController;
+	    FriendSelectionSlideInController lFriendSelectionSlideInController = aSlideInUIScreen.GetComponent<FriendSelectionSlideInController>();
 		if(lFriendSelectionSlideInController.IsFriendSelected)
 		{
 		    int seed = ChallengeModule.Instance.CreateRandomSeed();
