@@ -199,8 +199,8 @@ public class UIFXManager : MonoSingleton<UIFXManager>
         });
 
         int j = 0;
-        int num3 = particleSystems.Length;
-        while (j < num3)
+        int particleSystemCount = particleSystems.Length;
+        while (j < particleSystemCount)
         {
             particleSystems[j].Play();
             particleSystems[j].enableEmission = true;
@@ -214,8 +214,8 @@ public class UIFXManager : MonoSingleton<UIFXManager>
     public void StopAllFx()
     {
         int i = 0;
-        int num = mActiveFXList.Count;
-        while (i < num)
+        int fxCount = mActiveFXList.Count;
+        while (i < fxCount)
         {
             StopFX(mActiveFXList[i]);
 
@@ -229,8 +229,8 @@ public class UIFXManager : MonoSingleton<UIFXManager>
     {
         ParticleSystem[] particleSystems = aFX.ParticleSystemList;
         int j = 0;
-        int num2 = particleSystems.Length;
-        while (j < num2)
+        int particleSystemCount = particleSystems.Length;
+        while (j < particleSystemCount)
         {
             particleSystems[j].enableEmission = false;
             particleSystems[j].Stop();

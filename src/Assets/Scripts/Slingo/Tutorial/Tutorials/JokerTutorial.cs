@@ -116,20 +116,19 @@ public class JokerTutorial : AbstractTutorial
 		if (mCamera != null)
 		{
 			Ray ray = mCamera.ScreenPointToRay(Input.mousePosition);
-			RaycastHit[] array = Physics.RaycastAll(ray, float.PositiveInfinity, 1024);
-			if (array != null)
+			RaycastHit[] hits = Physics.RaycastAll(ray, float.PositiveInfinity, 1024);
+			if (hits != null)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < hits.Length; i++)
 				{
-					RaycastHit raycastHit = array[i];
+					RaycastHit raycastHit = hits[i];
 					if (!(raycastHit.collider == null) && !(raycastHit.collider.name == "Blocker"))
 					{
-						int num = raycastHit.collider.name.IndexOf("[");
-						string text = raycastHit.collider.name.Substring(num + 1, raycastHit.collider.name.Length - num - 2);
-						int num2 = 24 - int.Parse(text);
-						int aColumn = num2 / 5;
-						int num3 = num2 - aColumn * 5;
-						int aLine = num3;
+						int startIndex = raycastHit.collider.name.IndexOf("[");
+						string reverseNumber = raycastHit.collider.name.Substring(startIndex + 1, raycastHit.collider.name.Length - startIndex - 2);
+						int reverseIndex = 24 - int.Parse(reverseNumber);
+						int aColumn = reverseIndex / 5;
+						int aLine = reverseIndex - aColumn * 5;
 						if (mGridController != null)
 						{
 							mGridController.ProcessGridClick(aColumn, aLine);
