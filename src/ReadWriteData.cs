@@ -32,15 +32,15 @@ namespace BelmeZa
 				return ESaveResult.CreateDirectoryError;
 			}
 
-			Dictionary<string, byte[]> a = new Dictionary<string, byte[]>();
-			string b = Path.GetFileNameWithoutExtension(aPath);
-			var d = false;
+			Dictionary<string, byte[]> dataByManagerId = new Dictionary<string, byte[]>();
+			string fileName = Path.GetFileNameWithoutExtension(aPath);
+			var cloudBackup = false;
 
 			foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
 			{
 				if (aRegInfo.m_SaveFunction != null)
 				{
-					d = d || aRegInfo.m_CloudBackup; // Backup is required when at least one callback request the backup on the file.
+					cloudBackup = cloudBackup || aRegInfo.m_CloudBackup; // Backup is required when at least one callback request the backup on the file.
 					
 					using (MemoryStream aMemStream = new MemoryStream())
 					{
@@ -48,18 +48,18 @@ namespace BelmeZa
 						{
 							OptzSerializer<int>.Write(aWpr, aRegInfo.m_Version);
 							aRegInfo.m_SaveFunction(aWpr);
-							a.Add(aRegInfo.m_ManagerId, aMemStream.ToArray());
+							dataByManagerId.Add(aRegInfo.m_ManagerId, aMemStream.ToArray());
 						}
 					}
 				}
 				else
 				{
-					m_Log.ErrorFormat("[ProfileManager] Save Callback file ({0}) and manager ({1}) is NULL", b, aRegInfo.m_ManagerId);
+					m_Log.ErrorFormat("[ProfileManager] Save Callback file ({0}) and manager ({1}) is NULL", fileName, aRegInfo.m_ManagerId);
 					return ESaveResult.SaveFunctionNull;
 				}
 			}
 			
-			return SaveFileCheck(aPath, a, d);
+			return SaveFileCheck(aPath, dataByManagerId, cloudBackup);
 		}
 
 		public ESaveResult SavePartialToFile(string aPath, string aManagerId, List<SaveMethodGlobal.RegistrationInfo> aRegsData)
@@ -79,24 +79,24 @@ namespace BelmeZa
 				return ESaveResult.ReadFileError;
 			}
 
-			Dictionary<string, byte[]> a;
+			Dictionary<string, byte[]> dataByManagerId;
 			
 			using (MemoryStream memStream = new MemoryStream())
 			{
 				EncryptData.Decrypt(m_FStream, memStream);
 				using (BinaryReader aRdr = new BinaryReader(memStream))
 				{
-					OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(aRdr, out a);
+					OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(aRdr, out dataByManagerId);
 				}
 
 				ObreVik.IO.StreamUtils.CloseStream(m_FStream);
 			}
 			
-			string b = Path.GetFileNameWithoutExtension(aPath);
-			var c = false;
+			string fileName = Path.GetFileNameWithoutExtension(aPath);
+			var cloudBackup = false;
 			foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
 			{
-				c = c || aRegInfo.m_CloudBackup; // Backup is required when at least one callback request the backup on the file.
+				cloudBackup = cloudBackup || aRegInfo.m_CloudBackup; // Backup is required when at least one callback request the backup on the file.
 			}
 			foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
 			{
@@ -116,30 +116,30 @@ namespace BelmeZa
 							aRegInfo.m_SaveFunction(aWpr);
 						}
 
-						if (a.ContainsKey(aManagerId))
+						if (dataByManagerId.ContainsKey(aManagerId))
 						{
-							a[aManagerId] = aMemStream.ToArray();
+							dataByManagerId[aManagerId] = aMemStream.ToArray();
 						}
 						else
 						{
-							a.Add(aManagerId, aMemStream.ToArray());
+							dataByManagerId.Add(aManagerId, aMemStream.ToArray());
 						}
 					}
 				}
 				else
 				{
-					m_Log.ErrorFormat("[ProfileManager] Save Callback file <{0}> and manager <{1}> is NULL", b, aRegInfo.m_ManagerId);
+					m_Log.ErrorFormat("[ProfileManager] Save Callback file <{0}> and manager <{1}> is NULL", fileName, aRegInfo.m_ManagerId);
 					return ESaveResult.SaveFunctionNull;
 				}
 				break;
 			}
 			
-			return SaveFileCheck(aPath, a, c);
+			return SaveFileCheck(aPath, dataByManagerId, cloudBackup);
 		}
 
 		public ELoadResult LoadFromFile(string aPath, List<SaveMethodGlobal.RegistrationInfo> aRegsData)
 		{
-			string b = Path.GetFileNameWithoutExtension(aPath);
+			string fileName = Path.GetFileNameWithoutExtension(aPath);
 			
 			try
 			{
@@ -155,7 +155,7 @@ namespace BelmeZa
 					}
 					else
 					{
-						m_Log.ErrorFormat("[ProfileManager] Reset Callback file ({0}) and manager ({1}) is NULL Exception : {2}", b, aRegInfo.m_ManagerId, e);
+						m_Log.ErrorFormat("[ProfileManager] Reset Callback file ({0}) and manager ({1}) is NULL Exception : {2}", fileName, aRegInfo.m_ManagerId, e);
 					}
 				}
 
@@ -168,31 +168,31 @@ namespace BelmeZa
 				{
 					EncryptData.Decrypt(m_FStream, memStream);
 					
-					Dictionary<string, byte[]> a;
+					Dictionary<string, byte[]> dataByManagerId;
 					using (BinaryReader aRdr = new BinaryReader(memStream))
 					{
-						OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(aRdr, out a);
+						OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(aRdr, out dataByManagerId);
 					}
 
 					foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
 					{
-						if (a.ContainsKey(aRegInfo.m_ManagerId))
+						if (dataByManagerId.ContainsKey(aRegInfo.m_ManagerId))
 						{
 							if (aRegInfo.m_LoadFunction != null)
 							{
-								using (MemoryStream aMemStream = new MemoryStream(a[aRegInfo.m_ManagerId]))
+								using (MemoryStream aMemStream = new MemoryStream(dataByManagerId[aRegInfo.m_ManagerId]))
 								{
 									using (BinaryReader aRdr = new BinaryReader(aMemStream))
 									{
-										int v;
-										OptzSerializer<int>.Read(aRdr, out v);
-										aRegInfo.m_LoadFunction(aRdr, v);
+										int version;
+										OptzSerializer<int>.Read(aRdr, out version);
+										aRegInfo.m_LoadFunction(aRdr, version);
 									}
 								}
 							}
 							else
 							{
-								m_Log.ErrorFormat("[ProfileManager] Load Callback file ({0}) and manager ({1}) is NULL", b, aRegInfo.m_ManagerId);
+								m_Log.ErrorFormat("[ProfileManager] Load Callback file ({0}) and manager ({1}) is NULL", fileName, aRegInfo.m_ManagerId);
 							}
 						}
 						else
@@ -203,7 +203,7 @@ namespace BelmeZa
 							}
 							else
 							{
-								m_Log.ErrorFormat("[ProfileManager] Reset Callback file ({0}) and manager ({1}) is NULL", b, aRegInfo.m_ManagerId);
+								m_Log.ErrorFormat("[ProfileManager] Reset Callback file ({0}) and manager ({1}) is NULL", fileName, aRegInfo.m_ManagerId);
 							}
 						}
 					}
@@ -212,7 +212,7 @@ namespace BelmeZa
 				}
 				catch (Exception e)
 				{
-					m_Log.ErrorFormat("[ProfileManager] Some data can't be read in file : {0}  Exception : {1}", b, e);
+					m_Log.ErrorFormat("[ProfileManager] Some data can't be read in file : {0}  Exception : {1}", fileName, e);
 					return ELoadResult.ReadFileError;
 				}
 				finally
@@ -233,7 +233,7 @@ namespace BelmeZa
 				return ELoadResult.FileNotFound;
 			}
 
-			string b = Path.GetFileNameWithoutExtension(aPath);
+			string fileName = Path.GetFileNameWithoutExtension(aPath);
 			
 			using (MemoryStream memStream = new MemoryStream())
 			{
@@ -241,10 +241,10 @@ namespace BelmeZa
 				{
 					EncryptData.Decrypt(m_FStream, memStream);
 					
-					Dictionary<string, byte[]> a;
+					Dictionary<string, byte[]> dataByManagerId;
 					using (BinaryReader aRdr = new BinaryReader(memStream))
 					{
-						OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(aRdr, out a);
+						OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(aRdr, out dataByManagerId);
 					}
 
 					foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
@@ -254,7 +254,7 @@ namespace BelmeZa
 							continue;
 						}
 
-						if (!a.ContainsKey(aRegInfo.m_ManagerId))
+						if (!dataByManagerId.ContainsKey(aRegInfo.m_ManagerId))
 						{
 							if (aRegInfo.m_ResetFunction != null)
 							{
@@ -262,26 +262,26 @@ namespace BelmeZa
 							}
 							else
 							{
-								m_Log.ErrorFormat("[ProfileManager] Reset Callback file ({0}) and manager ({1}) is NULL", b, aRegInfo.m_ManagerId);
+								m_Log.ErrorFormat("[ProfileManager] Reset Callback file ({0}) and manager ({1}) is NULL", fileName, aRegInfo.m_ManagerId);
 							}
 							break;
 						}
 
 						if (aRegInfo.m_LoadFunction != null)
 						{
-							using (MemoryStream aMemStream = new MemoryStream(a[aRegInfo.m_ManagerId]))
+							using (MemoryStream aMemStream = new MemoryStream(dataByManagerId[aRegInfo.m_ManagerId]))
 							{
 								using (BinaryReader aRdr = new BinaryReader(aMemStream))
 								{
-									int v;
-									OptzSerializer<int>.Read(aRdr, out v);
-									aRegInfo.m_LoadFunction(aRdr, v);
+									int version;
+									OptzSerializer<int>.Read(aRdr, out version);
+									aRegInfo.m_LoadFunction(aRdr, version);
 								}
 							}
 						}
 						else
 						{
-							m_Log.ErrorFormat("[ProfileManager] Load Callback for file ({0}) and manager ({1}) is NULL", b, aRegInfo.m_ManagerId);
+							m_Log.ErrorFormat("[ProfileManager] Load Callback for file ({0}) and manager ({1}) is NULL", fileName, aRegInfo.m_ManagerId);
 						}
 						break;
 					}
@@ -290,7 +290,7 @@ namespace BelmeZa
 				}
 				catch (Exception e)
 				{
-					m_Log.ErrorFormat("[ProfileManager] Some data can't be read in file : {0} Exception : {1}", b, e);
+					m_Log.ErrorFormat("[ProfileManager] Some data can't be read in file : {0} Exception : {1}", fileName, e);
 					return ELoadResult.ReadFileError;
 				}
 				finally
