@@ -318,11 +318,11 @@ namespace BelmeZa
 		#region Protected methods
 		protected ESaveResult SaveFileCheck(string aPath, Dictionary<string, byte[]> aDicToSave, bool aBackupToCloud)
 		{
-			string f = string.Format("{0}/{1}{2}{3}", Path.GetDirectoryName(aPath), Path.GetFileNameWithoutExtension(aPath), "CopySave", ProfileManager.Instance.m_ExtensionFile);
+			string copyPath = string.Format("{0}/{1}{2}{3}", Path.GetDirectoryName(aPath), Path.GetFileNameWithoutExtension(aPath), "CopySave", ProfileManager.Instance.m_ExtensionFile);
 			if (ObreVik.IO.File.Exists(aPath))
 			{
-				ObreVik.IO.File.Delete(f);
-				ObreVik.IO.File.Copy(aPath, f, false);
+				ObreVik.IO.File.Delete(copyPath);
+				ObreVik.IO.File.Copy(aPath, copyPath, false);
 				
 				ObreVik.CurrentDevice.SetNoCloudBackupFlag(aPath);
 			}

@@ -17,8 +17,8 @@ namespace BelmeZa
 		{
 			try
 			{
-				Dictionary<string, byte[]> a = new Dictionary<string, byte[]>();
-				string b = Path.GetFileNameWithoutExtension(aPath);
+				Dictionary<string, byte[]> dataByManagerId = new Dictionary<string, byte[]>();
+				string fileName = Path.GetFileNameWithoutExtension(aPath);
 
 				foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
 				{
@@ -30,23 +30,23 @@ namespace BelmeZa
 							{
 								OptzSerializer<int>.Write(aWpr, aRegInfo.m_Version);
 								aRegInfo.m_SaveFunction(aWpr);
-								a.Add(aRegInfo.m_ManagerId, aMemStream.ToArray());
+								dataByManagerId.Add(aRegInfo.m_ManagerId, aMemStream.ToArray());
 							}
 						}
 					}
 					else
 					{
-						m_Log.ErrorFormat("[ProfileManager] Save Callback file ({0}) and manager ({1}) is NULL", b, aRegInfo.m_ManagerId);
+						m_Log.ErrorFormat("[ProfileManager] Save Callback file ({0}) and manager ({1}) is NULL", fileName, aRegInfo.m_ManagerId);
 					}
 				}
 				
-				foreach (KeyValuePair<string, byte[]> kvp in a)
+				foreach (KeyValuePair<string, byte[]> kvp in dataByManagerId)
 				{
 					string aString = Convert.ToBase64String(kvp.Value);
 					PlayerPrefs.SetString(aPath + kvp.Key, aString);
 				}
 				
-				UpdatePlayerPrefsIndex(aPath, a);
+				UpdatePlayerPrefsIndex(aPath, dataByManagerId);
 			}
 			catch (Exception e)
 			{
@@ -66,7 +66,7 @@ namespace BelmeZa
 		{
 			try
 			{
-				Dictionary<string, byte[]> a = new Dictionary<string, byte[]>();
+				Dictionary<string, byte[]> dataByManagerId = new Dictionary<string, byte[]>();
 
 				foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
 				{
@@ -77,22 +77,22 @@ namespace BelmeZa
 
 					string aString = PlayerPrefs.GetString(aPath + aRegInfo.m_ManagerId);
 					byte[] aArray = Convert.FromBase64String(aString);
-					a.Add(aRegInfo.m_ManagerId, aArray);
+					dataByManagerId.Add(aRegInfo.m_ManagerId, aArray);
 				}
 				
 				foreach (SaveMethodGlobal.RegistrationInfo aRegInfo in aRegsData)
 				{
-					if (a.ContainsKey(aRegInfo.m_ManagerId))
+					if (dataByManagerId.ContainsKey(aRegInfo.m_ManagerId))
 					{
 						if (aRegInfo.m_LoadFunction != null)
 						{
-							using (MemoryStream aMemStream = new MemoryStream(a[aRegInfo.m_ManagerId]))
+							using (MemoryStream aMemStream = new MemoryStream(dataByManagerId[aRegInfo.m_ManagerId]))
 							{
 								using (BinaryReader aRdr = new BinaryReader(aMemStream))
 								{
-									int v;
-									OptzSerializer<int>.Read(aRdr, out v);
-									aRegInfo.m_LoadFunction(aRdr, v);
+									int version;
+									OptzSerializer<int>.Read(aRdr, out version);
+									aRegInfo.m_LoadFunction(aRdr, version);
 								}
 							}
 						}
