@@ -375,16 +375,16 @@ public class UIScrollList : UIWidgetContainer
             this.m_DraggableCam = this.m_Cam.GetComponent<UIDraggableScrollCamera>();
             this.m_Viewport = this.m_Cam.GetComponent<UIViewport>();
             this.m_CamTrans = this.m_DraggableCam.transform;
-            Vector2 vector = Vector2.zero;
+            Vector2 scale = Vector2.zero;
             if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
             {
-                vector.x = this.m_VelocityScroll;
+                scale.x = this.m_VelocityScroll;
             }
             else
             {
-                vector.y = this.m_VelocityScroll;
+                scale.y = this.m_VelocityScroll;
             }
-            this.m_DraggableCam.scale = vector;
+            this.m_DraggableCam.scale = scale;
             this.m_DraggableCam.ScrollRef = this;
         }
         else
@@ -403,10 +403,10 @@ public class UIScrollList : UIWidgetContainer
         this.m_Panel = NGUITools.FindInParents<UIPanel>(base.gameObject);
         if (this.m_Cam != null)
         {
-            UIScreen uIScreen = NGUITools.FindInParents<UIScreen>(this.m_Panel.gameObject);
-            if (uIScreen != null && !uIScreen.m_ScreenCameras.Contains(this.m_Cam))
+            UIScreen screen = NGUITools.FindInParents<UIScreen>(this.m_Panel.gameObject);
+            if (screen != null && !screen.m_ScreenCameras.Contains(this.m_Cam))
             {
-                uIScreen.m_ScreenCameras.Add(this.m_Cam);
+                screen.m_ScreenCameras.Add(this.m_Cam);
             }
         }
         this.m_MyScreen = this.GetScreenRef();
@@ -542,36 +542,36 @@ public class UIScrollList : UIWidgetContainer
     protected virtual Vector3 RepositionVariableSize(int a_Index, bool a_PositionOnStart)
     {
         UIScrollList.ChildData childData = this.m_Children[a_Index];
-        Bounds a_Bounds = childData.m_Bounds;
+        Bounds bounds = childData.m_Bounds;
         Vector3 result = Vector3.zero;
-        Vector3 zero = Vector3.zero;
-        int num = (!a_PositionOnStart) ? (a_Index - 1) : (a_Index + 1);
-        zero = this.m_Children[num].m_Position;
-        result = this.SetPosition(a_Bounds);
+        Vector3 neighbourPosition = Vector3.zero;
+        int neighbourIndex = (!a_PositionOnStart) ? (a_Index - 1) : (a_Index + 1);
+        neighbourPosition = this.m_Children[neighbourIndex].m_Position;
+        result = this.SetPosition(bounds);
         if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
         {
-            result.x = ((!a_PositionOnStart) ? (zero.x + this.m_Children[num].m_Bounds.extents.x + this.PaddingX + this.m_Children[a_Index].m_Bounds.extents.x) : (zero.x - this.m_Children[num].m_Bounds.extents.x - this.PaddingX - this.m_Children[a_Index].m_Bounds.extents.x));
+            result.x = ((!a_PositionOnStart) ? (neighbourPosition.x + this.m_Children[neighbourIndex].m_Bounds.extents.x + this.PaddingX + this.m_Children[a_Index].m_Bounds.extents.x) : (neighbourPosition.x - this.m_Children[neighbourIndex].m_Bounds.extents.x - this.PaddingX - this.m_Children[a_Index].m_Bounds.extents.x));
         }
         else
         {
-            result.y = ((!a_PositionOnStart) ? (zero.y - this.m_Children[num].m_Bounds.extents.y - this.PaddingY - this.m_Children[a_Index].m_Bounds.extents.y) : (zero.y + this.m_Children[num].m_Bounds.extents.y + this.PaddingY + this.m_Children[a_Index].m_Bounds.extents.y));
+            result.y = ((!a_PositionOnStart) ? (neighbourPosition.y - this.m_Children[neighbourIndex].m_Bounds.extents.y - this.PaddingY - this.m_Children[a_Index].m_Bounds.extents.y) : (neighbourPosition.y + this.m_Children[neighbourIndex].m_Bounds.extents.y + this.PaddingY + this.m_Children[a_Index].m_Bounds.extents.y));
         }
         return result;
     }
 
     protected virtual void UpdateDynamicModel(int a_IndexCenter)
     {
-        int num = this.m_IndexCenter - a_IndexCenter;
-        if (num < 0)
+        int centerShift = this.m_IndexCenter - a_IndexCenter;
+        if (centerShift < 0)
         {
-            for (int i = num; i < 0; i++)
+            for (int i = centerShift; i < 0; i++)
             {
                 this.AddEndModel(a_IndexCenter);
             }
         }
         else
         {
-            for (int j = num; j > 0; j--)
+            for (int j = centerShift; j > 0; j--)
             {
                 this.AddBeginModel(a_IndexCenter);
             }
@@ -584,8 +584,8 @@ public class UIScrollList : UIWidgetContainer
         {
             this.RemoveItemInternal(this.IndexStart);
             this.IndexStart++;
-            ScrollableRenderer a_ModelObject = this.GetModelIndexFromPool(this.IndexEnd);
-            this.AddItemInternal(this.IndexEnd, a_ModelObject, false);
+            ScrollableRenderer renderer = this.GetModelIndexFromPool(this.IndexEnd);
+            this.AddItemInternal(this.IndexEnd, renderer, false);
         }
     }
 
@@ -595,63 +595,63 @@ public class UIScrollList : UIWidgetContainer
         {
             this.RemoveItemInternal(this.IndexEnd);
             this.IndexStart--;
-            ScrollableRenderer a_ModelObject = this.GetModelIndexFromPool(this.IndexStart);
-            this.AddItemInternal(this.IndexStart, a_ModelObject, true);
+            ScrollableRenderer renderer = this.GetModelIndexFromPool(this.IndexStart);
+            this.AddItemInternal(this.IndexStart, renderer, true);
         }
     }
 
     protected virtual int GetUpdateModelCenter()
     {
-        int num = this.m_IndexCenter;
-        float num2 = 0f;
-        Vector2 borderPos = this.GetBorderPos(num);
-        num2 = ((this.m_DirectionScroll != UIScrollList.Arrangement.Horizontal) ? (this.m_CamTrans.localPosition.y * -1f) : this.m_CamTrans.localPosition.x);
-        if (num2 < borderPos.x && num > 0)
+        int indexCenter = this.m_IndexCenter;
+        float camPosition = 0f;
+        Vector2 borderPos = this.GetBorderPos(indexCenter);
+        camPosition = ((this.m_DirectionScroll != UIScrollList.Arrangement.Horizontal) ? (this.m_CamTrans.localPosition.y * -1f) : this.m_CamTrans.localPosition.x);
+        if (camPosition < borderPos.x && indexCenter > 0)
         {
-            num--;
-            while (num > 0)
+            indexCenter--;
+            while (indexCenter > 0)
             {
-                if (num2 > this.GetBorderPos(num).x)
+                if (camPosition > this.GetBorderPos(indexCenter).x)
                 {
                     break;
                 }
-                num--;
+                indexCenter--;
             }
         }
-        else if (num2 > borderPos.y && num < this.m_Children.Count - 1)
+        else if (camPosition > borderPos.y && indexCenter < this.m_Children.Count - 1)
         {
-            num++;
-            while (num < this.m_Children.Count - 1)
+            indexCenter++;
+            while (indexCenter < this.m_Children.Count - 1)
             {
-                if (num2 < this.GetBorderPos(num).y)
+                if (camPosition < this.GetBorderPos(indexCenter).y)
                 {
                     break;
                 }
-                num++;
+                indexCenter++;
             }
         }
-        return num;
+        return indexCenter;
     }
 
     protected virtual Vector2 GetBorderPos(int a_Index)
     {
         Vector2 result = Vector2.zero;
-        float num = 0f;
-        float num2 = 0f;
+        float position = 0f;
+        float halfSize = 0f;
         if (a_Index < this.m_Children.Count)
         {
             if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
             {
-                num = this.m_Children[a_Index].m_Position.x;
-                num2 = this.m_Children[a_Index].m_Bounds.extents.x + this.PaddingX * 0.5f;
+                position = this.m_Children[a_Index].m_Position.x;
+                halfSize = this.m_Children[a_Index].m_Bounds.extents.x + this.PaddingX * 0.5f;
             }
             else
             {
-                num = this.m_Children[a_Index].m_Position.y * -1f;
-                num2 = this.m_Children[a_Index].m_Bounds.extents.y + this.PaddingY * 0.5f;
+                position = this.m_Children[a_Index].m_Position.y * -1f;
+                halfSize = this.m_Children[a_Index].m_Bounds.extents.y + this.PaddingY * 0.5f;
             }
-            result.x = num - num2;
-            result.y = num + num2;
+            result.x = position - halfSize;
+            result.y = position + halfSize;
         }
         return result;
     }
@@ -786,8 +786,8 @@ public class UIScrollList : UIWidgetContainer
             this.AddItemInternalInit(this.IndexStart, this.GetModelIndexFromPool(this.IndexStart));
             for (int i = this.IndexStart + 1; i <= this.IndexEnd; i++)
             {
-                ScrollableRenderer a_ModelObject = this.GetModelIndexFromPool(i);
-                this.AddItemInternal(i, a_ModelObject, false);
+                ScrollableRenderer renderer = this.GetModelIndexFromPool(i);
+                this.AddItemInternal(i, renderer, false);
 
                 if ((i + 1) % m_ItemsListedPerFrame == 0)
                 {
@@ -824,30 +824,30 @@ public class UIScrollList : UIWidgetContainer
         if (this.m_Alignment == UIScrollList.Alignment.Border)
         {
             Vector3 localPosition = this.m_CamTrans.localPosition;
-            float num = 0f;
+            float borderOffset = 0f;
             this.m_SizeViewPort = this.GetSizeView();
             if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
             {
-                num = this.m_SizeViewPort.x / 2f - this.m_Children[0].m_Bounds.extents.x;
-                if (this.m_Children[this.m_IndexInit].m_Position.x < this.m_Children[0].m_Position.x + num)
+                borderOffset = this.m_SizeViewPort.x / 2f - this.m_Children[0].m_Bounds.extents.x;
+                if (this.m_Children[this.m_IndexInit].m_Position.x < this.m_Children[0].m_Position.x + borderOffset)
                 {
-                    localPosition.x = this.m_Children[0].m_Position.x + num;
+                    localPosition.x = this.m_Children[0].m_Position.x + borderOffset;
                 }
-                else if (this.m_Children[this.m_IndexInit].m_Position.x > this.m_Children[this.Children.Count - 1].m_Position.x - num)
+                else if (this.m_Children[this.m_IndexInit].m_Position.x > this.m_Children[this.Children.Count - 1].m_Position.x - borderOffset)
                 {
-                    localPosition.x = this.m_Children[this.Children.Count - 1].m_Position.x - num;
+                    localPosition.x = this.m_Children[this.Children.Count - 1].m_Position.x - borderOffset;
                 }
             }
             else
             {
-                num = this.m_SizeViewPort.y / 2f * -1f + this.m_Children[0].m_Bounds.extents.y;
-                if (this.m_Children[this.m_IndexInit].m_Position.y > this.m_Children[0].m_Position.y + num)
+                borderOffset = this.m_SizeViewPort.y / 2f * -1f + this.m_Children[0].m_Bounds.extents.y;
+                if (this.m_Children[this.m_IndexInit].m_Position.y > this.m_Children[0].m_Position.y + borderOffset)
                 {
-                    localPosition.y = this.m_Children[0].m_Position.y + num;
+                    localPosition.y = this.m_Children[0].m_Position.y + borderOffset;
                 }
-                else if (this.m_Children[this.m_IndexInit].m_Position.y < this.m_Children[this.Children.Count - 1].m_Position.y - num)
+                else if (this.m_Children[this.m_IndexInit].m_Position.y < this.m_Children[this.Children.Count - 1].m_Position.y - borderOffset)
                 {
-                    localPosition.y = this.m_Children[this.Children.Count - 1].m_Position.y - num;
+                    localPosition.y = this.m_Children[this.Children.Count - 1].m_Position.y - borderOffset;
                 }
             }
             this.m_CamTrans.localPosition = localPosition;
@@ -870,9 +870,9 @@ public class UIScrollList : UIWidgetContainer
 
     protected virtual void RemoveItemInternal(int a_Index)
     {
-        ScrollableRenderer a_PoolModel = this.m_Children[a_Index].m_Model;
+        ScrollableRenderer renderer = this.m_Children[a_Index].m_Model;
         this.m_Children[a_Index].m_Model = null;
-        this.PushRendererOnPool(a_PoolModel);
+        this.PushRendererOnPool(renderer);
     }
 
     protected virtual void ParentModel(ScrollableRenderer a_ModelObject)
@@ -927,10 +927,10 @@ public class UIScrollList : UIWidgetContainer
     public void ScrollTo(object a_Object, float a_Velocity, SpringPosition.OnFinished a_Callaback)
     {
         Predicate<UIScrollList.ChildData> match = (UIScrollList.ChildData x) => x.m_DataModel.m_InfoModel == a_Object;
-        int num = this.m_Children.FindIndex(match);
-        if (num >= 0)
+        int index = this.m_Children.FindIndex(match);
+        if (index >= 0)
         {
-            this.ScrollTo(num, a_Velocity, a_Callaback);
+            this.ScrollTo(index, a_Velocity, a_Callaback);
         }
     }
 
@@ -938,19 +938,19 @@ public class UIScrollList : UIWidgetContainer
     {
         if (a_Index < this.m_Children.Count && a_Index >= 0)
         {
-            Vector2 vector = this.CamBorderConstraint();
-            Vector3 zero = Vector3.zero;
+            Vector2 border = this.CamBorderConstraint();
+            Vector3 targetPosition = Vector3.zero;
             if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
             {
-                zero = new Vector3(Mathf.Clamp(this.Children[a_Index].m_Position.x, vector.x, vector.y), this.m_CamTrans.localPosition.y, this.m_CamTrans.localPosition.z);
+                targetPosition = new Vector3(Mathf.Clamp(this.Children[a_Index].m_Position.x, border.x, border.y), this.m_CamTrans.localPosition.y, this.m_CamTrans.localPosition.z);
             }
             else
             {
-                float y = (this.Children.Count != 1) ? Mathf.Clamp(this.Children[a_Index].m_Position.y, vector.y, vector.x) : (-Mathf.Clamp(this.Children[a_Index].m_Position.y, vector.y, vector.x));
-                zero = new Vector3(this.m_CamTrans.localPosition.x, y, this.m_CamTrans.localPosition.z);
+                float y = (this.Children.Count != 1) ? Mathf.Clamp(this.Children[a_Index].m_Position.y, border.y, border.x) : (-Mathf.Clamp(this.Children[a_Index].m_Position.y, border.y, border.x));
+                targetPosition = new Vector3(this.m_CamTrans.localPosition.x, y, this.m_CamTrans.localPosition.z);
             }
 
-            SpringPosition.Begin(this.m_CamTrans.gameObject, zero, a_Velocity);
+            SpringPosition.Begin(this.m_CamTrans.gameObject, targetPosition, a_Velocity);
             this.SpringPos.worldSpace = false;
             this.SpringPos.onFinished = a_Callaback;
             return;
@@ -960,17 +960,17 @@ public class UIScrollList : UIWidgetContainer
 
     public virtual void ScrollTo(float a_LocalPosition, float a_Velocity, SpringPosition.OnFinished a_Callaback)
     {
-        Vector2 vector = this.CamBorderConstraint();
-        Vector3 zero = Vector3.zero;
+        Vector2 border = this.CamBorderConstraint();
+        Vector3 targetPosition = Vector3.zero;
         if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
         {
-            zero = new Vector3(Mathf.Clamp(a_LocalPosition, vector.x, vector.y), this.m_CamTrans.localPosition.y, this.m_CamTrans.localPosition.z);
+            targetPosition = new Vector3(Mathf.Clamp(a_LocalPosition, border.x, border.y), this.m_CamTrans.localPosition.y, this.m_CamTrans.localPosition.z);
         }
         else
         {
-            zero = new Vector3(this.m_CamTrans.localPosition.x, Mathf.Clamp(a_LocalPosition, vector.y, vector.x), this.m_CamTrans.localPosition.z);
+            targetPosition = new Vector3(this.m_CamTrans.localPosition.x, Mathf.Clamp(a_LocalPosition, border.y, border.x), this.m_CamTrans.localPosition.z);
         }
-        SpringPosition.Begin(this.m_CamTrans.gameObject, zero, a_Velocity);
+        SpringPosition.Begin(this.m_CamTrans.gameObject, targetPosition, a_Velocity);
         this.SpringPos.worldSpace = false;
         this.SpringPos.onFinished = a_Callaback;
     }
@@ -985,22 +985,22 @@ public class UIScrollList : UIWidgetContainer
             }
             else
             {
-                float num = 0f;
+                float offset = 0f;
                 float position = 0f;
-                Vector3 zero = Vector3.zero;
+                Vector3 targetPosition = Vector3.zero;
                 if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
                 {
-                    num = this.GetSizeView().x * 0.5f - this.m_Children[a_Index].m_Bounds.extents.x;
-                    position = ((a_Direction != UIScrollList.AlignmentScroll.Down_Left) ? (this.m_Children[a_Index].m_Position.x - num) : (this.m_Children[a_Index].m_Position.x + num));
-                    zero = new Vector3(position, this.m_CamTrans.localPosition.y, this.m_CamTrans.localPosition.z);
+                    offset = this.GetSizeView().x * 0.5f - this.m_Children[a_Index].m_Bounds.extents.x;
+                    position = ((a_Direction != UIScrollList.AlignmentScroll.Down_Left) ? (this.m_Children[a_Index].m_Position.x - offset) : (this.m_Children[a_Index].m_Position.x + offset));
+                    targetPosition = new Vector3(position, this.m_CamTrans.localPosition.y, this.m_CamTrans.localPosition.z);
                 }
                 else
                 {
-                    num = this.GetSizeView().y * 0.5f - this.m_Children[a_Index].m_Bounds.extents.y;
-                    position = ((a_Direction != UIScrollList.AlignmentScroll.Down_Left) ? (this.m_Children[a_Index].m_Position.y - num) : (this.m_Children[a_Index].m_Position.y + num));
-                    zero = new Vector3(this.m_CamTrans.localPosition.x, position, this.m_CamTrans.localPosition.z);
+                    offset = this.GetSizeView().y * 0.5f - this.m_Children[a_Index].m_Bounds.extents.y;
+                    position = ((a_Direction != UIScrollList.AlignmentScroll.Down_Left) ? (this.m_Children[a_Index].m_Position.y - offset) : (this.m_Children[a_Index].m_Position.y + offset));
+                    targetPosition = new Vector3(this.m_CamTrans.localPosition.x, position, this.m_CamTrans.localPosition.z);
                 }
-                SpringPosition.Begin(this.m_CamTrans.gameObject, zero, a_Velocity);
+                SpringPosition.Begin(this.m_CamTrans.gameObject, targetPosition, a_Velocity);
                 this.SpringPos.worldSpace = false;
                 this.SpringPos.onFinished = a_Callaback;
             }
@@ -1015,52 +1015,52 @@ public class UIScrollList : UIWidgetContainer
     {
         float x = 3.40282347E+38f;
         float y = 3.40282347E+38f;
-        UIScrollList.ChildData childData = this.Children[0];
-        UIScrollList.ChildData childData2 = this.Children[this.Children.Count - 1];
+        UIScrollList.ChildData firstChild = this.Children[0];
+        UIScrollList.ChildData lastChild = this.Children[this.Children.Count - 1];
         if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
         {
-            x = ((this.m_Alignment != UIScrollList.Alignment.Border) ? childData.m_Position.x : (childData.m_Position.x + this.m_SizeViewPort.x / 2f - childData.m_Bounds.extents.x));
-            y = ((this.m_Alignment != UIScrollList.Alignment.Border) ? childData2.m_Position.x : (childData2.m_Position.x - this.m_SizeViewPort.x / 2f + childData.m_Bounds.extents.x));
+            x = ((this.m_Alignment != UIScrollList.Alignment.Border) ? firstChild.m_Position.x : (firstChild.m_Position.x + this.m_SizeViewPort.x / 2f - firstChild.m_Bounds.extents.x));
+            y = ((this.m_Alignment != UIScrollList.Alignment.Border) ? lastChild.m_Position.x : (lastChild.m_Position.x - this.m_SizeViewPort.x / 2f + firstChild.m_Bounds.extents.x));
         }
         else
         {
-            x = ((this.m_Alignment != UIScrollList.Alignment.Border) ? childData.m_Position.y : (childData.m_Position.y - this.m_SizeViewPort.y / 2f + childData.m_Bounds.extents.y));
-            y = ((this.m_Alignment != UIScrollList.Alignment.Border) ? childData2.m_Position.y : (childData2.m_Position.y + this.m_SizeViewPort.y / 2f - childData.m_Bounds.extents.y));
+            x = ((this.m_Alignment != UIScrollList.Alignment.Border) ? firstChild.m_Position.y : (firstChild.m_Position.y - this.m_SizeViewPort.y / 2f + firstChild.m_Bounds.extents.y));
+            y = ((this.m_Alignment != UIScrollList.Alignment.Border) ? lastChild.m_Position.y : (lastChild.m_Position.y + this.m_SizeViewPort.y / 2f - firstChild.m_Bounds.extents.y));
         }
         return new Vector2(x, y);
     }
 
     public virtual void AddEntry(DataModelScroll a_ModelObject)
     {
-        RData rData = null;
-        foreach (RData current in this.m_PoolModel.Keys)
+        RData poolKey = null;
+        foreach (RData key in this.m_PoolModel.Keys)
         {
-            if (current == a_ModelObject.m_PanelScrollRef)
+            if (key == a_ModelObject.m_PanelScrollRef)
             {
-                rData = current;
+                poolKey = key;
             }
         }
-        if (rData == null || this.m_PoolModel[rData].m_QtyPool < this.m_QtyMaxDisplay)
+        if (poolKey == null || this.m_PoolModel[poolKey].m_QtyPool < this.m_QtyMaxDisplay)
         {
             this.AddModelOnPool(a_ModelObject.m_PanelScrollRef, 1);
         }
-        UIScrollList.ChildData item = new UIScrollList.ChildData(this.m_PoolModel[a_ModelObject.m_PanelScrollRef].m_BoundsRef, null, a_ModelObject);
-        this.m_Children.Add(item);
+        UIScrollList.ChildData child = new UIScrollList.ChildData(this.m_PoolModel[a_ModelObject.m_PanelScrollRef].m_BoundsRef, null, a_ModelObject);
+        this.m_Children.Add(child);
         this.QtyToDisplay = this.m_Children.Count;
         if (this.Children.Count > 1)
         {
             this.RefreshPosition();
             if (this.m_QtyMaxDisplay >= this.Children.Count)
             {
-                ScrollableRenderer a_ModelObject2 = this.GetModelIndexFromPool(this.IndexEnd);
-                this.AddItemInternal(this.IndexEnd, a_ModelObject2, false);
+                ScrollableRenderer renderer = this.GetModelIndexFromPool(this.IndexEnd);
+                this.AddItemInternal(this.IndexEnd, renderer, false);
             }
             else if (this.m_Children.Count - this.m_IndexCenter - 1 <= this.m_BufferIndex)
             {
                 this.RemoveItemInternal(this.IndexStart);
                 this.IndexStart++;
-                ScrollableRenderer a_ModelObject3 = this.GetModelIndexFromPool(this.IndexEnd);
-                this.AddItemInternal(this.IndexEnd, a_ModelObject3, false);
+                ScrollableRenderer renderer = this.GetModelIndexFromPool(this.IndexEnd);
+                this.AddItemInternal(this.IndexEnd, renderer, false);
             }
         }
         else
@@ -1068,8 +1068,8 @@ public class UIScrollList : UIWidgetContainer
             this.IndexStart = 0;
             this.RefreshPosition();
             this.SetAlignmentScroll();
-            ScrollableRenderer a_ModelObject4 = this.GetModelIndexFromPool(0);
-            this.AddItemInternalInit(this.IndexStart, a_ModelObject4);
+            ScrollableRenderer renderer = this.GetModelIndexFromPool(0);
+            this.AddItemInternalInit(this.IndexStart, renderer);
         }
         this.CheckAutoFreezeDrag();
         this.SetScrollbars();
@@ -1104,13 +1104,13 @@ public class UIScrollList : UIWidgetContainer
                     if (this.IndexStart - 1 >= 0)
                     {
                         this.IndexStart--;
-                        ScrollableRenderer a_ModelObject = this.GetModelIndexFromPool(this.IndexStart);
-                        this.AddItemInternal(this.IndexStart, a_ModelObject, true);
+                        ScrollableRenderer renderer = this.GetModelIndexFromPool(this.IndexStart);
+                        this.AddItemInternal(this.IndexStart, renderer, true);
                     }
                     else
                     {
-                        ScrollableRenderer a_ModelObject2 = this.GetModelIndexFromPool(this.IndexEnd);
-                        this.AddItemInternal(this.IndexEnd, a_ModelObject2, false);
+                        ScrollableRenderer renderer = this.GetModelIndexFromPool(this.IndexEnd);
+                        this.AddItemInternal(this.IndexEnd, renderer, false);
                     }
                 }
                 else
@@ -1119,15 +1119,15 @@ public class UIScrollList : UIWidgetContainer
                     this.QtyToDisplay = this.m_Children.Count;
                     if (this.IndexEnd <= this.m_Children.Count - 1)
                     {
-                        ScrollableRenderer a_ModelObject3 = this.GetModelIndexFromPool(this.IndexEnd);
-                        this.AddItemInternal(this.IndexEnd, a_ModelObject3, false);
+                        ScrollableRenderer renderer = this.GetModelIndexFromPool(this.IndexEnd);
+                        this.AddItemInternal(this.IndexEnd, renderer, false);
                     }
                     else
                     {
                         this.IndexStart--;
                         this.m_IndexCenter--;
-                        ScrollableRenderer a_ModelObject4 = this.GetModelIndexFromPool(this.IndexStart);
-                        this.AddItemInternal(this.IndexStart, a_ModelObject4, true);
+                        ScrollableRenderer renderer = this.GetModelIndexFromPool(this.IndexStart);
+                        this.AddItemInternal(this.IndexStart, renderer, true);
                     }
                 }
             }
@@ -1180,27 +1180,27 @@ public class UIScrollList : UIWidgetContainer
         {
             this.AddModelOnPool(a_ModelObject.m_PanelScrollRef, 1);
         }
-        UIScrollList.ChildData item = new UIScrollList.ChildData(this.m_PoolModel[a_ModelObject.m_PanelScrollRef].m_BoundsRef, null, a_ModelObject);
+        UIScrollList.ChildData child = new UIScrollList.ChildData(this.m_PoolModel[a_ModelObject.m_PanelScrollRef].m_BoundsRef, null, a_ModelObject);
         if (this.m_Children[a_Index].m_Model != null)
         {
             if (this.m_QtyMaxDisplay <= this.Children.Count)
             {
                 if (a_Index < this.m_IndexCenter)
                 {
-                    this.m_Children.Insert(a_Index, item);
+                    this.m_Children.Insert(a_Index, child);
                     this.QtyToDisplay = this.m_Children.Count;
                     if (this.m_IndexCenter == 0)
                     {
                         this.RemoveItemInternal(this.IndexEnd + 1);
-                        ScrollableRenderer a_ModelObject2 = this.GetModelIndexFromPool(a_Index);
-                        this.AddItemInternal(a_Index, a_ModelObject2, true);
+                        ScrollableRenderer renderer = this.GetModelIndexFromPool(a_Index);
+                        this.AddItemInternal(a_Index, renderer, true);
                     }
                     else if (this.IndexCenter - this.IndexStart < this.m_BufferIndex)
                     {
                         this.RemoveItemInternal(this.IndexEnd + 1);
                         this.QtyToDisplay = this.m_Children.Count;
-                        ScrollableRenderer a_ModelObject3 = this.GetModelIndexFromPool(a_Index);
-                        this.AddItemInternal(a_Index, a_ModelObject3, true);
+                        ScrollableRenderer renderer = this.GetModelIndexFromPool(a_Index);
+                        this.AddItemInternal(a_Index, renderer, true);
                         this.m_IndexCenter++;
                     }
                     else
@@ -1208,8 +1208,8 @@ public class UIScrollList : UIWidgetContainer
                         if (a_Index > this.IndexStart)
                         {
                             this.RemoveItemInternal(this.IndexStart);
-                            ScrollableRenderer a_ModelObject4 = this.GetModelIndexFromPool(a_Index);
-                            this.AddItemInternal(a_Index, a_ModelObject4, true);
+                            ScrollableRenderer renderer = this.GetModelIndexFromPool(a_Index);
+                            this.AddItemInternal(a_Index, renderer, true);
                         }
                         this.IndexStart++;
                         this.m_IndexCenter++;
@@ -1217,67 +1217,67 @@ public class UIScrollList : UIWidgetContainer
                 }
                 else
                 {
-                    bool a_PositionOnStart = false;
+                    bool positionOnStart = false;
                     if (this.m_IndexCenter == this.Children.Count - 1)
                     {
                         this.RemoveItemInternal(this.IndexStart);
                         this.IndexStart++;
                         this.m_IndexCenter++;
-                        this.m_Children.Insert(a_Index, item);
+                        this.m_Children.Insert(a_Index, child);
                         this.QtyToDisplay = this.m_Children.Count;
                     }
                     else if (this.m_IndexCenter == 0)
                     {
-                        this.m_Children.Insert(a_Index, item);
+                        this.m_Children.Insert(a_Index, child);
                         this.QtyToDisplay = this.m_Children.Count;
                         this.RemoveItemInternal(this.IndexEnd + 1);
-                        a_PositionOnStart = true;
+                        positionOnStart = true;
                     }
                     else if (this.IndexEnd - this.IndexCenter < this.m_BufferIndex)
                     {
                         this.RemoveItemInternal(this.IndexStart);
-                        this.m_Children.Insert(a_Index, item);
+                        this.m_Children.Insert(a_Index, child);
                         this.QtyToDisplay = this.m_Children.Count;
                         this.IndexStart++;
                     }
                     else
                     {
                         this.RemoveItemInternal(this.IndexEnd);
-                        this.m_Children.Insert(a_Index, item);
+                        this.m_Children.Insert(a_Index, child);
                         this.QtyToDisplay = this.m_Children.Count;
                     }
-                    ScrollableRenderer a_ModelObject5 = this.GetModelIndexFromPool(a_Index);
-                    this.AddItemInternal(a_Index, a_ModelObject5, a_PositionOnStart);
+                    ScrollableRenderer renderer = this.GetModelIndexFromPool(a_Index);
+                    this.AddItemInternal(a_Index, renderer, positionOnStart);
                 }
             }
             else
             {
                 if (a_Index <= this.m_IndexCenter)
                 {
-                    this.m_Children.Insert(a_Index, item);
-                    ScrollableRenderer a_ModelObject6 = this.GetModelIndexFromPool(a_Index);
-                    this.AddItemInternal(a_Index, a_ModelObject6, true);
+                    this.m_Children.Insert(a_Index, child);
+                    ScrollableRenderer renderer = this.GetModelIndexFromPool(a_Index);
+                    this.AddItemInternal(a_Index, renderer, true);
                     this.m_IndexCenter++;
                 }
                 else
                 {
-                    this.m_Children.Insert(a_Index, item);
-                    ScrollableRenderer a_ModelObject7 = this.GetModelIndexFromPool(a_Index);
-                    this.AddItemInternal(a_Index, a_ModelObject7, false);
+                    this.m_Children.Insert(a_Index, child);
+                    ScrollableRenderer renderer = this.GetModelIndexFromPool(a_Index);
+                    this.AddItemInternal(a_Index, renderer, false);
                 }
                 this.QtyToDisplay = this.m_Children.Count;
             }
         }
         else if (a_Index < this.IndexStart)
         {
-            this.m_Children.Insert(a_Index, item);
+            this.m_Children.Insert(a_Index, child);
             this.QtyToDisplay = this.m_Children.Count;
             this.IndexStart++;
             this.m_IndexCenter++;
         }
         else
         {
-            this.m_Children.Insert(a_Index, item);
+            this.m_Children.Insert(a_Index, child);
             this.QtyToDisplay = this.m_Children.Count;
         }
         this.RefreshPositionDisplay();
@@ -1303,11 +1303,11 @@ public class UIScrollList : UIWidgetContainer
     public virtual void Clear()
     {
         this.m_ClearProcessActive = true;
-        foreach (UIScrollList.ChildData current in this.m_Children)
+        foreach (UIScrollList.ChildData child in this.m_Children)
         {
-            if (!(current.m_Model == null))
+            if (!(child.m_Model == null))
             {
-                this.PushRendererOnPool(current.m_Model);
+                this.PushRendererOnPool(child.m_Model);
             }
         }
         this.ClearPool();
@@ -1338,30 +1338,30 @@ public class UIScrollList : UIWidgetContainer
 
     protected virtual void AddModelOnPool(RData a_Model, int a_Qty)
     {
-        List<ScrollableRenderer> list = new List<ScrollableRenderer>();
+        List<ScrollableRenderer> renderers = new List<ScrollableRenderer>();
         for (int i = 0; i < a_Qty; i++)
         {
-            ScrollableRenderer scrollableRenderer = this.GeneratePoolModel(a_Model);
-            if (scrollableRenderer != null)
+            ScrollableRenderer renderer = this.GeneratePoolModel(a_Model);
+            if (renderer != null)
             {
-                list.Add(scrollableRenderer);
+                renderers.Add(renderer);
             }
             else
             {
                 this.mLog.Error("Error Find InfoModel on instantiate " + a_Model + " To ScollList pool.");
             }
         }
-        if (list.Count > 0)
+        if (renderers.Count > 0)
         {
             if (!this.m_PoolModel.ContainsKey(a_Model))
             {
-                UIScrollList.PoolData pool = new UIScrollList.PoolData(list[0].RendererBoundsRefresh, list);
+                UIScrollList.PoolData pool = new UIScrollList.PoolData(renderers[0].RendererBoundsRefresh, renderers);
                 this.m_PoolModel.Add(a_Model, pool);
             }
             else
             {
-                this.m_PoolModel[a_Model].m_InfosModels.AddRange(list);
-                this.m_PoolModel[a_Model].m_QtyPool += list.Count;
+                this.m_PoolModel[a_Model].m_InfosModels.AddRange(renderers);
+                this.m_PoolModel[a_Model].m_QtyPool += renderers.Count;
             }
         }
         else
@@ -1377,20 +1377,20 @@ public class UIScrollList : UIWidgetContainer
 
     protected virtual ScrollableRenderer GetModelFromPool(RData a_Model)
     {
-        ScrollableRenderer scrollableRenderer = null;
+        ScrollableRenderer renderer = null;
         if (this.m_PoolModel.ContainsKey(a_Model))
         {
             if (this.m_PoolModel[a_Model].m_InfosModels.Count > 0)
             {
-                scrollableRenderer = this.m_PoolModel[a_Model].m_InfosModels[0];
+                renderer = this.m_PoolModel[a_Model].m_InfosModels[0];
                 this.m_PoolModel[a_Model].m_InfosModels.RemoveAt(0);
             }
             else
             {
-                scrollableRenderer = ((GameObject)UnityEngine.Object.Instantiate(a_Model.target)).GetComponent<ScrollableRenderer>();
-                if (scrollableRenderer != null)
+                renderer = ((GameObject)UnityEngine.Object.Instantiate(a_Model.target)).GetComponent<ScrollableRenderer>();
+                if (renderer != null)
                 {
-                    scrollableRenderer.m_RDataRef = a_Model;
+                    renderer.m_RDataRef = a_Model;
                 }
                 else
                 {
@@ -1403,11 +1403,11 @@ public class UIScrollList : UIWidgetContainer
             this.mLog.Error("UIScrollList :: GetModelFromPool ERROR - Cannot find model: " + a_Model.ToString());
             return null;
         }
-        Vector3 localScale = scrollableRenderer.transform.localScale;
-        scrollableRenderer.transform.parent = this.m_Trans;
-        scrollableRenderer.transform.localScale = localScale;
-        scrollableRenderer.gameObject.SetActive(true);
-        return scrollableRenderer;
+        Vector3 localScale = renderer.transform.localScale;
+        renderer.transform.parent = this.m_Trans;
+        renderer.transform.localScale = localScale;
+        renderer.gameObject.SetActive(true);
+        return renderer;
     }
 
     protected virtual void PushRendererOnPool(ScrollableRenderer a_PoolModel)
@@ -1423,9 +1423,9 @@ public class UIScrollList : UIWidgetContainer
             }
             else
             {
-                List<ScrollableRenderer> list = new List<ScrollableRenderer>();
-                list.Add(a_PoolModel);
-                UIScrollList.PoolData pool = new UIScrollList.PoolData(a_PoolModel.RendererBoundsRefresh, list);
+                List<ScrollableRenderer> renderers = new List<ScrollableRenderer>();
+                renderers.Add(a_PoolModel);
+                UIScrollList.PoolData pool = new UIScrollList.PoolData(a_PoolModel.RendererBoundsRefresh, renderers);
                 this.m_PoolModel.Add(a_PoolModel.m_RDataRef, pool);
             }
         }
@@ -1437,32 +1437,32 @@ public class UIScrollList : UIWidgetContainer
 
     protected virtual ScrollableRenderer GeneratePoolModel(RData a_Model)
     {
-        ScrollableRenderer component = ((GameObject)UnityEngine.Object.Instantiate(a_Model.target)).GetComponent<ScrollableRenderer>();
-        if (component != null)
+        ScrollableRenderer renderer = ((GameObject)UnityEngine.Object.Instantiate(a_Model.target)).GetComponent<ScrollableRenderer>();
+        if (renderer != null)
         {
-            Vector3 localScale = component.transform.localScale;
-            component.transform.parent = this.m_PoolTrans;
-            component.transform.localScale = localScale;
-            component.m_RDataRef = a_Model;
-            component.UIDragCameraRef = this.m_DraggableCam;
-            component.CalculBounds();
-            component.gameObject.SetActive(false);
+            Vector3 localScale = renderer.transform.localScale;
+            renderer.transform.parent = this.m_PoolTrans;
+            renderer.transform.localScale = localScale;
+            renderer.m_RDataRef = a_Model;
+            renderer.UIDragCameraRef = this.m_DraggableCam;
+            renderer.CalculBounds();
+            renderer.gameObject.SetActive(false);
         }
-        return component;
+        return renderer;
     }
 
     protected virtual void ClearPool()
     {
-        foreach (RData current in this.m_PoolModel.Keys)
+        foreach (RData key in this.m_PoolModel.Keys)
         {
-            foreach (ScrollableRenderer current2 in this.m_PoolModel[current].m_InfosModels)
+            foreach (ScrollableRenderer renderer in this.m_PoolModel[key].m_InfosModels)
             {
-                if (!(current2 == null) && !(current2.gameObject == null))
+                if (!(renderer == null) && !(renderer.gameObject == null))
                 {
-                    UnityEngine.Object.Destroy(current2.gameObject);
+                    UnityEngine.Object.Destroy(renderer.gameObject);
                 }
             }
-            this.m_PoolModel[current].m_InfosModels.Clear();
+            this.m_PoolModel[key].m_InfosModels.Clear();
         }
         this.m_PoolModel.Clear();
     }
@@ -1481,22 +1481,22 @@ public class UIScrollList : UIWidgetContainer
 
     protected virtual bool AllRenderCanBeDisplay()
     {
-        float num = 0f;
-        float num2 = 0f;
+        float sizeView = 0f;
+        float sizeScroll = 0f;
         if (this.m_Children.Count > 0)
         {
             if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
             {
-                num2 = this.GetSizeScroll().x;
-                num = this.GetSizeView().x;
+                sizeScroll = this.GetSizeScroll().x;
+                sizeView = this.GetSizeView().x;
             }
             else
             {
-                num2 = this.GetSizeScroll().y;
-                num = this.GetSizeView().y;
+                sizeScroll = this.GetSizeScroll().y;
+                sizeView = this.GetSizeView().y;
             }
         }
-        return num2 <= num;
+        return sizeScroll <= sizeView;
     }
 
     protected virtual void RefreshValueDimensions()
@@ -1510,10 +1510,10 @@ public class UIScrollList : UIWidgetContainer
         Vector2 result = Vector2.zero;
         if (this.m_Children.Count > 0)
         {
-            UIScrollList.ChildData childData = this.m_Children[0];
-            UIScrollList.ChildData childData2 = this.m_Children[this.m_Children.Count - 1];
-            result.x = Mathf.Abs(childData2.m_Position.x + childData2.m_Bounds.extents.x - (childData.m_Position.x - childData.m_Bounds.extents.x));
-            result.y = Mathf.Abs(childData.m_Position.y + childData.m_Bounds.extents.y - (childData2.m_Position.y - childData2.m_Bounds.extents.y));
+            UIScrollList.ChildData firstChild = this.m_Children[0];
+            UIScrollList.ChildData lastChild = this.m_Children[this.m_Children.Count - 1];
+            result.x = Mathf.Abs(lastChild.m_Position.x + lastChild.m_Bounds.extents.x - (firstChild.m_Position.x - firstChild.m_Bounds.extents.x));
+            result.y = Mathf.Abs(firstChild.m_Position.y + firstChild.m_Bounds.extents.y - (lastChild.m_Position.y - lastChild.m_Bounds.extents.y));
         }
         return result;
     }
@@ -1535,18 +1535,18 @@ public class UIScrollList : UIWidgetContainer
 
         if (this.m_ScrollBar != null)
         {
-            float num = (float)((this.m_DirectionScroll != UIScrollList.Arrangement.Horizontal) ? (this.m_SizeViewPort.y / this.m_SizeScrollList.y) : (this.m_SizeViewPort.x / this.m_SizeScrollList.x));
+            float barSize = (float)((this.m_DirectionScroll != UIScrollList.Arrangement.Horizontal) ? (this.m_SizeViewPort.y / this.m_SizeScrollList.y) : (this.m_SizeViewPort.x / this.m_SizeScrollList.x));
 
-            this.m_ScrollBar.barSizeNoDelegate = ((num >= 1f) ? 1f : num);
+            this.m_ScrollBar.barSizeNoDelegate = ((barSize >= 1f) ? 1f : barSize);
             if (this.m_ShowScrollBars == UIScrollList.ShowCondition.OnlyIfNeeded)
             {
-                this.m_ScrollBar.gameObject.SetActive(num < 1f);
+                this.m_ScrollBar.gameObject.SetActive(barSize < 1f);
             }
-            if (num < 1f)
+            if (barSize < 1f)
             {
                 this.SetValueScrollBar();
             }
-            this.m_ScrollBar.foregroundWidget.gameObject.SetActive(num < 1f);
+            this.m_ScrollBar.foregroundWidget.gameObject.SetActive(barSize < 1f);
         }
         this.m_IgnoreScrollbarEvent = false;
     }
@@ -1567,34 +1567,34 @@ public class UIScrollList : UIWidgetContainer
         {
             return;
         }
-        float num = 0f;
-        float num2 = 0f;
-        float num3 = 0f;
+        float scrolledDistance = 0f;
+        float scrollValue = 0f;
+        float scrollRange = 0f;
         if (this.m_DirectionScroll == UIScrollList.Arrangement.Horizontal)
         {
-            num = this.m_CamTrans.localPosition.x - this.m_Children[0].m_Position.x;
+            scrolledDistance = this.m_CamTrans.localPosition.x - this.m_Children[0].m_Position.x;
             if (this.m_Alignment == UIScrollList.Alignment.Border)
             {
-                num -= this.m_SizeViewPort.x * 0.5f - this.m_Children[0].m_Bounds.extents.x;
+                scrolledDistance -= this.m_SizeViewPort.x * 0.5f - this.m_Children[0].m_Bounds.extents.x;
             }
-            num = ((num >= 0f) ? num : 0f);
-            num3 = ((this.m_Alignment == UIScrollList.Alignment.Center) ? (this.m_SizeScrollList.x - this.m_Children[0].m_Bounds.extents.x - this.m_Children[this.Children.Count - 1].m_Bounds.extents.x) : (this.m_SizeScrollList.x - this.m_SizeViewPort.x));
-            num2 = num / num3;
+            scrolledDistance = ((scrolledDistance >= 0f) ? scrolledDistance : 0f);
+            scrollRange = ((this.m_Alignment == UIScrollList.Alignment.Center) ? (this.m_SizeScrollList.x - this.m_Children[0].m_Bounds.extents.x - this.m_Children[this.Children.Count - 1].m_Bounds.extents.x) : (this.m_SizeScrollList.x - this.m_SizeViewPort.x));
+            scrollValue = scrolledDistance / scrollRange;
         }
         else
         {
-            num = this.m_Children[0].m_Position.y + this.m_Children[0].m_Bounds.extents.y - this.m_CamTrans.localPosition.y;
+            scrolledDistance = this.m_Children[0].m_Position.y + this.m_Children[0].m_Bounds.extents.y - this.m_CamTrans.localPosition.y;
             if (this.m_Alignment == UIScrollList.Alignment.Border)
             {
-                num -= this.m_SizeViewPort.y * 0.5f;
+                scrolledDistance -= this.m_SizeViewPort.y * 0.5f;
             }
 
-            num = ((num >= 0f) ? num : 0f);
-            num3 = ((this.m_Alignment == UIScrollList.Alignment.Center) ? (this.m_SizeScrollList.y - this.m_Children[0].m_Bounds.extents.y - this.m_Children[this.Children.Count - 1].m_Bounds.extents.y) : (this.m_SizeScrollList.y - this.m_SizeViewPort.y));
-            num2 = num / num3;
+            scrolledDistance = ((scrolledDistance >= 0f) ? scrolledDistance : 0f);
+            scrollRange = ((this.m_Alignment == UIScrollList.Alignment.Center) ? (this.m_SizeScrollList.y - this.m_Children[0].m_Bounds.extents.y - this.m_Children[this.Children.Count - 1].m_Bounds.extents.y) : (this.m_SizeScrollList.y - this.m_SizeViewPort.y));
+            scrollValue = scrolledDistance / scrollRange;
         }
         this.m_IgnoreScrollbarEvent = true;
-        this.m_ScrollBar.value = ((num2 <= 0.001f) ? 0f : num2);
+        this.m_ScrollBar.value = ((scrollValue <= 0.001f) ? 0f : scrollValue);
     }
 
     private void OnChangeValueScrollBar()
@@ -1644,16 +1644,16 @@ public class UIScrollList : UIWidgetContainer
         if (this.m_ShowScrollBars == UIScrollList.ShowCondition.OnlyIfDrag)
         {
             float deltaTime = RealTime.deltaTime;
-            bool flag = false;
-            flag = ((this.m_DraggableCam.currentMomentum.magnitude > 0.01f) ? true : false);
+            bool moving = false;
+            moving = ((this.m_DraggableCam.currentMomentum.magnitude > 0.01f) ? true : false);
             if (this.m_ScrollBar != null)
             {
-                float num_newScrollBarAlpha = this.m_ScrollBar.alpha;
-                num_newScrollBarAlpha += ((!flag) ? (-deltaTime * 3f) : (deltaTime * 6f));
-                num_newScrollBarAlpha = Mathf.Clamp01(num_newScrollBarAlpha);
-                if (this.m_ScrollBar.alpha != num_newScrollBarAlpha)
+                float alpha = this.m_ScrollBar.alpha;
+                alpha += ((!moving) ? (-deltaTime * 3f) : (deltaTime * 6f));
+                alpha = Mathf.Clamp01(alpha);
+                if (this.m_ScrollBar.alpha != alpha)
                 {
-                    this.m_ScrollBar.alpha = num_newScrollBarAlpha;
+                    this.m_ScrollBar.alpha = alpha;
                 }
             }
         }
