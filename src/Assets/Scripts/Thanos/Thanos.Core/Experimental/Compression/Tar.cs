@@ -82,18 +82,18 @@ namespace Thanos.Experimental.Compression {
 				Array.Copy(bytes, dest, bytes.Length);
 			}
 
-			public void AssignFieldOctal(byte[] dest, int v, int fieldSize) {
-				string input = Convert.ToString(v, 8);
-				while (input.Length < fieldSize - 2) {
-					input = "0" + input;
+			public void AssignFieldOctal(byte[] dest, int value, int fieldSize) {
+				string octal = Convert.ToString(value, 8);
+				while (octal.Length < fieldSize - 2) {
+					octal = "0" + octal;
 				}
-				if (input.Length < fieldSize) {
-					input += " ";
+				if (octal.Length < fieldSize) {
+					octal += " ";
 				}
-				if (input.Length < fieldSize) {
-					input += "\0";
+				if (octal.Length < fieldSize) {
+					octal += "\0";
 				}
-				byte[] bytes = Encoding.UTF8.GetBytes(input);
+				byte[] bytes = Encoding.UTF8.GetBytes(octal);
 				Array.Copy(bytes, dest, bytes.Length);
 			}
 			
@@ -287,9 +287,9 @@ namespace Thanos.Experimental.Compression {
 
 		private static int ReadBlock(Stream stream, byte[] buffer) {
 			int total = 0;
-			int n;
-			while (total < buffer.Length && (n = stream.Read(buffer, total, buffer.Length - total)) > 0) {
-				total += n;
+			int bytesRead;
+			while (total < buffer.Length && (bytesRead = stream.Read(buffer, total, buffer.Length - total)) > 0) {
+				total += bytesRead;
 			}
 			return total;
 		}
