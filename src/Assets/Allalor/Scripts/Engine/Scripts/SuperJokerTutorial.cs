@@ -139,9 +139,9 @@ public class SuperJokerTutorial : AbstractTutorial
 
                     int reverseIndex = 24 - int.Parse(reverseNumber);
 
-                    int height = reverseIndex / 5;
+                    int height = reverseIndex / GridSize.GRID_DIMENSION;
 
-                    int width = reverseIndex - height * 5;
+                    int width = reverseIndex - height * GridSize.GRID_DIMENSION;
 
                     if (mGridController != null)
                     {

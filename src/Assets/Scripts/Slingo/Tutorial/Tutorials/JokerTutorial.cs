@@ -127,8 +127,8 @@ public class JokerTutorial : AbstractTutorial
 						int startIndex = raycastHit.collider.name.IndexOf("[");
 						string reverseNumber = raycastHit.collider.name.Substring(startIndex + 1, raycastHit.collider.name.Length - startIndex - 2);
 						int reverseIndex = 24 - int.Parse(reverseNumber);
-						int aColumn = reverseIndex / 5;
-						int aLine = reverseIndex - aColumn * 5;
+						int aColumn = reverseIndex / GridSize.GRID_DIMENSION;
+						int aLine = reverseIndex - aColumn * GridSize.GRID_DIMENSION;
 						if (mGridController != null)
 						{
 							mGridController.ProcessGridClick(aColumn, aLine);
