@@ -354,17 +354,9 @@ namespace BelmeZa
         {
             foreach (UnityEngine.Object createdObject in m_CreatedObjects)
             {
-                if (createdObject == null)
+                if (createdObject != null)
                 {
-                    continue;
-                }
-                if (Application.isPlaying)
-                {
-                    Destroy(createdObject);
-                }
-                else
-                {
-                    DestroyImmediate(createdObject);
+                    createdObject.Destroy();
                 }
             }
             m_CreatedObjects.Clear();

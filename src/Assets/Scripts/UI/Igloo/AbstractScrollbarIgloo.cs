@@ -357,14 +357,7 @@ namespace BelmeZa
             {
                 if (createdObject != null)
                 {
-                    if (Application.isPlaying)
-                    {
-                        Destroy(createdObject);
-                    }
-                    else
-                    {
-                        DestroyImmediate(createdObject);
-                    }
+                    createdObject.Destroy();
                 }
             }
             m_CreatedObjects.Clear();

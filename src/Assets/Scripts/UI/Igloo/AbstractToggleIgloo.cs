@@ -339,14 +339,7 @@ namespace BelmeZa
         {
             foreach (UnityEngine.Object createdObject in m_CreatedObjects)
             {
-                if (Application.isPlaying)
-                {
-                    Destroy(createdObject);
-                }
-                else
-                {
-                    DestroyImmediate(createdObject);
-                }
+                createdObject.Destroy();
             }
             m_CreatedObjects.Clear();
         }

@@ -160,10 +160,8 @@ namespace BelmeZa {
             foreach (UnityEngine.Object obj in aObjects) {
                 if (IsSpriteUsing(aKeepState.highlightedSprite, obj) || IsSpriteUsing(aKeepState.pressedSprite, obj) || IsSpriteUsing(aKeepState.disabledSprite, obj)) {
                     m_CreatedObjects.Add(obj);
-                } else if (Application.isPlaying) {
-                    Destroy(obj);
                 } else {
-                    DestroyImmediate(obj);
+                    obj.Destroy();
                 }
             }
         }

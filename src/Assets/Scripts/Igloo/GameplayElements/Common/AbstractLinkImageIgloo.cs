@@ -97,11 +97,7 @@ namespace BelmeZa {
 				if (m_PaddedTextureSource != Texture) {
 					foreach (Texture2D padded in m_PaddedTextures.Values) {
 						if (padded != null) {
-							if (Application.isPlaying) {
-								Destroy(padded);
-							} else {
-								DestroyImmediate(padded);
-							}
+							padded.Destroy();
 						}
 					}
 					m_PaddedTextures.Clear();
