@@ -14,7 +14,6 @@ public class TimeAddTile : AbstractTile
 	private MultiSpriteBehavior mExplosion;
 
 	private int mReelNumber;
-	private int mExplosionReelNumber;
 
 	public TimeAddTile(ReelView aReelView)
 	{
@@ -50,8 +49,6 @@ public class TimeAddTile : AbstractTile
 
 		MonoSingleton<AudioManager>.Instance.PlaySound(ESoundId.TimerAdd);
 
-		mReelNumber = aReelIndex;
-
 		OnEffectComplete();
 	}
 
@@ -77,7 +74,7 @@ public class TimeAddTile : AbstractTile
 		{
 			if (mExplosion == null)
 			{
-				mExplosionReelNumber = aReelIndex;
+				mReelNumber = aReelIndex;
 				OnTrailComplete();
 			}
 			else
@@ -114,7 +111,7 @@ public class TimeAddTile : AbstractTile
 			mExplosion = null;
 		}
 
-		ApplyTimeAdd(mExplosionReelNumber);
+		ApplyTimeAdd(mReelNumber);
 	}
 
 	private void ApplyTimeAdd(int aReelIndex)
