@@ -125,3 +125,24 @@ public class FtueCompletionTests : FtueSession
 		Assert.False(FtueModule.Instance.m_TutorialNotCompleted);
 	}
 }
+
+public class FtueReelTests : FtueSession
+{
+	[Fact]
+	public void SuperJokerBonusStepShowsAndSavesItsOwnTutorial()
+	{
+		// As the match settings start it over a reel with a super joker bonus.
+		Camera camera = new GameObject("Camera").AddComponent<Camera>();
+		AbstractTutorial step = FtueModule.Instance.InitTutorialFromScreen(ObreVik.TutorialConverter.ToETutorial(EMatchModifierType.BonusSuperJoker), Vector3.zero, 300, 300, camera);
+		Assert.IsType<PositiveReelBonusSuperJoker>(step);
+		TutorialPopupView view = null;
+		Engine.RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<TutorialPopupView>()) != null);
+		Engine.Frames(20);
+		Assert.Equal(EFtueStringId.GetString(EFtueStringId.FTUE_STEP_POSSUPJOKER), view.m_CharacterContainer.GetComponentInChildren<TutorialBubble>().m_BubbleLabel.text);
+		PlayerInput.Run("click", ScreenDump.PathOf(view.m_ActionContainer.GetChild(0).gameObject));
+		Engine.Frames(5);
+		Assert.True(FtueModule.Instance.IsTutorialCompleted(ETutorial.PositiveReel_BonusSuperJoker));
+		Assert.False(FtueModule.Instance.IsTutorialCompleted(ETutorial.PositiveReel_BonusJoker));
+		UnityEngine.Object.Destroy(camera.gameObject);
+	}
+}

@@ -7,7 +7,7 @@ public class PositiveReelBonusSuperJoker : PositiveReelTutorial
 		mHoleTarget = target;
 		mPopupShown = false;
 		mTutorialCanBeQueued = false;
-		tutorialType = ETutorial.PositiveReel_BonusJoker;
-		bubbleTextID = EFtueStringId.FTUE_STEP_POSJOKER;
+		tutorialType = ETutorial.PositiveReel_BonusSuperJoker;
+		bubbleTextID = EFtueStringId.FTUE_STEP_POSSUPJOKER;
 	}
 }
