@@ -8,7 +8,7 @@ public class IncentivizedFacebookLoginRequest : AuthenticateRequest
     public IncentivizedFacebookLoginRequest()
     {
         mResourceURL = EResourceURL.AuthIncentive;
-        mResponseType = typeof(IncentivizedFacebookLoginRequest);
+        mResponseType = typeof(IncentivizedFacebookLoginResponse);
 
         mIsAuthenticationRequired = false;
     }
